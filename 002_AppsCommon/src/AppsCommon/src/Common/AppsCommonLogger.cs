@@ -1,0 +1,24 @@
+namespace Tizen.TV.Service.AppsCommon
+{
+    public class AppsCommonLogger
+    {
+        public AppsCommonLogger()
+        {
+        }
+
+        private static string TAG = "APPS#";
+        private static bool bUseAppsTAG = true;
+
+        public static void Debug(string text, [System.Runtime.CompilerServices.CallerFilePath] string file = "", [System.Runtime.CompilerServices.CallerMemberName] string member = "", [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
+        {
+            if (bUseAppsTAG)
+                InternalLog.Error(TAG, text, file, member, line);
+        }
+
+        public static void Error(string text, [System.Runtime.CompilerServices.CallerFilePath] string file = "", [System.Runtime.CompilerServices.CallerMemberName] string member = "", [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
+        {
+            if (bUseAppsTAG)
+                InternalLog.Error (TAG, text, file, member, line);
+        }
+    }
+}

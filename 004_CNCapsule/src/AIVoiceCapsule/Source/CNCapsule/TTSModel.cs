@@ -1,0 +1,7 @@
+namespace Tizen.TV.Service.CNCapsule
+{
+	public class BaseModel
+	{
+		public string numberTag = "";
+	}
+}

@@ -1,0 +1,10 @@
+namespace Tizen.TV.Service.CNCapsule
+{
+    class WallModeManager
+    {
+        public WallModeManager()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Tizen.TV.System;
+
+namespace Tizen.TV.Service.CNCapsule
+{
+    class VconfManager
+    {
+        public VconfManager()
+        {
+
+        }
+    }
+}

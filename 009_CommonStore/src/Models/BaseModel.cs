@@ -1,0 +1,9 @@
+namespace Tizen.TV.Service.CommonStore
+{
+    public class BaseModel
+    {
+        public BaseModel()
+        {
+        }
+    }
+}

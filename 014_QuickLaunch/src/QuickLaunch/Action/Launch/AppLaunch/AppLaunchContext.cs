@@ -1,0 +1,11 @@
+namespace QuickLaunch.Apps.Model
+{
+    public enum AppsItemName
+    {
+        None,
+        Color,
+        ControlUI,
+        QuickSettings,
+        SmartThings
+    }
+}

@@ -1,0 +1,8 @@
+namespace QuickLaunch.System
+{
+    public enum ShowMode
+    {
+        AppsOnly = 0,
+        Both,
+    };
+}
