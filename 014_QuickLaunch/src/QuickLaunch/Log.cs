@@ -8,7 +8,7 @@ namespace QuickLaunch
         private const string LOG_TAG = "QuickLaunchApp";
 
         public delegate void ContentLog(
-            Object errText,
+            Object errText = null,
             string tag = LOG_TAG,
             [CallerFilePath] string file = "",
             [CallerMemberName] string func = "",

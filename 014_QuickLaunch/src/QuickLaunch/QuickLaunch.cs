@@ -12,16 +12,12 @@ using Tizen.Uix.Tts;
 using Tizen.TV.System;
 using Tizen.TV.Service.SourceList;
 
-using QuickLaunch.Accessibility.AssistantService;
-using QuickLaunch.Actions;
 using QuickLaunch.Action.ToastPopup;
 using QuickLaunch.Action.Network;
 using QuickLaunch.Action.Pause;
 using QuickLaunch.System.AutoRotation;
 using QuickLaunch.System;
-using QuickLaunch.Common.Test;
 using QuickLaunch.Common.System.Key;
-using QuickLaunch.System.TestMode;
 using QuickLaunch.System.AppLaunch;
 
 

@@ -2,7 +2,6 @@ using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using QuickLaunch.Source;
-using QuickLaunch.Actions;
 using QuickLaunch.Action.ToastPopup;
 using QuickLaunch.Action.Network;
 using Tizen.TV.System;
@@ -10,17 +9,10 @@ using Tizen.TV.Service.SourceList;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.Uix.Tts;
 using Tizen.TV.Application.Utility;
-using QuickLaunch.Accessibility.AssistantService;
 using QuickLaunch.Action.Pause;
 using QuickLaunch.Apps;
 using QuickLaunch.System.AutoRotation;
-using QuickLaunch.AI.ViewTemplate;
-using QuickLaunch.AI.Manager;
 using QuickLaunch.System;
-using QuickLaunch.AI;
-using QuickLaunch.AI.Constants;
-using QuickLaunch.AI.Views;
-using QuickLaunch.Common.Test;
 using QuickLaunch.Common.System.Key;
 
 namespace QuickLaunch.View

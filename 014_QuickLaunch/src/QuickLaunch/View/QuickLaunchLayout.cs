@@ -58,6 +58,7 @@ namespace QuickLaunch.View
             aiHintLayout.OnAIHintListEvent += OnAIHintListFocusChanged;
             UpdateAIHintListView(appsLastIndex);
             Singleton<TTSManager>.GetInstance().PlayEntrance(appsListLayout.GetAppsBridge().GetItemCount(), appsListLayout.GetAppsBridge().GetTTSText(appsLastIndex));
+            ShowAIHintAnimation();
         }
 
         public void Terminate()

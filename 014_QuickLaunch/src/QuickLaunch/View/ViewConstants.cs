@@ -15,5 +15,7 @@ namespace QuickLaunch
 
         public static uint PeriodAnimation = 16;
         public static int AnimationPostionXMove = 5;
+        public static float OpacityDisable80Percent = 0.8f;
+        public static float OpacityEnableNormal = 1.0f;
     }
 }

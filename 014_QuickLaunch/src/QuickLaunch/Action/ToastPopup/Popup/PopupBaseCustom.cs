@@ -25,7 +25,7 @@ namespace QuickLaunch.Action.ToastPopup.Popup
 
         // popup's callback
         private EventHandler<PopupBase.ButtonEventArgs> btnEventCb = null;
-        private EventHandlerWithReturnType<object, View.KeyEventArgs, bool> keyEventCb = null;
+        private EventHandlerWithReturnType<object, Tizen.NUI.BaseComponents.View.KeyEventArgs, bool> keyEventCb = null;
 
         public PopupBaseCustom()
         {
@@ -102,7 +102,7 @@ namespace QuickLaunch.Action.ToastPopup.Popup
             }
         }
 
-        public EventHandlerWithReturnType<object, View.KeyEventArgs, bool> KeyEvent
+        public EventHandlerWithReturnType<object, Tizen.NUI.BaseComponents.View.KeyEventArgs, bool> KeyEvent
         {
             set
             {

@@ -3,7 +3,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using QuickLaunch.Apps.Model;
 using QuickLaunch.Apps.View.Item;
-using QuickLaunch.Common.View;
 using System.Collections.Generic;
 
 namespace QuickLaunch.Apps.View

@@ -1,4 +1,5 @@
 using Tizen.NUI;
+using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 
 using QuickLaunch.AIHint.View.Model;

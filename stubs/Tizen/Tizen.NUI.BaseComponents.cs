@@ -1,0 +1,235 @@
+// Stand-in for the platform API `Tizen.NUI.BaseComponents`: the view tree, in memory. A view added is a child,
+// focus and keys travel as on the platform, and `dump` prints the shown views as text.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Tizen.NUI;
+
+namespace Tizen.NUI.BaseComponents
+{
+    public class View : Animatable, IDisposable
+    {
+        private readonly List<View> children = new List<View>();
+        private bool visible = true;
+
+        public class KeyEventArgs : EventArgs
+        {
+            public Key Key { get; set; }
+        }
+
+        public class TouchEventArgs : EventArgs { }
+
+        public View() { }
+
+        public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
+        public event EventHandler FocusGained;
+        public event EventHandler FocusLost;
+
+        public string Name { get; set; }
+        public View Parent { get; private set; }
+        internal Layer Layer { get; set; }
+        public IList<View> Children => children;
+        public uint ChildCount => (uint)children.Count;
+        public bool Focusable { get; set; }
+        public float Opacity { get; set; } = 1.0f;
+        public bool Visibility => visible;
+        public bool Sensitive { get; set; } = true;
+        public Color BackgroundColor { get; set; }
+        public string BackgroundImage { get; set; }
+        public ParentOrigin ParentOrigin { get; set; }
+        public PivotPoint PivotPoint { get; set; }
+        public bool PositionUsesPivotPoint { get; set; }
+        public ClippingModeType ClippingMode { get; set; }
+        public Extents Padding { get; set; }
+        public Extents Margin { get; set; }
+        public Size2D Size2D { get; set; }
+        public Position2D Position2D { get; set; }
+        public Size Size { get; set; }
+        public Position Position { get; set; }
+        public float PositionX { get; set; }
+        public float PositionY { get; set; }
+        public float SizeWidth { get; set; }
+        public float SizeHeight { get; set; }
+        public Vector3 Scale { get; set; }
+        public bool HasFocus() => FocusManager.Instance.GetCurrentFocusView() == this;
+
+        public virtual void Add(View child)
+        {
+            if (child == null)
+            {
+                return;
+            }
+            child.Parent?.children.Remove(child);
+            child.Parent = this;
+            children.Add(child);
+        }
+
+        public virtual void Remove(View child)
+        {
+            if (child != null && children.Remove(child))
+            {
+                child.Parent = null;
+            }
+        }
+
+        public View GetChildAt(uint index) => index < children.Count ? children[(int)index] : null;
+
+        public View FindChildByName(string name)
+        {
+            foreach (var c in children)
+            {
+                if (c.Name == name)
+                {
+                    return c;
+                }
+                var d = c.FindChildByName(name);
+                if (d != null)
+                {
+                    return d;
+                }
+            }
+            return null;
+        }
+
+        public virtual void Show() { visible = true; }
+        public virtual void Hide() { visible = false; }
+        public void RaiseToTop()
+        {
+            if (Parent != null)
+            {
+                Parent.children.Remove(this);
+                Parent.children.Add(this);
+            }
+        }
+        public void LowerToBottom()
+        {
+            if (Parent != null)
+            {
+                Parent.children.Remove(this);
+                Parent.children.Insert(0, this);
+            }
+        }
+        public void Unparent()
+        {
+            Parent?.Remove(this);
+            Layer?.Remove(this);
+        }
+
+        /// <summary>True when the view and all its parents are shown and not transparent.</summary>
+        internal bool IsShown()
+        {
+            for (View v = this; v != null; v = v.Parent)
+            {
+                if (!v.visible || v.Opacity <= 0 || v.disposed)
+                {
+                    return false;
+                }
+                if (v.Parent == null && v.Layer == null)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>The view that really takes focus when this one is asked to.</summary>
+        internal virtual View FocusTarget() => this;
+
+        internal virtual void OnFocusChanged(bool gained)
+        {
+            if (gained)
+            {
+                FocusGained?.Invoke(this, EventArgs.Empty);
+            }
+            else
+            {
+                FocusLost?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        internal bool RaiseKeyEvent(Key key)
+        {
+            var handlers = KeyEvent;
+            if (handlers != null)
+            {
+                var args = new KeyEventArgs { Key = key };
+                foreach (EventHandlerWithReturnType<object, KeyEventArgs, bool> h in handlers.GetInvocationList())
+                {
+                    if (h(this, args))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return OnKeyInternal(key);
+        }
+
+        /// <summary>A control's own key handling, after its KeyEvent handlers.</summary>
+        internal virtual bool OnKeyInternal(Key key) => false;
+
+        /// <summary>Typed text for input fields.</summary>
+        internal virtual bool OnTextInput(string text) => false;
+
+        /// <summary>What `dump` shows for this view after its type and name.</summary>
+        internal virtual string DumpText() => BackgroundImage != null ? "bg=" + Window.ShortPath(BackgroundImage) : null;
+
+        /// <summary>The children that `dump` walks.</summary>
+        internal virtual IEnumerable<View> DumpChildren() => children;
+
+        private bool disposed;
+        public bool Disposed => disposed;
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposed)
+            {
+                return;
+            }
+            disposed = true;
+            if (FocusManager.Instance.GetCurrentFocusView() is View f && f.IsInside(this))
+            {
+                FocusManager.Instance.ClearFocus();
+            }
+            Unparent();
+            foreach (var c in children.ToList())
+            {
+                c.Dispose();
+            }
+        }
+
+        internal bool IsInside(View ancestor)
+        {
+            for (View v = this; v != null; v = v.Parent)
+            {
+                if (v == ancestor)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+
+    public class ImageView : View
+    {
+        public ImageView() { }
+        public ImageView(string url) { ResourceUrl = url; }
+        public string ResourceUrl { get; set; }
+        internal override string DumpText() => ResourceUrl != null ? "image=" + Window.ShortPath(ResourceUrl) : base.DumpText();
+    }
+
+    public class TextLabel : View
+    {
+        public TextLabel() { }
+        public TextLabel(string text) { Text = text; }
+        public string Text { get; set; }
+        public float PointSize { get; set; }
+        internal override string DumpText() => Text != null ? "\"" + Text + "\"" : null;
+    }
+}

@@ -1,0 +1,491 @@
+// Stand-in for the platform API `Tizen.NUI`: the window (printed as text by `dump`), layers, focus, keys,
+// timers on the main loop's clock and animations that reach their end values when their time has passed.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Tizen.Applications;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.NUI
+{
+    public delegate TReturn EventHandlerWithReturnType<TSender, TEventArgs, TReturn>(TSender source, TEventArgs e);
+
+    public class Animatable { }
+
+    public class NUIApplication : CoreApplication
+    {
+        public enum WindowMode { Opaque = 0, Transparent = 1 }
+
+        public NUIApplication() { }
+        public NUIApplication(WindowMode windowMode) { }
+        public NUIApplication(string styleSheet, WindowMode windowMode = WindowMode.Opaque) { }
+
+        public Window GetDefaultWindow() => Window.Instance;
+
+        internal override bool IsVisible => Window.Instance.Visible;
+    }
+
+    public enum WindowType { Normal, Notification, Utility, Dialog }
+    public enum NotificationLevel { None = -1, Base = 10, Medium = 20, High = 30, Top = 40 }
+    public enum ClippingModeType { Disabled, ClipChildren, ClipToBoundingBox }
+    public enum HorizontalAlignment { Begin, Center, End }
+    public enum VerticalAlignment { Top, Center, Bottom }
+
+    public class Key
+    {
+        public enum StateType { Unknown = 0, Down, Up }
+        public StateType State { get; set; }
+        public string KeyPressedName { get; set; }
+        public string KeyPressed => KeyPressedName;
+        public string LogicalKey => KeyPressedName;
+        public int KeyCode { get; set; }
+        public uint Time { get; set; }
+    }
+
+    public class Layer
+    {
+        internal readonly List<View> Views = new List<View>();
+
+        public void Add(View view)
+        {
+            view.Unparent();
+            view.Layer = this;
+            Views.Add(view);
+        }
+
+        public void Remove(View view)
+        {
+            if (Views.Remove(view))
+            {
+                view.Layer = null;
+            }
+        }
+
+        public void RaiseToTop() { }
+        public uint ChildCount => (uint)Views.Count;
+    }
+
+    public class Window
+    {
+        private static Window instance;
+        private readonly Layer defaultLayer = new Layer();
+        private readonly List<Layer> layers = new List<Layer>();
+
+        public class KeyEventArgs : EventArgs
+        {
+            public Key Key { get; set; }
+        }
+
+        public class FocusChangedEventArgs : EventArgs
+        {
+            public bool FocusGained { get; set; }
+        }
+
+        private Window()
+        {
+            layers.Add(defaultLayer);
+        }
+
+        public static Window Instance => instance ??= new Window();
+        public static Window Default => Instance;
+
+        public event EventHandler<KeyEventArgs> KeyEvent;
+        public event EventHandler<FocusChangedEventArgs> FocusChanged;
+
+        public bool Visible { get; private set; } = true;
+        public WindowType Type { get; set; }
+        public Color BackgroundColor { get; set; }
+        public string Title { get; set; }
+
+        public Layer GetDefaultLayer() => defaultLayer;
+        public void AddLayer(Layer layer) { if (!layers.Contains(layer)) { layers.Add(layer); } }
+        public void RemoveLayer(Layer layer) { layers.Remove(layer); }
+        public void Add(View view) => defaultLayer.Add(view);
+        public void Remove(View view) => defaultLayer.Remove(view);
+
+        public uint AddAuxiliaryHint(string hint, string value) => 0;
+        public void SetTransparency(bool transparent) { }
+        public bool SetNotificationLevel(NotificationLevel level) => true;
+        public void SetAcceptFocus(bool accept) { }
+        public void Activate() => Show();
+        public void Raise() { }
+        public void Lower() { }
+
+        public void Show()
+        {
+            if (!Visible)
+            {
+                Visible = true;
+                (Application.Current as CoreApplication)?.RequestResume();
+            }
+        }
+
+        public void Hide()
+        {
+            if (Visible)
+            {
+                Visible = false;
+                (Application.Current as CoreApplication)?.RequestPause();
+            }
+        }
+
+        /// <summary>A new launch request brings the app's window to the front.</summary>
+        internal void ShowByPlatform() => Show();
+
+        internal static string ShortPath(string path)
+        {
+            string b = AppContext.BaseDirectory;
+            return path != null && path.StartsWith(b) ? path.Substring(b.Length) : path;
+        }
+
+        /// <summary>The `key NAME` command: down and up, to the focused view and its parents, then to the window.</summary>
+        internal static void DeliverKey(string name)
+        {
+            foreach (var state in new[] { Key.StateType.Down, Key.StateType.Up })
+            {
+                var key = new Key { KeyPressedName = name, State = state, KeyCode = name.Length == 1 ? name[0] : 0, Time = (uint)Platform.Now };
+                bool consumed = false;
+                for (View v = FocusManager.Instance.GetCurrentFocusView(); v != null && !consumed; v = v.Parent)
+                {
+                    consumed = v.RaiseKeyEvent(key);
+                }
+                if (!consumed)
+                {
+                    Instance.KeyEvent?.Invoke(Instance, new KeyEventArgs { Key = key });
+                }
+                Platform.RunPosted();
+            }
+        }
+
+        internal static void DeliverText(string text)
+        {
+            var v = FocusManager.Instance.GetCurrentFocusView();
+            if (v == null || !v.OnTextInput(text))
+            {
+                Platform.Log("W", "Platform", "no input field has the focus", "", "", 0);
+            }
+        }
+
+        /// <summary>The `dump` command: one line per shown view, indented by depth.</summary>
+        internal static void Dump()
+        {
+            var sb = new StringBuilder("== screen\n");
+            var w = Instance;
+            if (!w.Visible)
+            {
+                sb.AppendLine("(window hidden)");
+            }
+            else
+            {
+                var focused = FocusManager.Instance.GetCurrentFocusView();
+                foreach (var layer in w.layers)
+                {
+                    foreach (var v in layer.Views)
+                    {
+                        DumpView(sb, v, 0, focused);
+                    }
+                }
+            }
+            sb.Append("--");
+            Platform.Show(sb.ToString());
+        }
+
+        private static void DumpView(StringBuilder sb, View v, int depth, View focused)
+        {
+            if (!v.Visibility || v.Opacity <= 0 || v.Disposed)
+            {
+                return;
+            }
+            sb.Append(new string(' ', depth * 2)).Append(v.GetType().Name);
+            if (!string.IsNullOrEmpty(v.Name))
+            {
+                sb.Append(" #").Append(v.Name);
+            }
+            string text = v.DumpText();
+            if (!string.IsNullOrEmpty(text))
+            {
+                sb.Append(' ').Append(text);
+            }
+            if (v == focused)
+            {
+                sb.Append(" *");
+            }
+            sb.AppendLine();
+            foreach (var c in v.DumpChildren().ToList())
+            {
+                DumpView(sb, c, depth + 1, focused);
+            }
+        }
+    }
+
+    public class FocusManager
+    {
+        private static FocusManager instance;
+        private View current;
+
+        public static FocusManager Instance => instance ??= new FocusManager();
+
+        public class FocusChangedEventArgs : EventArgs
+        {
+            public View Previous { get; set; }
+            public View Current { get; set; }
+        }
+
+        public event EventHandler<FocusChangedEventArgs> FocusChanged;
+
+        public bool SetCurrentFocusView(View view)
+        {
+            if (view == null)
+            {
+                return false;
+            }
+            var target = view.FocusTarget() ?? view;
+            if (target == current)
+            {
+                return true;
+            }
+            var old = current;
+            current = target;
+            old?.OnFocusChanged(false);
+            target.OnFocusChanged(true);
+            FocusChanged?.Invoke(this, new FocusChangedEventArgs { Previous = old, Current = target });
+            return true;
+        }
+
+        public View GetCurrentFocusView() => current;
+
+        public void ClearFocus()
+        {
+            var old = current;
+            current = null;
+            old?.OnFocusChanged(false);
+        }
+
+        public bool FocusIndicatorEnabled { get; set; }
+    }
+
+    public class Timer : IDisposable
+    {
+        private Platform.TimerEntry entry;
+
+        public class TickEventArgs : EventArgs { }
+
+        public Timer(uint milliSec)
+        {
+            Interval = milliSec;
+        }
+
+        public event EventHandlerWithReturnType<object, TickEventArgs, bool> Tick;
+
+        public uint Interval { get; set; }
+
+        public void Start()
+        {
+            Stop();
+            entry = Platform.AddTimer(Interval, OnTick);
+        }
+
+        public void Stop()
+        {
+            if (entry != null)
+            {
+                Platform.RemoveTimer(entry);
+                entry = null;
+            }
+        }
+
+        public bool IsRunning() => entry != null;
+
+        private bool OnTick()
+        {
+            var mine = entry;
+            var handlers = Tick;
+            bool again = false;
+            if (handlers != null)
+            {
+                foreach (EventHandlerWithReturnType<object, TickEventArgs, bool> h in handlers.GetInvocationList())
+                {
+                    again |= h(this, new TickEventArgs());
+                }
+            }
+            if (entry != mine)
+            {
+                return false;
+            }
+            if (!again)
+            {
+                entry = null;
+            }
+            return again;
+        }
+
+        public void Dispose() => Stop();
+    }
+
+    public class AlphaFunction : IDisposable
+    {
+        public enum BuiltinFunctions { Default, Linear, EaseIn, EaseOut, EaseInOut }
+        public AlphaFunction() { }
+        public AlphaFunction(BuiltinFunctions function) { }
+        public AlphaFunction(Vector2 controlPoint0, Vector2 controlPoint1) { }
+        public void Dispose() { }
+    }
+
+    /// <summary>An animation reaches its end values when its duration has passed on the main loop's clock.</summary>
+    public class Animation : IDisposable
+    {
+        public enum EndActions { Cancel, Discard, StopFinal }
+
+        private readonly List<(object target, string property, object value)> steps = new List<(object, string, object)>();
+        private Platform.TimerEntry entry;
+
+        public Animation() { }
+        public Animation(int durationMilliSeconds) { Duration = durationMilliSeconds; }
+
+        public int Duration { get; set; }
+        public EndActions EndAction { get; set; }
+        public event EventHandler Finished;
+
+        public void AnimateTo(Animatable target, string property, object destinationValue, AlphaFunction alphaFunction = null)
+        {
+            steps.Add((target, property, destinationValue));
+        }
+
+        public void AnimateTo(Animatable target, string property, object destinationValue, int startTime, int endTime, AlphaFunction alphaFunction = null)
+        {
+            steps.Add((target, property, destinationValue));
+        }
+
+        public void Play()
+        {
+            Stop(EndActions.Cancel);
+            entry = Platform.AddTimer((uint)Math.Max(0, Duration), () =>
+            {
+                entry = null;
+                Apply();
+                Finished?.Invoke(this, EventArgs.Empty);
+                return false;
+            });
+        }
+
+        public void Stop() => Stop(EndAction);
+
+        public void Stop(EndActions action)
+        {
+            if (entry != null)
+            {
+                Platform.RemoveTimer(entry);
+                entry = null;
+                if (action == EndActions.StopFinal)
+                {
+                    Apply();
+                }
+            }
+        }
+
+        public void Clear()
+        {
+            Stop(EndActions.Cancel);
+            steps.Clear();
+        }
+
+        private void Apply()
+        {
+            foreach (var (target, property, value) in steps)
+            {
+                var p = target.GetType().GetProperty(property);
+                if (p != null && p.CanWrite)
+                {
+                    p.SetValue(target, value is IConvertible && p.PropertyType.IsPrimitive ? Convert.ChangeType(value, p.PropertyType) : value);
+                }
+            }
+        }
+
+        public void Dispose() => Stop(EndActions.Cancel);
+    }
+
+    public class Vector2
+    {
+        public Vector2() { }
+        public Vector2(float x, float y) { X = x; Y = y; }
+        public float X { get; set; }
+        public float Y { get; set; }
+    }
+
+    public class Vector3
+    {
+        public Vector3() { }
+        public Vector3(float x, float y, float z) { X = x; Y = y; Z = z; }
+        public float X { get; set; }
+        public float Y { get; set; }
+        public float Z { get; set; }
+    }
+
+    public class Position : Vector3
+    {
+        public Position() { }
+        public Position(float x, float y, float z = 0) : base(x, y, z) { }
+    }
+
+    public class Size : Vector3
+    {
+        public Size() { }
+        public Size(float width, float height, float depth = 0) : base(width, height, depth) { }
+        public float Width { get => X; set => X = value; }
+        public float Height { get => Y; set => Y = value; }
+    }
+
+    public class Size2D
+    {
+        public Size2D() { }
+        public Size2D(int width, int height) { Width = width; Height = height; }
+        public int Width { get; set; }
+        public int Height { get; set; }
+    }
+
+    public class Position2D
+    {
+        public Position2D() { }
+        public Position2D(int x, int y) { X = x; Y = y; }
+        public int X { get; set; }
+        public int Y { get; set; }
+    }
+
+    public class ParentOrigin : Position
+    {
+        public ParentOrigin(float x, float y) : base(x, y) { }
+        public static ParentOrigin Center => new ParentOrigin(0.5f, 0.5f);
+        public static ParentOrigin TopLeft => new ParentOrigin(0, 0);
+    }
+
+    public class PivotPoint : Position
+    {
+        public PivotPoint(float x, float y) : base(x, y) { }
+        public static PivotPoint Center => new PivotPoint(0.5f, 0.5f);
+        public static PivotPoint TopLeft => new PivotPoint(0, 0);
+    }
+
+    public class Extents
+    {
+        public Extents() { }
+        public Extents(int start, int end, int top, int bottom) { Start = (ushort)start; End = (ushort)end; Top = (ushort)top; Bottom = (ushort)bottom; }
+        public ushort Start { get; set; }
+        public ushort End { get; set; }
+        public ushort Top { get; set; }
+        public ushort Bottom { get; set; }
+    }
+
+    public class Color
+    {
+        public Color() { }
+        public Color(float r, float g, float b, float a) { R = r; G = g; B = b; A = a; }
+        public float R { get; set; }
+        public float G { get; set; }
+        public float B { get; set; }
+        public float A { get; set; }
+        public static Color Transparent => new Color(0, 0, 0, 0);
+        public static Color White => new Color(1, 1, 1, 1);
+        public static Color Black => new Color(0, 0, 0, 1);
+    }
+}

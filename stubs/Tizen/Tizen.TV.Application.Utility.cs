@@ -1,0 +1,22 @@
+// Stand-in for the platform API `Tizen.TV.Application.Utility`: locale names.
+namespace Tizen.TV.Application.Utility
+{
+    public static class LanguageUtil
+    {
+        /// <summary>"en_US.UTF-8" to "en-US".</summary>
+        public static string ConvertTizenLocaleToDotnetLocale(string locale)
+        {
+            if (string.IsNullOrEmpty(locale))
+            {
+                return "en-US";
+            }
+            int dot = locale.IndexOf('.');
+            return (dot >= 0 ? locale.Substring(0, dot) : locale).Replace('_', '-');
+        }
+
+        public static global::System.Globalization.CultureInfo ConvertTizenLocaleToCultureInfo(string locale)
+        {
+            return new global::System.Globalization.CultureInfo(ConvertTizenLocaleToDotnetLocale(locale));
+        }
+    }
+}

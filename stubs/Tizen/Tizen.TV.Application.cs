@@ -1,0 +1,11 @@
+// Stand-in for the platform API `Tizen.TV.Application`: requests to other apps are printed.
+namespace Tizen.TV.Application
+{
+    public static class AppManagerExtension
+    {
+        public static void PauseApp(string appId)
+        {
+            Platform.Show("pause " + appId);
+        }
+    }
+}

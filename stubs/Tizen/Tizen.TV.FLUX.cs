@@ -1,0 +1,108 @@
+// Stand-in for the platform API `Tizen.TV.FLUX`: the FLUX application base, unit-sized views, animations and
+// key grabs. Written from the callers in this repo.
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.TV.FLUX
+{
+    public class FluxApplication : NUIApplication
+    {
+        public FluxApplication() { }
+        public FluxApplication(WindowMode windowMode) : base(windowMode) { }
+    }
+
+    public class UnitSize
+    {
+        public UnitSize() { }
+        public UnitSize(int width, int height) { Width = width; Height = height; }
+        public int Width { get; set; }
+        public int Height { get; set; }
+    }
+
+    public class UnitPosition
+    {
+        public UnitPosition() { }
+        public UnitPosition(int x, int y) { X = x; Y = y; }
+        public int X { get; set; }
+        public int Y { get; set; }
+    }
+
+    /// <summary>A view sized in the platform's grid units.</summary>
+    public class FluxView : View
+    {
+        public int UnitSizeWidth { get; set; }
+        public int UnitSizeHeight { get; set; }
+        public int UnitPositionX { get; set; }
+        public int UnitPositionY { get; set; }
+
+        public UnitSize UnitSize
+        {
+            get => new UnitSize(UnitSizeWidth, UnitSizeHeight);
+            set { UnitSizeWidth = value?.Width ?? 0; UnitSizeHeight = value?.Height ?? 0; }
+        }
+
+        public UnitPosition UnitPosition
+        {
+            get => new UnitPosition(UnitPositionX, UnitPositionY);
+            set { UnitPositionX = value?.X ?? 0; UnitPositionY = value?.Y ?? 0; }
+        }
+
+        public virtual void OnFocusGained() { }
+        public virtual void OnFocusLost() { }
+
+        internal override void OnFocusChanged(bool gained)
+        {
+            base.OnFocusChanged(gained);
+            if (gained)
+            {
+                OnFocusGained();
+            }
+            else
+            {
+                OnFocusLost();
+            }
+        }
+    }
+
+    public class FluxAnimation : Animation
+    {
+        public FluxAnimation() { }
+        public FluxAnimation(int durationMilliSeconds) : base(durationMilliSeconds) { }
+    }
+
+    public enum TVKeyGrabModes { SHARED, EXCLUSIVE, TOPMOST, OVERRIDE_EXCLUSIVE, Shared = SHARED, Exclusive = EXCLUSIVE, Topmost = TOPMOST }
+
+    /// <summary>Key grabs: every key reaches this program here, so a grab is only recorded.</summary>
+    public static class TVWindow
+    {
+        internal static readonly Dictionary<string, TVKeyGrabModes> Grabbed = new Dictionary<string, TVKeyGrabModes>();
+
+        public static bool GrabKey(Window window, string keyName, TVKeyGrabModes mode)
+        {
+            Grabbed[keyName] = mode;
+            return true;
+        }
+
+        public static bool UnGrabKey(Window window, string keyName)
+        {
+            return Grabbed.Remove(keyName);
+        }
+
+        public static void GrabKeyList(Window window, List<KeyValuePair<string, TVKeyGrabModes>> keys)
+        {
+            foreach (var kv in keys)
+            {
+                GrabKey(window, kv.Key, kv.Value);
+            }
+        }
+
+        public static void UnGrabKeyList(Window window, List<KeyValuePair<string, TVKeyGrabModes>> keys)
+        {
+            foreach (var kv in keys)
+            {
+                UnGrabKey(window, kv.Key);
+            }
+        }
+    }
+}

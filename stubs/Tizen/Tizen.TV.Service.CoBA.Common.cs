@@ -1,0 +1,111 @@
+// Stand-in for the platform library `Tizen.TV.Service.CoBA.Common` (CoBA): singletons, logging, the config
+// adapter over vconf, network and system properties. Written from the callers in this repo.
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Tizen.TV.System;
+
+namespace Tizen.TV.Service.CoBA.Common
+{
+    public class Singleton<T> where T : class, new()
+    {
+        private static T instance;
+        private static readonly object padlock = new object();
+
+        public static T GetInstance()
+        {
+            lock (padlock)
+            {
+                return instance ??= new T();
+            }
+        }
+
+        public static T Instance => GetInstance();
+    }
+
+    public static class Log
+    {
+        private const string TAG = "CoBA";
+        public static void E(string msg = "", [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Tizen.InternalLog.Error(TAG, msg, file, func, line);
+        public static void I(string msg = "", [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Tizen.InternalLog.Info(TAG, msg, file, func, line);
+        public static void D(string msg = "", [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Tizen.InternalLog.Debug(TAG, msg, file, func, line);
+        public static void W(string msg = "", [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Tizen.InternalLog.Warn(TAG, msg, file, func, line);
+    }
+
+    public interface IConfigIntListener
+    {
+        void OnChange(FSConfigAdapter.IntKey key, int changedValue);
+    }
+
+    /// <summary>Named configuration values, kept in vconf.</summary>
+    public class FSConfigAdapter : Singleton<FSConfigAdapter>
+    {
+        public enum IntKey { DB_HIGH_CONSTRAST }
+        public enum StrKey { NETWORK_TYPE, CURRENT_PAGE }
+
+        private static readonly Dictionary<IntKey, string> intKeys = new Dictionary<IntKey, string>
+        {
+            { IntKey.DB_HIGH_CONSTRAST, "db/menu/system/accessibility/highcontrast" },
+        };
+
+        private static readonly Dictionary<StrKey, string> strKeys = new Dictionary<StrKey, string>
+        {
+            { StrKey.NETWORK_TYPE, "memory/network/type" },
+            { StrKey.CURRENT_PAGE, "memory/coba/current_page" },
+        };
+
+        private readonly Dictionary<(IntKey, IConfigIntListener), Vconf.VconfCallBack> listeners = new Dictionary<(IntKey, IConfigIntListener), Vconf.VconfCallBack>();
+
+        public bool GetConfigStr(StrKey key, out string value)
+        {
+            value = Vconf.GetString(strKeys[key]);
+            return value != null;
+        }
+
+        public bool GetConfigInt(IntKey key, out int value)
+        {
+            return Vconf.GetInt(intKeys[key], out value) == 0;
+        }
+
+        public void RegisterConfigIntChanged(IntKey key, IConfigIntListener listener)
+        {
+            if (listeners.ContainsKey((key, listener)))
+            {
+                return;
+            }
+            Vconf.VconfCallBack cb = (node, data) => listener.OnChange(key, Vconf.KeynodeGetInt(node));
+            listeners[(key, listener)] = cb;
+            Vconf.NotifyKeyChanged(intKeys[key], cb, IntPtr.Zero);
+        }
+
+        public void UnregisterConfigIntChanged(IntKey key, IConfigIntListener listener)
+        {
+            if (listeners.Remove((key, listener), out var cb))
+            {
+                Vconf.IgnoreKeyChanged(intKeys[key], cb);
+            }
+        }
+    }
+
+    public static class FSEventManager
+    {
+        public static void Initialize() { }
+    }
+
+    public static class FSNetworkUtil
+    {
+        /// <summary>Connected when the network state (`memory/dnet/status`) is not 0.</summary>
+        public static bool FlagNetworkConnected() => Platform.GetInt("memory/dnet/status") != 0;
+    }
+
+    public static class FSSystemProperty
+    {
+        public static bool IsTizenLite => Platform.GetBool("com.quavilor/featureconf/tizen_lite");
+        public static bool IsB2BSupport => Platform.GetBool("com.quavilor/featureconf/b2b.support");
+    }
+
+    public static class DB
+    {
+        public static string PACKAGE_NAME => Tizen.Applications.Application.Current?.ApplicationInfo.ApplicationId;
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for the platform library `Tizen.TV.Service.CoBA.Core.Util` (CoBA): the Smart Hub terms (disclaimer).
+// Agreement is the setting `db/smarthub/disclaimer_agreed`; Launch sends the launch request of the terms app.
+using Tizen.Applications;
+using Tizen.TV.Service.CoBA.Common;
+
+namespace Tizen.TV.Service.CoBA.Core.Util
+{
+    public class Disclaimer : Singleton<Disclaimer>
+    {
+        public enum LaunchType { Settings, LaucnhForce }
+
+        public bool IsDisclaimerAgreeDefault() => Platform.GetBool("db/smarthub/disclaimer_agreed");
+
+        public void Launch(LaunchType type, string caller = null, string param1 = null, string param2 = null)
+        {
+            var ac = new AppControl { ApplicationId = Platform.Get("db/smarthub/disclaimer_app", "com.quavilor.tv.smarthub-terms"), Operation = AppControlOperations.Default };
+            ac.ExtraData.Add("launch_type", type.ToString());
+            if (caller != null)
+            {
+                ac.ExtraData.Add("caller", caller);
+            }
+            AppControl.SendLaunchRequest(ac);
+        }
+    }
+}

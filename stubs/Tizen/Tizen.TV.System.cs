@@ -1,0 +1,98 @@
+// Stand-in for the platform API `Tizen.TV.System`: vconf, read from and written to the settings of
+// settings.json, with change callbacks.
+using System;
+using System.Collections.Generic;
+
+namespace Tizen.TV.System
+{
+    public static class Vconf
+    {
+        public delegate void VconfCallBack(IntPtr node, IntPtr userData);
+
+        private static readonly Dictionary<(string, VconfCallBack), Action<string>> callbacks = new Dictionary<(string, VconfCallBack), Action<string>>();
+        private static readonly List<string> nodes = new List<string>();
+
+        private static IntPtr Node(string key)
+        {
+            lock (nodes)
+            {
+                int i = nodes.IndexOf(key);
+                if (i < 0)
+                {
+                    nodes.Add(key);
+                    i = nodes.Count - 1;
+                }
+                return (IntPtr)(i + 1);
+            }
+        }
+
+        private static string KeyOf(IntPtr node)
+        {
+            lock (nodes)
+            {
+                int i = (int)node - 1;
+                return i >= 0 && i < nodes.Count ? nodes[i] : null;
+            }
+        }
+
+        public static bool ContainsKey(string key) => Platform.TryGet(key, out _);
+
+        public static string GetString(string key) => Platform.Get(key);
+
+        public static int GetInt(string key, out int value)
+        {
+            value = Platform.GetInt(key);
+            return Platform.TryGet(key, out _) ? 0 : -1;
+        }
+
+        public static int GetBool(string key, out bool value)
+        {
+            value = Platform.GetBool(key);
+            return Platform.TryGet(key, out _) ? 0 : -1;
+        }
+
+        public static int GetDouble(string key, out double value)
+        {
+            value = double.TryParse(Platform.Get(key), global::System.Globalization.NumberStyles.Float, global::System.Globalization.CultureInfo.InvariantCulture, out var d) ? d : 0;
+            return Platform.TryGet(key, out _) ? 0 : -1;
+        }
+
+        public static int SetString(string key, string value) { Platform.Set(key, value); return 0; }
+        public static int SetInt(string key, int value) { Platform.Set(key, value); return 0; }
+        public static int SetBool(string key, bool value) { Platform.Set(key, value ? 1 : 0); return 0; }
+        public static int SetDouble(string key, double value) { Platform.Set(key, value); return 0; }
+
+        public static int NotifyKeyChanged(string key, VconfCallBack callback, IntPtr userData)
+        {
+            lock (callbacks)
+            {
+                if (callbacks.ContainsKey((key, callback)))
+                {
+                    return -1;
+                }
+                Action<string> w = _ => callback(Node(key), userData);
+                callbacks[(key, callback)] = w;
+                Platform.Watch(key, w);
+            }
+            return 0;
+        }
+
+        public static int IgnoreKeyChanged(string key, VconfCallBack callback)
+        {
+            lock (callbacks)
+            {
+                if (!callbacks.Remove((key, callback), out var w))
+                {
+                    return -1;
+                }
+                Platform.Unwatch(key, w);
+            }
+            return 0;
+        }
+
+        public static string KeynodeGetName(IntPtr node) => KeyOf(node);
+        public static string KeynodeGetStr(IntPtr node) => Platform.Get(KeyOf(node) ?? "");
+        public static int KeynodeGetInt(IntPtr node) => Platform.GetInt(KeyOf(node) ?? "");
+        public static bool KeynodeGetBool(IntPtr node) => Platform.GetBool(KeyOf(node) ?? "");
+    }
+}

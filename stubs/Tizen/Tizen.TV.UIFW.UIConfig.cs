@@ -1,0 +1,20 @@
+// Stand-in for the platform API `Tizen.TV.UIFW.UIConfig`: resource paths of an app and of the shared theme.
+using System.IO;
+
+namespace Tizen.TV.UIFW.UIConfig
+{
+    public static class ResourceUtility
+    {
+        public enum ResourceSizes { _1080, Size1080 = _1080 }
+
+        public static string GetResourcePath(string appId, string path)
+        {
+            return Tizen.Applications.Application.Current.DirectoryInfo.Resource + path;
+        }
+
+        public static string GetCommonResourcePath(string name, ResourceSizes size = ResourceSizes._1080)
+        {
+            return Path.Combine(global::System.AppContext.BaseDirectory, "res", "common", name);
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+namespace Tests
+{
+    /// <summary>Runs a built program the way the README does: commands on standard input, standard output back.</summary>
+    public static class AppRunner
+    {
+        public static string RepoRoot
+        {
+            get
+            {
+                var dir = new DirectoryInfo(AppContext.BaseDirectory);
+                while (dir != null && !File.Exists(Path.Combine(dir.FullName, "FrontEnd.sln")))
+                {
+                    dir = dir.Parent;
+                }
+                return dir?.FullName ?? throw new InvalidOperationException("FrontEnd.sln not found");
+            }
+        }
+
+        private static string Configuration => AppContext.BaseDirectory.Contains($"{Path.DirectorySeparatorChar}Release{Path.DirectorySeparatorChar}") ? "Release" : "Debug";
+
+        /// <param name="folder">the program's project folder, e.g. 014_QuickLaunch</param>
+        /// <param name="settings">settings that the device starts with, over stubs/Tizen/settings.json</param>
+        public static string Run(string folder, string program, string input, string args = "", IDictionary<string, object> settings = null)
+        {
+            string dll = Path.Combine(RepoRoot, folder, "bin", Configuration, "net10.0", program + ".dll");
+            var psi = new ProcessStartInfo("dotnet", $"\"{dll}\" {args}")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+            };
+            string overlay = null;
+            if (settings != null)
+            {
+                overlay = Path.GetTempFileName();
+                var pairs = settings.Select(kv => "\"" + kv.Key + "\": " + (kv.Value is string s ? "\"" + s + "\"" : kv.Value is bool b ? (b ? "true" : "false") : kv.Value.ToString()));
+                File.WriteAllText(overlay, "{ \"settings\": { " + string.Join(", ", pairs) + " } }");
+                psi.Environment["TIZEN_SETTINGS"] = overlay;
+            }
+            using var p = Process.Start(psi);
+            var stderr = p.StandardError.ReadToEndAsync();
+            p.StandardInput.Write(input.Replace("\r", ""));
+            p.StandardInput.Close();
+            string output = p.StandardOutput.ReadToEnd();
+            if (!p.WaitForExit(60000))
+            {
+                p.Kill(true);
+                throw new TimeoutException(program + " did not end");
+            }
+            stderr.Wait();
+            if (overlay != null)
+            {
+                File.Delete(overlay);
+            }
+            if (p.ExitCode != 0)
+            {
+                throw new InvalidOperationException($"{program} exited {p.ExitCode}: {stderr.Result}");
+            }
+            return output;
+        }
+
+        /// <summary>The screens printed by `dump`, in order.</summary>
+        public static List<string> Screens(string output)
+        {
+            var screens = new List<string>();
+            var cur = new List<string>();
+            bool inDump = false;
+            foreach (var line in output.Split('\n'))
+            {
+                if (line == "--")
+                {
+                    screens.Add(string.Join("\n", cur));
+                    cur.Clear();
+                    inDump = false;
+                    continue;
+                }
+                if (line == "== screen")
+                {
+                    inDump = true;
+                }
+                else if (inDump)
+                {
+                    cur.Add(line);
+                }
+            }
+            return screens;
+        }
+
+        /// <summary>The line of the focused view.</summary>
+        public static string Focused(string screen) => screen.Split('\n').FirstOrDefault(l => l.EndsWith(" *"))?.Trim();
+    }
+}
