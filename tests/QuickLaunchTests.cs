@@ -111,7 +111,7 @@ namespace Tests
         [Fact]
         public void NetworkErrors_NoSavedNetwork_WifiOff_OtherErrors()
         {
-            var wireless = new Dictionary<string, object> { ["memory/dnet/status"] = 0, ["memory/dnet/gateway"] = 0, ["memory/network/type"] = "Wireless", ["db/wifi/state"] = 0 };
+            var wireless = new Dictionary<string, object> { ["memory/dnet/status"] = 0, ["memory/dnet/gateway"] = 0, ["db/menu/network/network_type"] = "Wireless", ["db/wifi/enabled"] = 0 };
             string output = QuickLaunch(OkOnSmartThings + "dump\nkey Return\n", settings: wireless);
             Assert.Contains("PopupBottom title=\"No Network Connection\"", Last(output));
             Assert.Contains("launch org.tizen.NetworkSetting-Tizen op=http://tizen.org/appcontrol/operation/default caller_id=QuickLaunch start_page=NetworkWireless", output);

@@ -211,7 +211,7 @@ namespace Tizen.TV.Service.ParentLockPlugin
             }
             else
             {
-                if (int.TryParse(strRating, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out int cr))
+                if (int.TryParse(strRating, global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture, out int cr))
                 {
                     ratingValue = cr;
                 }
@@ -489,7 +489,7 @@ namespace Tizen.TV.Service.ParentLockPlugin
                 }
                 else
                 {
-                    if (int.TryParse(strRating, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out int cr))
+                    if (int.TryParse(strRating, global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture, out int cr))
                     {
                         ratingValue = cr;
                     }
@@ -521,7 +521,7 @@ namespace Tizen.TV.Service.ParentLockPlugin
                 }
                 else
                 {
-                    if (int.TryParse(strRating, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out int cr))
+                    if (int.TryParse(strRating, global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture, out int cr))
                     {
                         ratingValue = cr;
                     }
@@ -565,7 +565,7 @@ namespace Tizen.TV.Service.ParentLockPlugin
                 }
                 else
                 {
-                    if (int.TryParse(strRating, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture,out int cr))
+                    if (int.TryParse(strRating, global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture,out int cr))
                     {
                 	    ratingValue = cr;
                     }
@@ -606,7 +606,7 @@ namespace Tizen.TV.Service.ParentLockPlugin
                 }
                 else
                 {
-                    if (int.TryParse(strRating, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture,out int cr))
+                    if (int.TryParse(strRating, global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture,out int cr))
                     {
                 	    ratingValue = cr;
                     }
@@ -639,7 +639,7 @@ namespace Tizen.TV.Service.ParentLockPlugin
                 }
                 else
                 {
-                    if (int.TryParse(strRating, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture,out int cr))
+                    if (int.TryParse(strRating, global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture,out int cr))
                     {
                 	    ratingValue = cr;
                     }
@@ -667,7 +667,7 @@ namespace Tizen.TV.Service.ParentLockPlugin
                 }
                 else
                 {
-                    if (int.TryParse(strRating, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture,out int cr))
+                    if (int.TryParse(strRating, global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture,out int cr))
                     {
                         ratingValue = cr;
                     }

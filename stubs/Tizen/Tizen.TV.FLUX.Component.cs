@@ -85,8 +85,9 @@ namespace Tizen.TV.FLUX.Component
         public ComponentState State { get; } = new ComponentState();
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
 
-        /// <summary>The preset's named parts; this stand-in's presets have none.</summary>
-        public FluxView GetElement(string name) => null;
+        /// <summary>The preset's named parts (a popup has its Title, Message and Custom parts).</summary>
+        protected readonly Dictionary<string, FluxView> Elements = new Dictionary<string, FluxView>();
+        public FluxView GetElement(string name) => Elements.TryGetValue(name, out var e) ? e : null;
         public void UpdateStateProperty(string state, string property, object value) => State.ChangeStatePropertyValue(state, property, value);
         public virtual void UpdateLayout() { }
 
@@ -398,7 +399,7 @@ namespace Tizen.TV.FLUX.Component
 
     public class PopupBase : Component
     {
-        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent }
+        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent }
 
         public class ButtonEventArgs : EventArgs
         {
@@ -412,6 +413,8 @@ namespace Tizen.TV.FLUX.Component
 
         public PopupBase(string preset = null, string name = null) : base(preset, name)
         {
+            Elements["Title"] = new TextBox { UnitSizeWidth = 100 };
+            Elements["Message"] = new TextBox { UnitSizeWidth = 100 };
         }
 
         public event EventHandler<ButtonEventArgs> ButtonEvent;
@@ -474,6 +477,7 @@ namespace Tizen.TV.FLUX.Component
             if (custom == null)
             {
                 custom = new Layout();
+                Elements["Custom"] = custom;
                 Add(custom);
             }
             custom.Add(view);

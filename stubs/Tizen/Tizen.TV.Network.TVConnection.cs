@@ -1,5 +1,5 @@
 // Stand-in for the platform API `Tizen.TV.Network.TVConnection`: the TV's network profile and Wi-Fi switch,
-// kept in the settings (`memory/dnet/gateway`, `db/wifi/state`).
+// kept in the settings (`memory/dnet/gateway`, `db/wifi/enabled`).
 namespace Tizen.TV.Network.TVConnection
 {
     public static class NetworkProfileAPIs
@@ -15,14 +15,14 @@ namespace Tizen.TV.Network.TVConnection
     {
         public static int GetWifiState(ref int state)
         {
-            state = Platform.GetInt("db/wifi/state");
+            state = Platform.GetInt("db/wifi/enabled");
             return 0;
         }
 
         /// <summary>Turning Wi-Fi on connects to a saved network after a second (or fails when none is saved).</summary>
         public static int SetWifiState(bool on)
         {
-            Platform.Set("db/wifi/state", on ? 1 : 0);
+            Platform.Set("db/wifi/enabled", on ? 1 : 0);
             if (on)
             {
                 Platform.AddTimer(1000, () =>

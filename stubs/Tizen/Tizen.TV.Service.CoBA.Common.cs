@@ -50,7 +50,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
         private static readonly Dictionary<StrKey, string> strKeys = new Dictionary<StrKey, string>
         {
-            { StrKey.NETWORK_TYPE, "memory/network/type" },
+            { StrKey.NETWORK_TYPE, "db/menu/network/network_type" },
             { StrKey.CURRENT_PAGE, "memory/coba/current_page" },
         };
 
@@ -73,7 +73,11 @@ namespace Tizen.TV.Service.CoBA.Common
             {
                 return;
             }
-            Vconf.VconfCallBack cb = (node, data) => listener.OnChange(key, Vconf.KeynodeGetInt(node));
+            Vconf.VconfCallBack cb = (node, data) =>
+            {
+                var keyNode = global::System.Runtime.InteropServices.Marshal.PtrToStructure<VconfKeyNode>(node);
+                listener.OnChange(key, Vconf.KeynodeGetInt(ref keyNode));
+            };
             listeners[(key, listener)] = cb;
             Vconf.NotifyKeyChanged(intKeys[key], cb, IntPtr.Zero);
         }

@@ -7,6 +7,7 @@ namespace Tizen.TV.System.Config
     public enum SystemInfoKeye
     {
         SYSTEM_INFO_FEATURE_DTV_TYPE,
+        tizen_build_version,
     }
 
     public enum SystemInfoDtvTypeE
@@ -45,5 +46,6 @@ namespace Tizen.TV.System.Config
             return v == "1" || string.Equals(v, "true", StringComparison.OrdinalIgnoreCase);
         }
         public static string GetCustomString(string key) => Value(key);
+        public static string GetString(SystemInfoKeye key) => Value(key.ToString());
     }
 }

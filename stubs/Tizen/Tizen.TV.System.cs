@@ -2,36 +2,37 @@
 // settings.json, with change callbacks.
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
 namespace Tizen.TV.System
 {
+    [StructLayout(LayoutKind.Sequential)]
+    public struct VconfKeyNode
+    {
+        public IntPtr keyname;
+        public int type;
+        public IntPtr value;
+    }
+
     public static class Vconf
     {
         public delegate void VconfCallBack(IntPtr node, IntPtr userData);
 
         private static readonly Dictionary<(string, VconfCallBack), Action<string>> callbacks = new Dictionary<(string, VconfCallBack), Action<string>>();
-        private static readonly List<string> nodes = new List<string>();
+        private static readonly Dictionary<string, IntPtr> nodes = new Dictionary<string, IntPtr>();
 
+        /// <summary>The key node handed to callbacks: a VconfKeyNode in native memory, one per key.</summary>
         private static IntPtr Node(string key)
         {
             lock (nodes)
             {
-                int i = nodes.IndexOf(key);
-                if (i < 0)
+                if (!nodes.TryGetValue(key, out var p))
                 {
-                    nodes.Add(key);
-                    i = nodes.Count - 1;
+                    p = Marshal.AllocHGlobal(Marshal.SizeOf<VconfKeyNode>());
+                    Marshal.StructureToPtr(new VconfKeyNode { keyname = Marshal.StringToHGlobalAnsi(key) }, p, false);
+                    nodes[key] = p;
                 }
-                return (IntPtr)(i + 1);
-            }
-        }
-
-        private static string KeyOf(IntPtr node)
-        {
-            lock (nodes)
-            {
-                int i = (int)node - 1;
-                return i >= 0 && i < nodes.Count ? nodes[i] : null;
+                return p;
             }
         }
 
@@ -90,9 +91,10 @@ namespace Tizen.TV.System
             return 0;
         }
 
-        public static string KeynodeGetName(IntPtr node) => KeyOf(node);
-        public static string KeynodeGetStr(IntPtr node) => Platform.Get(KeyOf(node) ?? "");
-        public static int KeynodeGetInt(IntPtr node) => Platform.GetInt(KeyOf(node) ?? "");
-        public static bool KeynodeGetBool(IntPtr node) => Platform.GetBool(KeyOf(node) ?? "");
+        public static string KeynodeGetName(ref VconfKeyNode node) => Marshal.PtrToStringAnsi(node.keyname);
+        public static string KeynodeGetStr(ref VconfKeyNode node) => Platform.Get(KeynodeGetName(ref node) ?? "");
+        public static int KeynodeGetInt(ref VconfKeyNode node) => Platform.GetInt(KeynodeGetName(ref node) ?? "");
+        public static int KeynodeGetBool(ref VconfKeyNode node) => Platform.GetBool(KeynodeGetName(ref node) ?? "") ? 1 : 0;
+        public static double KeynodeGetDbl(ref VconfKeyNode node) => double.TryParse(KeynodeGetStr(ref node), global::System.Globalization.NumberStyles.Float, global::System.Globalization.CultureInfo.InvariantCulture, out var d) ? d : 0;
     }
 }

@@ -9,6 +9,9 @@ using System.Linq;
 using System.Text.Json;
 using System.Threading;
 
+// The tests drive keys and time on the main loop of in-process plug-ins.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace Tizen
 {
     public static class InternalLog
@@ -143,7 +146,15 @@ namespace Tizen
             {
                 foreach (var w in list)
                 {
-                    Post(() => w(text));
+                    // Change callbacks come on the main loop; a library used without one gets them at once.
+                    if (MainThread == null)
+                    {
+                        w(text);
+                    }
+                    else
+                    {
+                        Post(() => w(text));
+                    }
                 }
             }
         }

@@ -178,16 +178,16 @@ namespace Tizen.TV.Service.TuneUtilPlugin
                 result = strChannelNum.Split(charSeparators);
                 if (result != null && result.Length > 1)
                 {
-                    major = int.Parse(result[0], System.Globalization.CultureInfo.InvariantCulture);
+                    major = int.Parse(result[0], global::System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    major = int.Parse(strChannelNum, System.Globalization.CultureInfo.InvariantCulture);
+                    major = int.Parse(strChannelNum, global::System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 if (result != null && result.Length > 1)
                 {
-                    minor = int.Parse(result[1], System.Globalization.CultureInfo.InvariantCulture);
+                    minor = int.Parse(result[1], global::System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
             else
@@ -209,7 +209,7 @@ namespace Tizen.TV.Service.TuneUtilPlugin
 
                 try
                 {
-                    iSource = int.Parse(strSource, System.Globalization.CultureInfo.InvariantCulture);
+                    iSource = int.Parse(strSource, global::System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch (Exception e)
                 {
@@ -381,9 +381,9 @@ namespace Tizen.TV.Service.TuneUtilPlugin
                 ServiceData sData = new ServiceData();
                 CriteriaHelper cHelper = new CriteriaHelper();
 
-                cHelper.Fetch(Service.MAJOR);
-                cHelper.Fetch(Service.MINOR);
-                cHelper.Fetch(Service.SERVICE_ID);
+                cHelper.Fetch(ServiceDataTag.MAJOR);
+                cHelper.Fetch(ServiceDataTag.MINOR);
+                cHelper.Fetch(ServiceDataTag.SERVICE_ID);
                 cHelper.Where(Criteria.SERVICE_ID, serviceID);
 
                 result = cService.FindService(cHelper, sData, true);
@@ -410,10 +410,10 @@ namespace Tizen.TV.Service.TuneUtilPlugin
                 ServiceData sData = new ServiceData();
                 CriteriaHelper cHelper = new CriteriaHelper();
 
-                cHelper.Fetch(Service.MAJOR);
-                cHelper.Fetch(Service.MINOR);
-                cHelper.Fetch(Service.CHANNEL_NUMBER);
-                cHelper.Fetch(Service.SERVICE_ID);
+                cHelper.Fetch(ServiceDataTag.MAJOR);
+                cHelper.Fetch(ServiceDataTag.MINOR);
+                cHelper.Fetch(ServiceDataTag.CHANNEL_NUMBER);
+                cHelper.Fetch(ServiceDataTag.SERVICE_ID);
                 cHelper.Where(Criteria.SERVICE_ID, serviceID);
                 result = cService.FindService(cHelper, sData, true);
 

@@ -12,13 +12,14 @@ using Newtonsoft.Json.Linq;
 using Tizen.TV.Service.SAFSdk;
 using System.Threading.Tasks;
 using Tizen.TV.System;
+using Config = Tizen.TV.System.Config;
 using Tizen.TV.Service.SAFCommonPluginLog;
 using System.IO.Compression;
 
 
 namespace Tizen.TV.Service.RestPlugin
 {
-    using System.Threading;
+    using global::System.Threading;
 
     public class RestPlugin : UtilityPlugIn
     {

@@ -244,6 +244,7 @@ namespace Tizen.TV.Service.TuneUtilPlugin
                 {
                     foreach (LiveChannelAttribute liveChannel in liveChannels)
                     {
+                        if (liveChannel.Major != major || liveChannel.Minor != minor) continue;
                         try
                         {
                             IServiceFinder serviceFinder = HybridcastAPIFactory.GetServiceFinderAPI();

@@ -1,0 +1,19 @@
+// Starts the server replacement and serves until Ctrl+C.
+using System;
+using System.Threading;
+
+namespace Servers
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            using var stop = new ManualResetEventSlim();
+            Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+            ServerHost.Start();
+            Console.WriteLine($"serving {ServerHost.BackEnd} and {ServerHost.Mvpd}; stop with Ctrl+C");
+            stop.Wait();
+            ServerHost.Stop();
+        }
+    }
+}

@@ -1,0 +1,82 @@
+// Stand-in for the platform API `Tizen.TV.Broadcast.Hybridcast`: the Live, service-finder and TV Plus APIs,
+// over the TV service's channel list (`memory/tvservice/channels`). A TV Plus deep link tunes its channel.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using Tizen.TV.Broadcast.Hybridcast.Live;
+using Tizen.TV.Broadcast.Hybridcast.TVPlus;
+using Tizen.TV.Broadcast.Hybridcast.Types;
+using Tizen.TV.Broadcast.TVService;
+
+namespace Tizen.TV.Broadcast.Hybridcast
+{
+    public interface IServiceFinder
+    {
+        bool GetServiceIDByLiveChannel(LiveContentActivity activity, LiveChannelAttribute channel, out ulong serviceId);
+        bool GetServiceIDByProgramSourceID(LiveContentActivity activity, string programSourceId, out ulong serviceId);
+    }
+
+    public static class HybridcastAPIFactory
+    {
+        private static readonly Api api = new Api();
+
+        public static ILive GetLiveAPI() => api;
+        public static IServiceFinder GetServiceFinderAPI() => api;
+        public static ITVPlus GetTVPlusAPI() => api;
+
+        private class Api : ILive, IServiceFinder, ITVPlus
+        {
+            private static List<LiveChannelAttribute> Attributes() => Channel.All().Where(c => string.IsNullOrEmpty(c.ProviderId)).Select(c => new LiveChannelAttribute
+            {
+                Major = c.Major,
+                Minor = c.Minor,
+                ChannelNumber = c.ChannelNumber,
+                ProgramSourceID = c.SourceId,
+                ChannelName = c.Name,
+                ServiceId = c.ServiceId,
+            }).ToList();
+
+            public bool GetTunableChannelList(LiveContentActivity activity, out List<LiveChannelAttribute> channels)
+            {
+                channels = Attributes();
+                return channels.Count > 0;
+            }
+
+            public bool GetFeaturedChannels(LiveContentActivity activity, out List<LiveChannelAttribute> channels)
+            {
+                channels = new List<LiveChannelAttribute>();
+                return false;
+            }
+
+            public bool GetServiceIDByLiveChannel(LiveContentActivity activity, LiveChannelAttribute channel, out ulong serviceId)
+            {
+                serviceId = channel?.ServiceId ?? 0;
+                return serviceId != 0;
+            }
+
+            public bool GetServiceIDByProgramSourceID(LiveContentActivity activity, string programSourceId, out ulong serviceId)
+            {
+                serviceId = Channel.All().FirstOrDefault(c => c.SourceId == programSourceId)?.ServiceId ?? 0;
+                return serviceId != 0;
+            }
+
+            public bool GetServiceIdFromOnTVProviderAndService(string providerId, string serviceId, out ulong tcServiceId)
+            {
+                tcServiceId = Channel.All().FirstOrDefault(c => c.ProviderId == providerId && c.TVPlusServiceId == serviceId)?.ServiceId ?? 0;
+                return tcServiceId != 0;
+            }
+
+            public bool SetDeepLink(string json)
+            {
+                using var doc = JsonDocument.Parse(json);
+                if (!doc.RootElement.TryGetProperty("TCServiceId", out var id) || !ulong.TryParse(id.ToString(), out var service)
+                    || !Channel.All().Any(c => c.ServiceId == service))
+                {
+                    return false;
+                }
+                Platform.Set("memory/tvservice/current_service", service);
+                return true;
+            }
+        }
+    }
+}
