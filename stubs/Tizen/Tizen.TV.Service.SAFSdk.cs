@@ -79,6 +79,9 @@ namespace Tizen.TV.Service.SAFSdk
                 Platform.Log("E", "SAFSdk", "no plug-in registered as " + name, "", "", 0);
                 return null;
             }
+            // "File.dll" or "File.dll:Namespace.Class" when one DLL holds several plug-ins.
+            string className = dll.Contains(':') ? dll.Substring(dll.IndexOf(':') + 1) : null;
+            dll = className != null ? dll.Substring(0, dll.IndexOf(':')) : dll;
             string path = Path.Combine(AppContext.BaseDirectory, dll);
             if (!File.Exists(path))
             {
@@ -87,7 +90,7 @@ namespace Tizen.TV.Service.SAFSdk
             }
             var assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == Path.GetFileNameWithoutExtension(dll))
                 ?? global::System.Runtime.Loader.AssemblyLoadContext.Default.LoadFromAssemblyPath(path);
-            var type = assembly.GetTypes().FirstOrDefault(t => typeof(T).IsAssignableFrom(t) && !t.IsAbstract);
+            var type = assembly.GetTypes().FirstOrDefault(t => typeof(T).IsAssignableFrom(t) && !t.IsAbstract && (className == null || t.FullName == className));
             return type == null ? null : (T)Activator.CreateInstance(type, true);
         }
     }
