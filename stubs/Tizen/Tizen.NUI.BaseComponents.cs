@@ -233,3 +233,11 @@ namespace Tizen.NUI.BaseComponents
         internal override string DumpText() => Text != null ? "\"" + Text + "\"" : null;
     }
 }
+
+namespace Tizen.NUI.BaseComponents
+{
+    public class TextField : View
+    {
+        public string Text { get; set; }
+    }
+}

@@ -221,6 +221,9 @@ namespace Tizen.TV.FLUX.Component
         public abstract Component OnCreateItemView(string viewType);
         public abstract void OnDestroyItemView(Component itemView);
         public virtual string GetItemViewType(int groupIndex, int itemIndex) => "";
+        public virtual string GetTitleText(int groupIndex) => null;
+        public virtual void GetTitleTextProperty(int groupIndex, Dictionary<string, object> propertyMap) { }
+        public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => null;
 
         public void NotifyDataReset(bool keepFocus = false) => List?.Rebuild();
 
@@ -345,14 +348,28 @@ namespace Tizen.TV.FLUX.Component
             }
             FocusManager.Instance.SetCurrentFocusView(view);
             current = (group, item);
+            RaiseFocusChanged(before.group, before.item, group, item);
+            return true;
+        }
+
+        internal virtual void RaiseFocusChanged(int beforeGroup, int beforeItem, int group, int item)
+        {
             var e = new ListEventArgs();
-            e.param[0] = before.group;
-            e.param[1] = before.item;
+            e.param[0] = beforeGroup;
+            e.param[1] = beforeItem;
             e.param[2] = group;
             e.param[3] = item;
             ListEvent?.Invoke(this, e);
-            return true;
         }
+
+        internal virtual void RaiseItemClick(Component view, int group, int item)
+        {
+            ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = view, GroupIndex = group, ItemIndex = item });
+        }
+
+        internal int ItemCount => items.Count;
+
+        public int GetFocusedItemIndex() => FocusedItem().item;
 
         internal override View FocusTarget()
         {
@@ -378,7 +395,7 @@ namespace Tizen.TV.FLUX.Component
             }
             if (name == "Return" || name == "KP_Enter" || name == "Select")
             {
-                ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = ViewAt(g, i), GroupIndex = g, ItemIndex = i });
+                RaiseItemClick(ViewAt(g, i), g, i);
                 return true;
             }
             return false;
@@ -533,5 +550,229 @@ namespace Tizen.TV.FLUX.Component
     public class PopupToast : PopupBase
     {
         public PopupToast(string preset = null, string name = null) : base(preset, name) { }
+    }
+}
+
+namespace Tizen.TV.FLUX.Component
+{
+    /// <summary>A button with a text label.</summary>
+    public class ButtonBasicText : ButtonBase
+    {
+        public ButtonBasicText(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    /// <summary>A button with an icon; OK runs its Execute event.</summary>
+    public class ButtonBasicIcon : ButtonBase
+    {
+        public ButtonBasicIcon(string preset = null, string name = null) : base(preset, name) { }
+        public string IconResourceURL { get; set; }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            return IconResourceURL != null ? "icon=" + Window.ShortPath(IconResourceURL) + (s != null ? " " + s : "") : s;
+        }
+    }
+
+    /// <summary>A one-line text tile (focusable).</summary>
+    public class TextTileSingleLine : ButtonBase
+    {
+        public TextTileSingleLine(string preset = null, bool withImage = false) : base(preset) { }
+        public string MainText { get => Text; set => Text = value; }
+        public int ID { get; set; }
+        public bool ImageBoxVisibility { get; set; }
+        public UnitSize ComponentAreaUnitSize { get; set; }
+    }
+
+    public class Selection : ButtonBase
+    {
+        public Selection(string preset = null, string name = null) : base(preset, name) { }
+
+        public class StateChangeEventArgs : EventArgs
+        {
+            public bool Checked { get; set; }
+        }
+
+        public event EventHandler<StateChangeEventArgs> StateChangeEvent;
+        private bool isChecked;
+
+        public bool Checked
+        {
+            get => isChecked;
+            set
+            {
+                if (isChecked != value)
+                {
+                    isChecked = value;
+                    StateChangeEvent?.Invoke(this, new StateChangeEventArgs { Checked = value });
+                }
+            }
+        }
+
+        internal override bool OnKeyInternal(Key key)
+        {
+            if (key.State == Key.StateType.Down && key.KeyPressedName == "Return")
+            {
+                Checked = !Checked;
+                return true;
+            }
+            return base.OnKeyInternal(key);
+        }
+
+        internal override string DumpText() => (base.DumpText() ?? "").Trim() + (Checked ? " [on]" : " [off]");
+    }
+
+    /// <summary>An on/off switch; OK toggles it.</summary>
+    public class Switch : Selection
+    {
+        public Switch(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    public class Divider : Component
+    {
+        public Divider(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    public class Tooltip : Component
+    {
+        public Tooltip(string preset = null, string label = null) : base(preset) { Label = label; }
+        public string Label { get; set; }
+        public int MultiLineMaxWidth { get; set; }
+    }
+
+    public class Loading : Component
+    {
+        public Loading(string preset = null, string name = null) : base(preset, name) { }
+        public void Play() { }
+        public void Stop() { }
+    }
+
+    public class ProgressBarStack : Component
+    {
+        public ProgressBarStack(string preset = null, string name = null) : base(preset, name) { }
+        public float Progress { get; set; }
+    }
+
+    public class ImageTileBasic : ButtonBase
+    {
+        public ImageTileBasic(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    public class ImageTileBottom : ImageTileBasic
+    {
+        public ImageTileBottom(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    public class ScrollBar : Component
+    {
+        public ScrollBar(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    public class ColorPreset
+    {
+        public string Name { get; set; }
+    }
+
+    /// <summary>An item of a scroll view.</summary>
+    public class ScrollItemLayout : Layout
+    {
+        public enum ScrollTypes { Normal = 0, Single, Item, SCROLL_BOUND, PAGE_SCROLL, LIST_HORIZONTAL_GROUPING, LIST_HORIZONTAL_GROUPING_TOP, HorizontalScroll, ScrollView }
+
+        public ScrollItemLayout() { }
+        public ScrollItemLayout(LayoutTypes type) : base(type) { }
+        public ScrollTypes ScrollType { get; set; }
+    }
+
+    /// <summary>A vertically scrolling view; Up/Down move the focus between its items.</summary>
+    public class ScrollView : Layout
+    {
+        public class ScrollItemLayout : Tizen.TV.FLUX.Component.ScrollItemLayout
+        {
+            public ScrollItemLayout() { }
+            public ScrollItemLayout(LayoutTypes type) : base(type) { }
+        }
+
+        public ScrollView(string preset = null, string name = null) : base(LayoutTypes.Vertical) { }
+        public bool ScrollBarEnabled { get; set; }
+        public void RequestChildOnScreen(View child, bool animation = true) { }
+    }
+
+    /// <summary>A text input field: `text STRING` types into it when it has the focus.</summary>
+    public class InputBox : Component
+    {
+        public enum AutoCapitalTypes { None, Word, Sentence, AllCharacter }
+        public enum InputPanelMetaKey { Return, Search, Done }
+
+        public InputBox(string preset = null, string name = null) : base(preset, name) { }
+        public bool Ellipsis { get; set; }
+    }
+
+    public class InputFieldWide : ButtonBase
+    {
+        private string text = "";
+        private readonly InputBox inputBox = new InputBox();
+
+        public InputFieldWide(string preset = null, string name = null) : base(preset, name)
+        {
+            Elements["InputBox"] = inputBox;
+            inputBox.Add(new TextField { Name = "TextField" });
+        }
+
+        public event EventHandler<bool> FocusChanged;
+        public event EventHandler<string> TextChanged;
+        public event EventHandler<string> InputPanelKey;
+        public event EventHandler<int> MaxLengthReached;
+        public event EventHandler<bool> InputPanelVisibilityChanged;
+        public event EventHandler<string> InputPanelSpecificCommandReceived;
+
+        public string HintText { get; set; }
+        public InputBox.AutoCapitalTypes AutoCapitalType { get; set; }
+        public bool InputPanelShown { get; private set; }
+
+        public string Text
+        {
+            get => text;
+            set
+            {
+                value ??= "";
+                if (text != value)
+                {
+                    text = value;
+                    TextChanged?.Invoke(this, text);
+                }
+            }
+        }
+
+        public void ShowInputPanel()
+        {
+            InputPanelShown = true;
+            InputPanelVisibilityChanged?.Invoke(this, true);
+        }
+
+        public void HideInputPanel()
+        {
+            if (InputPanelShown)
+            {
+                InputPanelShown = false;
+                InputPanelVisibilityChanged?.Invoke(this, false);
+            }
+        }
+
+        public void SendSpecificDataToInputPanel(string data) { }
+        public void EnableMetaKeyAtInputPanel(bool enable, InputBox.InputPanelMetaKey key) { }
+
+        internal override bool OnTextInput(string typed)
+        {
+            Text = typed;
+            return true;
+        }
+
+        internal override void OnFocusChanged(bool gained)
+        {
+            base.OnFocusChanged(gained);
+            FocusChanged?.Invoke(this, gained);
+        }
+
+        internal override string DumpText() => "[" + (string.IsNullOrEmpty(text) ? HintText : text) + "]" + (InputPanelShown ? " (keyboard)" : "");
     }
 }

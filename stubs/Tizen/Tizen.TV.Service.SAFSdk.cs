@@ -20,7 +20,7 @@ namespace Tizen.TV.Service.SAFSdk
 
     public interface IUtilityPlugInBase
     {
-        object CallAPI(string methodName, object[] args);
+        object CallAPI(string methodName, params object[] args);
     }
 
     public abstract class UIPlugIn : IUIPlugInBase
@@ -42,7 +42,7 @@ namespace Tizen.TV.Service.SAFSdk
     /// <summary>A utility plug-in: CallAPI("Method", args) calls its public method of that name.</summary>
     public abstract class UtilityPlugIn : IUtilityPlugInBase
     {
-        public virtual object CallAPI(string methodName, object[] args)
+        public virtual object CallAPI(string methodName, params object[] args)
         {
             args ??= new object[0];
             var method = GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)

@@ -1,7 +1,6 @@
 using System.Reflection.Emit;
 using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.FLUX.Component.ScrollView;
 using Tizen.TV.UIFW.UIConfig;
 
 using Tizen.NUI;

@@ -4,7 +4,6 @@ using static Tizen.NUI.VisualMaps;
 using Tizen.TV.FLUX;
 using Tizen.NUI;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.FLUX.Component.ScrollView;
 using Tizen.TV.FLUX.Component.Extension;
 using SearchTextResources;
 

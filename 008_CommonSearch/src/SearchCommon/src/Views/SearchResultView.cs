@@ -4,7 +4,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Binding;
 using Tizen.TV.FLUX.Component.Extension;
-using Tizen.TV.FLUX.Component.ScrollView;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
 

@@ -2,7 +2,6 @@ using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI.UIComponents;
-using Tizen.TV.FLUX.Component.ScrollView;
 using Tizen.TV.FLUX.Component;
 using SearchTextResources;
 
