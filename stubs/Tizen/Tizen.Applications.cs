@@ -467,3 +467,18 @@ namespace Tizen.Applications
         public void Dispose() { }
     }
 }
+
+namespace Tizen.Applications
+{
+    /// <summary>An installed package; its version is the setting `package/<id>/version`.</summary>
+    public class Package
+    {
+        public string Id { get; internal set; }
+        public string Version { get; internal set; }
+    }
+
+    public static class PackageManager
+    {
+        public static Package GetPackage(string packageId) => new Package { Id = packageId, Version = Platform.Get("package/" + packageId + "/version") };
+    }
+}

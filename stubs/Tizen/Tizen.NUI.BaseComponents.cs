@@ -176,7 +176,7 @@ namespace Tizen.NUI.BaseComponents
         /// <summary>The children that `dump` walks.</summary>
         internal virtual IEnumerable<View> DumpChildren() => children;
 
-        private bool disposed;
+        protected bool disposed;
         public bool Disposed => disposed;
 
         protected virtual void Dispose(bool disposing)
@@ -209,9 +209,11 @@ namespace Tizen.NUI.BaseComponents
             return false;
         }
 
+        protected virtual void Dispose(DisposeTypes type) => Dispose(type == DisposeTypes.Explicit);
+
         public void Dispose()
         {
-            Dispose(true);
+            Dispose(DisposeTypes.Explicit);
             GC.SuppressFinalize(this);
         }
     }

@@ -29,6 +29,7 @@ namespace Tizen.NUI
     public enum WindowType { Normal, Notification, Utility, Dialog }
     public enum NotificationLevel { None = -1, Base = 10, Medium = 20, High = 30, Top = 40 }
     public enum ClippingModeType { Disabled, ClipChildren, ClipToBoundingBox }
+    public enum DisposeTypes { Explicit = 1, Implicit }
     public enum HorizontalAlignment { Begin, Center, End }
     public enum VerticalAlignment { Top, Center, Bottom }
 
@@ -107,7 +108,9 @@ namespace Tizen.NUI
         public uint AddAuxiliaryHint(string hint, string value) => 0;
         public void SetTransparency(bool transparent) { }
         public bool SetNotificationLevel(NotificationLevel level) => true;
-        public void SetAcceptFocus(bool accept) { }
+        public void SetAcceptFocus(bool accept) { acceptFocus = accept; }
+        private bool acceptFocus = true;
+        public bool IsFocusAcceptable() => acceptFocus;
         public void Activate() => Show();
         public void Raise() { }
         public void Lower() { }

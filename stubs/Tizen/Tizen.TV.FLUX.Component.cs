@@ -21,11 +21,12 @@ namespace Tizen.TV.FLUX.Component
     public static class ComponentEntry
     {
         public static void Initialize() { }
+        public static void CleanUp() { }
     }
 
     public enum LayoutTypes { None = 0, Free, Absolute, Vertical, Horizontal, Grid }
     public enum ResizePolicyTypes { Fixed = 0, Fill, FitToParent, FillToParent, UseNaturalSize, OriginalSize }
-    public enum Aligns { None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right }
+    public enum Aligns { None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right, Jusify }
     public enum CapsuleTypes { None = 0, WholeRound }
 
     public static class OverflowOptions
@@ -81,7 +82,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public string Preset { get; }
-        public LayoutParameter LayoutParam { get; } = new LayoutParameter();
+        public LayoutParameter LayoutParam { get; } = new LayoutItemParam();
         public ComponentState State { get; } = new ComponentState();
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
 
@@ -90,6 +91,8 @@ namespace Tizen.TV.FLUX.Component
         public FluxView GetElement(string name) => Elements.TryGetValue(name, out var e) ? e : null;
         public void UpdateStateProperty(string state, string property, object value) => State.ChangeStatePropertyValue(state, property, value);
         public virtual void UpdateLayout() { }
+        public UnitSize MinimumUnitSize { get; set; }
+        public bool Disabled { get; set; }
 
         internal override View FocusTarget()
         {
@@ -135,6 +138,8 @@ namespace Tizen.TV.FLUX.Component
         public LayoutPadding Padding { get; } = new LayoutPadding();
     }
 
+    public class LayoutItemParam : LayoutParameter { }
+
     public class Layout : Component
     {
         public Layout() { }
@@ -150,6 +155,7 @@ namespace Tizen.TV.FLUX.Component
         {
             layer.Add(this);
         }
+        public RootLayout(Layer layer, LayoutTypes type, bool isDefaultRoot) : this(layer, type) { }
     }
 
     public class ButtonBase : Component
@@ -202,6 +208,7 @@ namespace Tizen.TV.FLUX.Component
         public string TextWeight { get; set; }
         public HorizontalAlignment HorizontalAlign { get; set; }
         public VerticalAlignment VerticalAlign { get; set; }
+        public string ThemeTextColorChip { get; set; }
 
         internal override string DumpText()
         {
@@ -533,5 +540,35 @@ namespace Tizen.TV.FLUX.Component
     public class PopupToast : PopupBase
     {
         public PopupToast(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    /// <summary>A text button: OK reaches its OnKeyEvent.</summary>
+    public class ButtonBasicText : ButtonBase
+    {
+        public ButtonBasicText(string preset = null) : base(preset) { }
+
+        protected virtual bool OnKeyEvent(object sender, KeyEventArgs e) => false;
+
+        internal override bool OnKeyInternal(Key key) => OnKeyEvent(this, new KeyEventArgs { Key = key });
+    }
+
+    /// <summary>A one-line text tile; with its check box shown, `dump` prints [x] or [ ].</summary>
+    public class TextTileSingleLine : Component
+    {
+        public TextTileSingleLine(string preset = null, bool isCheckable = false) : base(preset)
+        {
+            Focusable = true;
+        }
+
+        public string MainText { get; set; }
+        public bool CheckBoxVisibility { get; set; }
+        public bool Checked { get; set; }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            string t = (MainText != null ? "\"" + MainText + "\"" : "") + (CheckBoxVisibility ? (Checked ? " [x]" : " [ ]") : "");
+            return t.Trim() + (s != null ? " " + s : "");
+        }
     }
 }

@@ -7,6 +7,7 @@ namespace Tizen.TV.System.Information
         LocaleCountry,
         LocaleLanguage,
         LocaleDefault,
+        RegionalLocale,
     }
 
     public static class SystemSettings

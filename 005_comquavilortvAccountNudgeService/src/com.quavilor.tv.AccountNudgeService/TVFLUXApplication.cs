@@ -4,7 +4,6 @@ using Tizen.TV.FLUX;
 using Tizen.NUI;
 using Tizen.TV.FLUX.Component;
 using Tizen.Uix.Tts;
-using Tizen.NUI.Binding;
 using com.quavilor.tv.NudgeService;
 using NudgeService.Common;
 using Tizen.TV.Service.Sso;

@@ -1,5 +1,4 @@
 using Tizen.Applications;
-using Tizen.System;
 using Tizen.TV.Service.Sso;
 
 namespace NudgeService.Common

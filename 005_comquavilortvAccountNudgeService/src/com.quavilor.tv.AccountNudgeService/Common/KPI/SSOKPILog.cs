@@ -72,7 +72,10 @@ namespace NudgeService.Common.KPI
             if (appControl != null)
             {
                 Caller = appControl.CallerApplicationId;
-                appControl.ExtraData?.TryGet("NUDGE_COUNT_FOR_BUNDLE", out launchCount);
+                if (appControl.ExtraData?.TryGet("NUDGE_COUNT_FOR_BUNDLE", out launchCount) != true)
+                {
+                    launchCount = "-1";
+                }
 
                 Logger.Info("caller " + Caller + " launch count " + launchCount);
             }
