@@ -4,7 +4,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI;
-using TextResources = SearchTextResources.TextResources;
 
 namespace Tizen.TV.Service.CommonSearch
 {
@@ -44,7 +43,7 @@ namespace Tizen.TV.Service.CommonSearch
             SearchLogger.Log("---start---");
         }
 
-        private void Arrow_FocusGained(object sender, System.EventArgs e)
+        private void Arrow_FocusGained(object sender, global::System.EventArgs e)
         {
             FunctionProvider.Instance.VoiceGuide(TextResources.Resources.TV_SID_SEARCH_CDAUG_GO_TO_FULL_VIEW + ", " + TextResources.Resources.COM_TV_SID_BUTTON, false);
         }

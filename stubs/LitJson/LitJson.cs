@@ -277,3 +277,13 @@ namespace LitJson
         public static string ToJson(object obj) => obj is JsonData d ? d.ToJson() : JsonConvert.SerializeObject(obj);
     }
 }
+
+namespace LitJson
+{
+    /// <summary>JSON text to and from JsonData.</summary>
+    public static class JsonHelper
+    {
+        public static JsonData ParseJson(string json) => string.IsNullOrEmpty(json) ? null : JsonMapper.ToObject(json);
+        public static string Convert2Json(JsonData data) => data?.ToJson();
+    }
+}

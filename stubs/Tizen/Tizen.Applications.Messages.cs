@@ -58,6 +58,10 @@ namespace Tizen.Applications.Messages
             {
                 b.AddItem(kv.Key, kv.Value);
             }
+            if (port == "bixby" && Tizen.Bixby.Bixby.Deliver(data) || port == "voice" && Tizen.TV.Service.VoiceInteraction.VoiceInteractionHandler.Deliver(data))
+            {
+                return;
+            }
             var targets = listening.Where(p => p.PortName == port).ToList();
             if (targets.Count == 0)
             {

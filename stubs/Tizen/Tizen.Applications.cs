@@ -414,6 +414,28 @@ namespace Tizen.Applications
         }
     }
 
+    public static class ApplicationManager
+    {
+        public static bool IsRunning(string applicationId)
+        {
+            lock (Platform.RunningApps)
+            {
+                return Platform.RunningApps.ContainsKey(applicationId ?? "");
+            }
+        }
+
+        public static ApplicationInfo GetInstalledApplication(string applicationId) => new ApplicationInfo { ApplicationId = applicationId, PackageId = applicationId };
+
+        public static void TerminateBackgroundApplication(ApplicationRunningContext context)
+        {
+            lock (Platform.RunningApps)
+            {
+                Platform.RunningApps.Remove(context.ApplicationId);
+            }
+            Platform.Show("terminate " + context.ApplicationId);
+        }
+    }
+
     public class ApplicationRunningContext : IDisposable
     {
         public enum AppState { Undefined = 0, Foreground, Background, Service, Terminated }

@@ -19,6 +19,8 @@ namespace Tizen.NUI.BaseComponents
 
         public class TouchEventArgs : EventArgs { }
 
+        public enum FocusDirection { Left = 0, Right, Up, Down, PageUp, PageDown }
+
         public View() { }
 
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;

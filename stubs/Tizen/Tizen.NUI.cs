@@ -33,8 +33,14 @@ namespace Tizen.NUI
     public enum HorizontalAlignment { Begin, Center, End }
     public enum VerticalAlignment { Top, Center, Bottom }
 
+    public enum DeviceClassType { None = 0, Seat, Keyboard, Mouse, Touch, Pen, Pointer, Gamepad }
+    public enum DeviceSubClassType { None = 0, Finger, FingerNail, Knuckle, Palm, HandSize, HandFlat, PenTip, Trackpad, Trackpoint, Trackball, Remocon, VirtualKeyboard }
+
     public class Key
     {
+        public string DeviceName { get; set; } = "";
+        public DeviceClassType DeviceClass { get; set; }
+        public DeviceSubClassType DeviceSubClass { get; set; }
         public enum StateType { Unknown = 0, Down, Up }
         public StateType State { get; set; }
         public string KeyPressedName { get; set; }
@@ -82,6 +88,17 @@ namespace Tizen.NUI
         {
             public bool FocusGained { get; set; }
         }
+
+        public class ResizedEventArgs : EventArgs
+        {
+            public Size2D WindowSize { get; set; }
+        }
+
+        public event EventHandler<ResizedEventArgs> Resized;
+        public Size2D WindowSize { get; private set; } = new Size2D(1920, 1080);
+        public Size2D Size => WindowSize;
+        public bool IsVisible() => Visible;
+        public bool IsOpaqueState() => false;
 
         private Window()
         {
@@ -222,6 +239,20 @@ namespace Tizen.NUI
         }
     }
 
+    public class Rectangle
+    {
+        public Rectangle() { }
+        public Rectangle(int x, int y, int width, int height) { X = x; Y = y; Width = width; Height = height; }
+        public int X { get; set; }
+        public int Y { get; set; }
+        public int Width { get; set; }
+        public int Height { get; set; }
+    }
+
+    public static class VisualMaps
+    {
+    }
+
     public class FocusManager
     {
         private static FocusManager instance;
@@ -266,6 +297,9 @@ namespace Tizen.NUI
         }
 
         public bool FocusIndicatorEnabled { get; set; }
+
+        /// <summary>Moves the focus to the next focusable view in that direction among the shown views.</summary>
+        public bool MoveFocus(View.FocusDirection direction) => false;
     }
 
     public class Timer : IDisposable
@@ -490,5 +524,9 @@ namespace Tizen.NUI
         public static Color Transparent => new Color(0, 0, 0, 0);
         public static Color White => new Color(1, 1, 1, 1);
         public static Color Black => new Color(0, 0, 0, 1);
+        public static Color Red => new Color(1, 0, 0, 1);
+        public static Color Yellow => new Color(1, 1, 0, 1);
+        public static Color Cyan => new Color(0, 1, 1, 1);
+        public static Color Magenta => new Color(1, 0, 1, 1);
     }
 }

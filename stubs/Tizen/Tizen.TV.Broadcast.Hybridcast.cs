@@ -16,6 +16,17 @@ namespace Tizen.TV.Broadcast.Hybridcast
         bool GetServiceIDByProgramSourceID(LiveContentActivity activity, string programSourceId, out ulong serviceId);
     }
 
+    public enum HybridcastEvent { LiveUpdateComplete = 0, ChannelChanged }
+
+    public delegate void HybridcastEventHandler(HybridcastEvent eventName, int param1, int param2, int param3);
+
+    public interface IEventSubscriber
+    {
+        void SetEventHandler(HybridcastEventHandler handler);
+        bool SubscribeEvent(HybridcastEvent e);
+        bool UnsubscribeEvent(HybridcastEvent e);
+    }
+
     public static class HybridcastAPIFactory
     {
         private static readonly Api api = new Api();
@@ -23,6 +34,19 @@ namespace Tizen.TV.Broadcast.Hybridcast
         public static ILive GetLiveAPI() => api;
         public static IServiceFinder GetServiceFinderAPI() => api;
         public static ITVPlus GetTVPlusAPI() => api;
+        public static IEventSubscriber GetEventSubscriber() => new Subscriber();
+
+        /// <summary>Channel-list updates: a change of `memory/tvservice/channels` is LiveUpdateComplete.</summary>
+        private class Subscriber : IEventSubscriber
+        {
+            private HybridcastEventHandler handler;
+            private readonly global::System.Action<string> watcher;
+
+            public Subscriber() { watcher = v => handler?.Invoke(HybridcastEvent.LiveUpdateComplete, 0, 0, 0); }
+            public void SetEventHandler(HybridcastEventHandler h) => handler = h;
+            public bool SubscribeEvent(HybridcastEvent e) { Platform.Watch("memory/tvservice/channels", watcher); return true; }
+            public bool UnsubscribeEvent(HybridcastEvent e) { Platform.Unwatch("memory/tvservice/channels", watcher); return true; }
+        }
 
         private class Api : ILive, IServiceFinder, ITVPlus
         {
@@ -40,6 +64,33 @@ namespace Tizen.TV.Broadcast.Hybridcast
             {
                 channels = Attributes();
                 return channels.Count > 0;
+            }
+
+            public bool GetLiveContentConfig(LiveContentActivity activity, out LiveMSOConfigAttribute config)
+            {
+                config = null;
+                string json = Platform.Get("db/mw/mso_config");
+                if (string.IsNullOrEmpty(json))
+                {
+                    return false;
+                }
+                using var doc = JsonDocument.Parse(json);
+                if (!doc.RootElement.TryGetProperty("config", out var c))
+                {
+                    return false;
+                }
+                string S(string k) => c.TryGetProperty(k, out var v) ? v.ToString() : "";
+                config = new LiveMSOConfigAttribute
+                {
+                    DeviceType = S("strDeviceType"),
+                    Headend = S("headend"),
+                    ZipCode = S("zipcode"),
+                    AdditionalInfoWithJsonFormat = c.GetRawText(),
+                    AntennaMode = int.TryParse(S("antenna"), out var a) ? a : 0,
+                    SourceType = int.TryParse(S("source"), out var t) ? t : -1,
+                    ServiceMode = 0,
+                };
+                return true;
             }
 
             public bool GetFeaturedChannels(LiveContentActivity activity, out List<LiveChannelAttribute> channels)

@@ -80,6 +80,7 @@ namespace Tizen.TV.Broadcast.TVService
         public int GetMajor() => Channel?.Major ?? -1;
         public int GetMinor() => Channel?.Minor ?? -1;
         public int GetChannelNumber() => Channel?.ChannelNumber ?? -1;
+        public ChannelType GetChannelType() => string.IsNullOrEmpty(Channel?.ProviderId) ? ChannelType.Normal : ChannelType.TVPlusLinearChannel;
 
         public object Get(ServiceDataTag tag)
         {

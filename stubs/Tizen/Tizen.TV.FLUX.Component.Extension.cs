@@ -12,6 +12,7 @@ namespace Tizen.TV.FLUX.Component.Extension
         public virtual Component OnCreateGroupTitle(string titleType) => null;
         public virtual void OnBindGroupTitle(Component titleView, int groupIndex) { }
         public virtual void OnDestroyGroupTitle(Component titleView) { }
+        public Action<Component> SizeChanged;
     }
 
     public class NList : ListH

@@ -24,27 +24,90 @@ namespace Tizen.TV.FLUX.Component
         public static void CleanUp() { }
     }
 
-    public enum LayoutTypes { None = 0, Free, Absolute, Vertical, Horizontal, Grid }
-    public enum ResizePolicyTypes { Fixed = 0, Fill, FitToParent, FillToParent, UseNaturalSize, OriginalSize }
-    public enum Aligns { None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right, Jusify }
-    public enum CapsuleTypes { None = 0, WholeRound }
+    public enum LayoutTypes
+    {
+        None = 0, Free, Absolute, Vertical, Horizontal, Grid,
+        Linear = Horizontal, LINEAR = Horizontal, LinearLayout = Horizontal, LinearHorizontal = Horizontal, LinearVertical = Vertical,
+        RootFlexLayout = Vertical, FrameLayout = Free, FX = Free, Box = Free, AbsoluteLayout = Absolute,
+    }
+    public enum ResizePolicyTypes
+    {
+        Fixed = 0, Fill, FitToParent, FillToParent, UseNaturalSize, OriginalSize, FitToChildren, FitToLayoutSize, FillParentRatio, FitToGroup,
+        FIXED = Fixed, FixedSize = Fixed, USE_ASSIGNED_SIZE = Fixed, USE_UNITSIZE = Fixed, UNIT_SIZE = Fixed,
+        FILL_TO_PARENT = FillToParent, FromParent = FillToParent, FillParent = FillToParent, SizeToParent = FillToParent, SAME_WITH_PARENT = FillToParent,
+        USE_RELATIVE = FillParentRatio, SIZE_RATIO_TO_PARENT = FillParentRatio,
+        SET_TO_CHILD = FitToChildren, FillToChildren = FitToChildren, FIT_TO_CHILDREN = FitToChildren, FixedToContentSize = FitToChildren,
+        UseNativeSize = UseNaturalSize,
+    }
+    public enum Aligns
+    {
+        None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right, TopLeft, TopCenter, CenterLeft, VerticalCenter, HorizontalCenter, Jusify,
+        CENTER = Center, Middle = Center, BOTTOM_CENTER = BottomCenter, TOP_CENTER = TopCenter, CenterBegin = CenterLeft,
+        VCENTER = VerticalCenter, CenterVertical = VerticalCenter, HCENTER = HorizontalCenter, CenterHorizontal = HorizontalCenter,
+    }
+    public enum CapsuleTypes { None = 0, WholeRound, RoundCapsule }
 
     public static class OverflowOptions
     {
         public const int None = 0;
+        public const int Clip = 1;
+        public const int Expand = 2;
         public const int EllipsisEnd = 3;
+        public const int Ellipsis = 3;
+    }
+
+    public enum RearrangeRules { None = 0, LeftToRight, AlongBox, ExpandItem, InsideFill, Stretch, WEIGTH_OF_ZERO }
+    public enum VerticalAlignmentType { Top = 0, Center, Bottom }
+    public enum HorizontalAlignmentType { Left = 0, Center, Right }
+    public enum UnitCornerRadiusSizeTypes { None = 0, Size8, Size12, Size16, Size20 }
+    public enum ColorMode { UseParentColor = 0, UseOwnColor }
+
+    public static class ResizePolicyType
+    {
+        public const ResizePolicyTypes FillToParent = ResizePolicyTypes.FillToParent;
+        public const ResizePolicyTypes Fixed = ResizePolicyTypes.Fixed;
+    }
+
+    public class ColorChipTable
+    {
+        public static ColorChipTable Instance { get; } = new ColorChipTable();
+        public void UpdateColorChipTable(string path) { }
+    }
+
+    public static class OverflowOption
+    {
+        public const int None = 0;
+        public const int Ellipsis = 3;
     }
 
     public static class Constant
     {
+        public const float T16 = 16;
         public const float T20 = 20;
+        public const float T24 = 24;
+        public const float T36 = 36;
+        public const float T44 = 44;
         public const float T28 = 28;
     }
 
     public static class StateUtility
     {
         public const string StateAll = "All";
+        public const string Normal = "Normal";
+        public const string Selected = "Selected";
+        public const string Disabled = "Disabled";
+        public const string SelectedFocused = "SelectedFocused";
+        public const string DisabledFocused = "DisabledFocused";
+        public const string NormalChecked = "NormalChecked";
+        public const string SelectedChecked = "SelectedChecked";
+        public const string DisabledChecked = "DisabledChecked";
+        public const string NormalFocusedChecked = "NormalFocusedChecked";
+        public const string SelectedFocusedChecked = "SelectedFocusedChecked";
+        public const string DisabledFocusedChecked = "DisabledFocusedChecked";
+        public const string NormalPressed = "NormalPressed";
+        public const string NormalFocusedPressed = "NormalFocusedPressed";
         public const string NormalFocused = "NormalFocused";
+        public const string Focused = "Focused";
     }
 
     public static class Utility
@@ -72,8 +135,45 @@ namespace Tizen.TV.FLUX.Component
         public void ChangeStatePropertyValue(string state, string property, object value) => Values[state + "/" + property] = value;
     }
 
-    public class Component : FluxView
+    /// <summary>The base of the FLUX components.</summary>
+    public class ComponentBase : FluxView
     {
+        public virtual void UpdateLayout() { }
+        public View GetParent() => Parent;
+    }
+
+    public class Component : ComponentBase
+    {
+        public class ExecuteEventArgs : EventArgs { }
+
+        /// <summary>OK on a focused component.</summary>
+        public event EventHandler<ExecuteEventArgs> Execute;
+
+        internal bool RaiseExecute()
+        {
+            var h = Execute;
+            h?.Invoke(this, new ExecuteEventArgs());
+            return h != null;
+        }
+
+        internal override bool OnKeyInternal(Key key)
+        {
+            if (key.State == Key.StateType.Down && (key.KeyPressedName == "Return" || key.KeyPressedName == "KP_Enter") && FocusManager.Instance.GetCurrentFocusView() == this && RaiseExecute())
+            {
+                return true;
+            }
+            return OnKey(key);
+        }
+
+        public void AttachTooltip(Tooltip tooltip, Tooltip.ArrowImagePosition position) { }
+        public void SetColorMode(ColorMode mode) { }
+
+        /// <summary>A component's own key handling.</summary>
+        public virtual bool OnKey(Key key) => false;
+
+        /// <summary>High contrast turned on or off (the setting db/menu/system/accessibility/highcontrast).</summary>
+        protected virtual void OnHighContrastChanged(object sender, EventArgs e) { }
+
         public Component() { }
         public Component(string preset, string name = null)
         {
@@ -82,6 +182,9 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public string Preset { get; }
+        public string ThemeBackgroundColorChip { get; set; }
+        public Extents UnitPadding { get; set; }
+        public UnitSize MaximumUnitSize { get; set; }
         public LayoutParameter LayoutParam { get; } = new LayoutItemParam();
         public ComponentState State { get; } = new ComponentState();
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
@@ -90,7 +193,6 @@ namespace Tizen.TV.FLUX.Component
         protected readonly Dictionary<string, FluxView> Elements = new Dictionary<string, FluxView>();
         public FluxView GetElement(string name) => Elements.TryGetValue(name, out var e) ? e : null;
         public void UpdateStateProperty(string state, string property, object value) => State.ChangeStatePropertyValue(state, property, value);
-        public virtual void UpdateLayout() { }
         public UnitSize MinimumUnitSize { get; set; }
         public bool Disabled { get; set; }
 
@@ -134,6 +236,7 @@ namespace Tizen.TV.FLUX.Component
         public int ItemGap { get; set; }
         public Aligns Align { get; set; }
         public int Priority { get; set; }
+        public RearrangeRules Rearrange { get; set; }
         public bool ExpandWidthToUIArea { get; set; }
         public LayoutPadding Padding { get; } = new LayoutPadding();
     }
@@ -142,6 +245,8 @@ namespace Tizen.TV.FLUX.Component
 
     public class Layout : Component
     {
+        public enum Styles { LINEARLAYOUT_HORIZONTAL = 0, LINEARLAYOUT_VERTICAL }
+
         public Layout() { }
         public Layout(LayoutTypes type) { LayoutType = type; }
 
@@ -176,9 +281,40 @@ namespace Tizen.TV.FLUX.Component
 
     public class ImageBox : Component
     {
+        public enum LoadingStatusTypes { Preparing = 0, Ready, Failed }
+        public enum ScaleTypes { Fill = 0, FitCenter, CenterCrop, ResizeFit }
+
+        public ScaleTypes ScaleType { get; set; }
+        public bool UseOverlayColor { get; set; }
+        public bool RoundCornerEnabled { get; set; }
+        public int UnitCornerRadiusSizeType { get; set; }
+
+        public class ResourceReadyEventArgs : EventArgs
+        {
+            public LoadingStatusTypes LoadingStatus { get; set; }
+        }
+
+        private string url;
+
         public ImageBox() { }
         public ImageBox(string preset, string name = null) : base(preset, name) { }
-        public string ResourceUrl { get; set; }
+
+        public event EventHandler<ResourceReadyEventArgs> ResourceReady;
+        public event EventHandler<LoadingStatusTypes> MainImageReceivedLoadingState;
+        public LoadingStatusTypes LoadingStatus { get; private set; }
+
+        /// <summary>Setting a URL "loads" it: ready when set, failed when empty.</summary>
+        public string ResourceUrl
+        {
+            get => url;
+            set
+            {
+                url = value;
+                LoadingStatus = string.IsNullOrEmpty(value) ? LoadingStatusTypes.Failed : LoadingStatusTypes.Ready;
+                ResourceReady?.Invoke(this, new ResourceReadyEventArgs { LoadingStatus = LoadingStatus });
+                MainImageReceivedLoadingState?.Invoke(this, LoadingStatus);
+            }
+        }
 
         internal override string DumpText()
         {
@@ -200,6 +336,22 @@ namespace Tizen.TV.FLUX.Component
 
     public class TextBox : Component
     {
+        public static class OverflowOptions
+        {
+            public const int None = 0;
+            public const int Clip = 1;
+            public const int Expand = 2;
+            public const int Ellipsis = 3;
+        }
+
+        public static class OverflowTypes
+        {
+            public const int Ellipsis = 3;
+        }
+
+        public bool MultiLine { get; set; }
+        public ResizePolicyTypes WidthResizePolicy { get; set; }
+        public ResizePolicyTypes HeightResizePolicy { get; set; }
         public TextBox() { }
         public TextBox(string preset, string name = null) : base(preset, name) { }
         public string Text { get; set; }
@@ -233,6 +385,7 @@ namespace Tizen.TV.FLUX.Component
         public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => null;
 
         public void NotifyDataReset(bool keepFocus = false) => List?.Rebuild();
+        public void NotifyTitleChanged(int groupIndex = 0) { }
 
         public void NotifyDataChanged(int group, int fromItemIndex, int itemCount)
         {
@@ -243,9 +396,11 @@ namespace Tizen.TV.FLUX.Component
     public class ListBase : Component
     {
         public enum ListEventParamKey { BEFORE_FOCUS_GROUP_INDEX = 0, BEFORE_FOCUS_ITEM_INDEX, CURRENT_FOCUS_GROUP_INDEX, CURRENT_FOCUS_ITEM_INDEX }
+        public enum ListEventType { FOCUS_CHANGED = 0, ITEM_FOCUSED = FOCUS_CHANGED, MOVE_IN, MOVE_OUT }
 
         public class ListEventArgs : EventArgs
         {
+            public ListEventType EventType { get; set; }
             public int[] param = new int[] { -1, -1, -1, -1 };
         }
 
@@ -266,6 +421,12 @@ namespace Tizen.TV.FLUX.Component
         public event EventHandler<ItemClickEventArgs> ItemClickEvent;
 
         public bool BounceBackEnabled { get; set; }
+        public int TitleGap { get; set; }
+        public VerticalAlignmentType CellVerticalAlignment { get; set; }
+        public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
+        public int TitleUnitGap { get; set; }
+        public int ColumnUnitGap { get; set; }
+        public float ItemFocusScaleValue { get; set; }
         public bool LongPressMotionEnabled { get; set; }
         public Extents ClippingOffset { get; set; }
         public int ColumnGap { get; set; }
@@ -423,7 +584,7 @@ namespace Tizen.TV.FLUX.Component
 
     public class PopupBase : Component
     {
-        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent }
+        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent }
 
         public class ButtonEventArgs : EventArgs
         {
@@ -601,6 +762,8 @@ namespace Tizen.TV.FLUX.Component
     {
         public ButtonBasicIcon(string preset = null, string name = null) : base(preset, name) { }
         public string IconResourceURL { get; set; }
+        public UnitSize IconSize { get; set; }
+        public Dictionary<string, object> IconPropertyMap { get; } = new Dictionary<string, object>();
 
         internal override string DumpText()
         {
@@ -660,6 +823,8 @@ namespace Tizen.TV.FLUX.Component
 
     public class Tooltip : Component
     {
+        public enum ArrowImagePosition { Top = 0, Bottom, Left, Right }
+
         public Tooltip(string preset = null, string label = null) : base(preset) { Label = label; }
         public string Label { get; set; }
         public int MultiLineMaxWidth { get; set; }
@@ -678,24 +843,68 @@ namespace Tizen.TV.FLUX.Component
         public float Progress { get; set; }
     }
 
+    /// <summary>A focusable tile with a main image.</summary>
     public class ImageTileBasic : ButtonBase
     {
+        private string mainImage;
+
         public ImageTileBasic(string preset = null, string name = null) : base(preset, name) { }
+
+        public event EventHandler<ImageBox.LoadingStatusTypes> MainImageReceivedLoadingState;
+        public List<string> InfoTrayResourceURLList { get; set; }
+
+        public string MainImageResourceURL
+        {
+            get => mainImage;
+            set
+            {
+                mainImage = value;
+                MainImageReceivedLoadingState?.Invoke(this, string.IsNullOrEmpty(value) ? ImageBox.LoadingStatusTypes.Failed : ImageBox.LoadingStatusTypes.Ready);
+            }
+        }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            return !string.IsNullOrEmpty(mainImage) ? (s != null ? s + " " : "") + "image=" + Window.ShortPath(mainImage) : s;
+        }
     }
 
     public class ImageTileBottom : ImageTileBasic
     {
         public ImageTileBottom(string preset = null, string name = null) : base(preset, name) { }
+        public string MainText { get => Text; set => Text = value; }
     }
 
     public class ScrollBar : Component
     {
         public ScrollBar(string preset = null, string name = null) : base(preset, name) { }
+        public float MinValue { get; set; }
+        public float MaxValue { get; set; }
+        public float CurrentValue { get; set; }
     }
 
     public class ColorPreset
     {
-        public string Name { get; set; }
+        public Dictionary<string, string> ColorPresetSet { get; } = new Dictionary<string, string>();
+    }
+
+    public static class ColorPresetManager
+    {
+        private static readonly Dictionary<string, ColorPreset> presets = new Dictionary<string, ColorPreset>();
+        public static void RegisterColorPreset(string name, ColorPreset preset) => presets[name] = preset;
+    }
+
+    public class ThemeHelper
+    {
+        public static ThemeHelper Instance { get; } = new ThemeHelper();
+        public string CurrentTheme => Platform.Get("db/menu/system/theme", "dark");
+    }
+
+    public class Recycler
+    {
+        public static Recycler Instance { get; } = new Recycler();
+        public void ClearAll() { }
     }
 
     /// <summary>An item of a scroll view.</summary>
@@ -706,6 +915,13 @@ namespace Tizen.TV.FLUX.Component
         public ScrollItemLayout() { }
         public ScrollItemLayout(LayoutTypes type) : base(type) { }
         public ScrollTypes ScrollType { get; set; }
+        public Vector2 UnitOffset { get; set; }
+    }
+
+    public class ScrollEventArgs : EventArgs
+    {
+        public enum ScrollEventType { RowStart = 0, RowEnd, ScrollStart, ScrollEnd }
+        public ScrollEventType EventType { get; set; }
     }
 
     /// <summary>A vertically scrolling view; Up/Down move the focus between its items.</summary>
@@ -718,6 +934,9 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public ScrollView(string preset = null, string name = null) : base(LayoutTypes.Vertical) { }
+
+        public event EventHandler<ScrollEventArgs> ScrollEvent;
+        public bool ExpandClippingWidthToUIArea { get; set; }
         public bool ScrollBarEnabled { get; set; }
         public void RequestChildOnScreen(View child, bool animation = true) { }
     }
@@ -751,6 +970,10 @@ namespace Tizen.TV.FLUX.Component
         public event EventHandler<string> InputPanelSpecificCommandReceived;
 
         public string HintText { get; set; }
+        public bool StateEnableAutoInputPanel { get; set; }
+        public int MaximumInputtedTextLength { get; set; }
+        public UnitSize IconUnitSize { get; set; }
+        public string IconResourceURL { get; set; }
         public InputBox.AutoCapitalTypes AutoCapitalType { get; set; }
         public bool InputPanelShown { get; private set; }
 

@@ -1,6 +1,7 @@
 // Stand-in for the platform API `Tizen.TV.FLUX`: the FLUX application base, unit-sized views, animations and
 // key grabs. Written from the callers in this repo.
 using System.Collections.Generic;
+using System.Linq;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
@@ -104,5 +105,26 @@ namespace Tizen.TV.FLUX
                 UnGrabKey(window, kv.Key);
             }
         }
+    }
+}
+
+namespace Tizen.TV.FLUX
+{
+    public enum UIDirection { LeftToRight = 0, RightToLeft }
+
+    /// <summary>System properties of the UI: the text direction follows the menu language.</summary>
+    public class SystemProperty
+    {
+        public static SystemProperty Instance { get; } = new SystemProperty();
+        public UIDirection UIDirection => new[] { "ar", "fa", "he", "ur" }.Contains((Platform.Get("db/menu_widget/language") ?? "").Split('_')[0]) ? UIDirection.RightToLeft : UIDirection.LeftToRight;
+    }
+
+    /// <summary>Screen units: the platform's grid unit is 8 pixels of a 1920x1080 screen.</summary>
+    public class DisplayMetrics
+    {
+        public static DisplayMetrics Instance { get; } = new DisplayMetrics();
+        public int PixelToUnit(int pixel) => pixel / 8;
+        public int PixelToUnit(float pixel) => (int)(pixel / 8);
+        public int UnitToPixel(int unit) => unit * 8;
     }
 }

@@ -11,6 +11,21 @@ namespace Tizen.TV.Network.TVConnection
         }
     }
 
+    public class IsOnlineEventArgs : global::System.EventArgs
+    {
+        public int Result { get; internal set; }
+    }
+
+    public static class NetworkAPIs
+    {
+        /// <summary>An online check: a handler added gets the answer (0 online) on the main loop.</summary>
+        public static event global::System.EventHandler<IsOnlineEventArgs> IsOnlineAsyncStateEventArgs
+        {
+            add { Platform.Post(() => value(null, new IsOnlineEventArgs { Result = Platform.GetInt("memory/dnet/status") != 0 ? 0 : -1 })); }
+            remove { }
+        }
+    }
+
     public static class WifiAPIs
     {
         public static int GetWifiState(ref int state)

@@ -14,8 +14,23 @@ namespace Tizen.TV.Service.SourceList
         public string uniqueKey;
     }
 
+    public class USBData
+    {
+        public string devicePath;
+        public int deviceType;
+    }
+
     public static class SourceList
     {
+        /// <summary>A USB source's mount folder: the USB storage of `memory/usb/mount_paths` of the same name.</summary>
+        public static int GetUsbData(string uniqueKey, out USBData data)
+        {
+            var path = (Platform.Get("memory/usb/mount_paths") ?? "").Split(',', global::System.StringSplitOptions.RemoveEmptyEntries)
+                .FirstOrDefault(p => global::System.IO.Path.GetFileName(p.TrimEnd('/')) == uniqueKey);
+            data = new USBData { devicePath = path ?? "", deviceType = 0 };
+            return path != null ? 0 : -1;
+        }
+
         public static int GetSourceList(out List<SourceItem> items)
         {
             items = (Platform.Get("memory/tvservice/sources") ?? "").Split(',', global::System.StringSplitOptions.RemoveEmptyEntries)

@@ -6,7 +6,26 @@ namespace Tizen.TV.System.Config
 {
     public enum SystemInfoKeye
     {
+        ApplicationVersion,
+        ChinaEuroTrainingCenter,
+        ChinaVersion,
+        DtvType,
+        HOTEL_PVOD_APPS_VISIBILITY,
+        HasHotelMode,
+        HotelPVODAppsVisibility,
+        KEY_PLATFORM_SMART_TYPE,
+        MODEL_YEAR,
+        Model,
+        OPEN_API_BASE,
+        PlatformSmartType,
+        SW_VER,
         SYSTEM_INFO_FEATURE_DTV_TYPE,
+        SYSTEM_INFO_KEY_INT_OS_TYPE,
+        ServerType,
+        TIZEN_BUILD_DATE,
+        TIZEN_PLATFORM_TYPE,
+        TunerSupported,
+        VCONFKEY_SETAPPL_VISUAL_DECELERATION_EFFECT_BOOL_INT,
         tizen_build_version,
     }
 
@@ -39,6 +58,8 @@ namespace Tizen.TV.System.Config
         }
 
         public static int GetInt(SystemInfoKeye key) => GetCustomInt(key.ToString());
+        public static bool GetBool(SystemInfoKeye key) => GetCustomBoolean(key.ToString());
+        public static bool GetCustomBool(string key) => GetCustomBoolean(key);
         public static int GetCustomInt(string key) => int.Parse(Value(key));
         public static bool GetCustomBoolean(string key)
         {

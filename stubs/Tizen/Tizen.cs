@@ -20,6 +20,18 @@ namespace Tizen
         public static void Warn(string tag, string message, string file = "", string func = "", int line = 0) => Platform.Log("W", tag, message, file, func, line);
         public static void Debug(string tag, string message, string file = "", string func = "", int line = 0) => Platform.Log("D", tag, message, file, func, line);
         public static void Error(string tag, string message, string file = "", string func = "", int line = 0) => Platform.Log("E", tag, message, file, func, line);
+        public static void Fatal(string tag, string message, string file = "", string func = "", int line = 0) => Platform.Log("F", tag, message, file, func, line);
+    }
+
+    public enum TraceOption { TRACE_OPTION_NONE = 0 }
+    public enum TraceEvent { NUI_INFO = 0 }
+
+    /// <summary>Performance traces of the platform; kept in the log.</summary>
+    public static class Tracer
+    {
+        public static void TraceValue(object option, string value) => Platform.Log("T", "Tracer", value, "", "", 0);
+        public static void TraceBegin(object option, string value) => Platform.Log("T", "Tracer", "begin " + value, "", "", 0);
+        public static void TraceEnd(object option) { }
     }
 
     public static class Log

@@ -47,6 +47,25 @@ namespace Tizen.TV.Service.CommonSearch
             
         }
 
+        /// <summary>
+        /// Creates a SAF utility plug-in from its DLL: the device path, or the file of that name beside this program.
+        /// </summary>
+        public static SAFSdk.IUtilityPlugInBase UnsafeCreateUtiliyPlugin(string dllPath, string className)
+        {
+            SearchLogger.Log(dllPath);
+            try
+            {
+                var assembly = Assembly.LoadFrom(File.Exists(dllPath) ? dllPath : Path.Combine(AppContext.BaseDirectory, Path.GetFileName(dllPath)));
+                var type = assembly.GetType(className);
+                return Activator.CreateInstance(type) as SAFSdk.IUtilityPlugInBase;
+            }
+            catch (Exception e)
+            {
+                SearchLogger.Log(e.ToString());
+                return null;
+            }
+        }
+
         public bool GetTvSyncState(out WASDBSyncState state)
         {
             state = default(WASDBSyncState);

@@ -184,6 +184,7 @@ namespace Tizen.TV.Service.CommonSearch
         public enum ProgramAvailableType
         {
             NONE = 0,
+            DEFAULT = NONE,
             ONE_CP_ONE_OPTION = 1,
             ONE_CP_MORE_OPTION,
             ONE_CHANNEL,
@@ -478,5 +479,56 @@ namespace Tizen.TV.Service.CommonSearch
         }
 
         public static readonly bool SUPPORT_DS5 = false;
+
+        public const string DOMAIN_ALL = "all";
+        public const string DOMAIN_APP = "apps";
+        public const string DOMAIN_AMBIENT = "ambient";
+        public const string PERFORMANCE_SEARCH_SERVER_RESPONSE = "SEARCH_SERVER_RESPONSE";
+
+        public static class KeyName
+        {
+            public const string Search = "XF86Search";
+            public const string Exit = "XF86Exit";
+            public const string Back = "XF86Back";
+        }
+
+        /// <summary>The keys of TuneUtil's major/minor answer.</summary>
+        public static class Key
+        {
+            public const string MajorKey = "major";
+            public const string MinorKey = "minor";
+        }
+
+        public static class ContextID
+        {
+            public const string GAME_HUB = "gamehub";
+            public const string APP = "app";
+            public const string ART = "art";
+            public const string AMBIENT = "ambient";
+        }
+
+        public static class RequestState
+        {
+            public const string OK = "ok";
+            public const string FAIL = "fail";
+        }
+
+        public static class Popup
+        {
+            public const int INDEX_ZERO = 0;
+            public const int NUM_ONE = 1;
+            public const int NUM_TWO = 2;
+        }
+
+        public enum ViewType
+        {
+            VIEW_TYPE_VERTICAL = 0,
+            VIEW_TYPE_HORIZON,
+            VIEW_TYPE_GRIDVIEW,
+            VIEW_TYPE_RECENT_APP = ItemViewType.RECENT_THUMB_APPS_VIEW,
+            VIEW_TYPE_RECENT_LIFESTYLE = ItemViewType.RECENT_THUMB_ART_VIEW,
+            VIEW_TYPE_RECENT_GAME = ItemViewType.RECENT_THUMB_GAME_VIEW,
+            VIEW_TYPE_RECENT_PROGRAM = ItemViewType.RECENT_THUMB_PROGRAM_VIEW,
+        }
     }
 }

@@ -7,7 +7,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Buildings;
 using Tizen.Network.Connection;
-using WCFLUX.Component.UI;
 using Tizen.Applications;
 using Tizen.TV.Device.Terms;
 using Tizen.TV.FLUX.Component.MediaFlow;

@@ -21,7 +21,6 @@ using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.System;
 using Tizen.TV.Service.Flux;
 using Tizen.TV.Network.TVConnection;
-using Tizen.TV.Service.CommonSearch.Languages;
 
 
 namespace Tizen.TV.Service.CommonSearch
@@ -538,7 +537,7 @@ namespace Tizen.TV.Service.CommonSearch
                 {
                     JsonData jd = new JsonData();
                     jd["keyword"] = inputfield.Text;
-                    EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TEXT_CHANGE, jd);
+                    EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TEXT_CHANGE, SafeJson.Parse(jd));
                 }
                 entryViewModel.autoKeywordCollection.ClearAll();
                 SetImeKeywords();
@@ -665,7 +664,7 @@ namespace Tizen.TV.Service.CommonSearch
 
             JsonData jd = new JsonData();
             jd["keyword"] = inputfield.Text;
-            EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TEXT_CHANGE, jd);
+            EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TEXT_CHANGE, SafeJson.Parse(jd));
 
             if (!StateMachine.EntryViewState.isUSBKeyboard)
             {

@@ -9,7 +9,6 @@ using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.SAFSdk;
 using Tizen.TV.Service.Flux.SAF;
 using SearchTextResources;
-using Tizen.TV.Service.CommonSearch.MessageBox;
 
 namespace Tizen.TV.Service.CommonSearch
 {

@@ -6,7 +6,6 @@ using Tizen.TV.Service.SAFSdk;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX;
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.Service.CommonSearch.MessageBox;
 using SearchTextResources;
 
 namespace Tizen.TV.Service.CommonSearch

@@ -2,12 +2,10 @@ using System;
 using System.Globalization;
 using System.Collections.Generic;
 using Tizen.TV.Service.Flux.SAF;
-using CommonDefine;
 using Tizen.AppFramework;
 using Tizen.TV.Service.Flux.Component;
 using Tizen.TV.Service.Flux.Api;
 using Tizen.Applications;
-using UifwNui;
 using Tizen.TV.UIControls.Framework;
 
 using Tizen.TV.Service.Flux;

@@ -16,7 +16,7 @@ namespace Tizen.TV.Service.CommonSearch
         private static int countOfPriorityContents;
         public static List<string> voiceTouchTextList = new List<string>();
 
-        private static System.Object parseLocker = new System.Object();
+        private static global::System.Object parseLocker = new global::System.Object();
 
         public SearchResultCollection()
         {

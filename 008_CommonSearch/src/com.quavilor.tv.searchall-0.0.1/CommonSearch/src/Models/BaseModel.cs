@@ -10,6 +10,32 @@ namespace Tizen.TV.Service.CommonSearch
 {
     public class BaseModel
     {
+        // Item view types of the results (CommonDefine.ItemViewType), and the kinds no model here produces
+        public const int APPS = CommonDefine.ItemViewType.THUMB_APPS_VIEW;
+        public const int Program = CommonDefine.ItemViewType.THUMB_PROGRAM_VIEW;
+        public const int LIVE_TV = CommonDefine.ItemViewType.THUMB_CHANNEL_VIEW;
+        public const int VIDEO = CommonDefine.ItemViewType.THUMB_VIDEO_VIEW;
+        public const int LIVE_TV_LIST = CommonDefine.ItemViewType.THUMB_VC_CHANNEL_VIEW;
+        public const int YOUTUBE_LIST = CommonDefine.ItemViewType.THUMB_YOUTUBE_VIEW;
+        public const int VOD = CommonDefine.ItemViewType.THUMB_UG_VIEW;
+        public const int GAME = CommonDefine.ItemViewType.THUMB_GAME_VIEW;
+        public const int LOCK_VOD = 101;
+        public const int LOCK_PROGRAM = 102;
+        public const int SHOW_MODEL = 103;
+        public const int EDITORIAL_APPS = 104;
+        public const int PEOPLE_MODEL = 105;
+        public const int RECOMMENDRESULT = 106;
+        public const int PEOPLERESULT = 107;
+        public const int CHANNEL_LIST = 108;
+        public const int HYBRID_EPG = 109;
+        public const int EDITORIAL_GAME = 110;
+        public const int APP_UNINSTALLED = CommonDefine.AppState.UN_INSTALLED;
+
+        /// <summary>What each addtext[] entry holds.</summary>
+        public enum addTextStringType { ADDTEXT_YEAR = 0, ADDTEXT_RATING, ADDTEXT_QUALITY, ADDTEXT_LANGUAGE }
+        public enum NewApp { INSTALLED_STATE = 0 }
+        public enum Tv { CH_NAME = addTextStringType.ADDTEXT_LANGUAGE }
+
         public SafeJsonElement rawData;
         public string type;
         public List<string> domains = new List<string>();

@@ -6,7 +6,6 @@ using Tizen.NUI.Accessibility;
 using SearchTextResources;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
-using CommonConstant;
 using Tizen.TV.UIFW.UIConfig;
 
 namespace Tizen.TV.Service.CommonSearch

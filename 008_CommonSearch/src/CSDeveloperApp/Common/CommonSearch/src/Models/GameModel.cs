@@ -7,7 +7,6 @@ using static Tizen.TV.Service.CommonSearch.Types;
 using Tizen.TV.Service.Notifications.SnapTray;
 using Tizen.TV.UIControls.Tile;
 using Tizen.TV.UIControls.Tile.Controls;
-using CommonSearchProvider;
 using System.Runtime.Loader;
 using Tizen.TV.Device.Terms;
 using System.Web;

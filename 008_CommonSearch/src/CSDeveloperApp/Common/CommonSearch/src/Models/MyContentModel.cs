@@ -8,10 +8,8 @@ using static Tizen.TV.Service.CommonSearch.Types;
 using Tizen.TV.Service.Notifications.SnapTray;
 using Tizen.TV.UIControls.Tile;
 using Tizen.TV.UIControls.Tile.Controls;
-using CommonSearchProvider;
 using System.Runtime.Loader;
 using Tizen.TV.Device.Terms;
-using static Tizen.TV.Service.CommonSearch.SearchProvider;
 using SearchTextResources;
 
 namespace Tizen.TV.Service.CommonSearch

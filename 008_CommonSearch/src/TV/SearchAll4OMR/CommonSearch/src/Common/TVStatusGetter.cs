@@ -19,6 +19,13 @@ namespace Tizen.TV.Service.CommonSearch
     /// </summary>
     internal class TVStatusGetter
     {
+        /// <summary>Product types of the feature key product.product_type.</summary>
+        public static class Product
+        {
+            public const int TV = 0;
+            public const int Monitor = 1;
+        }
+
         /// <summary>
         /// singleton instance
         /// </summary>
