@@ -53,6 +53,10 @@ namespace Tizen.Applications.Messages
 
         internal static void Deliver(string port, Dictionary<string, string> data)
         {
+            if (RemotePort.Notify(port, data))
+            {
+                return;
+            }
             var b = new Bundle();
             foreach (var kv in data)
             {
@@ -71,4 +75,55 @@ namespace Tizen.Applications.Messages
 
         public void Dispose() => StopListening();
     }
+}
+
+namespace Tizen.Applications.Messages
+{
+    public enum State { Registered = 0, Unregistered }
+
+    public class RemotePortStateChangedEventArgs : EventArgs
+    {
+        public State Status { get; internal set; }
+    }
+
+    /// <summary>Another app's port. It counts as registered; `message PORT Unregister=1` to it reports it gone.</summary>
+    public class RemotePort : IDisposable
+    {
+        private static readonly List<RemotePort> watched = new List<RemotePort>();
+
+        public RemotePort(string appId, string portName, bool trusted)
+        {
+            AppId = appId;
+            PortName = portName;
+            Trusted = trusted;
+            watched.Add(this);
+        }
+
+        public string AppId { get; }
+        public string PortName { get; }
+        public bool Trusted { get; }
+        public event EventHandler<RemotePortStateChangedEventArgs> RemotePortStateChanged;
+
+        public bool IsRunning() => true;
+
+        internal static bool Notify(string port, Dictionary<string, string> data)
+        {
+            if (!data.ContainsKey("Unregister"))
+            {
+                return false;
+            }
+            foreach (var r in watched.Where(r => r.PortName == port).ToList())
+            {
+                r.RemotePortStateChanged?.Invoke(r, new RemotePortStateChangedEventArgs { Status = State.Unregistered });
+            }
+            return true;
+        }
+
+        public void Dispose() => watched.Remove(this);
+    }
+}
+
+namespace Tizen.Applications.MessagePort
+{
+    public static class MessagePortPlaceholder { }
 }

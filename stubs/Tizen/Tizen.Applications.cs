@@ -467,3 +467,36 @@ namespace Tizen.Applications
         public void Dispose() { }
     }
 }
+
+namespace Tizen.Applications
+{
+    public class Package
+    {
+        public string Id { get; internal set; }
+        public string Version { get; internal set; }
+        public string RootPath { get; internal set; }
+    }
+
+    /// <summary>Installed packages: every package id answers with this program's folder as its root.</summary>
+    public static class PackageManager
+    {
+        public static Package GetPackage(string packageId)
+        {
+            return new Package { Id = packageId, Version = "1.0.0", RootPath = AppContext.BaseDirectory };
+        }
+    }
+
+    /// <summary>Window attachment to another app's window (a wizard page over the wizard); only logged.</summary>
+    public static class ApplicationManager
+    {
+        public static void AttachWindow(string parentAppId, string childAppId)
+        {
+            Tizen.Log.Info("AppManager", $"attach {childAppId} to {parentAppId}");
+        }
+
+        public static void DetachWindow(string appId)
+        {
+            Tizen.Log.Info("AppManager", $"detach {appId}");
+        }
+    }
+}

@@ -17,7 +17,7 @@ namespace Tizen.NUI.BaseComponents
             public Key Key { get; set; }
         }
 
-        public class TouchEventArgs : EventArgs { }
+        public class TouchEventArgs : EventArgs { public Touch Touch { get; set; } }
 
         public View() { }
 
@@ -51,6 +51,13 @@ namespace Tizen.NUI.BaseComponents
         public float SizeWidth { get; set; }
         public float SizeHeight { get; set; }
         public Vector3 Scale { get; set; }
+        public View LeftFocusableView { get; set; }
+        public View RightFocusableView { get; set; }
+        public View UpFocusableView { get; set; }
+        public View DownFocusableView { get; set; }
+        public bool InheritScale { get; set; }
+        public static bool operator !(View view) => view == null || view.disposed;
+        public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
         public bool HasFocus() => FocusManager.Instance.GetCurrentFocusView() == this;
 
         public virtual void Add(View child)
@@ -176,7 +183,7 @@ namespace Tizen.NUI.BaseComponents
         /// <summary>The children that `dump` walks.</summary>
         internal virtual IEnumerable<View> DumpChildren() => children;
 
-        private bool disposed;
+        protected bool disposed;
         public bool Disposed => disposed;
 
         protected virtual void Dispose(bool disposing)
@@ -186,6 +193,7 @@ namespace Tizen.NUI.BaseComponents
                 return;
             }
             disposed = true;
+            Dispose(disposing ? DisposeTypes.Explicit : DisposeTypes.Implicit);
             if (FocusManager.Instance.GetCurrentFocusView() is View f && f.IsInside(this))
             {
                 FocusManager.Instance.ClearFocus();
@@ -196,6 +204,8 @@ namespace Tizen.NUI.BaseComponents
                 c.Dispose();
             }
         }
+
+        protected virtual void Dispose(DisposeTypes type) { }
 
         internal bool IsInside(View ancestor)
         {

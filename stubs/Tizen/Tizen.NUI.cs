@@ -64,6 +64,7 @@ namespace Tizen.NUI
 
         public void RaiseToTop() { }
         public uint ChildCount => (uint)Views.Count;
+        public void Dispose() => Window.Instance.RemoveLayer(this);
     }
 
     public class Window
@@ -132,6 +133,37 @@ namespace Tizen.NUI
 
         /// <summary>A new launch request brings the app's window to the front.</summary>
         internal void ShowByPlatform() => Show();
+
+        public enum WindowOrientation { NoOrientationPreference = -1, Portrait = 0, Landscape = 90, PortraitInverse = 180, LandscapeInverse = 270 }
+
+        public class ResizedEventArgs : EventArgs
+        {
+            public Size2D WindowSize { get; set; }
+        }
+
+        private EventHandler<ResizedEventArgs> resized;
+
+        /// <summary>Fires when the screen rotates: the setting `memory/display_rotator/orientation` changes.</summary>
+        public event EventHandler<ResizedEventArgs> Resized
+        {
+            add
+            {
+                if (resized == null)
+                {
+                    Platform.Watch("memory/display_rotator/orientation", _ => resized?.Invoke(this, new ResizedEventArgs { WindowSize = WindowSize }));
+                }
+                resized += value;
+            }
+            remove { resized -= value; }
+        }
+
+        public WindowOrientation GetCurrentOrientation()
+        {
+            string o = Platform.Get("memory/display_rotator/orientation", "LandScape");
+            return o.StartsWith("Portrait", StringComparison.OrdinalIgnoreCase) ? WindowOrientation.Portrait : WindowOrientation.Landscape;
+        }
+
+        public Size2D WindowSize => GetCurrentOrientation() == WindowOrientation.Portrait ? new Size2D(1080, 1920) : new Size2D(1920, 1080);
 
         internal static string ShortPath(string path)
         {
@@ -464,6 +496,7 @@ namespace Tizen.NUI
         public PivotPoint(float x, float y) : base(x, y) { }
         public static PivotPoint Center => new PivotPoint(0.5f, 0.5f);
         public static PivotPoint TopLeft => new PivotPoint(0, 0);
+        public static PivotPoint CenterLeft => new PivotPoint(0, 0.5f);
     }
 
     public class Extents
@@ -488,4 +521,30 @@ namespace Tizen.NUI
         public static Color White => new Color(1, 1, 1, 1);
         public static Color Black => new Color(0, 0, 0, 1);
     }
+}
+
+namespace Tizen.NUI
+{
+    public enum DisposeTypes { Explicit = 1, Implicit }
+
+    public class Rectangle
+    {
+        public Rectangle() { }
+        public Rectangle(int x, int y, int width, int height) { X = x; Y = y; Width = width; Height = height; }
+        public int X { get; set; }
+        public int Y { get; set; }
+        public int Width { get; set; }
+        public int Height { get; set; }
+    }
+
+    public enum PointStateType { Down = 0, Up, Motion }
+
+    public class Touch
+    {
+        public PointStateType GetState(uint index) => PointStateType.Down;
+        public Vector2 GetLocalPosition(uint index) => new Vector2();
+    }
+
+    /// <summary>The IME context; the app only imports it.</summary>
+    public static class DummyInputMethodContext { }
 }

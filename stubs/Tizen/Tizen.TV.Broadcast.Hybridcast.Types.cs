@@ -1,5 +1,16 @@
 // Stand-in for the platform API `Tizen.TV.Broadcast.Hybridcast.Types`: Hybridcast type names.
 namespace Tizen.TV.Broadcast.Hybridcast.Types
 {
-    public enum LiveContentActivity { None = 0, LIVE_MAIN, Set, LCA_LIVE_CONTENT_TV, App, UserSelectNone, ContentActivityNone = None }
+    public enum LiveContentActivity { None = 0, LIVE_MAIN, Set, LCA_LIVE_CONTENT_TV, App, UserSelectNone, ContentActivityNone = None,
+        UserSelectWizard, Default, NotRunning, NOT_LIVE, LcaNone = None }
+
+    /// <summary>The TV's sources (the values of the platform's source table).</summary>
+    public enum Source
+    {
+        Atv = 0, Dtv, Radio, Av1, Av2, Av3, Svideo1, Comp1, Pc1, HDMI1, HDMI2, HDMI3, HDMI4, Stb, Rvu, Appmgr, Media,
+    }
+
+    public enum AntennaMode { Air = 0, Cable, Satellite }
+
+    public enum ServiceMode { Atv = 0, Dtv, AtvDtv }
 }

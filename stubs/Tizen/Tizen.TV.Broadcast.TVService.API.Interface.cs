@@ -22,5 +22,6 @@ namespace Tizen.TV.Broadcast.TVService.API.Interface
     public interface IServiceNavigation : IDisposable
     {
         int GetServiceList(CriteriaHelper criteria, List<ServiceData> list);
+        int GetTvMode(TvMode mode);
     }
 }

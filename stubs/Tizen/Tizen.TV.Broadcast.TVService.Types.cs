@@ -1,7 +1,7 @@
 // Stand-in for the platform API `Tizen.TV.Broadcast.TVService.Types`: broadcast type names.
 namespace Tizen.TV.Broadcast.TVService.Types
 {
-    public enum Profile { LIVE_TUNER_1 = 0, LIVE_TUNER_2, Dtv = LIVE_TUNER_1, PROFILE_TV_DTV = LIVE_TUNER_1 }
+    public enum Profile { LIVE_TUNER_1 = 0, LIVE_TUNER_2, Tuner1 = LIVE_TUNER_1, Dtv = LIVE_TUNER_1, PROFILE_TV_DTV = LIVE_TUNER_1 }
 
     public enum Source { UNDEFINED = -1, TV = 0, AV1, COMP1, HDMI1 = 13, HDMI2, HDMI3, HDMI4, USB }
 
@@ -13,4 +13,15 @@ namespace Tizen.TV.Broadcast.TVService.Types
     public enum ServiceError { NONE = 0 }
 
     public enum NavigationMode { NAVIGATION_ALL_SERVICE_LIST = 0 }
+
+    public enum AntennaMode { AntennaAir = 0, AntennaCable, Satl, Antenna = AntennaAir, Cable = AntennaCable }
+
+    public enum ServiceMode { ServiceAtv = 0, ServiceDtv, ServiceAtvDtv }
+
+    /// <summary>The tuner's mode: the settings `memory/tvservice/antenna_mode` and `memory/tvservice/service_mode`.</summary>
+    public class TvMode
+    {
+        public AntennaMode antennaMode;
+        public ServiceMode serviceMode;
+    }
 }

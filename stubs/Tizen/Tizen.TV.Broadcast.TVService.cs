@@ -165,6 +165,13 @@ namespace Tizen.TV.Broadcast.TVService
                 return list.Count;
             }
 
+            public int GetTvMode(TvMode mode)
+            {
+                mode.antennaMode = Enum.TryParse(Platform.Get("memory/tvservice/antenna_mode"), out AntennaMode a) ? a : AntennaMode.AntennaAir;
+                mode.serviceMode = Enum.TryParse(Platform.Get("memory/tvservice/service_mode"), out ServiceMode m) ? m : ServiceMode.ServiceDtv;
+                return 0;
+            }
+
             public void Dispose() { }
         }
     }

@@ -21,11 +21,16 @@ namespace Tizen.TV.FLUX.Component
     public static class ComponentEntry
     {
         public static void Initialize() { }
+        public static void CleanUp() { }
     }
 
-    public enum LayoutTypes { None = 0, Free, Absolute, Vertical, Horizontal, Grid }
-    public enum ResizePolicyTypes { Fixed = 0, Fill, FitToParent, FillToParent, UseNaturalSize, OriginalSize }
-    public enum Aligns { None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right }
+    public enum LayoutTypes { None = 0, Free, Absolute, Vertical, Horizontal, Grid,
+        LINEAR = Vertical, LINEAR_HORIZONTAL = Horizontal, LinearHorizontal = Horizontal, LAYOUT_TYPE_VBOX = Vertical, LAYOUT_TYPE_HBOX = Horizontal, LAYOUT_STYLE_RELATIVE = Free }
+    public enum ResizePolicyTypes { Fixed = 0, Fill, FitToParent, FillToParent, UseNaturalSize, OriginalSize,
+        FILL = Fill, FILL_TO_PARENT = FillToParent, FillParent = FillToParent, USE_NATURAL_SIZE = UseNaturalSize, FitToChildren, FIT_TO_CHILDREN = FitToChildren,
+        FitToChildrenWithLimit, USE_STYLE, SIZE_RELATIVE, FIXED = Fixed, USE_CONTENT_SIZE, USE_ITEM_SIZE, UsingUnitSize, Maximum, Minimum, MinMax, ResizeToParentLimited }
+    public enum Aligns { None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right,
+        CENTER = Center, LEFT, TOP, START_LEFT = LEFT, HorizontalCenter, VerticalCenter, CENTER_HORIZONTAL = HorizontalCenter, CENTER_VERTICAL = VerticalCenter, VCENTER = VerticalCenter }
     public enum CapsuleTypes { None = 0, WholeRound }
 
     public static class OverflowOptions
@@ -38,12 +43,18 @@ namespace Tizen.TV.FLUX.Component
     {
         public const float T20 = 20;
         public const float T28 = 28;
+        public const int T24 = 24;
+        public const int T32 = 32;
+        public const int T44 = 44;
+        public const int T52 = 52;
+        public const int T60 = 60;
     }
 
     public static class StateUtility
     {
         public const string StateAll = "All";
         public const string NormalFocused = "NormalFocused";
+        public const string Selected = "Selected";
     }
 
     public static class Utility
@@ -71,7 +82,7 @@ namespace Tizen.TV.FLUX.Component
         public void ChangeStatePropertyValue(string state, string property, object value) => Values[state + "/" + property] = value;
     }
 
-    public class Component : FluxView
+    public class Component : ComponentBase
     {
         public Component() { }
         public Component(string preset, string name = null)
@@ -90,6 +101,20 @@ namespace Tizen.TV.FLUX.Component
         public FluxView GetElement(string name) => Elements.TryGetValue(name, out var e) ? e : null;
         public void UpdateStateProperty(string state, string property, object value) => State.ChangeStatePropertyValue(state, property, value);
         public virtual void UpdateLayout() { }
+
+        public class ExecuteEventArgs : EventArgs { }
+
+        /// <summary>A pointer click on the component; remote keys do not fire it.</summary>
+        public event EventHandler<ExecuteEventArgs> Execute;
+        public PointingBehaviorMode PointingBehavior { get; set; }
+        public UnitSize MaximumUnitSize { get; set; }
+        public UnitSize MinimumUnitSize { get; set; }
+        public int Weight { get; set; }
+        public string ThemeBackgroundColorChip { get; set; }
+        public string ThemeTextColorChip { get; set; }
+        public Offset TouchAreaOffset { get; set; }
+        public event EventHandler<AngleChangeEventArgs> AngleChangeEventHandler;
+        public void Update() => UpdateLayout();
 
         internal override View FocusTarget()
         {
@@ -132,13 +157,27 @@ namespace Tizen.TV.FLUX.Component
         public Aligns Align { get; set; }
         public int Priority { get; set; }
         public bool ExpandWidthToUIArea { get; set; }
-        public LayoutPadding Padding { get; } = new LayoutPadding();
+        public LayoutPadding Padding { get; set; } = new LayoutPadding();
+        public int Weight { get; set; }
+        public RearrangeRules Rearrange { get; set; }
     }
 
     public class Layout : Component
     {
         public Layout() { }
         public Layout(LayoutTypes type) { LayoutType = type; }
+        public Layout(string name) { Name = name; }
+
+        /// <summary>A child by name; setting one adds it under that name.</summary>
+        public View this[string name]
+        {
+            get => FindChildByName(name);
+            set
+            {
+                value.Name = name;
+                Add(value);
+            }
+        }
 
         public LayoutTypes LayoutType { get; set; }
     }
@@ -202,6 +241,10 @@ namespace Tizen.TV.FLUX.Component
         public string TextWeight { get; set; }
         public HorizontalAlignment HorizontalAlign { get; set; }
         public VerticalAlignment VerticalAlign { get; set; }
+        public TextBox(TextBoxTypes type) : base(type.ToString()) { }
+        public bool EnableMarkup { get; set; }
+        public bool MultiLine { get; set; }
+        public string ThemeTextColorPreset { get; set; }
 
         internal override string DumpText()
         {
@@ -228,15 +271,37 @@ namespace Tizen.TV.FLUX.Component
         {
             List?.Rebind(group, fromItemIndex, itemCount);
         }
+
+        public void NotifyDataAdded(int group, int count) => List?.Rebuild();
+        public void NotifyDataInserted(int group, int itemIndex, bool keepFocus) => List?.Rebuild();
+        public void NotifyDataRemoved(int group, int fromIndex, int count) => List?.Rebuild();
+
+        public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => new UnitSize(-1, -1);
+        public virtual void GetTitleTextProperty(int groupIndex, Dictionary<string, object> propertyMap) { }
+        public virtual bool IsNeedGroupDivider(int groupIndex) => false;
+        public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
     }
 
     public class ListBase : Component
     {
         public enum ListEventParamKey { BEFORE_FOCUS_GROUP_INDEX = 0, BEFORE_FOCUS_ITEM_INDEX, CURRENT_FOCUS_GROUP_INDEX, CURRENT_FOCUS_ITEM_INDEX }
 
+        public enum ListEventType { ItemFocused = 0, ItemSelected, NewFocusImge, DataFocused = ItemFocused, DataSelected = ItemSelected, DataClicked }
+
+        public class ClippingArea
+        {
+            public string ExpandingType { get; set; }
+            public Extents ClippingUnitArea { get; set; }
+            public int Left { get; set; }
+            public int Right { get; set; }
+            public int Top { get; set; }
+            public int Bottom { get; set; }
+        }
+
         public class ListEventArgs : EventArgs
         {
             public int[] param = new int[] { -1, -1, -1, -1 };
+            public ListEventType EventType { get; set; }
         }
 
         public class ItemClickEventArgs : EventArgs
@@ -260,6 +325,12 @@ namespace Tizen.TV.FLUX.Component
         public Extents ClippingOffset { get; set; }
         public int ColumnGap { get; set; }
         public int RowGap { get; set; }
+        public bool BounceBackWithFocusMovementEnabled { get; set; }
+        public ClippingArea ExpandingClippingArea { get; set; }
+        public int ItemDividerGap { get; set; }
+        public bool PressFeedbackEnabled { get; set; }
+        public int ScrollbarGap { get; set; }
+        public Component GetLoadedItemView(int group, int item) => ViewAt(group, item);
 
         /// <summary>Left/Right for a horizontal list, Up/Down for a vertical one.</summary>
         internal virtual string PrevKey => "Left";
@@ -345,7 +416,7 @@ namespace Tizen.TV.FLUX.Component
             }
             FocusManager.Instance.SetCurrentFocusView(view);
             current = (group, item);
-            var e = new ListEventArgs();
+            var e = new ListEventArgs { EventType = ListEventType.ItemFocused };
             e.param[0] = before.group;
             e.param[1] = before.item;
             e.param[2] = group;
@@ -399,7 +470,8 @@ namespace Tizen.TV.FLUX.Component
 
     public class PopupBase : Component
     {
-        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent }
+        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent,
+            Clicked = SelectEvent, FocusChanged = FocusEvent }
 
         public class ButtonEventArgs : EventArgs
         {
@@ -534,4 +606,204 @@ namespace Tizen.TV.FLUX.Component
     {
         public PopupToast(string preset = null, string name = null) : base(preset, name) { }
     }
+}
+
+namespace Tizen.TV.FLUX.Component
+{
+    public enum RearrangeRules { None = 0, Wrap, ALL, Linear, Row_LTR_Ttb, SAME_WIDTH }
+
+    public enum PointingBehaviorMode { None = 0, UsePointingBehavior }
+
+    public class Padding : LayoutPadding { }
+
+    public enum TextBoxTypes { C_TextBoxSingleLine_01 = 0, C_TextBoxMultiLine_01 }
+
+    /// <summary>The base of the components (the older FLUX generation names it).</summary>
+    public class ComponentBase : FluxView { }
+
+    /// <summary>A page template on a layer: the areas TOP, NECK, BODY and BUTTONS, each a layout.</summary>
+    public class Template : Layout
+    {
+        private readonly Dictionary<string, Layout> areas = new Dictionary<string, Layout>();
+
+        public Template(Layer layer, string templateType) : base(LayoutTypes.Vertical)
+        {
+            TemplateType = templateType;
+            foreach (var a in new[] { "TOP", "NECK", "BODY", "BUTTONS" })
+            {
+                var l = new Layout(LayoutTypes.Vertical) { Name = a };
+                areas[a] = l;
+                Add(l);
+            }
+            layer.Add(this);
+        }
+
+        public string TemplateType { get; }
+        public bool BackgroundEnabled { get; set; }
+        public Layout GetAreaLayout(string area) => areas.TryGetValue(area, out var l) ? l : null;
+        public void AddItem(string area, View item) => GetAreaLayout(area)?.Add(item);
+        public void RemoveItem(string area, View item) => GetAreaLayout(area)?.Remove(item);
+        public void Update() { }
+    }
+
+    /// <summary>A button with a text: OK (Return) on it fires Execute.</summary>
+    public class ButtonBasicText : ButtonBase
+    {
+        public ButtonBasicText() : base("C_ButtonBasicText_01") { }
+        public ButtonBasicText(string preset, string name = null) : base(preset, name) { }
+    }
+
+    public class Button : ButtonBase
+    {
+        public Button(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    /// <summary>A check box: OK toggles it.</summary>
+    public class CheckBox : ButtonBase
+    {
+        public CheckBox(string preset = null, string name = null) : base(preset, name) { }
+        public bool IsSelected { get; set; }
+    }
+
+    /// <summary>A one-line text tile (a list row or a check-box row).</summary>
+    public class TextTileSingleLine : ButtonBase
+    {
+        public TextTileSingleLine() : base("C_TextTileSingleLine_01") { }
+        public TextTileSingleLine(string preset, string name = null) : base(preset, name) { }
+        public TextTileSingleLine(string preset, bool focusable) : base(preset) { Focusable = focusable; }
+        public bool IsSelected { get; set; }
+        public bool Selected { get => IsSelected; set => IsSelected = value; }
+        public bool Checked { get; set; }
+        public bool CheckBoxVisibility { get; set; }
+        public string MainText { get => Text; set => Text = value; }
+        public string Text1 { get => Text; set => Text = value; }
+        public string Text2 { get; set; }
+        public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
+        public VerticalAlignmentType CellVerticalAlignment { get; set; }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            return CheckBoxVisibility ? (Checked ? "[x] " : "[ ] ") + s : s;
+        }
+    }
+
+    public class InputBox : Component
+    {
+        public enum InputMethodTypes { NumberOnly = 0, Normal, TOTAL, INPUT_METHOD_TYPE_LOCATION = TOTAL }
+    }
+
+    /// <summary>An input field; `text STRING` types into it while it has the focus.</summary>
+    public class InputFieldStack : ButtonBase
+    {
+        public InputFieldStack(string preset = null, string name = null) : base(preset, name) { }
+        public string HintText { get; set; }
+        public string InputText { get; set; }
+        public bool StateLabelEnabled { get; set; }
+        public bool Selected { get; set; }
+        public bool TTSEnabled { get; set; }
+        public bool Disabled { get; set; }
+        public bool EnableChangeStateFromFocusedToSelectedAutomatically { get; set; }
+        public bool StateEnableAutoInputPanel { get; set; }
+        public bool TextPredictionEnabled { get; set; }
+        public int MaximumInputtedTextLength { get; set; }
+        public InputBox.InputMethodTypes InputMethodType { get; set; }
+        public AutoCapitalTypes AutoCapitalType { get; set; }
+        public bool InputPanelShown { get; private set; }
+
+        public event EventHandler<string> TextChanged;
+        public event EventHandler<bool> InputPanelVisibilityChanged;
+        public event EventHandler<Rectangle> InputPanelAreaInfoChanged;
+        public event EventHandler<string> InputPanelSpecificCommandReceived;
+        public event EventHandler<int> MaxLengthReached;
+        public event EventHandler<string> InputPanelKey;
+        public event EventHandler<bool> FocusChanged;
+
+        public void ShowInputPanel()
+        {
+            InputPanelShown = true;
+            InputPanelVisibilityChanged?.Invoke(this, true);
+        }
+
+        public void HideInputPanel()
+        {
+            InputPanelShown = false;
+            InputPanelVisibilityChanged?.Invoke(this, false);
+        }
+
+        public void SendSpecificDataToInputPanel(string data) { }
+
+        /// <summary>`text STRING` types the string; the field's TextChanged fires, as the IME does.</summary>
+        internal override bool OnTextInput(string text)
+        {
+            InputText = text;
+            TextChanged?.Invoke(this, text);
+            return true;
+        }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            string t = !string.IsNullOrEmpty(InputText) ? "input=\"" + InputText + "\"" : (HintText != null ? "hint=\"" + HintText + "\"" : null);
+            return t == null ? s : (s == null ? t : t + " " + s);
+        }
+    }
+
+    public class InputFieldWide : InputFieldStack
+    {
+        public InputFieldWide(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    /// <summary>A loading animation with its text.</summary>
+    public class Loading : Component
+    {
+        public Loading() { }
+        public Loading(string preset, string name = null) : base(preset, name) { }
+        public string Text { get; set; }
+        public string Text1 { get => Text; set => Text = value; }
+        public string Text2 { get; set; }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            return Text != null ? "\"" + Text + "\"" + (s != null ? " " + s : "") : s;
+        }
+    }
+
+    public class AngleChangeEventArgs : EventArgs
+    {
+        public int Angle { get; set; }
+        public UnitSize RotatedUnitSize { get; set; }
+    }
+
+    public class Offset
+    {
+        public Offset(int left, int right, int top, int bottom) { Left = left; Right = right; Top = top; Bottom = bottom; }
+        public int Left { get; set; }
+        public int Right { get; set; }
+        public int Top { get; set; }
+        public int Bottom { get; set; }
+    }
+
+    public static class EllipsisOptionType
+    {
+        public const int Disable = 0;
+        public const int End = 3;
+    }
+
+    public static class TextOverFlowOptions
+    {
+        public const int None = 0;
+        public const int Shrink = 1;
+        public const int MarqueeH = 2;
+    }
+
+    public enum AutoCapitalTypes { None = 0, Automatic }
+    public enum HorizontalAlignmentType { Begin = 0, Center, End }
+    public enum VerticalAlignmentType { Top = 0, Center, Bottom }
+}
+
+namespace Tizen.TV.FLUX.Component.Notification
+{
+    public static class NotificationPlaceholder { }
 }

@@ -8,6 +8,9 @@ namespace Tizen.TV.System.Config
     {
         SYSTEM_INFO_FEATURE_DTV_TYPE,
         tizen_build_version,
+        TunerSupported,
+        Model,
+        MODEL_YEAR,
     }
 
     public enum SystemInfoDtvTypeE

@@ -18,3 +18,15 @@ namespace Tizen.TV.UIFW.UIConfig
         }
     }
 }
+
+namespace Tizen.TV.UIFW.UIConfig
+{
+    /// <summary>Whether the app takes pointer (mouse) input; only kept.</summary>
+    public static class UIConfig
+    {
+        public enum PointingMode { PointingModeNone = 0, PointingModeProvide }
+        public static PointingMode SupportPointingMode { get; set; }
+    }
+
+    public static class Module { }
+}

@@ -5,7 +5,6 @@ using System;
 using Tizen.NUI.BaseComponents;
 
 using CSServiceProvider;
-using DView = CSServiceProvider.CSSPDomain.DView;
 using Tizen.TV.UIFW.UIConfig;
 using UT = CSServiceProvider.CommonUtil.CCommonUtil;
 using Tizen.TV.FLUX;

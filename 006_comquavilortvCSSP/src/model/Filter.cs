@@ -208,8 +208,8 @@ namespace CSServiceProvider.Filter
                 SettingViewInfo CurViewInfo = CommonData.curSettingViewInfo;
                 Tizen.TV.Broadcast.TVService.Types.TvMode mode = GetTvMode();
                 CurViewInfo.liveActivityID = Types.LiveContentActivity.LcaNone;
-                CurViewInfo.antennaMode    = mode.antennaMode;
-                CurViewInfo.serviceMode    = mode.serviceMode;
+                CurViewInfo.antennaMode    = (Types.AntennaMode)mode.antennaMode;
+                CurViewInfo.serviceMode    = (Types.ServiceMode)mode.serviceMode;
                 filterData.bIsUsingDetectPrd = false;
 
                 SettingActiveData wizardEntryMode = CCommonUtil.wizardEntryMode;

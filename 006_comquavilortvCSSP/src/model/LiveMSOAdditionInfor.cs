@@ -1,7 +1,7 @@
 using Tizen.TV.Broadcast.Hybridcast;
 using Tizen.TV.System;
 using System;
-using static Tizen.TV.Broadcast.Hybridcast.Types;
+using Tizen.TV.Broadcast.Hybridcast.Types;
 
 namespace CSServiceProvider
 {

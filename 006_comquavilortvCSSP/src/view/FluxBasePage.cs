@@ -5,7 +5,6 @@ using Tizen.TV.FLUX;
 using Tizen.NUI.Constants;
 using static Tizen.NUI.DummyInputMethodContext;
 using System.Globalization;
-using Tizen.System;
 using Tizen.Applications;
 using Button = Tizen.TV.FLUX.Component.Button;
 using CheckBox = Tizen.TV.FLUX.Component.CheckBox;
@@ -19,7 +18,6 @@ using System;
 using Tizen.Uix.Tts;
 using Tizen.TV.FLUX.Component.Notification;
 using CSServiceProvider.ActionHandler;
-using static CSServiceProvider.ActionHandler.KeyProcess;
 using static CSServiceProvider.CommonUtil.CCommonUtil;
 using CSServiceProvider.CommonUtil;
 using CSServiceProvider;
@@ -34,7 +32,7 @@ namespace CSServiceProvider
         public int bodyWeight = 0;
         public int buttonsWeight = 0;
 
-        public TemplateParam(string templateType, int topWeight, int neckWeight, int bodyWeight, int buttonsWeight)
+        public TemplateParam(string templateType, int topWeight, int neckWeight, int bodyWeight, int buttonsWeight = 0)
         {
             this.templateType = templateType;
             this.topWeight = topWeight;

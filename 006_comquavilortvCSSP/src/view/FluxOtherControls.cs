@@ -23,7 +23,6 @@ using Tizen.TV.UIFW.UIConfig;
 using Window = Tizen.NUI.Window;
 using Module = Tizen.TV.UIFW.UIConfig.Module;
 using Tizen.TV.Messaging.Mbr;
-using Tizen.System;
 
 namespace CSServiceProvider
 {

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 
 namespace CSServiceProvider
@@ -60,6 +61,11 @@ namespace CSServiceProvider
         public override Tizen.TV.FLUX.UnitSize GetItemSize(int groupIndex, int itemIndex, string state)
         {
             return new Tizen.TV.FLUX.UnitSize(-1, 11);
+        }
+
+        public int GetTotalCount()
+        {
+            return mDatas?.Sum(group => group?.Count ?? 0) ?? 0;
         }
 
         public override int GetGroupCount()

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using Tizen.NUI;
-using Tizen.System;
 using Tizen.TV.Application;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.System.Information;

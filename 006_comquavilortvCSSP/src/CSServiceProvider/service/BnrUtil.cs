@@ -1,14 +1,11 @@
 using System;
 using CSServiceProvider.CommonUtil;
-using CSServiceProvider.LocationUtil;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Tizen.Applications;
-using Tizen.System;
 using Tizen.TV.Application;
 using Tizen.TV.Service.Bnr;
 using Tizen.TV.System;
-using Log = FLUX.Debug.Log;
 
 namespace CSServiceProvider
 {

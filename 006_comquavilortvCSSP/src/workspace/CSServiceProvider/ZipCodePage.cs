@@ -6,17 +6,16 @@ using Newtonsoft.Json;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Components;
-using Tizen.System;
+using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.FLUX.Component.InputBox;
-using CSServiceProvider.UIData;
 using CSServiceProvider.CommonUtil;
 using CSServiceProvider.Model;
 using CSSPTextResources;
 using com.quavilor.tv.CSSP.src.view;
 using CSServiceProvider.Recommender;
-using CSSPConfiguration;
-using CSServiceProvider.SAIT;
+
+using LayoutStyle = CSServiceProvider.Flux.LayoutStyle;
+using Padding = CSServiceProvider.Flux.Padding;
 
 namespace CSServiceProvider
 {
@@ -168,14 +167,14 @@ namespace CSServiceProvider
             csspInputFieldS = new CSSPInputFieldS(new UnitSize(118, 10),
                 new UnitSize(118, 10),
                 new UnitSize(67, 10), "", "",
-                InputMethodTypes.INPUT_METHOD_TYPE_LOCATION,
+                InputBox.InputMethodTypes.INPUT_METHOD_TYPE_LOCATION,
                 "C_InputFieldS_01");
 
             csspInputFieldS.PageBackEventCB += PageBackEventCB;
             csspInputFieldS.FocusGainedEvent += InputFieldFocusedCB;
             csspInputFieldS.SetCityInfoEvent += SetCityInfoCB;
 
-            ((Container)inputAreaLayout).Add(csspInputFieldS);
+            inputAreaLayout.Add(csspInputFieldS);
 
             if (SettingDataProvider.GetProviderDisPlayState() == DisplayState.PROVIDER_DISPLAY_ALL_LOC)
             {
@@ -185,7 +184,7 @@ namespace CSServiceProvider
                     CommonData.curSettingViewInfo.bAllLocSelected,
                     "C_TextTileSingleLine_01");
 
-                ((Container)inputAreaLayout).Add(allLocationbox);
+                inputAreaLayout.Add(allLocationbox);
                 allLocationbox.PageBackEventCB += PageBackEventCB;
             }
 

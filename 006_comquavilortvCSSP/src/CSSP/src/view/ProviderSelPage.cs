@@ -8,7 +8,6 @@ using CSServiceProvider.Filter;
 using CSServiceProvider.CommonUtil;
 using Tizen.NUI.Binding;
 using Tizen.TV.System.Mbr.IntegrityMode;
-using CSSP.src.vconf;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

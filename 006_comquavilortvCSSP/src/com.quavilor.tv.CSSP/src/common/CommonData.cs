@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Tizen.Applications;
 using Tizen.TV.Broadcast.Hybridcast;
+using Types = Tizen.TV.Broadcast.Hybridcast.Types;
 
 namespace CSServiceProvider
 {

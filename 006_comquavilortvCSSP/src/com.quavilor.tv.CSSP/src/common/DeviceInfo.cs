@@ -3,7 +3,7 @@ using System.Text;
 using Tizen.TV.Network.Curl;
 using Tizen.TV.Logger;
 using Tizen.TV.System;
-using static Tizen.TV.System.Config;
+using Tizen.TV.System.Config;
 using System;
 
 namespace CSServiceProvider

@@ -1,5 +1,5 @@
 using Tizen.TV.Logger;
-using static Tizen.TV.System.Config;
+using Tizen.TV.System.Config;
 
 namespace CSServiceProvider
 {

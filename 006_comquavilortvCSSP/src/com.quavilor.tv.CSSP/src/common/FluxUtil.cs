@@ -131,7 +131,7 @@ namespace CSServiceProvider
             }
         }
 
-        public View this[string name]
+        public dynamic this[string name]
         {
             get
             {
@@ -193,7 +193,7 @@ namespace CSServiceProvider
             }
         }
 
-        public View this[string name]
+        public dynamic this[string name]
         {
             get
             {

@@ -1,13 +1,10 @@
 using System;
 using Tizen.TV.FLUX;
 using CommonUtil = CSServiceProvider.CommonUtil;
-using FrameworkCore;
-using Log = Tizen.Log;
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI;
 using Tizen.NUI.Binding;
-using Tizen.System;
 using View = Tizen.NUI.BaseComponents.View;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
@@ -25,10 +22,10 @@ namespace CSServiceProvider
 
             if (neckLayout != null)
             {
-                neckLayout.LayoutParam.WidthResizePolicy = Component.ResizePolicyTypes.FILL_TO_PARENT;
-                neckLayout.LayoutParam.HeightResizePolicy = Component.ResizePolicyTypes.SIZE_RELATIVE;
+                neckLayout.LayoutParam.WidthResizePolicy = ResizePolicyTypes.FILL_TO_PARENT;
+                neckLayout.LayoutParam.HeightResizePolicy = ResizePolicyTypes.SIZE_RELATIVE;
                 neckLayout.LayoutParam.ItemGap = 0;
-                neckLayout.LayoutParam.Align = Component.Aligns.START_LEFT;
+                neckLayout.LayoutParam.Align = Aligns.START_LEFT;
                 neckLayout.LayoutParam.Padding = Flux.Padding.Only(0, 0, 5, 0);
 
                 //-------------title---------------------------
@@ -62,10 +59,10 @@ namespace CSServiceProvider
 
             if (bodyLayout != null)
             {
-                bodyLayout.LayoutParam.WidthResizePolicy = Component.ResizePolicyTypes.FILL_TO_PARENT;
-                bodyLayout.LayoutParam.HeightResizePolicy = Component.ResizePolicyTypes.SIZE_RELATIVE;
+                bodyLayout.LayoutParam.WidthResizePolicy = ResizePolicyTypes.FILL_TO_PARENT;
+                bodyLayout.LayoutParam.HeightResizePolicy = ResizePolicyTypes.SIZE_RELATIVE;
                 bodyLayout.LayoutParam.ItemGap = 0;
-                bodyLayout.LayoutParam.Align = Component.Aligns.START_LEFT;
+                bodyLayout.LayoutParam.Align = Aligns.START_LEFT;
                 bodyLayout.LayoutParam.Padding = Flux.Padding.Only(0, 0, 4, 0);
 
                 //-------------body---------------------------
@@ -102,9 +99,9 @@ namespace CSServiceProvider
 
             if (buttonsLayout != null)
             {
-                buttonsLayout.LayoutParam.WidthResizePolicy = Component.ResizePolicyTypes.FILL_TO_PARENT;
-                buttonsLayout.LayoutParam.HeightResizePolicy = Component.ResizePolicyTypes.FIXED;
-                buttonsLayout.LayoutParam.Align = Component.Aligns.START_LEFT;
+                buttonsLayout.LayoutParam.WidthResizePolicy = ResizePolicyTypes.FILL_TO_PARENT;
+                buttonsLayout.LayoutParam.HeightResizePolicy = ResizePolicyTypes.FIXED;
+                buttonsLayout.LayoutParam.Align = Aligns.START_LEFT;
                 buttonsLayout.LayoutParam.ItemGap = 3;
 
                 //button1

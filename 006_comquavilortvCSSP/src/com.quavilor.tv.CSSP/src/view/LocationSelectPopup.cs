@@ -7,7 +7,7 @@ using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI.Binding;
-using static CSServiceProvider.Model;
+using CSServiceProvider.Model;
 
 namespace CSServiceProvider
 {

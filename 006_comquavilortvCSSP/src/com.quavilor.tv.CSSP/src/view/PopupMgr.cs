@@ -4,7 +4,7 @@ using Log = CSServiceProvider.CommonUtil.LogTracer;
 using CSServiceProvider.CommonUtil;
 using CSServiceProvider.Model;
 using System.Collections.Generic;
-using CSSPTextResources;
+using TextResources = CSSPTextResources.TextResources;
 
 namespace CSServiceProvider
 {

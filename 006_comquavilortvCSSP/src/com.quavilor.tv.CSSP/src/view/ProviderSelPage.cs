@@ -522,7 +522,7 @@ namespace CSServiceProvider
                 }
 
                 Log.Err($"size= {res?.lineupList?.Count},e_status={res?.httpResult?.httpStatus},str_error_code={res?.err?.code},str_error_msg={res?.err?.msg}");
-                if (HttpStatus.HTTP_STATUS_OK == res?.httpResult?.httpStatus)
+                if (HttpStatus.eHttp_OK == res?.httpResult?.httpStatus)
                 {
                     Log.Err($"get success.");
                     lineupList = CSServiceProvider.Filter.Filter.Instance.GetFilterResult();

@@ -5,6 +5,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Binding;
 using Tizen.TV.Broadcast.Hybridcast;
+using Types = Tizen.TV.Broadcast.Hybridcast.Types;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using CSServiceProvider.CommonUtil;

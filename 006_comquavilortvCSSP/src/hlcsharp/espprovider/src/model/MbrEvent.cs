@@ -3,6 +3,7 @@ using System.Globalization;
 using CSServiceProvider.CommonUtil;
 using Newtonsoft.Json.Linq;
 using Tizen.TV.Broadcast.Hybridcast;
+using Types = Tizen.TV.Broadcast.Hybridcast.Types;
 using Tizen.TV.System.Mbr;
 using Tizen.TV.UIFW.UIConfig;
 using static Tizen.TV.System.Mbr.Mbr;
