@@ -120,6 +120,10 @@ namespace Servers
             {
                 return Echo(req, body);
             }
+            if (segments.Length >= 4 && segments[0] == "meta" && segments[1] == "v1")
+            {
+                return ServiceProviderMeta(segments);
+            }
             return (404, Error("ERR404", "no such path: " + path));
         }
 
@@ -143,6 +147,38 @@ namespace Servers
                 ["headers"] = headers,
                 ["body"] = body,
             });
+        }
+
+        /// <summary>The set-up back end: /meta/v1/{country}/configuration/{year}, /lineups, /lineups/{zip}, /regions.</summary>
+        private static (int, JToken) ServiceProviderMeta(string[] s)
+        {
+            var country = data["serviceProvider"]?[s[2]];
+            if (country == null)
+            {
+                return (404, new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "1015404", ["msg"] = "data not found" } });
+            }
+            var lineups = (JArray)country["lineups"];
+            switch (s[3])
+            {
+                case "configuration":
+                    return (200, country["configuration"]);
+                case "regions":
+                    return (200, country["regions"] ?? new JArray());
+                case "lineups" when s.Length == 4:
+                    return (200, new JArray(lineups.Select(l => Lineup(l))));
+                case "lineups":
+                    var found = lineups.Where(l => ((JArray)l["zipcodes"]).Any(z => (string)z == s[4])).Select(l => Lineup(l)).ToList();
+                    return found.Count > 0 ? (200, new JArray(found))
+                        : (400, new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "1015400", ["msg"] = "invalid zipcode" } });
+            }
+            return (404, Error("ERR404", "no such path"));
+        }
+
+        private static JObject Lineup(JToken l)
+        {
+            var o = (JObject)l.DeepClone();
+            o.Remove("zipcodes");
+            return o;
         }
 
         /// <summary>The MVPD box: /api/v1/info/getChannels and /api/v1/{directv|dish|twc}/tune/{major}.</summary>
