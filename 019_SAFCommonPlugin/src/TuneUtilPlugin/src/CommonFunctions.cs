@@ -8,6 +8,7 @@ using Tizen.TV.Broadcast.TVService.API.Interface;
 using Tizen.TV.Broadcast.Hybridcast;
 using Tizen.TV.Broadcast.Hybridcast.Live;
 using Tizen.TV.Broadcast.Hybridcast.Types;
+using Source = Tizen.TV.Broadcast.TVService.Types.Source;
 using Tizen.TV.Broadcast.TVService.Types;
 using Tizen.Applications;
 using Tizen.TV.Broadcast.Hybridcast.TVPlus;

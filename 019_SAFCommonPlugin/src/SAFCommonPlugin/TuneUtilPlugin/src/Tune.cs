@@ -7,6 +7,7 @@ using Tizen.TV.Broadcast.Hybridcast;
 using Tizen.TV.Broadcast.Hybridcast.Live;
 using Tizen.TV.Broadcast.Hybridcast.TVPlus;
 using Tizen.TV.Broadcast.Hybridcast.Types;
+using Source = Tizen.TV.Broadcast.TVService.Types.Source;
 using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.Broadcast.TVService.API.Interface;
 using Tizen.TV.Broadcast.TVService.Types;
