@@ -424,6 +424,10 @@ namespace Tizen.Applications
             }
         }
 
+        /// <summary>Window attachment to another app's window (a wizard page over the wizard); only logged.</summary>
+        public static void AttachWindow(string parentAppId, string childAppId) => Tizen.Log.Info("AppManager", $"attach {childAppId} to {parentAppId}");
+        public static void DetachWindow(string appId) => Tizen.Log.Info("AppManager", $"detach {appId}");
+
         public static ApplicationInfo GetInstalledApplication(string applicationId) => new ApplicationInfo { ApplicationId = applicationId, PackageId = applicationId };
 
         public static void TerminateBackgroundApplication(ApplicationRunningContext context)
@@ -497,10 +501,12 @@ namespace Tizen.Applications
     {
         public string Id { get; internal set; }
         public string Version { get; internal set; }
+        public string RootPath { get; internal set; }
     }
 
     public static class PackageManager
     {
-        public static Package GetPackage(string packageId) => new Package { Id = packageId, Version = Platform.Get("package/" + packageId + "/version") };
+        /// <summary>An installed package: its version is the setting `package/<id>/version`; its root is this program's folder.</summary>
+        public static Package GetPackage(string packageId) => new Package { Id = packageId, Version = Platform.Get("package/" + packageId + "/version", "1.0.0"), RootPath = AppContext.BaseDirectory };
     }
 }

@@ -17,7 +17,7 @@ namespace Tizen.NUI.BaseComponents
             public Key Key { get; set; }
         }
 
-        public class TouchEventArgs : EventArgs { }
+        public class TouchEventArgs : EventArgs { public Touch Touch { get; set; } }
 
         public enum FocusDirection { Left = 0, Right, Up, Down, PageUp, PageDown }
 
@@ -53,6 +53,13 @@ namespace Tizen.NUI.BaseComponents
         public float SizeWidth { get; set; }
         public float SizeHeight { get; set; }
         public Vector3 Scale { get; set; }
+        public View LeftFocusableView { get; set; }
+        public View RightFocusableView { get; set; }
+        public View UpFocusableView { get; set; }
+        public View DownFocusableView { get; set; }
+        public bool InheritScale { get; set; }
+        public static bool operator !(View view) => view == null || view.disposed;
+        public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
         public bool HasFocus() => FocusManager.Instance.GetCurrentFocusView() == this;
 
         public virtual void Add(View child)
@@ -188,6 +195,7 @@ namespace Tizen.NUI.BaseComponents
                 return;
             }
             disposed = true;
+            Dispose(disposing ? DisposeTypes.Explicit : DisposeTypes.Implicit);
             if (FocusManager.Instance.GetCurrentFocusView() is View f && f.IsInside(this))
             {
                 FocusManager.Instance.ClearFocus();
@@ -198,6 +206,8 @@ namespace Tizen.NUI.BaseComponents
                 c.Dispose();
             }
         }
+
+        protected virtual void Dispose(DisposeTypes type) { }
 
         internal bool IsInside(View ancestor)
         {
@@ -211,11 +221,9 @@ namespace Tizen.NUI.BaseComponents
             return false;
         }
 
-        protected virtual void Dispose(DisposeTypes type) => Dispose(type == DisposeTypes.Explicit);
-
         public void Dispose()
         {
-            Dispose(DisposeTypes.Explicit);
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
     }

@@ -1,5 +1,21 @@
-// Stand-in for the platform API `Tizen.NUI.Binding`, written from its callers in this repo.
+// Stand-in for the platform API namespaces `Tizen.NUI.Binding`, `Tizen.NUI.Components`, `Tizen.NUI.Constants`
+// and `Tizen.NUI.Accessibility`: imported by the code, nothing of them is called.
 namespace Tizen.NUI.Binding
 {
-    internal static class NamespaceMarker { }
+    public class BindableObject { }
+}
+
+namespace Tizen.NUI.Components
+{
+    public class Control : Tizen.NUI.BaseComponents.View { }
+}
+
+namespace Tizen.NUI.Constants
+{
+    public static class ConstantsPlaceholder { }
+}
+
+namespace Tizen.NUI.Accessibility
+{
+    public static class Accessibility { }
 }

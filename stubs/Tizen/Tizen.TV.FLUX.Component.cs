@@ -27,23 +27,25 @@ namespace Tizen.TV.FLUX.Component
     public enum LayoutTypes
     {
         None = 0, Free, Absolute, Vertical, Horizontal, Grid,
-        Linear = Horizontal, LINEAR = Horizontal, LinearLayout = Horizontal, LinearHorizontal = Horizontal, LinearVertical = Vertical,
+        Linear = Horizontal, LINEAR = Vertical, LinearLayout = Horizontal, LinearHorizontal = Horizontal, LinearVertical = Vertical,
         RootFlexLayout = Vertical, FrameLayout = Free, FX = Free, Box = Free, AbsoluteLayout = Absolute,
+        LINEAR_HORIZONTAL = Horizontal, LAYOUT_TYPE_VBOX = Vertical, LAYOUT_TYPE_HBOX = Horizontal, LAYOUT_STYLE_RELATIVE = Free,
     }
     public enum ResizePolicyTypes
     {
         Fixed = 0, Fill, FitToParent, FillToParent, UseNaturalSize, OriginalSize, FitToChildren, FitToLayoutSize, FillParentRatio, FitToGroup,
-        FIXED = Fixed, FixedSize = Fixed, USE_ASSIGNED_SIZE = Fixed, USE_UNITSIZE = Fixed, UNIT_SIZE = Fixed,
+        FitToChildrenWithLimit, USE_STYLE, SIZE_RELATIVE, USE_CONTENT_SIZE, USE_ITEM_SIZE, UsingUnitSize, Maximum, Minimum, MinMax, ResizeToParentLimited,
+        FIXED = Fixed, FixedSize = Fixed, USE_ASSIGNED_SIZE = Fixed, USE_UNITSIZE = Fixed, UNIT_SIZE = Fixed, FILL = Fill,
         FILL_TO_PARENT = FillToParent, FromParent = FillToParent, FillParent = FillToParent, SizeToParent = FillToParent, SAME_WITH_PARENT = FillToParent,
         USE_RELATIVE = FillParentRatio, SIZE_RATIO_TO_PARENT = FillParentRatio,
         SET_TO_CHILD = FitToChildren, FillToChildren = FitToChildren, FIT_TO_CHILDREN = FitToChildren, FixedToContentSize = FitToChildren,
-        UseNativeSize = UseNaturalSize,
+        UseNativeSize = UseNaturalSize, USE_NATURAL_SIZE = UseNaturalSize,
     }
     public enum Aligns
     {
-        None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right, TopLeft, TopCenter, CenterLeft, VerticalCenter, HorizontalCenter, Jusify,
-        CENTER = Center, Middle = Center, BOTTOM_CENTER = BottomCenter, TOP_CENTER = TopCenter, CenterBegin = CenterLeft,
-        VCENTER = VerticalCenter, CenterVertical = VerticalCenter, HCENTER = HorizontalCenter, CenterHorizontal = HorizontalCenter,
+        None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right, TopLeft, TopCenter, CenterLeft, VerticalCenter, HorizontalCenter, Jusify, LEFT, TOP,
+        CENTER = Center, Middle = Center, BOTTOM_CENTER = BottomCenter, TOP_CENTER = TopCenter, CenterBegin = CenterLeft, START_LEFT = LEFT,
+        VCENTER = VerticalCenter, CenterVertical = VerticalCenter, CENTER_VERTICAL = VerticalCenter, HCENTER = HorizontalCenter, CenterHorizontal = HorizontalCenter, CENTER_HORIZONTAL = HorizontalCenter,
     }
     public enum CapsuleTypes { None = 0, WholeRound, RoundCapsule }
 
@@ -56,9 +58,10 @@ namespace Tizen.TV.FLUX.Component
         public const int Ellipsis = 3;
     }
 
-    public enum RearrangeRules { None = 0, LeftToRight, AlongBox, ExpandItem, InsideFill, Stretch, WEIGTH_OF_ZERO }
+    public enum RearrangeRules { None = 0, LeftToRight, AlongBox, ExpandItem, InsideFill, Stretch, WEIGTH_OF_ZERO, Wrap, ALL, Linear, Row_LTR_Ttb, SAME_WIDTH }
     public enum VerticalAlignmentType { Top = 0, Center, Bottom }
-    public enum HorizontalAlignmentType { Left = 0, Center, Right }
+    public enum AutoCapitalTypes { None = 0, Automatic }
+    public enum HorizontalAlignmentType { Left = 0, Center, Right, Begin = Left, End = Right }
     public enum UnitCornerRadiusSizeTypes { None = 0, Size8, Size12, Size16, Size20 }
     public enum ColorMode { UseParentColor = 0, UseOwnColor }
 
@@ -82,12 +85,15 @@ namespace Tizen.TV.FLUX.Component
 
     public static class Constant
     {
-        public const float T16 = 16;
-        public const float T20 = 20;
-        public const float T24 = 24;
-        public const float T36 = 36;
-        public const float T44 = 44;
-        public const float T28 = 28;
+        public const int T16 = 16;
+        public const int T20 = 20;
+        public const int T36 = 36;
+        public const int T28 = 28;
+        public const int T24 = 24;
+        public const int T32 = 32;
+        public const int T44 = 44;
+        public const int T52 = 52;
+        public const int T60 = 60;
     }
 
     public static class StateUtility
@@ -196,6 +202,13 @@ namespace Tizen.TV.FLUX.Component
         public UnitSize MinimumUnitSize { get; set; }
         public bool Disabled { get; set; }
 
+        public PointingBehaviorMode PointingBehavior { get; set; }
+        public int Weight { get; set; }
+        public string ThemeTextColorChip { get; set; }
+        public Offset TouchAreaOffset { get; set; }
+        public event EventHandler<AngleChangeEventArgs> AngleChangeEventHandler;
+        public void Update() => UpdateLayout();
+
         internal override View FocusTarget()
         {
             foreach (var c in Children)
@@ -238,7 +251,8 @@ namespace Tizen.TV.FLUX.Component
         public int Priority { get; set; }
         public RearrangeRules Rearrange { get; set; }
         public bool ExpandWidthToUIArea { get; set; }
-        public LayoutPadding Padding { get; } = new LayoutPadding();
+        public LayoutPadding Padding { get; set; } = new LayoutPadding();
+        public int Weight { get; set; }
     }
 
     public class LayoutItemParam : LayoutParameter { }
@@ -249,6 +263,18 @@ namespace Tizen.TV.FLUX.Component
 
         public Layout() { }
         public Layout(LayoutTypes type) { LayoutType = type; }
+        public Layout(string name) { Name = name; }
+
+        /// <summary>A child by name; setting one adds it under that name.</summary>
+        public View this[string name]
+        {
+            get => FindChildByName(name);
+            set
+            {
+                value.Name = name;
+                Add(value);
+            }
+        }
 
         public LayoutTypes LayoutType { get; set; }
     }
@@ -361,6 +387,9 @@ namespace Tizen.TV.FLUX.Component
         public HorizontalAlignment HorizontalAlign { get; set; }
         public VerticalAlignment VerticalAlign { get; set; }
         public string ThemeTextColorChip { get; set; }
+        public TextBox(TextBoxTypes type) : base(type.ToString()) { }
+        public bool EnableMarkup { get; set; }
+        public string ThemeTextColorPreset { get; set; }
 
         internal override string DumpText()
         {
@@ -381,8 +410,6 @@ namespace Tizen.TV.FLUX.Component
         public abstract void OnDestroyItemView(Component itemView);
         public virtual string GetItemViewType(int groupIndex, int itemIndex) => "";
         public virtual string GetTitleText(int groupIndex) => null;
-        public virtual void GetTitleTextProperty(int groupIndex, Dictionary<string, object> propertyMap) { }
-        public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => null;
 
         public void NotifyDataReset(bool keepFocus = false) => List?.Rebuild();
         public void NotifyTitleChanged(int groupIndex = 0) { }
@@ -391,12 +418,32 @@ namespace Tizen.TV.FLUX.Component
         {
             List?.Rebind(group, fromItemIndex, itemCount);
         }
+
+        public void NotifyDataAdded(int group, int count) => List?.Rebuild();
+        public void NotifyDataInserted(int group, int itemIndex, bool keepFocus) => List?.Rebuild();
+        public void NotifyDataRemoved(int group, int fromIndex, int count) => List?.Rebuild();
+
+        public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => new UnitSize(-1, -1);
+        public virtual void GetTitleTextProperty(int groupIndex, Dictionary<string, object> propertyMap) { }
+        public virtual bool IsNeedGroupDivider(int groupIndex) => false;
+        public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
     }
 
     public class ListBase : Component
     {
         public enum ListEventParamKey { BEFORE_FOCUS_GROUP_INDEX = 0, BEFORE_FOCUS_ITEM_INDEX, CURRENT_FOCUS_GROUP_INDEX, CURRENT_FOCUS_ITEM_INDEX }
-        public enum ListEventType { FOCUS_CHANGED = 0, ITEM_FOCUSED = FOCUS_CHANGED, MOVE_IN, MOVE_OUT }
+
+        public enum ListEventType { ItemFocused = 0, ItemSelected, NewFocusImge, DataFocused = ItemFocused, DataSelected = ItemSelected, DataClicked, FOCUS_CHANGED = ItemFocused, ITEM_FOCUSED = ItemFocused, MOVE_IN, MOVE_OUT }
+
+        public class ClippingArea
+        {
+            public string ExpandingType { get; set; }
+            public Extents ClippingUnitArea { get; set; }
+            public int Left { get; set; }
+            public int Right { get; set; }
+            public int Top { get; set; }
+            public int Bottom { get; set; }
+        }
 
         public class ListEventArgs : EventArgs
         {
@@ -431,6 +478,12 @@ namespace Tizen.TV.FLUX.Component
         public Extents ClippingOffset { get; set; }
         public int ColumnGap { get; set; }
         public int RowGap { get; set; }
+        public bool BounceBackWithFocusMovementEnabled { get; set; }
+        public ClippingArea ExpandingClippingArea { get; set; }
+        public int ItemDividerGap { get; set; }
+        public bool PressFeedbackEnabled { get; set; }
+        public int ScrollbarGap { get; set; }
+        public Component GetLoadedItemView(int group, int item) => ViewAt(group, item);
 
         /// <summary>Left/Right for a horizontal list, Up/Down for a vertical one.</summary>
         internal virtual string PrevKey => "Left";
@@ -522,7 +575,7 @@ namespace Tizen.TV.FLUX.Component
 
         internal virtual void RaiseFocusChanged(int beforeGroup, int beforeItem, int group, int item)
         {
-            var e = new ListEventArgs();
+            var e = new ListEventArgs { EventType = ListEventType.ItemFocused };
             e.param[0] = beforeGroup;
             e.param[1] = beforeItem;
             e.param[2] = group;
@@ -584,7 +637,7 @@ namespace Tizen.TV.FLUX.Component
 
     public class PopupBase : Component
     {
-        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent }
+        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent, FocusChanged = FocusEvent }
 
         public class ButtonEventArgs : EventArgs
         {
@@ -730,28 +783,6 @@ namespace Tizen.TV.FLUX.Component
         internal override bool OnKeyInternal(Key key) => OnKeyEvent(this, new KeyEventArgs { Key = key });
     }
 
-    /// <summary>A one-line text tile; with its check box shown, `dump` prints [x] or [ ].</summary>
-    public class TextTileSingleLine : Component
-    {
-        public TextTileSingleLine(string preset = null, bool isCheckable = false) : base(preset)
-        {
-            Focusable = true;
-        }
-
-        public string MainText { get; set; }
-        public int ID { get; set; }
-        public bool ImageBoxVisibility { get; set; }
-        public UnitSize ComponentAreaUnitSize { get; set; }
-        public bool CheckBoxVisibility { get; set; }
-        public bool Checked { get; set; }
-
-        internal override string DumpText()
-        {
-            string s = base.DumpText();
-            string t = (MainText != null ? "\"" + MainText + "\"" : "") + (CheckBoxVisibility ? (Checked ? " [x]" : " [ ]") : "");
-            return t.Trim() + (s != null ? " " + s : "");
-        }
-    }
 }
 
 namespace Tizen.TV.FLUX.Component
@@ -828,13 +859,6 @@ namespace Tizen.TV.FLUX.Component
         public Tooltip(string preset = null, string label = null) : base(preset) { Label = label; }
         public string Label { get; set; }
         public int MultiLineMaxWidth { get; set; }
-    }
-
-    public class Loading : Component
-    {
-        public Loading(string preset = null, string name = null) : base(preset, name) { }
-        public void Play() { }
-        public void Stop() { }
     }
 
     public class ProgressBarStack : Component
@@ -944,52 +968,126 @@ namespace Tizen.TV.FLUX.Component
     /// <summary>A text input field: `text STRING` types into it when it has the focus.</summary>
     public class InputBox : Component
     {
-        public enum AutoCapitalTypes { None, Word, Sentence, AllCharacter }
+        public enum AutoCapitalTypes { None, Word, Sentence, AllCharacter, Automatic }
         public enum InputPanelMetaKey { Return, Search, Done }
+        public enum InputMethodTypes { NumberOnly = 0, Normal, TOTAL, INPUT_METHOD_TYPE_LOCATION = TOTAL }
 
         public InputBox(string preset = null, string name = null) : base(preset, name) { }
         public bool Ellipsis { get; set; }
     }
 
-    public class InputFieldWide : ButtonBase
-    {
-        private string text = "";
-        private readonly InputBox inputBox = new InputBox();
+}
 
-        public InputFieldWide(string preset = null, string name = null) : base(preset, name)
+namespace Tizen.TV.FLUX.Component
+{
+
+    public enum PointingBehaviorMode { None = 0, UsePointingBehavior }
+
+    public class Padding : LayoutPadding { }
+
+    public enum TextBoxTypes { C_TextBoxSingleLine_01 = 0, C_TextBoxMultiLine_01 }
+
+
+    /// <summary>A page template on a layer: the areas TOP, NECK, BODY and BUTTONS, each a layout.</summary>
+    public class Template : Layout
+    {
+        private readonly Dictionary<string, Layout> areas = new Dictionary<string, Layout>();
+
+        public Template(Layer layer, string templateType) : base(LayoutTypes.Vertical)
         {
-            Elements["InputBox"] = inputBox;
-            inputBox.Add(new TextField { Name = "TextField" });
+            TemplateType = templateType;
+            foreach (var a in new[] { "TOP", "NECK", "BODY", "BUTTONS" })
+            {
+                var l = new Layout(LayoutTypes.Vertical) { Name = a };
+                areas[a] = l;
+                Add(l);
+            }
+            layer.Add(this);
         }
 
-        public event EventHandler<bool> FocusChanged;
-        public event EventHandler<string> TextChanged;
-        public event EventHandler<string> InputPanelKey;
-        public event EventHandler<int> MaxLengthReached;
-        public event EventHandler<bool> InputPanelVisibilityChanged;
-        public event EventHandler<string> InputPanelSpecificCommandReceived;
+        public string TemplateType { get; }
+        public bool BackgroundEnabled { get; set; }
+        public Layout GetAreaLayout(string area) => areas.TryGetValue(area, out var l) ? l : null;
+        public void AddItem(string area, View item) => GetAreaLayout(area)?.Add(item);
+        public void RemoveItem(string area, View item) => GetAreaLayout(area)?.Remove(item);
+        public void Update() { }
+    }
 
+    public class Button : ButtonBase
+    {
+        public Button(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    /// <summary>A check box: OK toggles it.</summary>
+    public class CheckBox : ButtonBase
+    {
+        public CheckBox(string preset = null, string name = null) : base(preset, name) { }
+        public bool IsSelected { get; set; }
+    }
+
+    /// <summary>A one-line text tile (a list row or a check-box row).</summary>
+    public class TextTileSingleLine : ButtonBase
+    {
+        public TextTileSingleLine() : base("C_TextTileSingleLine_01") { }
+        public TextTileSingleLine(string preset, string name = null) : base(preset, name) { }
+        public TextTileSingleLine(string preset, bool focusable) : base(preset) { Focusable = focusable; }
+        public bool IsSelected { get; set; }
+        public bool Selected { get => IsSelected; set => IsSelected = value; }
+        public bool Checked { get; set; }
+        public bool CheckBoxVisibility { get; set; }
+        public string MainText { get => Text; set => Text = value; }
+        public string Text1 { get => Text; set => Text = value; }
+        public string Text2 { get; set; }
+        public int ID { get; set; }
+        public bool ImageBoxVisibility { get; set; }
+        public UnitSize ComponentAreaUnitSize { get; set; }
+        public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
+        public VerticalAlignmentType CellVerticalAlignment { get; set; }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            if (!CheckBoxVisibility)
+            {
+                return s;
+            }
+            string mark = Checked ? "[x]" : "[ ]";
+            string quoted = Text != null ? "\"" + Text + "\"" : null;
+            if (quoted != null && s != null && s.StartsWith(quoted))
+            {
+                return quoted + " " + mark + s.Substring(quoted.Length);
+            }
+            return mark + (s != null ? " " + s : "");
+        }
+    }
+
+
+    /// <summary>An input field; `text STRING` types into it while it has the focus.</summary>
+    public class InputFieldStack : ButtonBase
+    {
+        public InputFieldStack(string preset = null, string name = null) : base(preset, name) { }
         public string HintText { get; set; }
+        public string InputText { get; set; }
+        public bool StateLabelEnabled { get; set; }
+        public bool Selected { get; set; }
+        public bool TTSEnabled { get; set; }
+        public bool Disabled { get; set; }
+        public bool EnableChangeStateFromFocusedToSelectedAutomatically { get; set; }
         public bool StateEnableAutoInputPanel { get; set; }
+        public bool TextPredictionEnabled { get; set; }
         public int MaximumInputtedTextLength { get; set; }
-        public UnitSize IconUnitSize { get; set; }
-        public string IconResourceURL { get; set; }
-        public InputBox.AutoCapitalTypes AutoCapitalType { get; set; }
+        public InputBox.InputMethodTypes InputMethodType { get; set; }
+        /// <summary>Either spelling of the capitalisation type (InputBox.AutoCapitalTypes or AutoCapitalTypes).</summary>
+        public object AutoCapitalType { get; set; }
         public bool InputPanelShown { get; private set; }
 
-        public string Text
-        {
-            get => text;
-            set
-            {
-                value ??= "";
-                if (text != value)
-                {
-                    text = value;
-                    TextChanged?.Invoke(this, text);
-                }
-            }
-        }
+        public event EventHandler<string> TextChanged;
+        public event EventHandler<bool> InputPanelVisibilityChanged;
+        public event EventHandler<Rectangle> InputPanelAreaInfoChanged;
+        public event EventHandler<string> InputPanelSpecificCommandReceived;
+        public event EventHandler<int> MaxLengthReached;
+        public event EventHandler<string> InputPanelKey;
+        public event EventHandler<bool> FocusChanged;
 
         public void ShowInputPanel()
         {
@@ -999,20 +1097,26 @@ namespace Tizen.TV.FLUX.Component
 
         public void HideInputPanel()
         {
-            if (InputPanelShown)
-            {
-                InputPanelShown = false;
-                InputPanelVisibilityChanged?.Invoke(this, false);
-            }
+            InputPanelShown = false;
+            InputPanelVisibilityChanged?.Invoke(this, false);
         }
 
         public void SendSpecificDataToInputPanel(string data) { }
         public void EnableMetaKeyAtInputPanel(bool enable, InputBox.InputPanelMetaKey key) { }
 
-        internal override bool OnTextInput(string typed)
+        /// <summary>The typed text; setting another text fires TextChanged.</summary>
+        public new string Text
         {
-            Text = typed;
-            return true;
+            get => InputText ?? "";
+            set
+            {
+                value ??= "";
+                if ((InputText ?? "") != value)
+                {
+                    InputText = value;
+                    TextChanged?.Invoke(this, value);
+                }
+            }
         }
 
         internal override void OnFocusChanged(bool gained)
@@ -1021,6 +1125,84 @@ namespace Tizen.TV.FLUX.Component
             FocusChanged?.Invoke(this, gained);
         }
 
-        internal override string DumpText() => "[" + (string.IsNullOrEmpty(text) ? HintText : text) + "]" + (InputPanelShown ? " (keyboard)" : "");
+        /// <summary>`text STRING` types the string; the field's TextChanged fires, as the IME does.</summary>
+        internal override bool OnTextInput(string text)
+        {
+            InputText = text;
+            TextChanged?.Invoke(this, text);
+            return true;
+        }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            string t = !string.IsNullOrEmpty(InputText) ? "input=\"" + InputText + "\"" : (HintText != null ? "hint=\"" + HintText + "\"" : null);
+            return t == null ? s : (s == null ? t : t + " " + s);
+        }
     }
+
+    public class InputFieldWide : InputFieldStack
+    {
+        public InputFieldWide(string preset = null, string name = null) : base(preset, name)
+        {
+            var inputBox = new InputBox();
+            inputBox.Add(new TextField { Name = "TextField" });
+            Elements["InputBox"] = inputBox;
+        }
+
+        public UnitSize IconUnitSize { get; set; }
+        public string IconResourceURL { get; set; }
+    }
+
+    /// <summary>A loading animation with its text.</summary>
+    public class Loading : Component
+    {
+        public Loading() { }
+        public Loading(string preset, string name = null) : base(preset, name) { }
+        public string Text { get; set; }
+        public string Text1 { get => Text; set => Text = value; }
+        public string Text2 { get; set; }
+        public void Play() { }
+        public void Stop() { }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            return Text != null ? "\"" + Text + "\"" + (s != null ? " " + s : "") : s;
+        }
+    }
+
+    public class AngleChangeEventArgs : EventArgs
+    {
+        public int Angle { get; set; }
+        public UnitSize RotatedUnitSize { get; set; }
+    }
+
+    public class Offset
+    {
+        public Offset(int left, int right, int top, int bottom) { Left = left; Right = right; Top = top; Bottom = bottom; }
+        public int Left { get; set; }
+        public int Right { get; set; }
+        public int Top { get; set; }
+        public int Bottom { get; set; }
+    }
+
+    public static class EllipsisOptionType
+    {
+        public const int Disable = 0;
+        public const int End = 3;
+    }
+
+    public static class TextOverFlowOptions
+    {
+        public const int None = 0;
+        public const int Shrink = 1;
+        public const int MarqueeH = 2;
+    }
+
+}
+
+namespace Tizen.TV.FLUX.Component.Notification
+{
+    public static class NotificationPlaceholder { }
 }

@@ -110,7 +110,7 @@ namespace Tizen.TV.FLUX
 
 namespace Tizen.TV.FLUX
 {
-    public enum UIDirection { LeftToRight = 0, RightToLeft }
+    public enum UIDirection { LeftToRight = 0, RightToLeft, LEFT_TO_RIGHT = LeftToRight, RIGHT_TO_LEFT = RightToLeft }
 
     /// <summary>System properties of the UI: the text direction follows the menu language.</summary>
     public class SystemProperty

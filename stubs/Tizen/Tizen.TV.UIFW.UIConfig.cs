@@ -19,13 +19,16 @@ namespace Tizen.TV.UIFW.UIConfig
         }
     }
 
-    public enum UIDirection { LEFT_TO_RIGHT, RIGHT_TO_LEFT }
+}
 
-    /// <summary>The UI direction follows the menu language (`db/menu_widget/language`).</summary>
-    public class SystemProperty
+namespace Tizen.TV.UIFW.UIConfig
+{
+    /// <summary>Whether the app takes pointer (mouse) input; only kept.</summary>
+    public static class UIConfig
     {
-        public static SystemProperty Instance { get; } = new SystemProperty();
-
-        public UIDirection UIDirection => new[] { "ar", "fa", "he", "ur" }.Contains((Platform.Get("db/menu_widget/language") ?? "").Split('_')[0]) ? UIDirection.RIGHT_TO_LEFT : UIDirection.LEFT_TO_RIGHT;
+        public enum PointingMode { PointingModeNone = 0, PointingModeProvide }
+        public static PointingMode SupportPointingMode { get; set; }
     }
+
+    public static class Module { }
 }
