@@ -138,6 +138,11 @@ namespace LitJson
             return list.Count - 1;
         }
 
+        public void Add(string key, object v)
+        {
+            this[key] = v as JsonData ?? new JsonData(v);
+        }
+
         public void Clear()
         {
             list?.Clear();
@@ -270,10 +275,15 @@ namespace LitJson
 
     public static class JsonMapper
     {
-        public static JsonData ToObject(string json) => JsonData.FromToken(JToken.Parse(json));
+        public static JsonData ToObject(string json) => string.IsNullOrWhiteSpace(json) ? null : JsonData.FromToken(JToken.Parse(json));
 
         public static T ToObject<T>(string json) => JsonConvert.DeserializeObject<T>(json);
 
         public static string ToJson(object obj) => obj is JsonData d ? d.ToJson() : JsonConvert.SerializeObject(obj);
+    }
+
+    public class JsonException : Exception
+    {
+        public JsonException(string message) : base(message) { }
     }
 }

@@ -71,4 +71,18 @@ namespace Tizen.Applications.Messages
 
         public void Dispose() => StopListening();
     }
+
+    public class RemotePort
+    {
+        public RemotePort(string appId, string portName, bool trusted)
+        {
+            AppId = appId;
+            PortName = portName;
+            Trusted = trusted;
+        }
+
+        public string AppId { get; }
+        public string PortName { get; }
+        public bool Trusted { get; }
+    }
 }

@@ -9,10 +9,15 @@ using System.Threading.Tasks;
 
 namespace Tizen.Applications
 {
-    public class ApplicationInfo
+    public class ApplicationInfo : IDisposable
     {
         public string ApplicationId { get; internal set; }
         public string PackageId { get; internal set; }
+        internal ApplicationInfo() { }
+        /// <summary>An installed app: its program lies at /usr/apps/APPID/bin/APPID.</summary>
+        public ApplicationInfo(string applicationId) { ApplicationId = applicationId; PackageId = applicationId; }
+        public string ExecutablePath => "/usr/apps/" + ApplicationId + "/bin/" + ApplicationId;
+        public void Dispose() { }
     }
 
     public class DirectoryInfo
@@ -27,6 +32,8 @@ namespace Tizen.Applications
         public LocaleChangedEventArgs(string locale) { Locale = locale; }
         public string Locale { get; }
     }
+
+    public class LowMemoryEventArgs : EventArgs { }
 
     public class AppControlReceivedEventArgs : EventArgs
     {
@@ -71,6 +78,7 @@ namespace Tizen.Applications
         protected virtual void OnLocaleChanged(LocaleChangedEventArgs e) { }
         protected virtual void OnRegionFormatChanged(EventArgs e) { }
         protected virtual void OnLowMemory(EventArgs e) { }
+        protected virtual void OnLowMemory(LowMemoryEventArgs e) { }
         protected virtual void OnLowBattery(EventArgs e) { }
 
         /// <summary>Whether the app shows a window; a hidden window pauses the app.</summary>
@@ -236,6 +244,13 @@ namespace Tizen.Applications
                             }
                         }
                         Messages.MessagePort.Deliver(words[0], data);
+                    }
+                    break;
+                case "bixby":
+                    var bw = SplitArgs(rest);
+                    if (bw.Count > 0)
+                    {
+                        Tizen.Bixby.Bixby.Deliver(bw[0], bw.Skip(1).Where(w => w.IndexOf('=') > 0).ToDictionary(w => w.Substring(0, w.IndexOf('=')), w => w.Substring(w.IndexOf('=') + 1)));
                     }
                     break;
                 case "set":
@@ -465,5 +480,10 @@ namespace Tizen.Applications
         public bool Contains(string key) => items.ContainsKey(key);
         public bool RemoveItem(string key) => items.Remove(key);
         public void Dispose() { }
+        public bool TryGetItem(string key, out string value)
+        {
+            value = items.TryGetValue(key, out var v) ? v as string : null;
+            return value != null;
+        }
     }
 }

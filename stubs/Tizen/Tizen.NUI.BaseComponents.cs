@@ -186,6 +186,7 @@ namespace Tizen.NUI.BaseComponents
                 return;
             }
             disposed = true;
+            Dispose(DisposeTypes.Explicit);
             if (FocusManager.Instance.GetCurrentFocusView() is View f && f.IsInside(this))
             {
                 FocusManager.Instance.ClearFocus();
@@ -214,6 +215,10 @@ namespace Tizen.NUI.BaseComponents
             Dispose(true);
             GC.SuppressFinalize(this);
         }
+
+        protected virtual void Dispose(DisposeTypes type) { }
+        public View GetParent() => Parent;
+        public Rotation Orientation { get; set; }
     }
 
     public class ImageView : View
@@ -230,6 +235,16 @@ namespace Tizen.NUI.BaseComponents
         public TextLabel(string text) { Text = text; }
         public string Text { get; set; }
         public float PointSize { get; set; }
+        public string FontFamily { get; set; }
+        public Color TextColor { get; set; }
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+        public VerticalAlignment VerticalAlignment { get; set; }
+        public bool MultiLine { get; set; }
+        public ResizePolicyType WidthResizePolicy { get; set; }
+        public Size2D MinimumSize { get; set; }
+        public Size2D MaximumSize { get; set; }
+        /// <summary>The text's own size: 16 pixels a character, 40 pixels high.</summary>
+        public Size2D NaturalSize2D => new Size2D((Text ?? "").Length * 16, 40);
         internal override string DumpText() => Text != null ? "\"" + Text + "\"" : null;
     }
 }

@@ -346,6 +346,8 @@ namespace Tizen.NUI
         public int Duration { get; set; }
         public EndActions EndAction { get; set; }
         public event EventHandler Finished;
+        public enum States { Stopped = 0, Playing, Paused }
+        public States State => entry != null ? States.Playing : States.Stopped;
 
         public void AnimateTo(Animatable target, string property, object destinationValue, AlphaFunction alphaFunction = null)
         {
@@ -420,6 +422,7 @@ namespace Tizen.NUI
         public float X { get; set; }
         public float Y { get; set; }
         public float Z { get; set; }
+        public static Vector3 ZAxis => new Vector3(0, 0, 1);
     }
 
     public class Position : Vector3
@@ -457,6 +460,7 @@ namespace Tizen.NUI
         public ParentOrigin(float x, float y) : base(x, y) { }
         public static ParentOrigin Center => new ParentOrigin(0.5f, 0.5f);
         public static ParentOrigin TopLeft => new ParentOrigin(0, 0);
+        public static ParentOrigin BottomCenter => new ParentOrigin(0.5f, 1);
     }
 
     public class PivotPoint : Position
@@ -464,6 +468,8 @@ namespace Tizen.NUI
         public PivotPoint(float x, float y) : base(x, y) { }
         public static PivotPoint Center => new PivotPoint(0.5f, 0.5f);
         public static PivotPoint TopLeft => new PivotPoint(0, 0);
+        public static PivotPoint TopCenter => new PivotPoint(0.5f, 0);
+        public static PivotPoint CenterLeft => new PivotPoint(0, 0.5f);
     }
 
     public class Extents
@@ -487,5 +493,45 @@ namespace Tizen.NUI
         public static Color Transparent => new Color(0, 0, 0, 0);
         public static Color White => new Color(1, 1, 1, 1);
         public static Color Black => new Color(0, 0, 0, 1);
+    }
+
+    public enum DisposeTypes { Explicit = 1, Implicit }
+
+    public enum ResizePolicyType { Fixed, UseNaturalSize, FillToParent, SizeRelativeToParent, SizeFixedOffsetFromParent, FitToChildren, DimensionDependency, UseAssignedSize }
+
+    /// <summary>A view that lays its children out in a row or a column.</summary>
+    public class FlexContainer : View
+    {
+        public enum FlexDirectionType { Column, ColumnReverse, Row, RowReverse }
+        public enum Justification { JustifyFlexStart, JustifyCenter, JustifyFlexEnd, JustifySpaceBetween, JustifySpaceAround }
+
+        public ResizePolicyType WidthResizePolicy { get; set; }
+        public ResizePolicyType HeightResizePolicy { get; set; }
+        public FlexDirectionType FlexDirection { get; set; }
+        public Justification JustifyContent { get; set; }
+    }
+
+    public class Vector4
+    {
+        public Vector4() { }
+        public Vector4(float x, float y, float z, float w) { X = x; Y = y; Z = z; W = w; }
+        public float X { get; set; }
+        public float Y { get; set; }
+        public float Z { get; set; }
+        public float W { get; set; }
+    }
+
+    public class Radian
+    {
+        public Radian(float value) { Value = value; }
+        public float Value { get; }
+    }
+
+    public class Rotation
+    {
+        public Rotation() { }
+        public Rotation(Radian angle, Vector3 axis) { Angle = angle; Axis = axis; }
+        public Radian Angle { get; }
+        public Vector3 Axis { get; }
     }
 }

@@ -8,4 +8,12 @@ namespace Tizen.TV.Application
             Platform.Show("pause " + appId);
         }
     }
+
+    public enum UIType { Normal = 0, Command }
+
+    public static class AppContextExtension
+    {
+        internal static UIType Current;
+        public static void SetUIType(UIType type) => Current = type;
+    }
 }

@@ -23,10 +23,26 @@ namespace Tizen.TV.FLUX.Component
         public static void Initialize() { }
     }
 
-    public enum LayoutTypes { None = 0, Free, Absolute, Vertical, Horizontal, Grid }
-    public enum ResizePolicyTypes { Fixed = 0, Fill, FitToParent, FillToParent, UseNaturalSize, OriginalSize }
-    public enum Aligns { None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right }
+    public enum LayoutTypes { None = 0, Free, Absolute, Vertical, Horizontal, Grid,
+        ABSOLUTE = Absolute, Normal = Absolute, LINEAR = Vertical, Linear = Vertical, LINEAR_VERTICAL = Vertical, LAYOUT_VERTICAL = Vertical, VerticalLayout = Vertical, VerticalStack = Vertical, LinearLayoutVertical = Vertical, LayoutLinearE = Vertical, LineType = Vertical,
+        HORIZONTAL = Horizontal, LINEAR_HORIZONTAL = Horizontal, LAYOUT_HORIZONTAL = Horizontal, HorizontalLayout = Horizontal, HorizontalStack = Horizontal, LayoutLinearH = Horizontal, LayoutLinearHorizontal = Horizontal, FlexLayout = Horizontal, LayoutFlex = Horizontal }
+    public enum ResizePolicyTypes { Fixed = 0, Fill, FitToParent, FillToParent, UseNaturalSize, OriginalSize, FitToChildren,
+        FIXED = Fixed, USE_SET_SIZE = Fixed, UseAssignedSize = Fixed, Free = Fixed, BY_LAYOUTPARAM = Fixed, KEEP_MINIMUM = Fixed, Sync = Fixed, FILL_TO_PARENT = FillToParent, MatchParent = FillToParent, Expand = FillToParent, SizeRelativeToParent = FillToParent, MatchDependent = FillToParent,
+        FIT_TO_CHILDREN = FitToChildren, Fit = FitToChildren, WrapContent = FitToChildren, WrapContentWithMaxSize = FitToChildren, ShrinkToFit = FitToChildren }
+    public enum Aligns { None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right, Top, Left, TopLeft, BottomLeft, TopCenter,
+        CENTER = Center, Middle = Center, MIDDLE = Center, ViewCenter = Center, CenterHorizontal = Center, CenterVertical = Center, HORIZONTAL_CENTER = Center, RightCenter = Right, RIGHT = Right, BOTTOM = Bottom, BottomFit = Bottom, BottomPosition = Bottom,
+        BOTTOM_CENTER = BottomCenter, TOP = Top, TOP_CENTER = TopCenter, LEFT = Left }
     public enum CapsuleTypes { None = 0, WholeRound }
+    public enum RearrangeRules { None = 0, Auto, Exchange, Descend, REVERSE, Horizontal, Vertical, PACK_BEGIN, PACK_END, LEFT_TO_RIGHT, ALL, NEVER = None }
+    public static class OverflowOption
+    {
+        public const int ShortenToEnd = 3;
+    }
+
+    public static class TextOverflowOptions
+    {
+        public const int ELLIPSE = 3;
+    }
 
     public static class OverflowOptions
     {
@@ -38,6 +54,10 @@ namespace Tizen.TV.FLUX.Component
     {
         public const float T20 = 20;
         public const float T28 = 28;
+        public const float T24 = 24;
+        public const float T32 = 32;
+        public const float T36 = 36;
+        public const float T40 = 40;
     }
 
     public static class StateUtility
@@ -133,6 +153,8 @@ namespace Tizen.TV.FLUX.Component
         public int Priority { get; set; }
         public bool ExpandWidthToUIArea { get; set; }
         public LayoutPadding Padding { get; } = new LayoutPadding();
+        public RearrangeRules Rearrange { get; set; }
+        public float Weight { get; set; }
     }
 
     public class Layout : Component
@@ -141,6 +163,8 @@ namespace Tizen.TV.FLUX.Component
         public Layout(LayoutTypes type) { LayoutType = type; }
 
         public LayoutTypes LayoutType { get; set; }
+        public string ThemeBackgroundColorChip { get; set; }
+        public bool BackgroundImageSynchronosLoading { get; set; }
     }
 
     public class RootLayout : Layout
@@ -149,6 +173,64 @@ namespace Tizen.TV.FLUX.Component
         public RootLayout(Layer layer, LayoutTypes type) : base(type)
         {
             layer.Add(this);
+        }
+
+        public enum UpdateLayoutFinishedTypes { RULE_UPDATE_LAYOUT_FINISHED = 0 }
+
+        public class UpdateLayoutFinishedEventArgs : EventArgs
+        {
+            public UpdateLayoutFinishedTypes Types { get; internal set; }
+        }
+
+        public class AngleChangeEventArgs : EventArgs
+        {
+            public int Angle { get; internal set; }
+            public UnitSize RotatedUnitSize { get; internal set; }
+        }
+
+        private EventHandler<AngleChangeEventArgs> angleHandlers;
+
+        public event EventHandler<UpdateLayoutFinishedEventArgs> UpdateLayoutFinished;
+
+        /// <summary>The screen turns with the setting `memory/display_rotator/orientation` (Portrait: 135 x 240 units).</summary>
+        public event EventHandler<AngleChangeEventArgs> AngleChangeEventHandler
+        {
+            add
+            {
+                if (angleHandlers == null)
+                {
+                    Platform.Watch("memory/display_rotator/orientation", OnRotated);
+                }
+                angleHandlers += value;
+            }
+            remove
+            {
+                angleHandlers -= value;
+                if (angleHandlers == null)
+                {
+                    Platform.Unwatch("memory/display_rotator/orientation", OnRotated);
+                }
+            }
+        }
+
+        private void OnRotated(string orientation)
+        {
+            bool portrait = orientation != null && orientation.StartsWith("Portrait");
+            UnitSizeWidth = portrait ? 135 : 240;
+            UnitSizeHeight = portrait ? 240 : 135;
+            angleHandlers?.Invoke(this, new AngleChangeEventArgs { Angle = orientation == "Portrait" ? 90 : orientation == "LandScape180" ? 180 : orientation == "Portrait180" ? 270 : 0, RotatedUnitSize = UnitSize });
+            UpdateLayout();
+        }
+
+        public override void UpdateLayout()
+        {
+            if (UnitSizeWidth == 0)
+            {
+                bool portrait = Platform.Get("memory/display_rotator/orientation", "").StartsWith("Portrait");
+                UnitSizeWidth = portrait ? 135 : 240;
+                UnitSizeHeight = portrait ? 240 : 135;
+            }
+            UpdateLayoutFinished?.Invoke(this, new UpdateLayoutFinishedEventArgs { Types = UpdateLayoutFinishedTypes.RULE_UPDATE_LAYOUT_FINISHED });
         }
     }
 
@@ -179,6 +261,14 @@ namespace Tizen.TV.FLUX.Component
             string s = base.DumpText();
             return ResourceUrl != null ? "image=" + Window.ShortPath(ResourceUrl) + (s != null ? " " + s : "") : s;
         }
+
+        public class ResourceReadyEventArgs : EventArgs { }
+        public event EventHandler<ResourceReadyEventArgs> ResourceReady;
+
+        public enum ScaleTypes { Fill = 0, Fit, Center }
+        public enum LoadingStatusTypes { Preparing = 0, Ready, Failed }
+        public ScaleTypes ScaleType { get; set; }
+        public LoadingStatusTypes LoadingStatus => LoadingStatusTypes.Ready;
     }
 
     public class FrameImageBox : Component
@@ -202,6 +292,31 @@ namespace Tizen.TV.FLUX.Component
         public string TextWeight { get; set; }
         public HorizontalAlignment HorizontalAlign { get; set; }
         public VerticalAlignment VerticalAlign { get; set; }
+        public Color TextColor { get; set; }
+        public bool MultiLine { get; set; }
+        public int LineGap { get; set; }
+        public string ColorTheme { get; set; }
+        public string ThemeTextColorChip { get; set; }
+
+        public static class OverflowOptions
+        {
+            public const int None = 0;
+            public const int WordWrap = 1;
+            public const int Elider = 3;
+        }
+
+        /// <summary>Lines the text takes: each paragraph wraps at 40 characters; a single-line box has one.</summary>
+        public int LineCount
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(Text))
+                {
+                    return 0;
+                }
+                return MultiLine ? Text.Split('\n').Sum(p => Math.Max(1, (p.Length + 39) / 40)) : 1;
+            }
+        }
 
         internal override string DumpText()
         {
@@ -260,6 +375,7 @@ namespace Tizen.TV.FLUX.Component
         public Extents ClippingOffset { get; set; }
         public int ColumnGap { get; set; }
         public int RowGap { get; set; }
+        public bool ClippingEnabled { get; set; }
 
         /// <summary>Left/Right for a horizontal list, Up/Down for a vertical one.</summary>
         internal virtual string PrevKey => "Left";
@@ -387,7 +503,12 @@ namespace Tizen.TV.FLUX.Component
 
     public class ListH : ListBase
     {
-        public ListH(string preset = null, string name = null) : base(preset, name) { }
+        public ListH(string preset = null, string name = null) : base(preset, name)
+        {
+            Elements["ScrollShadowLeft"] = new FluxView();
+            Elements["ScrollShadowRight"] = new FluxView();
+            Elements["ScrollBar"] = new FluxView();
+        }
     }
 
     public class ListV : ListBase
@@ -533,5 +654,38 @@ namespace Tizen.TV.FLUX.Component
     public class PopupToast : PopupBase
     {
         public PopupToast(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    /// <summary>A focusable tile with a main text, a second line and an image; its text is its "MainText" element.</summary>
+    public class TextTileDoubleLine : Component
+    {
+        public TextTileDoubleLine(string preset, bool focusable = false) : base(preset)
+        {
+            Focusable = focusable;
+            Elements["MainText"] = new TextBox();
+        }
+
+        public string MainText
+        {
+            get => ((TextBox)Elements["MainText"]).Text;
+            set => ((TextBox)Elements["MainText"]).Text = value;
+        }
+
+        public string SubText1 { get; set; }
+        public string MainImageResourceURL { get; set; }
+        public void SetFocus() => FocusManager.Instance.SetCurrentFocusView(this);
+        public void KillFocus()
+        {
+            if (HasFocus())
+            {
+                FocusManager.Instance.ClearFocus();
+            }
+        }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            return "\"" + MainText + "\"" + (SubText1 != null ? " \"" + SubText1 + "\"" : "") + (s != null ? " " + s : "");
+        }
     }
 }

@@ -105,4 +105,17 @@ namespace Tizen.TV.FLUX
             }
         }
     }
+
+    /// <summary>CPU boost for smooth animations: a device part, nothing to do here.</summary>
+    public static class FluxBoostManager
+    {
+    }
+
+    /// <summary>FLUX units: the 1920 pixel wide screen is 240 units, 8 pixels each.</summary>
+    public class DisplayMetrics
+    {
+        public static DisplayMetrics Instance { get; } = new DisplayMetrics();
+        public int UnitToPixel(int unit) => unit * 8;
+        public int PixelToUnit(int pixel) => pixel / 8;
+    }
 }

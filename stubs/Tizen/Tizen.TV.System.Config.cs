@@ -8,6 +8,8 @@ namespace Tizen.TV.System.Config
     {
         SYSTEM_INFO_FEATURE_DTV_TYPE,
         tizen_build_version,
+        TIZEN_BUILD_DATE,
+        TIZEN_PLATFORM_TYPE,
     }
 
     public enum SystemInfoDtvTypeE
@@ -25,6 +27,12 @@ namespace Tizen.TV.System.Config
         T_KEY_SAS3 = 13,
         T_KEY_SAS4 = 14,
         T_KEY_FP4 = 15,
+    }
+
+    public enum SystemInfoPlatformTypeE
+    {
+        QUANTUM_128 = 0,
+        QUANTUM_256 = 1,
     }
 
     public static class system_info

@@ -12,6 +12,7 @@ namespace Tizen.TV.System
         public IntPtr keyname;
         public int type;
         public IntPtr value;
+        public int intValue => Platform.GetInt(Marshal.PtrToStringAnsi(keyname) ?? "");
     }
 
     public static class Vconf

@@ -20,6 +20,7 @@ namespace Tizen
         public static void Warn(string tag, string message, string file = "", string func = "", int line = 0) => Platform.Log("W", tag, message, file, func, line);
         public static void Debug(string tag, string message, string file = "", string func = "", int line = 0) => Platform.Log("D", tag, message, file, func, line);
         public static void Error(string tag, string message, string file = "", string func = "", int line = 0) => Platform.Log("E", tag, message, file, func, line);
+        public static void Fatal(string tag, string message, string file = "", string func = "", int line = 0) => Platform.Log("F", tag, message, file, func, line);
     }
 
     public static class Log

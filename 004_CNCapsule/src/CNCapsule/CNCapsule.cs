@@ -10,7 +10,7 @@ namespace Tizen.TV.Service.CNCapsule
 {
     class Program : FluxApplication
     {
-        [System.Runtime.InteropServices.DllImport("/opt/usr/apps/com.quavilor.tv.cnvoice-assistant/lib/libhints-recommender-api.so", EntryPoint = "releaseVoiceHint")]
+        [global::System.Runtime.InteropServices.DllImport("/opt/usr/apps/com.quavilor.tv.cnvoice-assistant/lib/libhints-recommender-api.so", EntryPoint = "releaseVoiceHint")]
         internal static extern void releaseVoiceHint();
         private static readonly string callerID = CommonDefine.APP_ID;
         private static Program myProgram = new Program();

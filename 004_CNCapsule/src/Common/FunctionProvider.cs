@@ -19,7 +19,7 @@ namespace Tizen.TV.Service.CNCapsule
 
         public string GenerateUUID()
         {
-            string uuid = System.Guid.NewGuid().ToString();
+            string uuid = global::System.Guid.NewGuid().ToString();
             Logger.Log("uuid = " + uuid);
             return uuid;
         }

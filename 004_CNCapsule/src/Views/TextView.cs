@@ -8,6 +8,7 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using NUIKeyEvent = Tizen.NUI.BaseComponents.View.KeyEventArgs;
+using DisplayOrientation = Tizen.TV.Service.CNCapsule.CommonDefine.Orientation;
 
 namespace Tizen.TV.Service.CNCapsule
 {

@@ -34,7 +34,7 @@ namespace Tizen.TV.Service.CNCapsule
                         if (jData["answer"]["result"].Count > 0)
                         {
                             int j = 0;
-                            foreach (var item3 in jData["answer"]["result"])
+                            foreach (LitJson.JsonData item3 in jData["answer"]["result"])
                             {
                                 if (item3.ContainsKey("briefDescr"))
                                 {

@@ -1,7 +1,6 @@
 using System;
 using Tizen.Applications;
 using Tizen.Applications.Messages;
-using PinYinConverterCore;
 using System.Linq;
 
 namespace Tizen.TV.Service.CNCapsule

@@ -1,10 +1,8 @@
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.NUI.Component;
 using Tizen.NUI;
 using Tizen.TV.Application;
-using Tizen.Log;
 using System.Linq;
 using static Tizen.TV.Service.CNCapsule.CommonDefine;
 

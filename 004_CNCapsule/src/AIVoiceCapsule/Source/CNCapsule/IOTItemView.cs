@@ -1,7 +1,6 @@
 using System;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX;
-using Tizen.Log;
 using static Tizen.TV.Service.CNCapsule.CommonDefine;
 
 namespace Tizen.TV.Service.CNCapsule

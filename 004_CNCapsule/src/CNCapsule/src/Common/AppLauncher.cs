@@ -20,7 +20,7 @@ namespace Tizen.TV.Service.CNCapsule
 
                 AppControl.SendLaunchRequest(request);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Logger.E("SendVoiceCommand error : " + e.ToString());
             }
@@ -41,7 +41,7 @@ namespace Tizen.TV.Service.CNCapsule
 
                 AppControl.SendLaunchRequest(request);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Logger.E("SendVoiceCommand error : " + e.ToString());
             }
@@ -61,7 +61,7 @@ namespace Tizen.TV.Service.CNCapsule
 
                 AppControl.SendLaunchRequest(request);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Logger.E("LaunchMyBixby error : " + e.ToString());
             }

@@ -12,6 +12,8 @@ namespace Tizen.TV.Service.CNCapsule
             "20_NIKEL_UHD_CN3"
         };
         public static List<string> SpecialModelIds = new List<string>(SpecialModelId_Str);
+        public const Tizen.TV.FLUX.Component.ResizePolicyTypes W_ALL_FILL = Tizen.TV.FLUX.Component.ResizePolicyTypes.FILL_TO_PARENT, H_ALL_FILL = Tizen.TV.FLUX.Component.ResizePolicyTypes.FILL_TO_PARENT;
+        public const Tizen.TV.FLUX.Component.ResizePolicyTypes H_ALL_UNIT = Tizen.TV.FLUX.Component.ResizePolicyTypes.FIXED, H_ALL_SELF = Tizen.TV.FLUX.Component.ResizePolicyTypes.FIT_TO_CHILDREN, H_ALL_MORE = Tizen.TV.FLUX.Component.ResizePolicyTypes.KEEP_MINIMUM;
         public static Color getCpLabelColor()
         {
             return new Color(1.0f, 1.0f, 1.0f, 0.5f);
@@ -106,7 +108,8 @@ namespace Tizen.TV.Service.CNCapsule
         public enum Orientation
         {
             Landscape,
-            Portrait
+            Portrait,
+            LANDSCAPE = Landscape, HORIZONTAL = Landscape, Horizontal = Landscape, PORTRAIT_INVERTED = Landscape
         }
 
         public enum ListType

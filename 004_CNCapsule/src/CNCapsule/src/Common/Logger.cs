@@ -61,9 +61,9 @@ namespace Tizen.TV.Service.CNCapsule
             string version = "";
             try
             {
-                System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+                global::System.Xml.XmlDocument doc = new global::System.Xml.XmlDocument();
                 doc.Load("/opt/usr/apps/com.quavilor.tv.cnvoice-assistant/tizen-manifest.xml");
-                System.Xml.XmlElement eleRoot = doc.DocumentElement;
+                global::System.Xml.XmlElement eleRoot = doc.DocumentElement;
                 if (eleRoot.HasAttribute("version"))
                 {
                     version = eleRoot.GetAttribute("version");

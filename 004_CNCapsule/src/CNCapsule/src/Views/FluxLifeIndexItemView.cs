@@ -1,9 +1,7 @@
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.NUI.Component;
 using UifwDali = Tizen.NUI;
 
 namespace Tizen.TV.Service.CNCapsule

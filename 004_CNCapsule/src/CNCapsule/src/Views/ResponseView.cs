@@ -158,7 +158,7 @@ namespace Tizen.TV.Service.CNCapsule
                         flexContainer.KeyEvent += FlexContainer_KeyEvent;
                     }
 
-                    if (CommonDefine.UI.ORIENTATION == CommonDefine.UI.Orientation.Landscape)
+                    if (CommonDefine.UI.ORIENTATION == CommonDefine.Orientation.Landscape)
                     {
                         RenderHintItem(hintList, 30, 40);
                     }
@@ -345,7 +345,7 @@ namespace Tizen.TV.Service.CNCapsule
 
                 if (hintList != null && hintList.Count > 0)
                 {
-                    if (CommonDefine.UI.ORIENTATION == CommonDefine.UI.Orientation.Landscape)
+                    if (CommonDefine.UI.ORIENTATION == CommonDefine.Orientation.Landscape)
                     {
                         RenderHintItem(hintList, 30, 40);
                     }

@@ -35,7 +35,7 @@ namespace Tizen.TV.Service.CNCapsule
             contentArea.UnitSizeHeight = 31;
             contentArea.LayoutParam.HeightResizePolicy = FLUX.Component.ResizePolicyTypes.Free;
             contentArea.LayoutParam.WidthResizePolicy = FLUX.Component.ResizePolicyTypes.Fit;
-            if (CommonDefine.UI.ORIENTATION == CommonDefine.ORIENTATION.Landscape)
+            if (CommonDefine.UI.ORIENTATION == CommonDefine.Orientation.Landscape)
             {
                 contentArea.LayoutParam.Padding.Left = 31;
                 contentArea.LayoutParam.Padding.Right = 31;
@@ -151,7 +151,7 @@ namespace Tizen.TV.Service.CNCapsule
 
         public override void UpdateLayout()
         {
-            if (CommonDefine.UI.ORIENTATION == CommonDefine.ORIENTATION.Landscape)
+            if (CommonDefine.UI.ORIENTATION == CommonDefine.Orientation.Landscape)
             {
                 contentArea.LayoutParam.Padding.Left = 31;
                 contentArea.LayoutParam.Padding.Right = 31;

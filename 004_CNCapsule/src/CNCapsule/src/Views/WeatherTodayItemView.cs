@@ -1,8 +1,6 @@
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
 using Tizen.TV.NUI;
-using Tizen.TV.NUI.Component;
 using static Tizen.TV.FLUX.FluxBoostManager;
 
 namespace Tizen.TV.Service.CNCapsule

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.International.Converters.PinYinConverter;
 
-using Tizen.TV.Log;
 
 namespace Tizen.TV.Service.CNCapsule
 {

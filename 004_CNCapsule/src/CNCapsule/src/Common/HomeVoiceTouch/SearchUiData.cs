@@ -1,5 +1,4 @@
 using LitJson;
-using Tizen.TV.Log;
 
 namespace Tizen.TV.Service.CNCapsule
 {

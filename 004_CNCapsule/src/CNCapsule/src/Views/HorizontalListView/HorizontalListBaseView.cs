@@ -7,7 +7,6 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.NUI;
-using Tizen.TV.NUI.Component;
 
 namespace Tizen.TV.Service.CNCapsule {
     internal class HorizontalListView : BaseView {

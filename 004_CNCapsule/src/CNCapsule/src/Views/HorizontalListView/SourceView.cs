@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.NUI.Component;
 
 namespace Tizen.TV.Service.CNCapsule {
     internal class SourceView : HorizontalListView {

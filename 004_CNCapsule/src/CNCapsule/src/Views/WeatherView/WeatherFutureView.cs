@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using ViewManager = Tizen.TV.Service.CNCapsule.CNCapsuleService.ViewManager;
-using Log = Tizen.TV.Service.CNCapsule.Logger;
+using ViewManager = Tizen.TV.Service.CNCapsule.ViewManager;
 
 namespace Tizen.TV.Service.CNCapsule
 {
+    using Log = Tizen.TV.Service.CNCapsule.Logger;
     class WeatherFutureView : BaseView
     {
         //Parent container

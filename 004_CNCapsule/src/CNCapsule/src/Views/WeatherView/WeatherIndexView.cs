@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using ViewManager = Tizen.TV.Service.CNCapsule.CNCapsuleService.ViewManager;
-using Log = Tizen.TV.Service.CNCapsule.Logger;
+using ViewManager = Tizen.TV.Service.CNCapsule.ViewManager;
 
 namespace Tizen.TV.Service.CNCapsule
 {
+    using Log = Tizen.TV.Service.CNCapsule.Logger;
     class WeatherIndexView : ExpandableBaseView
     {
         Layout parentView;
@@ -148,7 +148,7 @@ namespace Tizen.TV.Service.CNCapsule
                     {
                         lifeIndexItemView[itemCount].SetCustomResource(item["icon"], item["name"], item["value"], item["dot_icon"]);
                     }
-                    catch (System.Exception e)
+                    catch (global::System.Exception e)
                     {
                         Log.Log(e.ToString());
                     }

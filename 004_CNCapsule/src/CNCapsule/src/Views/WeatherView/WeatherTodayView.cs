@@ -2,14 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Tizen.TV.NUI.LinearView;
-using NUI = global::Tizen.NUI;
 using TVFLUX = global::Tizen.TV.FLUX;
-using NUIComp = global::Tizen.TV.NUI.Component;
 using NUICompView = global::Tizen.TV.NUI.LinearView;
 using FluxComp = global::Tizen.TV.FLUX.Component;
 
 namespace Tizen.TV.Service.CNCapsule
 {
+    using NUI = global::Tizen.NUI;
 	internal class WeatherTodayView : ExpandableBaseView
 	{
 		private FluxComp.Layout parentView = null;
@@ -57,7 +56,7 @@ namespace Tizen.TV.Service.CNCapsule
 			bgFullY = 1;
 			ViewManager.Instance.InitHalfBg(halfBgHeight_H);
 
-			if (CommonDefine.UI.ORIENTATION == CommonDefine.ScreenOrientation.LANDSCAPE)
+			if (CommonDefine.UI.ORIENTATION == CommonDefine.Orientation.Landscape)
 				CreateBgView(halfBgHeight_H);
 			else
 				CreateBgView(halfBgHeight_V);
@@ -268,7 +267,7 @@ namespace Tizen.TV.Service.CNCapsule
 
 		public override void UpdateLayout()
 		{
-			if (CommonDefine.UI.ORIENTATION == CommonDefine.ScreenOrientation.LANDSCAPE)
+			if (CommonDefine.UI.ORIENTATION == CommonDefine.Orientation.Landscape)
 			{
 				ViewManager.Instance.SetHalfBg(halfBgHeight_H);
 				bgView.UnitSizeHeight = halfBgHeight_H;

@@ -4,6 +4,8 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 
+using static Tizen.TV.Service.CNCapsule.CommonDefine;
+
 namespace Tizen.TV.Service.CNCapsule
 {
     internal class ExpandableBaseView : BaseView

@@ -9,6 +9,8 @@ using ImageBox = Tizen.TV.FLUX.Component.ImageBox;
 using LayoutItem = Tizen.TV.FLUX.Component.Layout;
 using TextBox = Tizen.TV.FLUX.Component.TextBox;
 
+using static Tizen.TV.Service.CNCapsule.CommonDefine;
+
 namespace Tizen.TV.Service.CNCapsule
 {
     /**
@@ -217,7 +219,7 @@ namespace Tizen.TV.Service.CNCapsule
                 Add(bgView);
             }
             bgView.LayoutParam.ItemGap = 0;
-            if (CommonDefine.UI.ORIENTATION == Orientation.Portrait)
+            if (CommonDefine.UI.ORIENTATION == CommonDefine.Orientation.Portrait)
             {
                 bgView.UnitSize = new UnitSize(168, 10);
             }

@@ -5,6 +5,7 @@ using Tizen.NUI.BaseComponents;
 using Tizen.Applications;
 using Tizen.NUI;
 using Tizen.TV.NUI;
+using Tizen.TV.FLUX.Component;
 
 namespace Tizen.TV.Service.CNCapsule
 {

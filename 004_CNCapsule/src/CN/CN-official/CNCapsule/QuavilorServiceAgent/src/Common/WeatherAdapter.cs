@@ -99,5 +99,42 @@ namespace Tizen.TV.Service.CNCapsule
             strUrl += "&sig=" + strSig + "&location_name=" + HttpUtility.UrlEncode(location);
 
         }
+
+        /// <summary>
+        /// RequestWeatherData: GET the weather of the location (empty: the server's default city) into JWeatherData
+        /// </summary>
+        /// <param name="location">location</param>
+        public ResponseType RequestWeatherData(string location)
+        {
+            try
+            {
+                GetWeahterUrl(location);
+                Logger.Log(strUrl);
+                using (var client = new global::System.Net.Http.HttpClient())
+                {
+                    client.Timeout = TimeSpan.FromSeconds(10);
+                    var request = new global::System.Net.Http.HttpRequestMessage(global::System.Net.Http.HttpMethod.Get, strUrl);
+                    request.Headers.Add("duid", strDuid ?? "");
+                    request.Headers.Add("localtime", strLocalTime);
+                    var response = client.Send(request);
+                    string body = new global::System.IO.StreamReader(response.Content.ReadAsStream()).ReadToEnd();
+                    if (response.StatusCode == global::System.Net.HttpStatusCode.BadRequest)
+                    {
+                        return ResponseType.BAD_REQUEST;
+                    }
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        return ResponseType.ERROR;
+                    }
+                    JWeatherData = JsonMapper.ToObject(body);
+                    return ResponseType.SUCCESS;
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.Log(e.ToString());
+                return ResponseType.ERROR;
+            }
+        }
     }
 }

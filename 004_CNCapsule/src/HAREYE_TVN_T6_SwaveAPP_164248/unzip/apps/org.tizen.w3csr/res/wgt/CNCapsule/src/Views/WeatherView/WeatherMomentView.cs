@@ -1,6 +1,8 @@
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 
+using static Tizen.TV.Service.CNCapsule.CommonDefine;
+
 namespace Tizen.TV.Service.CNCapsule
 {
     class WeatherMomentView : BaseView
