@@ -50,7 +50,7 @@ namespace Tizen.TV.Service.CNCapsule
         public const string TICKET_VIEW_TRAIN = "Train";
         public const string TICKET_VIEW_TIME = "Time";
         public const string TICKET_VIEW_PRICE = "Price";
-        public const string TECENT_INTENT_FLIGHT_TICKET = "Flight tickets";
-        public const string TECENT_INTENT_TRAIN_TICKET = "Train tickets";
+        public const string TECENT_INTENT_FLIGHT_TICKET = "FLIGHT_TICKET";
+        public const string TECENT_INTENT_TRAIN_TICKET = "TRAIN_TICKET";
     }
 }
