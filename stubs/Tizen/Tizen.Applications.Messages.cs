@@ -62,7 +62,7 @@ namespace Tizen.Applications.Messages
             {
                 b.AddItem(kv.Key, kv.Value);
             }
-            if (port == "bixby" && Tizen.Bixby.Bixby.Deliver(data) || port == "voice" && Tizen.TV.Service.VoiceInteraction.VoiceInteractionHandler.Deliver(data))
+            if (port == "voice" && Tizen.TV.Service.VoiceInteraction.VoiceInteractionHandler.Deliver(data))
             {
                 return;
             }
@@ -79,6 +79,7 @@ namespace Tizen.Applications.Messages
 
         public void Dispose() => StopListening();
     }
+
 }
 
 namespace Tizen.Applications.Messages

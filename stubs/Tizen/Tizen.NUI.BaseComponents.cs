@@ -226,6 +226,9 @@ namespace Tizen.NUI.BaseComponents
             Dispose(true);
             GC.SuppressFinalize(this);
         }
+
+        public View GetParent() => Parent;
+        public Rotation Orientation { get; set; }
     }
 
     public class ImageView : View
@@ -242,6 +245,16 @@ namespace Tizen.NUI.BaseComponents
         public TextLabel(string text) { Text = text; }
         public string Text { get; set; }
         public float PointSize { get; set; }
+        public string FontFamily { get; set; }
+        public Color TextColor { get; set; }
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+        public VerticalAlignment VerticalAlignment { get; set; }
+        public bool MultiLine { get; set; }
+        public ResizePolicyType WidthResizePolicy { get; set; }
+        public Size2D MinimumSize { get; set; }
+        public Size2D MaximumSize { get; set; }
+        /// <summary>The text's own size: 16 pixels a character, 40 pixels high.</summary>
+        public Size2D NaturalSize2D => new Size2D((Text ?? "").Length * 16, 40);
         internal override string DumpText() => Text != null ? "\"" + Text + "\"" : null;
     }
 }

@@ -45,7 +45,7 @@ namespace Tizen.TV.Application
 
 namespace Tizen.TV.Application
 {
-    public enum UIType { Main = 0, PartialScreen, Fullscreen, Mobile, XWD, Dex }
+    public enum UIType { Main = 0, PartialScreen, Fullscreen, Mobile, XWD, Dex, Normal = Main, Command }
 
     /// <summary>The app's UI type as the window manager knows it.</summary>
     public static partial class AppContextExtension
@@ -55,4 +55,5 @@ namespace Tizen.TV.Application
         public static void SetUIType(UIType type) => types[Tizen.Applications.Application.Current?.ApplicationInfo.ApplicationId ?? ""] = type;
         public static UIType GetUITypeByApplicationId(string appId) => types.TryGetValue(appId ?? "", out var t) ? t : UIType.Main;
     }
+
 }

@@ -27,7 +27,9 @@ namespace Tizen.TV.FLUX.Component
     public enum LayoutTypes
     {
         None = 0, Free, Absolute, Vertical, Horizontal, Grid,
-        Linear = Horizontal, LINEAR = Vertical, LinearLayout = Horizontal, LinearHorizontal = Horizontal, LinearVertical = Vertical,
+        Linear = Vertical, LINEAR = Vertical, LinearLayout = Horizontal, LinearHorizontal = Horizontal, LinearVertical = Vertical,
+        ABSOLUTE = Absolute, Normal = Absolute, LINEAR_VERTICAL = Vertical, LAYOUT_VERTICAL = Vertical, VerticalLayout = Vertical, VerticalStack = Vertical, LinearLayoutVertical = Vertical, LayoutLinearE = Vertical, LineType = Vertical,
+        HORIZONTAL = Horizontal, LAYOUT_HORIZONTAL = Horizontal, HorizontalLayout = Horizontal, HorizontalStack = Horizontal, LayoutLinearH = Horizontal, LayoutLinearHorizontal = Horizontal, FlexLayout = Horizontal, LayoutFlex = Horizontal,
         RootFlexLayout = Vertical, FrameLayout = Free, FX = Free, Box = Free, AbsoluteLayout = Absolute,
         LINEAR_HORIZONTAL = Horizontal, LAYOUT_TYPE_VBOX = Vertical, LAYOUT_TYPE_HBOX = Horizontal, LAYOUT_STYLE_RELATIVE = Free,
     }
@@ -40,10 +42,14 @@ namespace Tizen.TV.FLUX.Component
         USE_RELATIVE = FillParentRatio, SIZE_RATIO_TO_PARENT = FillParentRatio,
         SET_TO_CHILD = FitToChildren, FillToChildren = FitToChildren, FIT_TO_CHILDREN = FitToChildren, FixedToContentSize = FitToChildren,
         UseNativeSize = UseNaturalSize, USE_NATURAL_SIZE = UseNaturalSize,
+        USE_SET_SIZE = Fixed, UseAssignedSize = Fixed, Free = Fixed, BY_LAYOUTPARAM = Fixed, KEEP_MINIMUM = Fixed, Sync = Fixed,
+        MatchParent = FillToParent, Expand = FillToParent, SizeRelativeToParent = FillToParent, MatchDependent = FillToParent,
+        Fit = FitToChildren, WrapContent = FitToChildren, WrapContentWithMaxSize = FitToChildren, ShrinkToFit = FitToChildren,
     }
     public enum Aligns
     {
-        None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right, TopLeft, TopCenter, CenterLeft, VerticalCenter, HorizontalCenter, Jusify, LEFT, TOP,
+        None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right, TopLeft, TopCenter, CenterLeft, VerticalCenter, HorizontalCenter, Jusify, Left, Top, BottomLeft,
+        LEFT = Left, TOP = Top, MIDDLE = Center, ViewCenter = Center, HORIZONTAL_CENTER = HorizontalCenter, RightCenter = Right, RIGHT = Right, BOTTOM = Bottom, BottomFit = Bottom, BottomPosition = Bottom,
         CENTER = Center, Middle = Center, BOTTOM_CENTER = BottomCenter, TOP_CENTER = TopCenter, CenterBegin = CenterLeft, START_LEFT = LEFT,
         VCENTER = VerticalCenter, CenterVertical = VerticalCenter, CENTER_VERTICAL = VerticalCenter, HCENTER = HorizontalCenter, CenterHorizontal = HorizontalCenter, CENTER_HORIZONTAL = HorizontalCenter,
     }
@@ -58,18 +64,13 @@ namespace Tizen.TV.FLUX.Component
         public const int Ellipsis = 3;
     }
 
-    public enum RearrangeRules { None = 0, LeftToRight, AlongBox, ExpandItem, InsideFill, Stretch, WEIGTH_OF_ZERO, Wrap, ALL, Linear, Row_LTR_Ttb, SAME_WIDTH }
+    public enum RearrangeRules { None = 0, LeftToRight, AlongBox, ExpandItem, InsideFill, Stretch, WEIGTH_OF_ZERO, Wrap, ALL, Linear, Row_LTR_Ttb, SAME_WIDTH,
+        Auto, Exchange, Descend, REVERSE, Horizontal, Vertical, PACK_BEGIN, PACK_END, LEFT_TO_RIGHT = LeftToRight, NEVER = None }
     public enum VerticalAlignmentType { Top = 0, Center, Bottom }
     public enum AutoCapitalTypes { None = 0, Automatic }
     public enum HorizontalAlignmentType { Left = 0, Center, Right, Begin = Left, End = Right }
     public enum UnitCornerRadiusSizeTypes { None = 0, Size8, Size12, Size16, Size20 }
     public enum ColorMode { UseParentColor = 0, UseOwnColor }
-
-    public static class ResizePolicyType
-    {
-        public const ResizePolicyTypes FillToParent = ResizePolicyTypes.FillToParent;
-        public const ResizePolicyTypes Fixed = ResizePolicyTypes.Fixed;
-    }
 
     public class ColorChipTable
     {
@@ -81,6 +82,12 @@ namespace Tizen.TV.FLUX.Component
     {
         public const int None = 0;
         public const int Ellipsis = 3;
+        public const int ShortenToEnd = 3;
+    }
+
+    public static class TextOverflowOptions
+    {
+        public const int ELLIPSE = 3;
     }
 
     public static class Constant
@@ -94,6 +101,7 @@ namespace Tizen.TV.FLUX.Component
         public const int T44 = 44;
         public const int T52 = 52;
         public const int T60 = 60;
+        public const int T40 = 40;
     }
 
     public static class StateUtility
@@ -252,7 +260,7 @@ namespace Tizen.TV.FLUX.Component
         public RearrangeRules Rearrange { get; set; }
         public bool ExpandWidthToUIArea { get; set; }
         public LayoutPadding Padding { get; set; } = new LayoutPadding();
-        public int Weight { get; set; }
+        public float Weight { get; set; }
     }
 
     public class LayoutItemParam : LayoutParameter { }
@@ -277,6 +285,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public LayoutTypes LayoutType { get; set; }
+        public bool BackgroundImageSynchronosLoading { get; set; }
     }
 
     public class RootLayout : Layout
@@ -287,6 +296,65 @@ namespace Tizen.TV.FLUX.Component
             layer.Add(this);
         }
         public RootLayout(Layer layer, LayoutTypes type, bool isDefaultRoot) : this(layer, type) { }
+
+        public enum UpdateLayoutFinishedTypes { RULE_UPDATE_LAYOUT_FINISHED = 0 }
+
+        public class UpdateLayoutFinishedEventArgs : EventArgs
+        {
+            public UpdateLayoutFinishedTypes Types { get; internal set; }
+        }
+
+        public class AngleChangeEventArgs : EventArgs
+        {
+            public int Angle { get; internal set; }
+            public UnitSize RotatedUnitSize { get; internal set; }
+        }
+
+        private EventHandler<AngleChangeEventArgs> angleHandlers;
+
+        public event EventHandler<UpdateLayoutFinishedEventArgs> UpdateLayoutFinished;
+
+        /// <summary>The screen turns with the setting `memory/display_rotator/orientation` (Portrait: 135 x 240 units).</summary>
+        public event EventHandler<AngleChangeEventArgs> AngleChangeEventHandler
+        {
+            add
+            {
+                if (angleHandlers == null)
+                {
+                    Platform.Watch("memory/display_rotator/orientation", OnRotated);
+                }
+                angleHandlers += value;
+            }
+            remove
+            {
+                angleHandlers -= value;
+                if (angleHandlers == null)
+                {
+                    Platform.Unwatch("memory/display_rotator/orientation", OnRotated);
+                }
+            }
+        }
+
+        private void OnRotated(string orientation)
+        {
+            bool portrait = orientation != null && orientation.StartsWith("Portrait");
+            UnitSizeWidth = portrait ? 135 : 240;
+            UnitSizeHeight = portrait ? 240 : 135;
+            angleHandlers?.Invoke(this, new AngleChangeEventArgs { Angle = orientation == "Portrait" ? 90 : orientation == "LandScape180" ? 180 : orientation == "Portrait180" ? 270 : 0, RotatedUnitSize = UnitSize });
+            UpdateLayout();
+        }
+
+        public override void UpdateLayout()
+        {
+            if (UnitSizeWidth == 0)
+            {
+                bool portrait = Platform.Get("memory/display_rotator/orientation", "").StartsWith("Portrait");
+                UnitSizeWidth = portrait ? 135 : 240;
+                UnitSizeHeight = portrait ? 240 : 135;
+            }
+            UpdateLayoutFinished?.Invoke(this, new UpdateLayoutFinishedEventArgs { Types = UpdateLayoutFinishedTypes.RULE_UPDATE_LAYOUT_FINISHED });
+        }
+
     }
 
     public class ButtonBase : Component
@@ -308,7 +376,7 @@ namespace Tizen.TV.FLUX.Component
     public class ImageBox : Component
     {
         public enum LoadingStatusTypes { Preparing = 0, Ready, Failed }
-        public enum ScaleTypes { Fill = 0, FitCenter, CenterCrop, ResizeFit }
+        public enum ScaleTypes { Fill = 0, FitCenter, CenterCrop, ResizeFit, Fit, Center }
 
         public ScaleTypes ScaleType { get; set; }
         public bool UseOverlayColor { get; set; }
@@ -368,6 +436,25 @@ namespace Tizen.TV.FLUX.Component
             public const int Clip = 1;
             public const int Expand = 2;
             public const int Ellipsis = 3;
+            public const int WordWrap = 1;
+            public const int Elider = 3;
+        }
+
+        public Color TextColor { get; set; }
+        public int LineGap { get; set; }
+        public string ColorTheme { get; set; }
+
+        /// <summary>Lines the text takes: each paragraph wraps at 40 characters; a single-line box has one.</summary>
+        public int LineCount
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(Text))
+                {
+                    return 0;
+                }
+                return MultiLine ? Text.Split('\n').Sum(p => Math.Max(1, (p.Length + 39) / 40)) : 1;
+            }
         }
 
         public static class OverflowTypes
@@ -478,6 +565,7 @@ namespace Tizen.TV.FLUX.Component
         public Extents ClippingOffset { get; set; }
         public int ColumnGap { get; set; }
         public int RowGap { get; set; }
+        public bool ClippingEnabled { get; set; }
         public bool BounceBackWithFocusMovementEnabled { get; set; }
         public ClippingArea ExpandingClippingArea { get; set; }
         public int ItemDividerGap { get; set; }
@@ -625,7 +713,12 @@ namespace Tizen.TV.FLUX.Component
 
     public class ListH : ListBase
     {
-        public ListH(string preset = null, string name = null) : base(preset, name) { }
+        public ListH(string preset = null, string name = null) : base(preset, name)
+        {
+            Elements["ScrollShadowLeft"] = new FluxView();
+            Elements["ScrollShadowRight"] = new FluxView();
+            Elements["ScrollBar"] = new FluxView();
+        }
     }
 
     public class ListV : ListBase
@@ -1205,4 +1298,40 @@ namespace Tizen.TV.FLUX.Component
 namespace Tizen.TV.FLUX.Component.Notification
 {
     public static class NotificationPlaceholder { }
+}
+
+namespace Tizen.TV.FLUX.Component
+{
+    /// <summary>A focusable tile with a main text, a second line and an image; its text is its "MainText" element.</summary>
+    public class TextTileDoubleLine : Component
+    {
+        public TextTileDoubleLine(string preset, bool focusable = false) : base(preset)
+        {
+            Focusable = focusable;
+            Elements["MainText"] = new TextBox();
+        }
+
+        public string MainText
+        {
+            get => ((TextBox)Elements["MainText"]).Text;
+            set => ((TextBox)Elements["MainText"]).Text = value;
+        }
+
+        public string SubText1 { get; set; }
+        public string MainImageResourceURL { get; set; }
+        public void SetFocus() => FocusManager.Instance.SetCurrentFocusView(this);
+        public void KillFocus()
+        {
+            if (HasFocus())
+            {
+                FocusManager.Instance.ClearFocus();
+            }
+        }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            return "\"" + MainText + "\"" + (SubText1 != null ? " \"" + SubText1 + "\"" : "") + (s != null ? " " + s : "");
+        }
+    }
 }

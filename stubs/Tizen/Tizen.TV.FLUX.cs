@@ -106,6 +106,13 @@ namespace Tizen.TV.FLUX
             }
         }
     }
+
+    /// <summary>CPU boost for smooth animations: a device part, nothing to do here.</summary>
+    public static class FluxBoostManager
+    {
+    }
+
+    /// <summary>FLUX units: the 1920 pixel wide screen is 240 units, 8 pixels each.</summary>
 }
 
 namespace Tizen.TV.FLUX

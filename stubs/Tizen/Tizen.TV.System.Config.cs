@@ -46,6 +46,12 @@ namespace Tizen.TV.System.Config
         T_KEY_FP4 = 15,
     }
 
+    public enum SystemInfoPlatformTypeE
+    {
+        QUANTUM_128 = 0,
+        QUANTUM_256 = 1,
+    }
+
     public static class system_info
     {
         private static string Value(string key)
