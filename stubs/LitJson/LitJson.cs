@@ -138,6 +138,12 @@ namespace LitJson
             return list.Count - 1;
         }
 
+        /// <summary>Adds a member to an object.</summary>
+        public void Add(string key, object v)
+        {
+            this[key] = v as JsonData ?? new JsonData(v);
+        }
+
         public void Clear()
         {
             list?.Clear();

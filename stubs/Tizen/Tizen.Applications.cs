@@ -9,10 +9,19 @@ using System.Threading.Tasks;
 
 namespace Tizen.Applications
 {
-    public class ApplicationInfo
+    public class ApplicationInfo : IDisposable
     {
         public string ApplicationId { get; internal set; }
         public string PackageId { get; internal set; }
+
+        public ApplicationInfo() { }
+
+        /// <summary>An installed app's info; its shared resources are in the running program's folder (GUIDE.md).</summary>
+        public ApplicationInfo(string applicationId) { ApplicationId = applicationId; PackageId = applicationId; }
+
+        public string SharedResourcePath => AppContext.BaseDirectory.TrimEnd('/', '\\') + "/";
+
+        public void Dispose() { }
     }
 
     public class DirectoryInfo

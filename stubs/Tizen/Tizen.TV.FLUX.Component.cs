@@ -23,7 +23,7 @@ namespace Tizen.TV.FLUX.Component
         public static void Initialize() { }
     }
 
-    public enum LayoutTypes { None = 0, Free, Absolute, Vertical, Horizontal, Grid }
+    public enum LayoutTypes { None = 0, Free, Absolute, Vertical, Horizontal, Grid, Component }
     public enum ResizePolicyTypes { Fixed = 0, Fill, FitToParent, FillToParent, UseNaturalSize, OriginalSize }
     public enum Aligns { None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right }
     public enum CapsuleTypes { None = 0, WholeRound }

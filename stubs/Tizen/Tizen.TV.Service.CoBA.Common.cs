@@ -7,7 +7,7 @@ using Tizen.TV.System;
 
 namespace Tizen.TV.Service.CoBA.Common
 {
-    public class Singleton<T> where T : class, new()
+    public class Singleton<T> where T : class
     {
         private static T instance;
         private static readonly object padlock = new object();
@@ -16,7 +16,7 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             lock (padlock)
             {
-                return instance ??= new T();
+                return instance ??= (T)Activator.CreateInstance(typeof(T), true);
             }
         }
 
@@ -94,6 +94,23 @@ namespace Tizen.TV.Service.CoBA.Common
     public static class FSEventManager
     {
         public static void Initialize() { }
+
+        public delegate void FunctionCallback<T>(T obj);
+
+        public enum Priority { PRIORITY_LOW, PRIORITY_NORMAL, PRIORITY_HIGH, NORMAL = PRIORITY_NORMAL, MidHigh = PRIORITY_HIGH }
+
+        public class Object
+        {
+        }
+
+        /// <summary>Runs the callback on the main loop.</summary>
+        public static void Send<T>(FunctionCallback<T> callback, T obj, bool checkDeadlock = true, Priority priority = Priority.PRIORITY_NORMAL)
+        {
+            if (callback != null)
+            {
+                Platform.Post(() => callback(obj));
+            }
+        }
     }
 
     public static class FSNetworkUtil
@@ -111,5 +128,52 @@ namespace Tizen.TV.Service.CoBA.Common
     public static class DB
     {
         public static string PACKAGE_NAME => Tizen.Applications.Application.Current?.ApplicationInfo.ApplicationId;
+    }
+
+    public delegate object WorkerTask(object param);
+
+    /// <summary>Background work on a worker thread.</summary>
+    public static class FSParallelThread
+    {
+        public static void Task(WorkerTask task, object param = null, bool waitResult = false, int timeout = 0)
+        {
+            if (task == null)
+            {
+                return;
+            }
+            var t = global::System.Threading.Tasks.Task.Run(() =>
+            {
+                try
+                {
+                    task(param);
+                }
+                catch (Exception e)
+                {
+                    Platform.Log("E", "CoBA", "worker task failed: " + e, "", "", 0);
+                }
+            });
+            if (waitResult)
+            {
+                t.Wait(timeout > 0 ? timeout : -1);
+            }
+        }
+    }
+
+    public static class FSLogger
+    {
+        public static string GetEnumName(Enum value) => value?.ToString();
+        public static void Debug(string msg = "", [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Tizen.InternalLog.Debug("CoBA", msg, file, func, line);
+        public static void Error(string msg = "", [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Tizen.InternalLog.Error("CoBA", msg, file, func, line);
+    }
+
+    /// <summary>Package-service definitions: how an app was installed (WAS `installed_source_type`).</summary>
+    public static class NpsDefine
+    {
+        public static class AppInstallType
+        {
+            public const string STORE = "0";
+            public const string PRELOAD = "1";
+            public const string OTHER = "2";
+        }
     }
 }

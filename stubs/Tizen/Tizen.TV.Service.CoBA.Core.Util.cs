@@ -22,4 +22,31 @@ namespace Tizen.TV.Service.CoBA.Core.Util
             AppControl.SendLaunchRequest(ac);
         }
     }
+
+    /// <summary>Launches an app by id with extra data: a launch request (recorded and printed).</summary>
+    public static class AppLauncher
+    {
+        public static bool LaunchApp(string appId, global::System.Collections.Generic.Dictionary<string, string> extraData = null, bool background = false)
+        {
+            return LaunchAppWithResult(appId, extraData, background, null);
+        }
+
+        public static bool LaunchAppWithResult(string appId, global::System.Collections.Generic.Dictionary<string, string> extraData, bool background, AppControlReplyCallback reply)
+        {
+            var ac = new AppControl { ApplicationId = appId, Operation = AppControlOperations.Default };
+            if (extraData != null)
+            {
+                foreach (var kv in extraData)
+                {
+                    ac.ExtraData.Add(kv.Key, kv.Value);
+                }
+            }
+            if (background)
+            {
+                ac.ExtraData.Add("__K_BG_LAUNCH", "enable");
+            }
+            AppControl.SendLaunchRequest(ac, reply);
+            return true;
+        }
+    }
 }

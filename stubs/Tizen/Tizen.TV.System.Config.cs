@@ -8,6 +8,8 @@ namespace Tizen.TV.System.Config
     {
         SYSTEM_INFO_FEATURE_DTV_TYPE,
         tizen_build_version,
+        HotelPVODAppsVisibility,
+        KEY_PLATFORM_SMART_TYPE,
     }
 
     public enum SystemInfoDtvTypeE
@@ -47,5 +49,6 @@ namespace Tizen.TV.System.Config
         }
         public static string GetCustomString(string key) => Value(key);
         public static string GetString(SystemInfoKeye key) => Value(key.ToString());
+        public static bool GetBoolean(SystemInfoKeye key) => GetCustomBoolean(key.ToString());
     }
 }

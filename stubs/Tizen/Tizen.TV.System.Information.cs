@@ -7,6 +7,8 @@ namespace Tizen.TV.System.Information
         LocaleCountry,
         LocaleLanguage,
         LocaleDefault,
+        StoreDemomode,
+        SystemInfoSdkEmulator,
     }
 
     public static class SystemSettings

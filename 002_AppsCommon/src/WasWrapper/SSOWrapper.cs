@@ -16,7 +16,7 @@ namespace Tizen.TV.Service.AppsCommon
             int ret = 0;
             try
             {
-                ret = Sso.GetLoginStatus();
+                ret = Sso.Sso.GetLoginStatus();
             }
             catch (Exception ex)
             {

@@ -7,10 +7,6 @@ using System.IO;
 using LitJson;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.FLUX.Style;
-using Tizen.TV.FLUX.Layer;
-using Tizen.TV.FLUX.Theme;
-using Tizen.TV.FLUX.WindowEx;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI;
@@ -26,7 +22,6 @@ using System.Runtime.CompilerServices;
 using Tizen.TV.Service.CoBA.Core.Util;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Tizen.TV.Service.CoBA.Common.Util;
 
 namespace Tizen.TV.Service.AppsCommon
 {
@@ -34,6 +29,16 @@ namespace Tizen.TV.Service.AppsCommon
     {
         private static AppsCommonFunction instance = new AppsCommonFunction();
         public static AppsCommonFunction Instance => instance;
+
+        public enum AVAILABLE_OPTION
+        {
+            DELETE = 0,
+            ADD_TO_HOME,
+            LOCK,
+            OPEN_WITH_BROWSER,
+            REINSTALL,
+            VIEW_DETAIL,
+        }
 
         private static RootLayout popupRootLayout = null;
         private static string savedMenuLanguage = "";

@@ -9,13 +9,13 @@ namespace Tizen.TV.Service.AppsCommon
         private static string TAG = "APPS#";
         private static bool bUseAppsTAG = true;
 
-        public static void Debug(string text, [System.Runtime.CompilerServices.CallerFilePath] string file = "", [System.Runtime.CompilerServices.CallerMemberName] string member = "", [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
+        public static void Debug(string text = "", object value = null, [global::System.Runtime.CompilerServices.CallerFilePath] string file = "", [global::System.Runtime.CompilerServices.CallerMemberName] string member = "", [global::System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
         {
             if (bUseAppsTAG)
-                InternalLog.Error(TAG, text, file, member, line);
+                InternalLog.Error(TAG, text + value, file, member, line);
         }
 
-        public static void Error(string text, [System.Runtime.CompilerServices.CallerFilePath] string file = "", [System.Runtime.CompilerServices.CallerMemberName] string member = "", [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
+        public static void Error(string text, [global::System.Runtime.CompilerServices.CallerFilePath] string file = "", [global::System.Runtime.CompilerServices.CallerMemberName] string member = "", [global::System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
         {
             if (bUseAppsTAG)
                 InternalLog.Error (TAG, text, file, member, line);

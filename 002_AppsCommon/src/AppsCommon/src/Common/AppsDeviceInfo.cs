@@ -1,7 +1,6 @@
 using System;
 using System.Timers;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.System.Vconf;
 
 namespace Tizen.TV.Service.AppsCommon
 {
@@ -76,7 +75,7 @@ namespace Tizen.TV.Service.AppsCommon
             Modelid = VconfWrapper.GetString(AppsCommonDefine.DB_COMSS_MODELID);
             Countrycode = VconfWrapper.GetString(AppsCommonDefine.DB_COMSS_COUNTRYCODE);
             Resolution = AppsCommonDefine.RESOLUTION;
-            Firmcode = System.WasWrapper.GetInfolinkVer();
+            Firmcode = WasWrapper.GetInfolinkVer();
 
             VconfWrapper.NotifyKeyChanged (AppsCommonDefine.DB_MENU_WIDGET_LANGUAGE, OnLanguageChange, null);
             VconfWrapper.NotifyKeyChanged (AppsCommonDefine.DB_COMSS_COUNTRYCODE, OnCountryCodeChange, null);
@@ -109,7 +108,7 @@ namespace Tizen.TV.Service.AppsCommon
 
         private void OnLanguageChange(IntPtr node, IntPtr userNode)
         {
-            string newLangStr = Tizen.TV.System.Vconf.VconfWrapper.GetString(AppsCommonDefine.DB_MENU_WIDGET_LANGUAGE);
+            string newLangStr = VconfWrapper.GetString(AppsCommonDefine.DB_MENU_WIDGET_LANGUAGE);
             AppsCommonLogger.Debug("Previous Language:" + Language + ", Current Language:" + newLangStr);
 
             if (newLangStr != null && newLangStr != Language)
@@ -126,7 +125,7 @@ namespace Tizen.TV.Service.AppsCommon
 
         private void OnCountryCodeChange(IntPtr node, IntPtr userNode)
         {
-            string countryCode = Tizen.TV.System.Vconf.VconfWrapper.GetString(AppsCommonDefine.DB_COMSS_COUNTRYCODE);
+            string countryCode = VconfWrapper.GetString(AppsCommonDefine.DB_COMSS_COUNTRYCODE);
             AppsCommonLogger.Debug("Previous countrycode:" + Countrycode + ", Current countrycode:" + countryCode);
 
             if (countryCode != Countrycode)
@@ -141,7 +140,7 @@ namespace Tizen.TV.Service.AppsCommon
             try
             {
                 //atoken changed, check store support or not.
-                string atoken = Tizen.TV.System.Vconf.VconfWrapper.GetString(AppsCommonDefine.DB_COMSS_ATOKEN);
+                string atoken = VconfWrapper.GetString(AppsCommonDefine.DB_COMSS_ATOKEN);
                 AppsCommonLogger.Debug("atoken is empty = " + string.IsNullOrEmpty(atoken));
                 if (!string.IsNullOrEmpty(atoken))
                 {
@@ -159,10 +158,10 @@ namespace Tizen.TV.Service.AppsCommon
         {
             try
             {
-                string country_code = Tizen.TV.System.Vconf.VconfWrapper.GetString(AppsCommonDefine.DB_COMSS_COUNTRYCODE);
-                string atoken = Tizen.TV.System.Vconf.VconfWrapper.GetString(AppsCommonDefine.DB_COMSS_ATOKEN);
-                string modelid = Tizen.TV.System.Vconf.VconfWrapper.GetString(AppsCommonDefine.DB_COMSS_MODELID);
-                string duid = Tizen.TV.System.Vconf.VconfWrapper.GetString (AppsCommonDefine.DB_COMSS_DUID);
+                string country_code = VconfWrapper.GetString(AppsCommonDefine.DB_COMSS_COUNTRYCODE);
+                string atoken = VconfWrapper.GetString(AppsCommonDefine.DB_COMSS_ATOKEN);
+                string modelid = VconfWrapper.GetString(AppsCommonDefine.DB_COMSS_MODELID);
+                string duid = VconfWrapper.GetString (AppsCommonDefine.DB_COMSS_DUID);
                 if (string.IsNullOrEmpty (country_code) || string.IsNullOrEmpty (atoken) || string.IsNullOrEmpty (modelid) || string.IsNullOrEmpty (duid))
                 {
                     AppsCommonLogger.Debug("countryCode or atoken or modelid or duid is empty,  wait 5 second then try again.");

@@ -294,8 +294,8 @@ namespace Tizen.TV.Service.AppsCommon
             newAppObj.is_reinstall = false;
 
             int i;
-            int.TryParse(jsonObj["app_featured"].ToString(), System.Globalization.NumberStyles.Integer,
-                System.Globalization.CultureInfo.InvariantCulture, out i);
+            int.TryParse(jsonObj["app_featured"].ToString(), global::System.Globalization.NumberStyles.Integer,
+                global::System.Globalization.CultureInfo.InvariantCulture, out i);
             newAppObj.app_featured = i;
 
             newAppObj.app_size = jsonObj["app_size"] != null ? jsonObj["app_size"].ToString() : "1";

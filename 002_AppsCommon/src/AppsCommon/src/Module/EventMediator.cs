@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Collections.Generic;
 using Tizen.TV.Logger;
-using Tizen.TV.UIControl;
 namespace Tizen.TV.Service.AppsCommon
 {
     public static class EventMediator

@@ -29,7 +29,7 @@ namespace Tizen.TV.Service.AppsCommon
             this.SetUSBEvent(storageUSBCallback);
         }
 
-        private void usbEvent(System.IntPtr user_data, StorageEvent eventtype, ref StorageHandle storages)
+        private void usbEvent(global::System.IntPtr user_data, StorageEvent eventtype, ref StorageHandle storages)
         {
             try
             {

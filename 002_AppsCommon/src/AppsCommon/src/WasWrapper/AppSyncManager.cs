@@ -3,12 +3,10 @@ using System.Collections.Generic;
 
 using Newtonsoft.Json;
 using Tizen.Applications;
-using Tizen.System;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.SAFAPI;
 using Tizen.TV.Service.Sso;
-using Tizen.TV.System.Vconf;
 using static Tizen.TV.DownloadableApplications.AppManager;
 using LitJson;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
-using Tizen.TV.System.Vconf;
 using Tizen.Applications;
 using Tizen.TV.DownloadableApplications;
 

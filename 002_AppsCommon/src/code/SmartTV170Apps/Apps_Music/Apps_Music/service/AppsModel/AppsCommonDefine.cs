@@ -204,6 +204,10 @@ namespace Tizen.TV.Service.AppsCommon
             AppInstalling,
             AppInstalled,
             AppRemoved,
+            NONE = None,
+            INSTALLING = AppInstalling,
+            INSTALLED = AppInstalled,
+            REMOVED = AppRemoved,
         }
 
         public enum ATSubMenu
@@ -270,6 +274,11 @@ namespace Tizen.TV.Service.AppsCommon
             eMsgBoxTypeIsNeedUpdate = 50,
             eMsgBoxTypeTermsAgreement = 51,
             eMsgBoxTypeMax = 100,
+            None = eMsgBoxTypeNone,
+            NetErrorMsgBox = eMsgBoxTypeNetworkError,
+            BrokenContentsMsgBox = eMsgBoxTypeDeleteMyApps,
+            ConfirmMsgBox = eMsgBoxTypeTermsAgreement,
+            AppUpdateMsgBox = eMsgBoxTypeIsNeedUpdate,
         }
 
         public static readonly string SCREENSHOT_W = "312";
@@ -376,5 +385,23 @@ namespace Tizen.TV.Service.AppsCommon
         public static readonly int PROGRESS_CIRCLE_W                  = 11;
 
         public const string ATDOWNLOADED_CATEGORY_SETCTION_INSTANCEID = "DOWNLOADED-0";
+
+        // Server response keys
+        public const string RESPONSE_KEY_DATA = "data";
+        public const string RESPONSE_KEY_CONTENTS = "rsp";
+        public const string RESPONSE_KEY_STAT = "stat";
+        public const string RESPONSE_KEY_RESULT = "apps";
+        public const string CONTENTS_RESPONSE_RESULT_CODE_FAIL = "fail";
+        public const string CONTENTS_RESPONSE_KEY_ITEMS = "items";
+        public const string CONTENTS_RESPONSE_KEY_PAGE = "page";
+        public const string JSON_KEY_APP_ID = "id";
+        public const string JSON_KEY_ICON_REPLACE = "icon_r";
+        public const string TEMPLATE_KEY_TITLE = "title";
+        public const string TEMPLATE_KEY_SCREENSHOT_PATH = "screenshot";
+        public const string TEMPLATE_KEY_ICON = "icon";
+        public const string TEMPLATE_KEY_ICON_R = "icon_r";
+        public const string TEMPLATE_KEY_ADMIN_APP = "adminApp";
+        public const string RESOLUTION_W = "{w}";
+        public const string RESOLUTION_H = "{h}";
     }
 }

@@ -271,7 +271,7 @@ namespace Tizen.TV.Service.AppsCommon
 					}
 				}
 				AppsCommonLogger.Debug ("installedAppsDic.Count = " + InstalledAppsDictionary.Count);
-			} catch (System.Exception e) {
+			} catch (global::System.Exception e) {
 				AppsCommonLogger.Debug ("GetAppList exception : " + e);
 				return ;
 			}
