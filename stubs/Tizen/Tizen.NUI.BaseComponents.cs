@@ -17,11 +17,15 @@ namespace Tizen.NUI.BaseComponents
             public Key Key { get; set; }
         }
 
-        public class TouchEventArgs : EventArgs { }
+        public class TouchEventArgs : EventArgs
+        {
+            public Touch Touch { get; set; } = new Touch();
+        }
 
         public View() { }
 
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
+        public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
         public event EventHandler FocusGained;
         public event EventHandler FocusLost;
 

@@ -488,4 +488,33 @@ namespace Tizen.NUI
         public static Color White => new Color(1, 1, 1, 1);
         public static Color Black => new Color(0, 0, 0, 1);
     }
+
+    /// <summary>Gesture detectors: there is no touch here, so a detector only keeps the views it is attached to.</summary>
+    public class GestureDetector : IDisposable
+    {
+        private readonly List<View> attached = new List<View>();
+        public void Attach(View view) => attached.Add(view);
+        public void DetachAll() => attached.Clear();
+        public void Dispose() => attached.Clear();
+    }
+
+    public class PanGestureDetector : GestureDetector
+    {
+        public class DetectedEventArgs : EventArgs { }
+        public event EventHandler<DetectedEventArgs> Detected;
+    }
+
+    public class TapGestureDetector : GestureDetector
+    {
+        public class DetectedEventArgs : EventArgs { }
+        public event EventHandler<DetectedEventArgs> Detected;
+    }
+
+    public enum PointStateType { Down, Up, Motion, Leave, Stationary, Interrupted }
+
+    /// <summary>A touch: there is no touch screen here, so no touch event is ever raised.</summary>
+    public class Touch
+    {
+        public PointStateType GetState(uint point) => PointStateType.Up;
+    }
 }

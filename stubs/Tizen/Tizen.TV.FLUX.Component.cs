@@ -24,8 +24,8 @@ namespace Tizen.TV.FLUX.Component
     }
 
     public enum LayoutTypes { None = 0, Free, Absolute, Vertical, Horizontal, Grid, Component }
-    public enum ResizePolicyTypes { Fixed = 0, Fill, FitToParent, FillToParent, UseNaturalSize, OriginalSize }
-    public enum Aligns { None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right }
+    public enum ResizePolicyTypes { Fixed = 0, Fill, FitToParent, FillToParent, UseNaturalSize, OriginalSize, ExtendToParent, FIXED_LAYOUT_SIZE }
+    public enum Aligns { None = 0, Center, Bottom, BottomGravity, BottomCenter, BottomRight, Right, CENTER = Center }
     public enum CapsuleTypes { None = 0, WholeRound }
 
     public static class OverflowOptions
@@ -399,7 +399,7 @@ namespace Tizen.TV.FLUX.Component
 
     public class PopupBase : Component
     {
-        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent }
+        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, ButtonFocused = FocusEvent }
 
         public class ButtonEventArgs : EventArgs
         {
@@ -533,5 +533,43 @@ namespace Tizen.TV.FLUX.Component
     public class PopupToast : PopupBase
     {
         public PopupToast(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    /// <summary>A one-line PIN entry: digit keys fill its places; PinInputEvent tells how many are filled.</summary>
+    public class Pin1Line : Component
+    {
+        private readonly List<int> pins = new List<int>();
+        private readonly int length;
+
+        public Pin1Line(string preset, int pinLength) : base(preset)
+        {
+            length = pinLength;
+            Focusable = true;
+        }
+
+        public event EventHandler<int> PinInputEvent;
+
+        public string MessageText { get; set; }
+
+        public int[] GetInputtedPins() => pins.ToArray();
+
+        public void ResetPins() => pins.Clear();
+
+        internal override bool OnKeyInternal(Key key)
+        {
+            if (key.State != Key.StateType.Down || key.KeyPressedName.Length != 1 || !char.IsDigit(key.KeyPressedName[0]) || pins.Count >= length)
+            {
+                return false;
+            }
+            pins.Add(key.KeyPressedName[0] - '0');
+            PinInputEvent?.Invoke(this, pins.Count);
+            return true;
+        }
+
+        internal override string DumpText()
+        {
+            string s = "pin=" + new string('*', pins.Count) + new string('-', length - pins.Count);
+            return MessageText != null ? "\"" + MessageText + "\" " + s : s;
+        }
     }
 }

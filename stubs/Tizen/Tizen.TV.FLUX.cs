@@ -71,7 +71,7 @@ namespace Tizen.TV.FLUX
         public FluxAnimation(int durationMilliSeconds) : base(durationMilliSeconds) { }
     }
 
-    public enum TVKeyGrabModes { SHARED, EXCLUSIVE, TOPMOST, OVERRIDE_EXCLUSIVE, Shared = SHARED, Exclusive = EXCLUSIVE, Topmost = TOPMOST }
+    public enum TVKeyGrabModes { SHARED, EXCLUSIVE, TOPMOST, OVERRIDE_EXCLUSIVE, Shared = SHARED, Exclusive = EXCLUSIVE, Topmost = TOPMOST, DefaultAndExclusive = EXCLUSIVE }
 
     /// <summary>Key grabs: every key reaches this program here, so a grab is only recorded.</summary>
     public static class TVWindow
@@ -88,6 +88,8 @@ namespace Tizen.TV.FLUX
         {
             return Grabbed.Remove(keyName);
         }
+
+        public static bool UnGrabKey(Window window, string keyName, TVKeyGrabModes mode) => UnGrabKey(window, keyName);
 
         public static void GrabKeyList(Window window, List<KeyValuePair<string, TVKeyGrabModes>> keys)
         {

@@ -28,4 +28,18 @@ namespace Tizen.TV.Service.CoBA.BPI
             Platform.Log("I", "BPI", "widget visible=" + visible + " dim=" + dim, "", "", 0);
         }
     }
+
+    /// <summary>A widget that the home program shows over its screen (a popup), with its disposal helper.</summary>
+    public abstract class ExternalWidget
+    {
+        protected void ComponentDispose<T>(ref T view) where T : Tizen.NUI.BaseComponents.View
+        {
+            if (view != null)
+            {
+                view.Unparent();
+                view.Dispose();
+                view = null;
+            }
+        }
+    }
 }

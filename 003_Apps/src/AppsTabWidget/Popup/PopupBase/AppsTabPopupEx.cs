@@ -7,6 +7,7 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
 using static Tizen.TV.Service.AppsTab.Widget.AppsTabWidgetDefine;
 using Newtonsoft.Json.Linq;
 

@@ -6,6 +6,7 @@ using Tizen.TV.Service.AppsCommon;
 using Tizen.TV.FLUX;
 using static Tizen.TV.Service.AppsCommon.AppsCommonLogger;
 using Tizen.TV.Service.CoBA.Common;
+using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.FLUX.Component;
 using System;
 
