@@ -70,7 +70,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
             bool isLocked = _param != null && _param.TryGetValue("isLocked", out string locked) && bool.TryParse(locked, out bool b) && b;
             popup.UnitSizeWidth = AppsTabWidgetDefine.PIN_POPUP_W;
             popup.UnitSizeHeight = AppsTabWidgetDefine.PIN_POPUP_H;
-            popup.TitleText = AppsLanguageResources.GetText(isLocked ? "COM_SID_UNLOCK" : "COM_SID_LOCK");
+            popup.TitleText = AppsLanguageResources.GetText(isLocked ? "COM_SID_UNLOCK_M_UNLOCK" : "SID_LOCK_KR_HOTEL");
             popup.ButtonCount = 1;
             popup.SetButtonText(0, AppsLanguageResources.GetText("COM_SID_CLOSE"));
             if (pinLine1 == null)

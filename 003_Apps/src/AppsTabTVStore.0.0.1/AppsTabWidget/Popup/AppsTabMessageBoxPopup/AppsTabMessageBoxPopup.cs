@@ -236,9 +236,9 @@ namespace Tizen.TV.Service.AppsTab.Widget
             }
             else if (eventType == EVENT_MSGBOX_BUTTON_CLICKED)
             {
-                OnHide();
-
                 ButtonClicked(buttonIndex);
+
+                OnHide();
             }
         }
 
