@@ -87,6 +87,9 @@ namespace LitJson
 
         public bool ContainsKey(string key) => type == JsonType.Object && dict.Any(kv => kv.Key == key);
 
+        /// <summary>The member of that name, or null.</summary>
+        public JsonData GetValue(string key) => ContainsKey(key) ? this[key] : null;
+
         public JsonData this[string key]
         {
             get
@@ -138,6 +141,7 @@ namespace LitJson
             return list.Count - 1;
         }
 
+        /// <summary>Adds a member to an object.</summary>
         public void Add(string key, object v)
         {
             this[key] = v as JsonData ?? new JsonData(v);
@@ -285,15 +289,5 @@ namespace LitJson
     public class JsonException : Exception
     {
         public JsonException(string message) : base(message) { }
-    }
-}
-
-namespace LitJson
-{
-    /// <summary>JSON text to and from JsonData.</summary>
-    public static class JsonHelper
-    {
-        public static JsonData ParseJson(string json) => string.IsNullOrEmpty(json) ? null : JsonMapper.ToObject(json);
-        public static string Convert2Json(JsonData data) => data?.ToJson();
     }
 }

@@ -17,6 +17,7 @@ namespace Tizen.Applications
         /// <summary>An installed app: its program lies at /usr/apps/APPID/bin/APPID.</summary>
         public ApplicationInfo(string applicationId) { ApplicationId = applicationId; PackageId = applicationId; }
         public string ExecutablePath => "/usr/apps/" + ApplicationId + "/bin/" + ApplicationId;
+        public string SharedResourcePath => AppContext.BaseDirectory.TrimEnd('/', '\\') + "/";
         public void Dispose() { }
     }
 

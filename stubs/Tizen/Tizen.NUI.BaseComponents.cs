@@ -17,13 +17,17 @@ namespace Tizen.NUI.BaseComponents
             public Key Key { get; set; }
         }
 
-        public class TouchEventArgs : EventArgs { public Touch Touch { get; set; } }
+        public class TouchEventArgs : EventArgs
+        {
+            public Touch Touch { get; set; } = new Touch();
+        }
 
         public enum FocusDirection { Left = 0, Right, Up, Down, PageUp, PageDown }
 
         public View() { }
 
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
+        public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
         public event EventHandler FocusGained;
         public event EventHandler FocusLost;
 
@@ -59,7 +63,6 @@ namespace Tizen.NUI.BaseComponents
         public View DownFocusableView { get; set; }
         public bool InheritScale { get; set; }
         public static bool operator !(View view) => view == null || view.disposed;
-        public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
         public bool HasFocus() => FocusManager.Instance.GetCurrentFocusView() == this;
 
         public virtual void Add(View child)

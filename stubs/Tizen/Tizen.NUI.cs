@@ -599,18 +599,41 @@ namespace Tizen.NUI
         public Radian Angle { get; }
         public Vector3 Axis { get; }
     }
+
+    /// <summary>Gesture detectors: there is no touch here, so a detector only keeps the views it is attached to.</summary>
+    public class GestureDetector : IDisposable
+    {
+        private readonly List<View> attached = new List<View>();
+        public void Attach(View view) => attached.Add(view);
+        public void DetachAll() => attached.Clear();
+        public void Dispose() => attached.Clear();
+    }
+
+    public class PanGestureDetector : GestureDetector
+    {
+        public class DetectedEventArgs : EventArgs { }
+        public event EventHandler<DetectedEventArgs> Detected;
+    }
+
+    public class TapGestureDetector : GestureDetector
+    {
+        public class DetectedEventArgs : EventArgs { }
+        public event EventHandler<DetectedEventArgs> Detected;
+    }
+
+    public enum PointStateType { Down, Up, Motion, Leave, Stationary, Interrupted }
+
+    /// <summary>A touch: there is no touch screen here, so no touch event is ever raised.</summary>
+    public class Touch
+    {
+        public PointStateType GetState(uint point) => PointStateType.Up;
+        public Vector2 GetLocalPosition(uint index) => new Vector2();
+    }
 }
 
 namespace Tizen.NUI
 {
 
-    public enum PointStateType { Down = 0, Up, Motion }
-
-    public class Touch
-    {
-        public PointStateType GetState(uint index) => PointStateType.Down;
-        public Vector2 GetLocalPosition(uint index) => new Vector2();
-    }
 
     /// <summary>The IME context; the app only imports it.</summary>
     public static class DummyInputMethodContext { }

@@ -28,7 +28,7 @@ namespace Tizen.TV.FLUX.Component
     {
         None = 0, Free, Absolute, Vertical, Horizontal, Grid,
         Linear = Vertical, LINEAR = Vertical, LinearLayout = Horizontal, LinearHorizontal = Horizontal, LinearVertical = Vertical,
-        ABSOLUTE = Absolute, Normal = Absolute, LINEAR_VERTICAL = Vertical, LAYOUT_VERTICAL = Vertical, VerticalLayout = Vertical, VerticalStack = Vertical, LinearLayoutVertical = Vertical, LayoutLinearE = Vertical, LineType = Vertical,
+        Component, ABSOLUTE = Absolute, Normal = Absolute, LINEAR_VERTICAL = Vertical, LAYOUT_VERTICAL = Vertical, VerticalLayout = Vertical, VerticalStack = Vertical, LinearLayoutVertical = Vertical, LayoutLinearE = Vertical, LineType = Vertical,
         HORIZONTAL = Horizontal, LAYOUT_HORIZONTAL = Horizontal, HorizontalLayout = Horizontal, HorizontalStack = Horizontal, LayoutLinearH = Horizontal, LayoutLinearHorizontal = Horizontal, FlexLayout = Horizontal, LayoutFlex = Horizontal,
         RootFlexLayout = Vertical, FrameLayout = Free, FX = Free, Box = Free, AbsoluteLayout = Absolute,
         LINEAR_HORIZONTAL = Horizontal, LAYOUT_TYPE_VBOX = Vertical, LAYOUT_TYPE_HBOX = Horizontal, LAYOUT_STYLE_RELATIVE = Free,
@@ -36,7 +36,7 @@ namespace Tizen.TV.FLUX.Component
     public enum ResizePolicyTypes
     {
         Fixed = 0, Fill, FitToParent, FillToParent, UseNaturalSize, OriginalSize, FitToChildren, FitToLayoutSize, FillParentRatio, FitToGroup,
-        FitToChildrenWithLimit, USE_STYLE, SIZE_RELATIVE, USE_CONTENT_SIZE, USE_ITEM_SIZE, UsingUnitSize, Maximum, Minimum, MinMax, ResizeToParentLimited,
+        FitToChildrenWithLimit, ExtendToParent, FIXED_LAYOUT_SIZE, USE_STYLE, SIZE_RELATIVE, USE_CONTENT_SIZE, USE_ITEM_SIZE, UsingUnitSize, Maximum, Minimum, MinMax, ResizeToParentLimited,
         FIXED = Fixed, FixedSize = Fixed, USE_ASSIGNED_SIZE = Fixed, USE_UNITSIZE = Fixed, UNIT_SIZE = Fixed, FILL = Fill,
         FILL_TO_PARENT = FillToParent, FromParent = FillToParent, FillParent = FillToParent, SizeToParent = FillToParent, SAME_WITH_PARENT = FillToParent,
         USE_RELATIVE = FillParentRatio, SIZE_RATIO_TO_PARENT = FillParentRatio,
@@ -730,7 +730,7 @@ namespace Tizen.TV.FLUX.Component
 
     public class PopupBase : Component
     {
-        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent, FocusChanged = FocusEvent }
+        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent, FocusChanged = FocusEvent, ButtonFocused = FocusEvent }
 
         public class ButtonEventArgs : EventArgs
         {
@@ -864,6 +864,44 @@ namespace Tizen.TV.FLUX.Component
     public class PopupToast : PopupBase
     {
         public PopupToast(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    /// <summary>A one-line PIN entry: digit keys fill its places; PinInputEvent tells how many are filled.</summary>
+    public class Pin1Line : Component
+    {
+        private readonly List<int> pins = new List<int>();
+        private readonly int length;
+
+        public Pin1Line(string preset, int pinLength) : base(preset)
+        {
+            length = pinLength;
+            Focusable = true;
+        }
+
+        public event EventHandler<int> PinInputEvent;
+
+        public string MessageText { get; set; }
+
+        public int[] GetInputtedPins() => pins.ToArray();
+
+        public void ResetPins() => pins.Clear();
+
+        internal override bool OnKeyInternal(Key key)
+        {
+            if (key.State != Key.StateType.Down || key.KeyPressedName.Length != 1 || !char.IsDigit(key.KeyPressedName[0]) || pins.Count >= length)
+            {
+                return false;
+            }
+            pins.Add(key.KeyPressedName[0] - '0');
+            PinInputEvent?.Invoke(this, pins.Count);
+            return true;
+        }
+
+        internal override string DumpText()
+        {
+            string s = "pin=" + new string('*', pins.Count) + new string('-', length - pins.Count);
+            return MessageText != null ? "\"" + MessageText + "\" " + s : s;
+        }
     }
 
     /// <summary>A text button: OK reaches its OnKeyEvent.</summary>

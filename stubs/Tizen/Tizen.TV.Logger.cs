@@ -6,6 +6,14 @@ namespace Tizen.TV.Logger
 
     public static class Logger
     {
+        internal static readonly global::System.Collections.Generic.List<string> Events = new global::System.Collections.Generic.List<string>();
+
+        public static global::System.Threading.Tasks.Task AddEventLogAsync(string serviceName, string eventName, string eventDescription, string description)
+        {
+            AddEventLogSync(serviceName, eventName, eventDescription, description);
+            return global::System.Threading.Tasks.Task.CompletedTask;
+        }
+
         public static int AddEventLogAsync(string serviceName, string eventName, string category, string data, EventLogCallback callback, global::System.IntPtr userData)
         {
             Platform.Show($"kpi {serviceName} {eventName} {category} {data}");
@@ -15,7 +23,12 @@ namespace Tizen.TV.Logger
 
         public static int AddEventLogSync(string serviceName, string eventName, string category, string description)
         {
-            Platform.Show("kpi " + serviceName + " " + eventName + " " + category + " " + description);
+            string line = "kpi " + serviceName + " " + eventName + " " + category + " " + description;
+            lock (Events)
+            {
+                Events.Add(line);
+            }
+            Platform.Show(line);
             return 0;
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for the platform API `Tizen.TV.Multimedia.ContentService`: USB storages and their content. A USB
 // storage is a folder of this machine named in the setting `memory/usb/mount_paths` (a comma list); a keyword
-// scan lists the files under it whose names contain the keyword, typed by their extension.
+// scan lists the files under it whose names contain the keyword, typed by their extension. A USB storage is
+// plugged while the setting `memory/usb/connected` is 1; changing it calls the registered callback.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,8 +21,8 @@ namespace Tizen.TV.Multimedia.ContentService
 
     public enum CONTENT_MEDIA_FORMAT { CSF_CONTENT_MEDIA_UNKNOWN = 0, CSF_CONTENT_MEDIA_JPEG, CSF_CONTENT_MEDIA_JPEG_360VR, CSF_CONTENT_MEDIA_MPEG, CSF_CONTENT_MEDIA_MPEG_360VR, CSF_CONTENT_MEDIA_MP3, CSF_CONTENT_MEDIA_WAV }
     public enum EventType { CSF_EVENT_TYPE_DISCOVER_CONTENT = 0, CSF_EVENT_TYPE_EXTRACT_COMPLETE }
-    public enum ErrorCode { CSF_ERROR_NONE = 0, CSF_ERROR_FAIL = -1 }
-    public enum StorageEvent { Mounted = 0, Unmounted }
+    public enum ErrorCode { CSF_ERROR_NONE = 0, CSF_ERROR_FAIL = -1, None = CSF_ERROR_NONE, InvalidParameter = CSF_ERROR_FAIL }
+    public enum StorageEvent { Mounted = 0, Unmounted, Add = Mounted, Remove = Unmounted }
     public enum StorageDeviceType { ExternalUsb = 0 }
     public enum PageOrder { CSF_PAGE_ORDER_SORT = 0 }
     public enum Orientation { ORIENTATION_EXIF_ALIGN = 0 }
@@ -35,6 +36,7 @@ namespace Tizen.TV.Multimedia.ContentService
 
     public struct StorageHandle
     {
+        public IntPtr Handle;
         internal int Index;
     }
 
@@ -155,7 +157,19 @@ namespace Tizen.TV.Multimedia.ContentService
 
     public static class StorageMgr
     {
-        public static void SetUsbCallBack(StoragesNotificationCB callback, IntPtr userData) { }
+        public static ErrorCode SetUsbCallBack(StoragesNotificationCB callback, IntPtr userData)
+        {
+            if (callback == null)
+            {
+                return ErrorCode.InvalidParameter;
+            }
+            Platform.Watch("memory/usb/connected", value =>
+            {
+                var handle = new StorageHandle();
+                callback(userData, value == "1" || value == "true" ? StorageEvent.Add : StorageEvent.Remove, ref handle);
+            });
+            return ErrorCode.None;
+        }
     }
 
     public class ThumbnailResult

@@ -14,6 +14,14 @@ namespace Tizen.TV.Service.Flux.SAF
 {
     public delegate void _EventHandler(object o);
 
+    /// <summary>JSON text to and from LitJson data.</summary>
+    public static class JsonHelper
+    {
+        public static LitJson.JsonData ParseJson(string json) => string.IsNullOrEmpty(json) ? null : LitJson.JsonMapper.ToObject(json);
+        public static T ParseJson<T>(string json) => global::System.Text.Json.JsonSerializer.Deserialize<T>(json);
+        public static string Convert2Json(object value) => value is LitJson.JsonData d ? d.ToJson() : global::System.Text.Json.JsonSerializer.Serialize(value);
+    }
+
     /// <summary>Named events: On adds a handler, Trigger calls the handlers of that name, Remove takes them away.</summary>
     public static class EventMediator
     {

@@ -74,5 +74,6 @@ namespace Tizen.TV.System.Config
         }
         public static string GetCustomString(string key) => Value(key);
         public static string GetString(SystemInfoKeye key) => Value(key.ToString());
+        public static bool GetBoolean(SystemInfoKeye key) => GetCustomBoolean(key.ToString());
     }
 }
