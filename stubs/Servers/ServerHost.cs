@@ -124,6 +124,10 @@ namespace Servers
             {
                 return ServiceProviderMeta(segments);
             }
+            if (path == "/ciel/voice/v3/weather")
+            {
+                return Weather(req.QueryString["location_name"] ?? "");
+            }
             return (404, Error("ERR404", "no such path: " + path));
         }
 
@@ -179,6 +183,61 @@ namespace Servers
             var o = (JObject)l.DeepClone();
             o.Remove("zipcodes");
             return o;
+        }
+
+        /// <summary>/ciel/voice/v3/weather?location_name=CITY: today, the next six days, 24 hours and five days of life
+        /// indexes of the city (empty name: the default city) from today's date; an unknown city is a bad request (400).</summary>
+        private static (int, JToken) Weather(string location)
+        {
+            var w = data["weather"];
+            string name = location == "" ? (string)w["default_city"]
+                : ((JObject)w["cities"]).Properties().Select(p => p.Name).FirstOrDefault(n => location.StartsWith(n));
+            if (name == null)
+            {
+                return (400, Error("ERR400", "unknown location " + location));
+            }
+            var city = w["cities"][name];
+            var days = (JArray)city["days"];
+            DateTime now = DateTime.Now;
+            string Date(int d) => now.Date.AddDays(d).ToString("yyyy-MM-dd");
+            string WeekDay(int d) => "星期" + "日一二三四五六"[(int)now.Date.AddDays(d).DayOfWeek];
+            int Temp(JToken day, int hour)
+            {
+                int max = (int)day["temperature_max"], min = (int)day["temperature_min"];
+                return min + (int)Math.Round((max - min) * Math.Max(0, 1 - Math.Abs(hour - 14) / 12.0));
+            }
+            JObject Day(int d) => new JObject((JObject)days[d]) { ["date_time"] = Date(d) + " 00:00:00", ["day_of_week"] = WeekDay(d) };
+
+            var forecast = Day(0);
+            forecast["date_time"] = Date(0) + now.ToString(" HH:mm:ss");
+            forecast["location"] = name;
+            forecast["temperature"] = Temp(days[0], now.Hour).ToString();
+            foreach (var key in new[] { "air_clearity", "wind", "uv_index", "relative_humidity", "pressure", "precipitation", "snow_precipitation" })
+            {
+                forecast[key] = city[key];
+            }
+            forecast["precipitation_sign"] = "mm";
+            forecast["snow_precipitation_sign"] = "cm";
+            forecast["pressure_sign"] = "hPa";
+            forecast["sunrise"] = Date(0) + " " + city["sunrise"];
+            forecast["sunset"] = Date(0) + " " + city["sunset"];
+
+            var hours = new JArray();
+            for (int h = 0; h < 24; h++)
+            {
+                DateTime t = now.Date.AddHours(now.Hour + h);
+                var day = days[(t.Date - now.Date).Days];
+                hours.Add(new JObject { ["date_time"] = t.ToString("yyyy-MM-dd HH:00:00"), ["weather_code"] = day["weather_code"], ["temperature"] = Temp(day, t.Hour).ToString() });
+            }
+            var indexes = new JArray(Enumerable.Range(0, 5).Select(d => new JObject { ["date_time"] = Date(d) + " 00:00:00", ["index_list"] = city["index"] }));
+            var item = new JObject
+            {
+                ["forecast"] = forecast,
+                ["forecast_weekly"] = new JArray(Enumerable.Range(1, days.Count - 1).Select(Day)),
+                ["forecast24h"] = hours,
+                ["forecast_index"] = indexes,
+            };
+            return (200, new JObject { ["rsp"] = new JObject { ["stat"] = "ok", ["list"] = new JArray(item) } });
         }
 
         /// <summary>The MVPD box: /api/v1/info/getChannels and /api/v1/{directv|dish|twc}/tune/{major}.</summary>
