@@ -95,6 +95,75 @@ namespace Tests
             Assert.Contains("TrainTicketItemView", screen);
             Assert.Contains("\"G3 Beijing-Shanghai\"", screen);
             Assert.Contains("\"553 yuan\"", screen);
+
+            string flight = Last(CNCapsule(Voice("'uitype':'textandimage','message':'ok','vivdata':{'head':{'match_from':'dingdang','req_context':'To Chengdu'},'intent':{'operation':'FLIGHT_TICKET'},'content_info':{'template_rsp':{'result':[" + rows.Replace("G", "MU") + "]}}},'params':{'iflytek':{'domain':'Ticket','text':'q'}}") + "key Up\nwait 500\ndump\n"));
+            Assert.Contains("\"Flight\"", flight);
+            Assert.Contains("FlightTicketItemView", flight);
+            Assert.Contains("\"MU2 Beijing-Shanghai\"", flight);
+        }
+
+        /// <summary>A weather question (iFlytek action Weather_N) about a city on a day counted from today; the weather comes from the server replacement.</summary>
+        private static string Weather(string action, string city, int day, string more = "")
+        {
+            Servers.ServerHost.Start();
+            return CNCapsule(Voice("'uitype':'weather','message':'ok','vivdata':{},'params':{'iflytek':{'domain':'Weather','Action':'" + action + "','text':'q','params':{'location':'"
+                + city + "','date':'" + System.DateTime.Now.AddDays(day).ToString("yyyy-MM-dd") + "'" + more + "}}}") + "dump\nkey Up\nwait 500\ndump\n");
+        }
+
+        [Fact]
+        public void WeatherToday_NowAnd24Hours_UpShowsTheIndexes()
+        {
+            string output = Weather("Weather_1", "上海市", 0);
+            Assert.Contains("command=startTTS data=今天上海小雨,7到12度。", output);
+            Assert.Contains("\"上海\"", Screens(output)[0]);
+            Assert.Contains("\"12°/7°\"", Screens(output)[0]);
+            Assert.Equal(6, Screens(output)[0].Split('\n').Count(l => l.Contains("WeatherTodayItemView")));
+            Assert.Contains("\"1018hPa\"", Screens(output)[1]);
+        }
+
+        [Fact]
+        public void WeatherWeek_ShowsSevenDays()
+        {
+            string output = Weather("Weather_3", "北京", 0);
+            Assert.Contains("command=startTTS data=以上是未来七天北京的天气", output);
+            Assert.Equal(7, Screens(output)[0].Split('\n').Count(l => l.Contains("FluxWeatherWeekItemView")));
+            Assert.Contains("\"-7°/ 0°\"", Screens(output)[0]);
+        }
+
+        [Fact]
+        public void WeatherFutureDate_ShowsThatDay_AnInvalidDateFallsBackToTheWeek()
+        {
+            string output = Weather("Weather_5", "上海", 2);
+            Assert.Contains("command=startTTS data=后天上海多云。", output);
+            Assert.Contains("\"13°~5°\"", Screens(output)[0]);
+
+            string invalid = Weather("Weather_5", "上海", 20);
+            Assert.Contains("command=startTTS data=我现在只能为您查询到七天内的天气", invalid);
+            Assert.Contains("FluxWeatherWeekItemView", Screens(invalid)[0]);
+        }
+
+        [Fact]
+        public void LifeIndex_ShowsTheIndexesOfTheDay()
+        {
+            string output = Weather("Weather_8", "北京", 1, ",'value':'洗车'");
+            Assert.Contains("command=startTTS data=以上是明天北京的天气指数信息。天气较好，适合洗车。", output);
+            Assert.Contains("\"不带伞\"", Screens(output)[0]);
+            Assert.Contains("indicator_red.png", Screens(output)[0]);
+        }
+
+        [Fact]
+        public void SunriseAndSunset()
+        {
+            Assert.Contains("\"04:51 pm\"", Screens(Weather("Weather_2", "北京", 0, ",'condition':'日落'"))[0]);
+            Assert.Contains("command=startTTS data=今天上海的日出是上午06:41", Weather("Weather_2", "上海", 0, ",'condition':'日出'"));
+        }
+
+        [Fact]
+        public void WeatherOfAnUnknownCity_FallsBackToTheDefaultCity()
+        {
+            string output = Weather("Weather_1", "火星", 0);
+            Assert.Contains("command=startTTS data=我现在还不能查询火星的天气, 为您提供北京今天的天气信息。", output);
+            Assert.Contains("\"北京\"", Screens(output)[0]);
         }
 
         [Fact]
@@ -167,8 +236,8 @@ namespace Tests
             string output = CNCapsule("bixby state\nbixby nluNoResult.CNVoiceCheck asr=打开电视 session_id=s9\n"
                 + "message CNVOICE_ASSISTANT_API \"CNMedia_Data={'tabData':[{'title':'电视剧','lineIndex':0,'itemIndex':0}],'contentData':[{'title':'爱奇艺','lineIndex':1,'itemIndex':0},{'title':'腾讯视频','lineIndex':1,'itemIndex':1}]}\"\n"
                 + "bixby homeVoiceTouch.CNVoiceCheck asr=电视剧\nbixby homeVoiceTouch.CNVoiceCheck asr=腾讯\nbixby homeVoiceTouch.CNVoiceCheck asr=爱奇义\nbixby homeVoiceTouch.CNVoiceCheck asr=天气预报\n"
-                + "message CNVOICE_ASSISTANT_API \"CNSearch_Data={'contentData':[{'title':'流浪地球','lineIndex':0,'itemIndex':0}]}\"\n"
-                + "bixby searchVoiceTouch.CNVoiceCheck asr=流浪地球\n" + Voice(IotList) + "bixby IOTVoiceTouch.CNVoiceCheck asr=Heater\n");
+                + "message CNVOICE_ASSISTANT_API \"CNSearch_Data={'contentData':[{'title':'流浪地球','lineIndex':0,'itemIndex':0}],'listData':[{'id':'1','bMultiCp':'True'}]}\"\n"
+                + "bixby searchVoiceTouch.CNVoiceCheck asr=流浪地球\nbixby searchVoiceTouch.CNVoiceCheck NavigationNumber=1\n" + Voice(IotList) + "bixby IOTVoiceTouch.CNVoiceCheck asr=Heater\n");
             var replies = output.Split('\n').Where(l => l.StartsWith("bixby-")).ToList();
             Assert.Equal("bixby-state Running", replies[0]);
             Assert.Equal("bixby-reply nluNoResult.CNVoiceCheck {\"result_code\":\"SUCCESS\",\"description\":\"NoneSearch\"}", replies[1]);
@@ -178,8 +247,9 @@ namespace Tests
             Assert.Contains("爱奇艺", replies[4]);
             Assert.Equal("bixby-reply homeVoiceTouch.CNVoiceCheck {\"result_code\":\"FAILED\"}", replies[5]);
             Assert.Contains("流浪地球", replies[6]);
-            Assert.Contains("\"result_code\":\"SUCCESS\"", replies[7]);
-            Assert.Contains("Heater", replies[7]);
+            Assert.Contains("\"NavigationMultiCpInfo\":\"True\"", replies[7]);
+            Assert.Contains("\"result_code\":\"SUCCESS\"", replies[8]);
+            Assert.Contains("Heater", replies[8]);
         }
 
         [Fact]
