@@ -199,9 +199,9 @@ namespace Tests
         }
 
         [Fact]
-        public void Keys_ExitAndHomeClose()
+        public void Keys_BackExitAndHomeClose()
         {
-            foreach (var key in new[] { "XF86Exit", "XF86Home" })
+            foreach (var key in new[] { "XF86Back", "XF86Exit", "XF86Home" })
             {
                 string output = CNCapsule(Chat("VoiceChat", "A joke.") + "key " + key + "\ndump\n");
                 Assert.Contains("launch org.tizen.voice-app status=hide", output);
