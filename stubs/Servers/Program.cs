@@ -11,7 +11,7 @@ namespace Servers
             using var stop = new ManualResetEventSlim();
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
             ServerHost.Start();
-            Console.WriteLine($"serving {ServerHost.BackEnd} and {ServerHost.Mvpd}; stop with Ctrl+C");
+            Console.WriteLine($"serving {ServerHost.BackEnd}, {ServerHost.Mvpd} and {ServerHost.EBHelper}; stop with Ctrl+C");
             stop.Wait();
             ServerHost.Stop();
         }

@@ -17,6 +17,8 @@ namespace Servers
         public const string BackEnd = "http://127.0.0.1:18080/";
         /// <summary>The local MVPD service of the set-top box, as TuneUtil calls it.</summary>
         public const string Mvpd = "http://localhost:4000/";
+        /// <summary>The local EBHelper service (Continue-Watching items), as the SAFTest plug-in calls it.</summary>
+        public const string EBHelper = "http://localhost:9013/";
 
         private static readonly List<HttpListener> listeners = new List<HttpListener>();
         private static JObject data;
@@ -35,7 +37,7 @@ namespace Servers
                     return;
                 }
                 data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
-                foreach (var prefix in new[] { BackEnd, Mvpd })
+                foreach (var prefix in new[] { BackEnd, Mvpd, EBHelper })
                 {
                     var l = new HttpListener();
                     l.Prefixes.Add(prefix);
@@ -115,6 +117,10 @@ namespace Servers
             if (req.Url.Port == 4000)
             {
                 return MvpdBox(segments);
+            }
+            if (req.Url.Port == 9013)
+            {
+                return EBHelperItems(req);
             }
             if (segments.Length > 0 && segments[0] == "echo")
             {
@@ -196,6 +202,40 @@ namespace Servers
                 return known ? (200, new JObject { ["result"] = "ok", ["mvpd"] = s[2], ["major"] = s[4] }) : (404, Error("ERR404", "no channel " + s[4]));
             }
             return (404, Error("ERR404", "no such path"));
+        }
+    
+
+        private static readonly string[] CwFields = { "app_id", "app_name", "app_icon", "content_id", "payload", "image_url", "content_title",
+            "description", "rate", "genre", "release", "duration", "playback", "expiry", "timestamp" };
+
+        /// <summary>EBHelper: ?module=EBHelper&amp;func=AddItem keeps the item given in the headers (one per app and content id);
+        /// func=GetItems lists the kept items, of the app in the app_id header if one is given.</summary>
+        private static (int, JToken) EBHelperItems(HttpListenerRequest req)
+        {
+            if (req.QueryString["module"] != "EBHelper")
+            {
+                return (404, Error("ERR404", "no such module"));
+            }
+            var items = (JArray)(data["cwItems"] ??= new JArray());
+            string appId = req.Headers["app_id"] ?? "";
+            lock (items)
+            {
+                switch (req.QueryString["func"])
+                {
+                    case "AddItem":
+                        var item = new JObject();
+                        foreach (var f in CwFields)
+                        {
+                            item[f] = req.Headers[f] ?? "";
+                        }
+                        items.Where(i => (string)i["app_id"] == appId && (string)i["content_id"] == (string)item["content_id"]).ToList().ForEach(i => i.Remove());
+                        items.Add(item);
+                        return (200, new JObject { ["result"] = "success" });
+                    case "GetItems":
+                        return (200, new JArray(items.Where(i => appId == "" || (string)i["app_id"] == appId).Select(i => i.DeepClone())));
+                }
+            }
+            return (404, Error("ERR404", "no such func"));
         }
     }
 }

@@ -19,6 +19,8 @@ namespace Tizen.Applications
         public string ExecutablePath => "/usr/apps/" + ApplicationId + "/bin/" + ApplicationId;
         public string SharedResourcePath => AppContext.BaseDirectory.TrimEnd('/', '\\') + "/";
         public void Dispose() { }
+        /// <summary>The app's metadata: the setting `app_metadata/APPID`, a JSON object of key and value.</summary>
+        public IDictionary<string, string> Metadata => System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(Platform.Get("app_metadata/" + ApplicationId, "{}"));
     }
 
     public class DirectoryInfo

@@ -32,6 +32,7 @@ namespace Tizen.TV.FLUX.Component
         HORIZONTAL = Horizontal, LAYOUT_HORIZONTAL = Horizontal, HorizontalLayout = Horizontal, HorizontalStack = Horizontal, LayoutLinearH = Horizontal, LayoutLinearHorizontal = Horizontal, FlexLayout = Horizontal, LayoutFlex = Horizontal,
         RootFlexLayout = Vertical, FrameLayout = Free, FX = Free, Box = Free, AbsoluteLayout = Absolute,
         LINEAR_HORIZONTAL = Horizontal, LAYOUT_TYPE_VBOX = Vertical, LAYOUT_TYPE_HBOX = Horizontal, LAYOUT_STYLE_RELATIVE = Free,
+        HLayout = Horizontal, GridLayout = Grid,
     }
     public enum ResizePolicyTypes
     {
@@ -45,6 +46,7 @@ namespace Tizen.TV.FLUX.Component
         USE_SET_SIZE = Fixed, UseAssignedSize = Fixed, Free = Fixed, BY_LAYOUTPARAM = Fixed, KEEP_MINIMUM = Fixed, Sync = Fixed,
         MatchParent = FillToParent, Expand = FillToParent, SizeRelativeToParent = FillToParent, MatchDependent = FillToParent,
         Fit = FitToChildren, WrapContent = FitToChildren, WrapContentWithMaxSize = FitToChildren, ShrinkToFit = FitToChildren,
+        FillToParentMinusSiblingMargin = FillToParent, UseNaturalSizeAndExpandToUpperBoundAndScrollToLowerBound = UseNaturalSize,
     }
     public enum Aligns
     {
@@ -795,7 +797,7 @@ namespace Tizen.TV.FLUX.Component
                 }
                 focusedButtonIndex = value;
                 var f = FocusManager.Instance.GetCurrentFocusView();
-                if (f != null && (f.IsInside(this) || IsInside(f)))
+                if (f != null && (f.IsInside(this) || IsInside(f) || OnOwnRootLayout()))
                 {
                     FocusManager.Instance.SetCurrentFocusView(buttons[value]);
                 }
@@ -814,6 +816,9 @@ namespace Tizen.TV.FLUX.Component
             custom.Add(view);
         }
         public void ShowWithAppearAnimation() => Show();
+
+        /// <summary>A popup shown on a root layout of its own (a layer's view holding only popups) takes the focus.</summary>
+        private bool OnOwnRootLayout() => Parent is RootLayout r && r.Layer != null && r.Children.All(c => c is PopupBase);
 
         internal override View FocusTarget() => focusedButtonIndex < buttons.Count ? buttons[focusedButtonIndex] : (Focusable ? this : null);
 
@@ -859,6 +864,7 @@ namespace Tizen.TV.FLUX.Component
     public class PopupBottom : PopupBase
     {
         public PopupBottom(string preset = null, string name = null) : base(preset, name) { }
+        public VerticalAlignmentType CellVerticalAlignment { get; set; }
     }
 
     public class PopupToast : PopupBase
@@ -1029,6 +1035,14 @@ namespace Tizen.TV.FLUX.Component
     {
         public ImageTileBottom(string preset = null, string name = null) : base(preset, name) { }
         public string MainText { get => Text; set => Text = value; }
+        public string SubText1 { get; set; }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            string main = "\"" + Text + "\"";
+            return SubText1 == null ? s : s != null && s.StartsWith(main) ? main + " \"" + SubText1 + "\"" + s.Substring(main.Length) : "\"" + SubText1 + "\"" + (s != null ? " " + s : "");
+        }
     }
 
     public class ScrollBar : Component
@@ -1114,7 +1128,10 @@ namespace Tizen.TV.FLUX.Component
 
     public enum PointingBehaviorMode { None = 0, UsePointingBehavior }
 
-    public class Padding : LayoutPadding { }
+    public class Padding : LayoutPadding
+    {
+        public int All { set { Left = Right = Top = Bottom = value; } }
+    }
 
     public enum TextBoxTypes { C_TextBoxSingleLine_01 = 0, C_TextBoxMultiLine_01 }
 
@@ -1371,5 +1388,17 @@ namespace Tizen.TV.FLUX.Component
             string s = base.DumpText();
             return "\"" + MainText + "\"" + (SubText1 != null ? " \"" + SubText1 + "\"" : "") + (s != null ? " " + s : "");
         }
+    }
+
+    /// <summary>A screen's title bar.</summary>
+    public class Header : TextBox
+    {
+        public Header(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    /// <summary>A multi-line text field.</summary>
+    public class TextArea : TextBox
+    {
+        public TextArea(string preset = null, string name = null) : base(preset, name) { }
     }
 }

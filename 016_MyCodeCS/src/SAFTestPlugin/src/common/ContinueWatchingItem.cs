@@ -3,7 +3,6 @@ using Tizen.TV.FLUX.Component;
 using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.Applications;
-using Tizen.TV.Service.SAFCommonPluginKit;
 using Tizen.TV.DownloadableApplications;
 
 using System.Net;
@@ -19,7 +18,7 @@ namespace Tizen.TV.Service.SAFTest
         private HttpClient httpClient;
         private HttpClientHandler handler = new HttpClientHandler()
         {
-            AutomaticDecompression = System.Net.DecompressionMethods.Deflate | System.Net.DecompressionMethods.GZip,
+            AutomaticDecompression = global::System.Net.DecompressionMethods.Deflate | global::System.Net.DecompressionMethods.GZip,
         };
 
         public Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -65,7 +64,7 @@ namespace Tizen.TV.Service.SAFTest
                     PluginLogger.I($"{statusCode}");
 
                     string result = string.Empty;
-                    using (System.IO.StreamReader sr = new System.IO.StreamReader(httpResonse.GetResponseStream()))
+                    using (global::System.IO.StreamReader sr = new global::System.IO.StreamReader(httpResonse.GetResponseStream()))
                     {
                         result = sr.ReadToEnd();
                     }
@@ -108,7 +107,7 @@ namespace Tizen.TV.Service.SAFTest
                 {
                     string result = string.Empty;
                     PluginLogger.I($"{httpResonse.StatusCode}");
-                    using (System.IO.StreamReader sr = new System.IO.StreamReader(httpResonse.GetResponseStream()))
+                    using (global::System.IO.StreamReader sr = new global::System.IO.StreamReader(httpResonse.GetResponseStream()))
                     {
                         result = sr.ReadToEnd();
                     }

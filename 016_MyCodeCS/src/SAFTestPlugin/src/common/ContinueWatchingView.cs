@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json.Linq;
 using Tizen.NUI;
-using Kits= Tizen.TV.Service.SAFCommonPluginKit;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 

@@ -3,7 +3,6 @@ using Tizen.TV.Service.SAFCommonPluginLog;
 using Tizen.Applications;
 using Tizen.TV.DownloadableApplications;
 using Tizen.NUI;
-using Kits = Tizen.TV.Service.SAFCommonPluginKit;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Newtonsoft.Json;
@@ -59,7 +58,7 @@ namespace Tizen.TV.Service.SAFTest
 
                 try
                 {
-                    appLaunch.SendLaunchRequest(launchRequest, System.IntPtr.Zero);
+                    appLaunch.SendLaunchRequest(launchRequest, global::System.IntPtr.Zero);
                 }
                 catch (Exception e)
                 {
@@ -87,11 +86,11 @@ namespace Tizen.TV.Service.SAFTest
                 payload = values;
             }
             else {
-                var options = new System.Text.Json.JsonSerializerOptions
+                var options = new global::System.Text.Json.JsonSerializerOptions
                 {
                     Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                 };
-                payload = System.Text.Json.JsonSerializer.Serialize(new Values { values = values }, options).ToString();
+                payload = global::System.Text.Json.JsonSerializer.Serialize(new Values { values = values }, options).ToString();
             }
             PluginLogger.I(payload);
             return payload;

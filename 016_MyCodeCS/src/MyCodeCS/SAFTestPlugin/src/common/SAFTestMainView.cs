@@ -11,8 +11,6 @@ using System.Text.Json;
 using Tizen.Applications;
 using Tizen.TV.DownloadableApplications;
 using System.Xml.Serialization;
-using Tizen.TV.DownloadableApplications.SAF;
-using Tizen.Security;
 #nullable enable
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

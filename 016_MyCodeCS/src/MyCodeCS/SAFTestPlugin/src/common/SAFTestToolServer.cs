@@ -18,8 +18,6 @@ using Tizen.TV.DownloadableApplications;
 using System.Net;
 using System.Linq;
 using System.Xml.Serialization;
-using Tizen.TV.DownloadableApplications.SAF;
-using Tizen.Security;
 #nullable enable
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -39,6 +37,18 @@ namespace Tizen.TV.Service.SAFTest
         static AppLaunch appLaunch = new AppLaunch();
 
         void ShowMsgBox(string title, string msg, Action cb, bool isConfirmation = false) {
+            PopupView.Instance.Init(null, "", null, (FluxView)FocusManager.Instance.GetCurrentFocusView());
+            JObject jsonParam = new JObject();
+            jsonParam["popupType"] = isConfirmation ? "CONFIRM" : "MSG";
+            jsonParam["title"] = title;
+            jsonParam["message"] = msg;
+            jsonParam["buttonNum"] = isConfirmation ? 2 : 1;
+            jsonParam["button0Text"] = "OK";
+            jsonParam["button1Text"] = "Cancel";
+            jsonParam["defaultFocus"] = 0;
+            jsonParam["timer"] = 60000;
+            PopupView.Instance.ConfirmCallback = cb;
+            PopupView.Instance.Show(jsonParam);
         }
 
         async Task HandleIncomingConnections(FluxView parentView)

@@ -36,6 +36,9 @@ namespace Tizen.TV.Service.SAFTest
         private FluxView lastFocusView = null;
         private RootLayout popupBgLayout;
 
+        //SAFTestToolServer message box: run on OK
+        public global::System.Action ConfirmCallback;
+
         public PopupView() { }
 
         public static PopupView Instance = new PopupView();
@@ -214,6 +217,15 @@ namespace Tizen.TV.Service.SAFTest
                     this.Hide();
                 }
             }
+            else if (popupType == "MSG" || popupType == "CONFIRM")
+            {
+                if (e.EventType == PopupBase.EventTypes.Click)
+                {
+                    global::System.Action cb = e.ButtonIndex == 0 ? ConfirmCallback : null;
+                    this.Hide();
+                    cb?.Invoke();
+                }
+            }
         }
 
         private bool BgViewKeyEventHandler(object source, View.KeyEventArgs e)
@@ -302,7 +314,7 @@ namespace Tizen.TV.Service.SAFTest
             timer = null;
         }
 
-        private bool TimerTick(object source, System.EventArgs e)
+        private bool TimerTick(object source, global::System.EventArgs e)
         {
             PluginLogger.I();
             this.Hide();
