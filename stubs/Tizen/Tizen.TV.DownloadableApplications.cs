@@ -14,9 +14,9 @@ namespace Tizen.TV.DownloadableApplications
     public enum APPFeature { ALL = 0, All = 0 }
     public enum WASDBSyncState { NotSynced = 0, Syncing, SyncComplete }
 
-    public enum APPViewMode { All = 0, MODE_USER = 2 }
+    public enum APPViewMode { All = 0, MODE_USER = 2, ALL = All }
 
-    public enum AppLock { Unlock = 0, Lock = 1 }
+    public enum AppLock { Unlock = 0, Lock = 1, UNLOCK = Unlock, LOCK = Lock }
 
     public class DownloadableApp
     {
@@ -240,6 +240,10 @@ namespace Tizen.TV.DownloadableApplications
             WasEventInstallAccountRequire = WAS_EVENT_INSTALL_ACCOUNT_REQUIRE,
             WasEventDownloadSetCancel = WAS_EVENT_DOWNLOAD_SET_CANCEL,
             WasEventUninstallSuccess = WAS_EVENT_UNINSTALL_SUCCESS,
+            // The package-manager spelling of another SDK version (the app-launch plug-in).
+            INSTALL_DOWNLOAD_ERROR = 20, INSTALL_IN_QUEUE, NO_ENOUGH_STORAGE, PKG_INSTALL_STARTED, PKG_INSTALL_INPROGRESS, PKG_INSTALL_COMPLETED, PKG_INSTALL_FAILED,
+            PKG_UNINSTALL_STARTED, PKG_UNINSTALL_INPROGRESS, PKG_UNINSTALL_COMPLETED, PKG_UNINSTALL_FAILED,
+            PKG_UPGRADE_STARTED, PKG_UPGRADE_INPROGRESS, PKG_UPGRADE_COMPLETED, PKG_UPGRADE_FAILED,
         }
 
         public delegate void InstallEventHandler(string storeId, CallBackEventType type, int progress, ErrorCodeEnum errorcode, IntPtr userData);
@@ -374,6 +378,17 @@ namespace Tizen.TV.DownloadableApplications
             {
                 monitors.Remove(control.Id);
             }
+        }
+
+        /// <summary>Cancels an install in progress: the app leaves the installing list and the handler hears the cancel.</summary>
+        public void CancelDownload(InstallControl control, InstallEventHandler handler)
+        {
+            bool was;
+            lock (installing)
+            {
+                was = installing.Remove(control.Id);
+            }
+            Notify(control.Id, was ? CallBackEventType.WAS_EVENT_DOWNLOAD_SET_CANCEL : CallBackEventType.WAS_EVENT_DOWNLOAD_FAIL, -1, was ? ErrorCodeEnum.WAS_SUCCESS : ErrorCodeEnum.WAS_ERROR_NOT_FOUND, handler);
         }
 
         /// <summary>App sync: the apps of the signed-in account (`db/was/account_apps`) that this TV lacks are listed

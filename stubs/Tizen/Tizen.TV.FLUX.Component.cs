@@ -33,6 +33,7 @@ namespace Tizen.TV.FLUX.Component
         RootFlexLayout = Vertical, FrameLayout = Free, FX = Free, Box = Free, AbsoluteLayout = Absolute,
         LINEAR_HORIZONTAL = Horizontal, LAYOUT_TYPE_VBOX = Vertical, LAYOUT_TYPE_HBOX = Horizontal, LAYOUT_STYLE_RELATIVE = Free,
         HLayout = Horizontal, GridLayout = Grid,
+        Auto = Free, Relative = Free, Default = Free, LAYOUT_AUTO_RESIZING = Free,
     }
     public enum ResizePolicyTypes
     {
@@ -47,6 +48,7 @@ namespace Tizen.TV.FLUX.Component
         MatchParent = FillToParent, Expand = FillToParent, SizeRelativeToParent = FillToParent, MatchDependent = FillToParent,
         Fit = FitToChildren, WrapContent = FitToChildren, WrapContentWithMaxSize = FitToChildren, ShrinkToFit = FitToChildren,
         FillToParentMinusSiblingMargin = FillToParent, UseNaturalSizeAndExpandToUpperBoundAndScrollToLowerBound = UseNaturalSize,
+        RESIZE_POLICY_TYPE_FILL = FillToParent,
     }
     public enum Aligns
     {
@@ -54,6 +56,7 @@ namespace Tizen.TV.FLUX.Component
         LEFT = Left, TOP = Top, MIDDLE = Center, ViewCenter = Center, HORIZONTAL_CENTER = HorizontalCenter, RightCenter = Right, RIGHT = Right, BOTTOM = Bottom, BottomFit = Bottom, BottomPosition = Bottom,
         CENTER = Center, Middle = Center, BOTTOM_CENTER = BottomCenter, TOP_CENTER = TopCenter, CenterBegin = CenterLeft, START_LEFT = LEFT,
         VCENTER = VerticalCenter, CenterVertical = VerticalCenter, CENTER_VERTICAL = VerticalCenter, HCENTER = HorizontalCenter, CenterHorizontal = HorizontalCenter, CENTER_HORIZONTAL = HorizontalCenter,
+        VerticalBottom = Bottom, BaseCenter = Center,
     }
     public enum CapsuleTypes { None = 0, WholeRound, RoundCapsule }
 
@@ -156,6 +159,8 @@ namespace Tizen.TV.FLUX.Component
     {
         public virtual void UpdateLayout() { }
         public View GetParent() => Parent;
+        /// <summary>The component was laid out again (its size changed).</summary>
+        public event EventHandler Relayout;
     }
 
     public class Component : ComponentBase
@@ -732,7 +737,7 @@ namespace Tizen.TV.FLUX.Component
 
     public class PopupBase : Component
     {
-        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent, FocusChanged = FocusEvent, ButtonFocused = FocusEvent }
+        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent, FocusChanged = FocusEvent, ButtonFocused = FocusEvent, FocusChange = FocusEvent, ButtonClick = SelectEvent, ButtonFocusChange = FocusEvent, Focus = FocusEvent }
 
         public class ButtonEventArgs : EventArgs
         {

@@ -9,5 +9,49 @@ namespace Tizen.TV.Service.Sso
         public static int GetAccountNumber() => Platform.GetInt("db/sso/account_count");
         public static bool CheckTemporaryLogoutCondition() => Platform.GetBool("db/sso/temporary_logout");
         public static string GetAccountUIApplicationPackageID() => Platform.Get("db/sso/account_ui_app", "com.quavilor.tv.account");
+
+        public enum LoginState { Out = 0, In = 1 }
+
+        public struct LoginInfo
+        {
+            public string LoginId;
+            public string UserIcon;
+        }
+
+        public delegate void LoginStateCallback(global::System.IntPtr userData, int result, LoginState state, string account, string userIcon);
+        public delegate void ShowCallback(global::System.IntPtr callBackData, int result, int state);
+
+        /// <summary>The signed-in account: `db/sso/login_id` and `db/sso/user_icon`; 0 when signed in, else -1.</summary>
+        public static int GetLoginInfo(out LoginInfo info)
+        {
+            info = new LoginInfo { LoginId = Platform.Get("db/sso/login_id", ""), UserIcon = Platform.Get("db/sso/user_icon", "") };
+            return GetLoginStatus() == 1 ? 0 : -1;
+        }
+
+        /// <summary>The callback fires each time `memory/sso/login_status` changes.</summary>
+        public static int SubscribeLoginState(LoginStateCallback callback, global::System.IntPtr userData)
+        {
+            Platform.Watch("memory/sso/login_status", _ =>
+            {
+                GetLoginInfo(out var info);
+                callback(userData, 0, GetLoginStatus() == 1 ? LoginState.In : LoginState.Out, info.LoginId, info.UserIcon);
+            });
+            return 0;
+        }
+
+        /// <summary>Opens the account panel (the app `db/sso/account_ui_app`, printed as a launch request); the callback
+        /// fires once, when the user signs in there (`memory/sso/login_status` changes).</summary>
+        public static int ShowAccountView(string callerId, ShowCallback callback)
+        {
+            Platform.RecordLaunch(GetAccountUIApplicationPackageID(), "show_account_view", new[] { new global::System.Collections.Generic.KeyValuePair<string, string>("caller", callerId) });
+            global::System.Action<string> once = null;
+            once = _ =>
+            {
+                Platform.Unwatch("memory/sso/login_status", once);
+                callback?.Invoke(global::System.IntPtr.Zero, 0, GetLoginStatus());
+            };
+            Platform.Watch("memory/sso/login_status", once);
+            return 0;
+        }
     }
 }

@@ -4,6 +4,7 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 using Newtonsoft.Json.Linq;
 using System.Text;
+using static Tizen.TV.Service.AppLaunchPlugin.LaunchPluginDefines;
 
 namespace Tizen.TV.Service.AppLaunchPlugin
 {
@@ -71,7 +72,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
             LaunchPluginLogger.Log("111");
             RenderTextTile();
 
-            updateCustomerCmp = updateBasePopup.GetElement("Custom");
+            updateCustomerCmp = (ComponentBase)updateBasePopup.GetElement("Custom");
             if (updateCustomerCmp != null)
             {
                 updateCustomerCmp.Relayout += OnRelayout;

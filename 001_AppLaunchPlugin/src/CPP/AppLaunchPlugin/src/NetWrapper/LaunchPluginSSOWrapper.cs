@@ -170,7 +170,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
             }
         }
 
-        void SSOStateChangeCallBack(System.IntPtr data, int result, Sso.LoginState state, string account, string userIcon)
+        void SSOStateChangeCallBack(global::System.IntPtr data, int result, Sso.LoginState state, string account, string userIcon)
         {
             LaunchPluginLogger.Log("SSOStateChangeCallBack data = " + data.ToString() + ", result =" + result.ToString() + ", state =" + state.ToString() + ", account = " + account + ", userIcon =" + userIcon);
             if (state == Sso.LoginState.Out)

@@ -54,7 +54,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
 
         private static string CharArrayToString(char[] ca, int len)
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+            global::System.Text.StringBuilder stringBuilder = new global::System.Text.StringBuilder();
             for (int i = 0; i < len; ++i)
             {
                 if (ca[i] == '\0')
@@ -80,7 +80,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
             LaunchPluginLogger.Log();
             try
             {
-                int ret = GamepadLibApi.gamepad_open_for_custom_mode(1, Application.Current.ApplicationInfo.ApplicationId);
+                int ret = GamepadLibApi.gamepad_open_for_custom_mode(1, Tizen.Applications.Application.Current.ApplicationInfo.ApplicationId);
                 if (ret <= 0)
                 {
                     LaunchPluginLogger.E("gamepad open fail.");

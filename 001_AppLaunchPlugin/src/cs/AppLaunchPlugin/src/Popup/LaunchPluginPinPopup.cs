@@ -104,7 +104,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
 
             RenderPinLine1();
 
-            pinCustomerCmp = pinBasePopup.GetElement("Custom");
+            pinCustomerCmp = (ComponentBase)pinBasePopup.GetElement("Custom");
             if (null != pinCustomerCmp)
             {
                 pinCustomerCmp.Relayout += OnRelayout;

@@ -38,7 +38,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
         /// <summary>
         /// Log
         /// </summary>
-        public static void Log(string text, [CallerFilePath] string file = "", [CallerMemberName] string member = "", [CallerLineNumber] int line = 0)
+        public static void Log(string text = "", [CallerFilePath] string file = "", [CallerMemberName] string member = "", [CallerLineNumber] int line = 0)
         {
             InternalLog.Error(TAG, text, file, member, line);
         }
