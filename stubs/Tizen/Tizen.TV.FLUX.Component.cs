@@ -32,6 +32,8 @@ namespace Tizen.TV.FLUX.Component
         HORIZONTAL = Horizontal, LAYOUT_HORIZONTAL = Horizontal, HorizontalLayout = Horizontal, HorizontalStack = Horizontal, LayoutLinearH = Horizontal, LayoutLinearHorizontal = Horizontal, FlexLayout = Horizontal, LayoutFlex = Horizontal,
         RootFlexLayout = Vertical, FrameLayout = Free, FX = Free, Box = Free, AbsoluteLayout = Absolute,
         LINEAR_HORIZONTAL = Horizontal, LAYOUT_TYPE_VBOX = Vertical, LAYOUT_TYPE_HBOX = Horizontal, LAYOUT_STYLE_RELATIVE = Free,
+        HLayout = Horizontal, GridLayout = Grid,
+        Auto = Free, Relative = Free, Default = Free, LAYOUT_AUTO_RESIZING = Free,
     }
     public enum ResizePolicyTypes
     {
@@ -45,6 +47,8 @@ namespace Tizen.TV.FLUX.Component
         USE_SET_SIZE = Fixed, UseAssignedSize = Fixed, Free = Fixed, BY_LAYOUTPARAM = Fixed, KEEP_MINIMUM = Fixed, Sync = Fixed,
         MatchParent = FillToParent, Expand = FillToParent, SizeRelativeToParent = FillToParent, MatchDependent = FillToParent,
         Fit = FitToChildren, WrapContent = FitToChildren, WrapContentWithMaxSize = FitToChildren, ShrinkToFit = FitToChildren,
+        FillToParentMinusSiblingMargin = FillToParent, UseNaturalSizeAndExpandToUpperBoundAndScrollToLowerBound = UseNaturalSize,
+        RESIZE_POLICY_TYPE_FILL = FillToParent,
     }
     public enum Aligns
     {
@@ -52,6 +56,7 @@ namespace Tizen.TV.FLUX.Component
         LEFT = Left, TOP = Top, MIDDLE = Center, ViewCenter = Center, HORIZONTAL_CENTER = HorizontalCenter, RightCenter = Right, RIGHT = Right, BOTTOM = Bottom, BottomFit = Bottom, BottomPosition = Bottom,
         CENTER = Center, Middle = Center, BOTTOM_CENTER = BottomCenter, TOP_CENTER = TopCenter, CenterBegin = CenterLeft, START_LEFT = LEFT,
         VCENTER = VerticalCenter, CenterVertical = VerticalCenter, CENTER_VERTICAL = VerticalCenter, HCENTER = HorizontalCenter, CenterHorizontal = HorizontalCenter, CENTER_HORIZONTAL = HorizontalCenter,
+        VerticalBottom = Bottom, BaseCenter = Center,
     }
     public enum CapsuleTypes { None = 0, WholeRound, RoundCapsule }
 
@@ -154,6 +159,8 @@ namespace Tizen.TV.FLUX.Component
     {
         public virtual void UpdateLayout() { }
         public View GetParent() => Parent;
+        /// <summary>The component was laid out again (its size changed).</summary>
+        public event EventHandler Relayout;
     }
 
     public class Component : ComponentBase
@@ -730,7 +737,7 @@ namespace Tizen.TV.FLUX.Component
 
     public class PopupBase : Component
     {
-        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent, FocusChanged = FocusEvent, ButtonFocused = FocusEvent }
+        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent, FocusChanged = FocusEvent, ButtonFocused = FocusEvent, FocusChange = FocusEvent, ButtonClick = SelectEvent, ButtonFocusChange = FocusEvent, Focus = FocusEvent }
 
         public class ButtonEventArgs : EventArgs
         {
@@ -795,7 +802,7 @@ namespace Tizen.TV.FLUX.Component
                 }
                 focusedButtonIndex = value;
                 var f = FocusManager.Instance.GetCurrentFocusView();
-                if (f != null && (f.IsInside(this) || IsInside(f)))
+                if (f != null && (f.IsInside(this) || IsInside(f) || OnOwnRootLayout()))
                 {
                     FocusManager.Instance.SetCurrentFocusView(buttons[value]);
                 }
@@ -814,6 +821,9 @@ namespace Tizen.TV.FLUX.Component
             custom.Add(view);
         }
         public void ShowWithAppearAnimation() => Show();
+
+        /// <summary>A popup shown on a root layout of its own (a layer's view holding only popups) takes the focus.</summary>
+        private bool OnOwnRootLayout() => Parent is RootLayout r && r.Layer != null && r.Children.All(c => c is PopupBase);
 
         internal override View FocusTarget() => focusedButtonIndex < buttons.Count ? buttons[focusedButtonIndex] : (Focusable ? this : null);
 
@@ -859,6 +869,7 @@ namespace Tizen.TV.FLUX.Component
     public class PopupBottom : PopupBase
     {
         public PopupBottom(string preset = null, string name = null) : base(preset, name) { }
+        public VerticalAlignmentType CellVerticalAlignment { get; set; }
     }
 
     public class PopupToast : PopupBase
@@ -1029,6 +1040,14 @@ namespace Tizen.TV.FLUX.Component
     {
         public ImageTileBottom(string preset = null, string name = null) : base(preset, name) { }
         public string MainText { get => Text; set => Text = value; }
+        public string SubText1 { get; set; }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            string main = "\"" + Text + "\"";
+            return SubText1 == null ? s : s != null && s.StartsWith(main) ? main + " \"" + SubText1 + "\"" + s.Substring(main.Length) : "\"" + SubText1 + "\"" + (s != null ? " " + s : "");
+        }
     }
 
     public class ScrollBar : Component
@@ -1114,7 +1133,10 @@ namespace Tizen.TV.FLUX.Component
 
     public enum PointingBehaviorMode { None = 0, UsePointingBehavior }
 
-    public class Padding : LayoutPadding { }
+    public class Padding : LayoutPadding
+    {
+        public int All { set { Left = Right = Top = Bottom = value; } }
+    }
 
     public enum TextBoxTypes { C_TextBoxSingleLine_01 = 0, C_TextBoxMultiLine_01 }
 
@@ -1371,5 +1393,17 @@ namespace Tizen.TV.FLUX.Component
             string s = base.DumpText();
             return "\"" + MainText + "\"" + (SubText1 != null ? " \"" + SubText1 + "\"" : "") + (s != null ? " " + s : "");
         }
+    }
+
+    /// <summary>A screen's title bar.</summary>
+    public class Header : TextBox
+    {
+        public Header(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    /// <summary>A multi-line text field.</summary>
+    public class TextArea : TextBox
+    {
+        public TextArea(string preset = null, string name = null) : base(preset, name) { }
     }
 }
