@@ -204,10 +204,6 @@ namespace Tizen.NUI.BaseComponents
                 FocusManager.Instance.ClearFocus();
             }
             Unparent();
-            foreach (var c in children.ToList())
-            {
-                c.Dispose();
-            }
         }
 
         protected virtual void Dispose(DisposeTypes type) { }

@@ -95,7 +95,7 @@ namespace CSServiceProvider.CommonUtil
     public enum FocusedBtnIdx { Button1Focused = 0, Button2Focused }
     public enum InputFieldEventType { EmptyEvent = 0, DoneEvent, CancelEvent, HideByOthers, RequestRegionList }
     public enum FUNCTIONOSD_STATUS { OSD_CLEAR = 0, OSD_HIDDEN, NUMPAD_SHOW, IME_SHOW, LOCATION_POPUP_SHOW }
-    public enum NumPadStatus { StatusDoneHidden = 0, StatusReturnHidden }
+    public enum NumPadStatus { StatusDoneHidden = 0, StatusShowing, StatusReturnHidden }
     public enum ActionType { EnteredNone = 0, EnteredNumber, PressedEnter }
 
     public delegate void CSSPPopupEventHandler<TData>(CSSPPopup sender, TData data);
@@ -135,6 +135,8 @@ namespace CSServiceProvider.CommonUtil
     public static class CCommonUtil
     {
         public static SettingActiveData wizardEntryMode = SettingActiveData.UNKNOW_CASE;
+        /// <summary>The wizard's own entry type, as the KPI logs name it.</summary>
+        public static WIZARD_TYPE wizardEntryType = (WIZARD_TYPE)(-1);
         public static bool isDuringOOBE = false;
         public static bool isOOBERestarted = false;
         public static string WizardFirstShowingPageName = string.Empty;

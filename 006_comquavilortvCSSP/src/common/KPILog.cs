@@ -26,7 +26,7 @@ namespace CSServiceProvider
 
         public void SendKpiCommonPageLog(ref string strText, NextStepType nextStepType, KpiData kpiData){
             
-            string strType = GetControlType(CCommonUtil.wizardEntryMode.ToString());
+            string strType = GetControlType(CCommonUtil.wizardEntryType.ToString());
             if(string.IsNullOrEmpty(strType))
             {
                 Log.Err("dont need sent kpi");
@@ -158,7 +158,7 @@ namespace CSServiceProvider
         public void SendKpiEvent028Log(string strOther, string strSkip){
             try
             {
-                string strCONTROL = GetControlType(CCommonUtil.wizardEntryMode.ToString());
+                string strCONTROL = GetControlType(CCommonUtil.wizardEntryType.ToString());
                 if(string.IsNullOrEmpty(strCONTROL))
                 {
                     return;
@@ -202,7 +202,7 @@ namespace CSServiceProvider
 
                 
 
-                string strCONTROL = GetControlType(CCommonUtil.wizardEntryMode.ToString());
+                string strCONTROL = GetControlType(CCommonUtil.wizardEntryType.ToString());
                 if(string.IsNullOrEmpty(strCONTROL))
                 {
                     return;

@@ -297,6 +297,7 @@ namespace CSServiceProvider
                     ((AppControl)e.ReceivedAppControl).ExtraData?.TryGet("Wizard_Entry_Type", out strEnterType);
                     WIZARD_TYPE nWizardEntryType = (WIZARD_TYPE)int.Parse(strEnterType, CultureInfo.InvariantCulture);
                     Log.Err($"nWizardEntryType: {nWizardEntryType}");
+                    CCommonUtil.wizardEntryType = nWizardEntryType;
 
                     if ((WIZARD_TYPE.WIZARD_PNP == nWizardEntryType) ||
                         (WIZARD_TYPE.WIZARD_INIT_SETUP == nWizardEntryType) ||

@@ -62,6 +62,7 @@ namespace CSServiceProvider
         //constructor for AppManager
         private AppManager()
         {            
+            InitEnvironment();
 
         }
 
