@@ -155,7 +155,7 @@ namespace Servers
             var country = data["serviceProvider"]?[s[2]];
             if (country == null)
             {
-                return (404, new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "1015404", ["msg"] = "data not found" } });
+                return (404, Error("1015404", "data not found"));
             }
             var lineups = (JArray)country["lineups"];
             switch (s[3])
@@ -169,7 +169,7 @@ namespace Servers
                 case "lineups":
                     var found = lineups.Where(l => ((JArray)l["zipcodes"]).Any(z => (string)z == s[4])).Select(l => Lineup(l)).ToList();
                     return found.Count > 0 ? (200, new JArray(found))
-                        : (400, new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "1015400", ["msg"] = "invalid zipcode" } });
+                        : (400, Error("1015400", "invalid zipcode"));
             }
             return (404, Error("ERR404", "no such path"));
         }

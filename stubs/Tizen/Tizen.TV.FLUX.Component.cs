@@ -767,8 +767,9 @@ namespace Tizen.TV.FLUX.Component
                 }
                 while (buttons.Count < value)
                 {
-                    var b = new ButtonBase("C_ButtonBasicText_01");
+                    var b = new ButtonBasicText("C_ButtonBasicText_01");
                     buttons.Add(b);
+                    Elements["Button" + buttons.Count] = b;
                     Add(b);
                 }
             }
@@ -795,7 +796,7 @@ namespace Tizen.TV.FLUX.Component
                 }
                 focusedButtonIndex = value;
                 var f = FocusManager.Instance.GetCurrentFocusView();
-                if (f != null && (f.IsInside(this) || IsInside(f)))
+                if (f == null || f.IsInside(this) || IsInside(f))
                 {
                     FocusManager.Instance.SetCurrentFocusView(buttons[value]);
                 }
