@@ -796,7 +796,7 @@ namespace Tizen.TV.FLUX.Component
                 }
                 focusedButtonIndex = value;
                 var f = FocusManager.Instance.GetCurrentFocusView();
-                if (f == null || f.IsInside(this) || IsInside(f))
+                if (f == null || Parent != null || f.IsInside(this) || IsInside(f))
                 {
                     FocusManager.Instance.SetCurrentFocusView(buttons[value]);
                 }
