@@ -1134,6 +1134,7 @@ namespace Tizen.TV.FLUX.Component
                 areas[a] = l;
                 Add(l);
             }
+            areas["RootLayout"] = this;
             layer.Add(this);
         }
 
