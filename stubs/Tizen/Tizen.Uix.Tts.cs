@@ -40,7 +40,7 @@ namespace Tizen.Uix.Tts
             }
         }
 
-        public void Prepare() => SetState(State.Ready);
+        public void Prepare() => Platform.Post(() => SetState(State.Ready));
         public void Unprepare() => SetState(State.Created);
 
         public int AddText(string text, string language, int voiceType, int speed)
