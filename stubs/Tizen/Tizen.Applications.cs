@@ -267,6 +267,9 @@ namespace Tizen.Applications
                 case "dump":
                     Tizen.NUI.Window.Dump();
                     break;
+                case "get":
+                    Platform.Show("setting " + rest + " " + Platform.Get(rest, ""));
+                    break;
                 default:
                     Platform.Log("E", "Platform", "unknown command: " + cmd, "", "", 0);
                     break;
