@@ -1258,6 +1258,17 @@ namespace Tizen.TV.FLUX.Component
             FocusChanged?.Invoke(this, gained);
         }
 
+        /// <summary>While the input panel (IME) is shown, its Done and Cancel keys reach the field as InputPanelKey.</summary>
+        internal override bool OnKeyInternal(Key key)
+        {
+            if (InputPanelShown && InputPanelKey != null && key.State == Key.StateType.Down && (key.KeyPressedName is "Return" or "Select" or "KP_Enter" or "Cancel" or "XF86Back"))
+            {
+                InputPanelKey.Invoke(this, key.KeyPressedName);
+                return true;
+            }
+            return base.OnKeyInternal(key);
+        }
+
         /// <summary>`text STRING` types the string; the field's TextChanged fires, as the IME does.</summary>
         internal override bool OnTextInput(string text)
         {
