@@ -774,8 +774,9 @@ namespace Tizen.TV.FLUX.Component
                 }
                 while (buttons.Count < value)
                 {
-                    var b = new ButtonBase("C_ButtonBasicText_01");
+                    var b = new ButtonBasicText("C_ButtonBasicText_01");
                     buttons.Add(b);
+                    Elements["Button" + buttons.Count] = b;
                     Add(b);
                 }
             }
@@ -802,7 +803,7 @@ namespace Tizen.TV.FLUX.Component
                 }
                 focusedButtonIndex = value;
                 var f = FocusManager.Instance.GetCurrentFocusView();
-                if (f != null && (f.IsInside(this) || IsInside(f) || OnOwnRootLayout()))
+                if (f == null || Parent != null || f.IsInside(this) || IsInside(f))
                 {
                     FocusManager.Instance.SetCurrentFocusView(buttons[value]);
                 }
@@ -823,8 +824,6 @@ namespace Tizen.TV.FLUX.Component
         public void ShowWithAppearAnimation() => Show();
 
         /// <summary>A popup shown on a root layout of its own (a layer's view holding only popups) takes the focus.</summary>
-        private bool OnOwnRootLayout() => Parent is RootLayout r && r.Layer != null && r.Children.All(c => c is PopupBase);
-
         internal override View FocusTarget() => focusedButtonIndex < buttons.Count ? buttons[focusedButtonIndex] : (Focusable ? this : null);
 
         internal override bool OnKeyInternal(Key key)
@@ -1155,6 +1154,7 @@ namespace Tizen.TV.FLUX.Component
                 areas[a] = l;
                 Add(l);
             }
+            areas["RootLayout"] = this;
             layer.Add(this);
         }
 
@@ -1276,6 +1276,17 @@ namespace Tizen.TV.FLUX.Component
         {
             base.OnFocusChanged(gained);
             FocusChanged?.Invoke(this, gained);
+        }
+
+        /// <summary>While the input panel (IME) is shown, its Done and Cancel keys reach the field as InputPanelKey.</summary>
+        internal override bool OnKeyInternal(Key key)
+        {
+            if (InputPanelShown && InputPanelKey != null && key.State == Key.StateType.Down && (key.KeyPressedName is "Return" or "Select" or "KP_Enter" or "Cancel" or "XF86Back"))
+            {
+                InputPanelKey.Invoke(this, key.KeyPressedName);
+                return true;
+            }
+            return base.OnKeyInternal(key);
         }
 
         /// <summary>`text STRING` types the string; the field's TextChanged fires, as the IME does.</summary>
