@@ -7,7 +7,7 @@ using Tizen.NUI;
 
 namespace Tizen.NUI.BaseComponents
 {
-    public class View : Animatable, IDisposable
+    public class View : Container, IDisposable
     {
         private readonly List<View> children = new List<View>();
         private bool visible = true;
@@ -22,12 +22,19 @@ namespace Tizen.NUI.BaseComponents
             public Touch Touch { get; set; } = new Touch();
         }
 
+        public class HoverEventArgs : EventArgs
+        {
+            public Hover Hover { get; set; } = new Hover();
+        }
+
         public enum FocusDirection { Left = 0, Right, Up, Down, PageUp, PageDown }
 
         public View() { }
 
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
+        /// <summary>A pointer hovering: there is no pointer here, so it is never raised.</summary>
+        public event EventHandlerWithReturnType<object, HoverEventArgs, bool> HoverEvent;
         public event EventHandler FocusGained;
         public event EventHandler FocusLost;
 

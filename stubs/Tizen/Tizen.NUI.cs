@@ -491,6 +491,14 @@ namespace Tizen.NUI
     {
         public Position() { }
         public Position(float x, float y, float z = 0) : base(x, y, z) { }
+        public static PivotPoint PivotPointCenter => PivotPoint.Center;
+        public static ParentOrigin ParentOriginCenter => ParentOrigin.Center;
+    }
+
+    /// <summary>A view that holds views (the base of View).</summary>
+    public class Container : Animatable
+    {
+        public void Add(BaseComponents.View child) => (this as BaseComponents.View)?.Add(child);
     }
 
     public class Size : Vector3
@@ -621,13 +629,19 @@ namespace Tizen.NUI
         public event EventHandler<DetectedEventArgs> Detected;
     }
 
-    public enum PointStateType { Down, Up, Motion, Leave, Stationary, Interrupted }
+    public enum PointStateType { Down, Up, Motion, Leave, Stationary, Interrupted, Started = Down, Finished = Up }
 
     /// <summary>A touch: there is no touch screen here, so no touch event is ever raised.</summary>
     public class Touch
     {
         public PointStateType GetState(uint point) => PointStateType.Up;
         public Vector2 GetLocalPosition(uint index) => new Vector2();
+    }
+
+    /// <summary>A pointer hover: there is no pointer here.</summary>
+    public class Hover
+    {
+        public PointStateType GetState(uint point) => PointStateType.Leave;
     }
 }
 

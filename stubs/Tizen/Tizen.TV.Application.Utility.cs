@@ -20,3 +20,12 @@ namespace Tizen.TV.Application.Utility
         }
     }
 }
+
+namespace Tizen.TV.Application.Utility
+{
+    /// <summary>The TV's menu language (the setting db/menu_widget/language).</summary>
+    public class MenuLanguageUtil
+    {
+        public string MenuLanguage() => Platform.Get("db/menu_widget/language", "en_US.UTF-8");
+    }
+}

@@ -16,6 +16,16 @@ namespace Tizen.TV.FLUX.Component
             target?.Dispose();
             target = null;
         }
+
+        /// <summary>Takes a component off its parent and disposes it.</summary>
+        public static void DisposeAndEraseComponent<T>(ref T target) where T : View
+        {
+            target?.Unparent();
+            target?.Dispose();
+            target = null;
+        }
+
+        public static void DisposeAndEraseLayout<T>(ref T target) where T : View => DisposeAndEraseComponent(ref target);
     }
 
     public static class ComponentEntry
@@ -32,6 +42,7 @@ namespace Tizen.TV.FLUX.Component
         HORIZONTAL = Horizontal, LAYOUT_HORIZONTAL = Horizontal, HorizontalLayout = Horizontal, HorizontalStack = Horizontal, LayoutLinearH = Horizontal, LayoutLinearHorizontal = Horizontal, FlexLayout = Horizontal, LayoutFlex = Horizontal,
         RootFlexLayout = Vertical, FrameLayout = Free, FX = Free, Box = Free, AbsoluteLayout = Absolute,
         LINEAR_HORIZONTAL = Horizontal, LAYOUT_TYPE_VBOX = Vertical, LAYOUT_TYPE_HBOX = Horizontal, LAYOUT_STYLE_RELATIVE = Free,
+        Layout_Guidecard_01_026 = Vertical,
     }
     public enum ResizePolicyTypes
     {
@@ -45,6 +56,7 @@ namespace Tizen.TV.FLUX.Component
         USE_SET_SIZE = Fixed, UseAssignedSize = Fixed, Free = Fixed, BY_LAYOUTPARAM = Fixed, KEEP_MINIMUM = Fixed, Sync = Fixed,
         MatchParent = FillToParent, Expand = FillToParent, SizeRelativeToParent = FillToParent, MatchDependent = FillToParent,
         Fit = FitToChildren, WrapContent = FitToChildren, WrapContentWithMaxSize = FitToChildren, ShrinkToFit = FitToChildren,
+        FixedWithUnit = Fixed, FIT = FitToChildren, FillToParentOnlyWhenParentResizeToContent = FillToParent,
     }
     public enum Aligns
     {
@@ -69,7 +81,7 @@ namespace Tizen.TV.FLUX.Component
     public enum VerticalAlignmentType { Top = 0, Center, Bottom }
     public enum AutoCapitalTypes { None = 0, Automatic }
     public enum HorizontalAlignmentType { Left = 0, Center, Right, Begin = Left, End = Right }
-    public enum UnitCornerRadiusSizeTypes { None = 0, Size8, Size12, Size16, Size20 }
+    public enum UnitCornerRadiusSizeTypes { None = 0, Size8, Size12, Size16, Size20, Vertical, Custom }
     public enum ColorMode { UseParentColor = 0, UseOwnColor }
 
     public class ColorChipTable
@@ -111,6 +123,8 @@ namespace Tizen.TV.FLUX.Component
         public const string Selected = "Selected";
         public const string Disabled = "Disabled";
         public const string SelectedFocused = "SelectedFocused";
+        public const string Pressed = "Pressed";
+        public const string Basic = "Basic";
         public const string DisabledFocused = "DisabledFocused";
         public const string NormalChecked = "NormalChecked";
         public const string SelectedChecked = "SelectedChecked";
@@ -135,6 +149,7 @@ namespace Tizen.TV.FLUX.Component
     public class ThemeColorItem
     {
         public string ColorChip { get; set; }
+        public string ColorPreset { get; set; }
     }
 
     public class ThemeColorCollection
@@ -211,6 +226,21 @@ namespace Tizen.TV.FLUX.Component
         public bool Disabled { get; set; }
 
         public PointingBehaviorMode PointingBehavior { get; set; }
+        /// <summary>Which inputs (Touch, Tap, ...) the component takes.</summary>
+        public Dictionary<string, bool> InputEnabler { get; } = new Dictionary<string, bool>();
+        public string ThemeBackgroundColorPreset { get; set; }
+        public void SetFocus() => FocusManager.Instance.SetCurrentFocusView(this);
+
+        public void KillFocus()
+        {
+            if (FocusManager.Instance.GetCurrentFocusView() == this)
+            {
+                FocusManager.Instance.ClearFocus();
+            }
+        }
+
+        /// <summary>Adds a view into the component.</summary>
+        public void Attach(View view) => Add(view);
         public int Weight { get; set; }
         public string ThemeTextColorChip { get; set; }
         public Offset TouchAreaOffset { get; set; }
@@ -376,12 +406,12 @@ namespace Tizen.TV.FLUX.Component
     public class ImageBox : Component
     {
         public enum LoadingStatusTypes { Preparing = 0, Ready, Failed }
-        public enum ScaleTypes { Fill = 0, FitCenter, CenterCrop, ResizeFit, Fit, Center }
+        public enum ScaleTypes { Fill = 0, FitCenter, CenterCrop, ResizeFit, Fit, Center, CENTER_CROP = CenterCrop }
 
         public ScaleTypes ScaleType { get; set; }
         public bool UseOverlayColor { get; set; }
         public bool RoundCornerEnabled { get; set; }
-        public int UnitCornerRadiusSizeType { get; set; }
+        public UnitCornerRadiusSizeTypes UnitCornerRadiusSizeType { get; set; }
 
         public class ResourceReadyEventArgs : EventArgs
         {
@@ -426,6 +456,23 @@ namespace Tizen.TV.FLUX.Component
         public bool IsPlaying { get; private set; }
         public void Play() { IsPlaying = true; }
         public void Stop() { IsPlaying = false; }
+        public ImageBox.ScaleTypes ScaleType { get; set; }
+        public int TotalFrameCount { get; set; } = 60;
+        public int MinFrame { get; private set; }
+        public int MaxFrame { get; private set; }
+
+        public void SetMinandMaxFrame(int min, int max, bool play) => SetMinandMaxFrame(min, max);
+
+        public void SetMinandMaxFrame(int min, int max)
+        {
+            MinFrame = min;
+            MaxFrame = max;
+        }
+
+        public static class ScaleTypes
+        {
+            public const ImageBox.ScaleTypes FitCenter = ImageBox.ScaleTypes.FitCenter;
+        }
     }
 
     public class TextBox : Component
@@ -460,6 +507,11 @@ namespace Tizen.TV.FLUX.Component
         public static class OverflowTypes
         {
             public const int Ellipsis = 3;
+        }
+
+        public static class Overflows
+        {
+            public const int ELLIPSIS = 3;
         }
 
         public bool MultiLine { get; set; }
@@ -999,7 +1051,7 @@ namespace Tizen.TV.FLUX.Component
     }
 
     /// <summary>A focusable tile with a main image.</summary>
-    public class ImageTileBasic : ButtonBase
+    public class ImageTileBasic : ImageTileBase
     {
         private string mainImage;
 
@@ -1007,6 +1059,8 @@ namespace Tizen.TV.FLUX.Component
 
         public event EventHandler<ImageBox.LoadingStatusTypes> MainImageReceivedLoadingState;
         public List<string> InfoTrayResourceURLList { get; set; }
+        public bool CheckBoxVisibility { get; set; }
+        public bool RoundCornerEnabled { get; set; }
 
         public string MainImageResourceURL
         {
@@ -1029,6 +1083,14 @@ namespace Tizen.TV.FLUX.Component
     {
         public ImageTileBottom(string preset = null, string name = null) : base(preset, name) { }
         public string MainText { get => Text; set => Text = value; }
+        public string SubText1 { get; set; }
+        public string SubImageResourceURL { get; set; }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            return (s ?? "") + (SubText1 != null ? " \"" + SubText1 + "\"" : "") + (!string.IsNullOrEmpty(SubImageResourceURL) ? " icon=" + Window.ShortPath(SubImageResourceURL) : "");
+        }
     }
 
     public class ScrollBar : Component
@@ -1357,6 +1419,7 @@ namespace Tizen.TV.FLUX.Component
 
         public string SubText1 { get; set; }
         public string MainImageResourceURL { get; set; }
+        public bool MainImageStrokeEnabled { get; set; }
         public void SetFocus() => FocusManager.Instance.SetCurrentFocusView(this);
         public void KillFocus()
         {
@@ -1370,6 +1433,103 @@ namespace Tizen.TV.FLUX.Component
         {
             string s = base.DumpText();
             return "\"" + MainText + "\"" + (SubText1 != null ? " \"" + SubText1 + "\"" : "") + (s != null ? " " + s : "");
+        }
+    }
+}
+
+namespace Tizen.TV.FLUX.Component
+{
+    public enum RoundedCardImageTypes { Rectangle, Circle }
+
+    /// <summary>Card presets by name: a RoundedCard of a preset builds the preset's element tree.</summary>
+    public static class PresetManager
+    {
+        internal static readonly Dictionary<string, global::System.Type> Presets = new Dictionary<string, global::System.Type>();
+
+        public static void RegisterPreset(string name, global::System.Type preset)
+        {
+            Presets[name] = preset;
+        }
+    }
+
+    /// <summary>A card preset: its elements by tree id ("1-2", "1-2-1": the child of "1-2").</summary>
+    public class CardPresetBase
+    {
+        internal readonly List<KeyValuePair<string, FluxView>> Tree = new List<KeyValuePair<string, FluxView>>();
+
+        public void AddToElementTree(string id, FluxView view)
+        {
+            Tree.Add(new KeyValuePair<string, FluxView>(id, view));
+        }
+    }
+
+    public class RoundedCard : Component
+    {
+        public RoundedCard(string preset, RoundedCardImageTypes imageType) : this(preset, (int)imageType) { }
+
+        public RoundedCard(string preset, int imageType) : base(preset)
+        {
+            if (preset != null && PresetManager.Presets.TryGetValue(preset, out var type) && global::System.Activator.CreateInstance(type) is CardPresetBase card)
+            {
+                foreach (var kv in card.Tree)
+                {
+                    Elements[kv.Key] = kv.Value;
+                    int cut = kv.Key.LastIndexOf('-');
+                    View parent = cut > 0 && Elements.TryGetValue(kv.Key.Substring(0, cut), out var p) ? p : this;
+                    parent.Add(kv.Value);
+                }
+            }
+        }
+
+        public bool RoundCornerEnabled { get; set; }
+    }
+
+    /// <summary>The base of the image tiles: its info-tray icons show in the dump.</summary>
+    public class ImageTileBase : ButtonBase
+    {
+        public ImageTileBase(string preset = null, string name = null) : base(preset, name)
+        {
+            if (preset != null)
+            {
+                Elements["MainInfo"] = new TextTileDoubleLine(null);
+                Elements["AdditionalInfo2"] = new ImageTileBasic();
+            }
+        }
+
+        /// <summary>What is put into the tile's additional-info area (a progress circle) shows as the tile's child.</summary>
+        internal override IEnumerable<View> DumpChildren()
+        {
+            var extra = GetElement("AdditionalInfo2");
+            return extra == null ? base.DumpChildren() : base.DumpChildren().Concat(extra.Children);
+        }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            var icons = (this as ImageTileBasic)?.InfoTrayResourceURLList;
+            return icons != null && icons.Count > 0 ? (s != null ? s + " " : "") + "icons=" + string.Join(",", icons.Select(i => global::System.IO.Path.GetFileNameWithoutExtension(i))) : s;
+        }
+    }
+
+    /// <summary>A progress circle: its value shows in the dump while shown.</summary>
+    public class ProgressCircle : Component
+    {
+        public ProgressCircle(string preset = null, string name = null) : base(preset, name) { }
+
+        public int CurrentValue { get; set; }
+        public string CurrentValueText { get; set; }
+
+        internal override string DumpText() => "progress=" + CurrentValue;
+    }
+}
+
+namespace Tizen.TV.FLUX.Component
+{
+    public static class FluxTextLabel
+    {
+        public static class OverflowOptionTypes
+        {
+            public const int Marquee = 4;
         }
     }
 }

@@ -101,6 +101,9 @@ namespace Tizen.TV.Service.CoBA.Common
 
         public class Object
         {
+            public Object() { }
+            public Object(object value) { Value = value; }
+            public object Value { get; }
         }
 
         /// <summary>Runs the callback on the main loop.</summary>
@@ -111,6 +114,8 @@ namespace Tizen.TV.Service.CoBA.Common
                 Platform.Post(() => callback(obj));
             }
         }
+
+        public static void Send<T>(FunctionCallback<T> callback, T obj, Priority priority) => Send(callback, obj, true, priority);
     }
 
     public static class FSNetworkUtil
@@ -123,11 +128,14 @@ namespace Tizen.TV.Service.CoBA.Common
     {
         public static bool IsTizenLite => Platform.GetBool("com.quavilor/featureconf/tizen_lite");
         public static bool IsB2BSupport => Platform.GetBool("com.quavilor/featureconf/b2b.support");
+        public static bool IsTheWall => Platform.GetBool("com.quavilor/featureconf/product.the_wall");
     }
 
     public static class DB
     {
         public static string PACKAGE_NAME => Tizen.Applications.Application.Current?.ApplicationInfo.ApplicationId;
+        /// <summary>The home package's folder (this program's folder, as every package here), ending in '/'.</summary>
+        public static string PATH_ROOT => AppContext.BaseDirectory;
     }
 
     public delegate object WorkerTask(object param);
@@ -174,6 +182,89 @@ namespace Tizen.TV.Service.CoBA.Common
             public const string STORE = "0";
             public const string PRELOAD = "1";
             public const string OTHER = "2";
+        }
+    }
+}
+
+namespace Tizen.TV.Service.CoBA.Common
+{
+    /// <summary>Times a block of work into the log.</summary>
+    public class CheckTime : IDisposable
+    {
+        private readonly string name;
+        private readonly DateTime start = DateTime.Now;
+
+        public CheckTime(string name, string tag = "")
+        {
+            this.name = name + " " + tag;
+        }
+
+        public void Dispose()
+        {
+            Platform.Log("D", "CoBA", name + " took " + (DateTime.Now - start).TotalMilliseconds + " ms", "", "", 0);
+        }
+    }
+
+    public interface IFSDownloadManagerListener
+    {
+        void OnDownloadComplete(bool isFSDMSuccess, FSDownloadManager.FSUrl url);
+    }
+
+    /// <summary>Downloads an image URL into a file on a worker thread; the listener hears the result on the main loop.</summary>
+    public class FSDownloadManager
+    {
+        public class FSUrl
+        {
+            public FSUrl(string packageName, string caId, string url)
+            {
+                PackageName = packageName;
+                CaId = caId;
+                Url = url;
+            }
+
+            public string PackageName { get; }
+            public string CaId { get; }
+            public string Url { get; }
+            public string FilePath { get; set; }
+            public string fullfilename => FilePath;
+        }
+
+        private readonly Dictionary<string, string> done = new Dictionary<string, string>();
+
+        /// <summary>The local file of a downloaded URL, or null before it is downloaded.</summary>
+        public string GetPath(string url, bool check = true)
+        {
+            lock (done)
+            {
+                return url != null && done.TryGetValue(url, out var path) && global::System.IO.File.Exists(path) ? path : null;
+            }
+        }
+
+        private static readonly global::System.Net.Http.HttpClient client = new global::System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(5) };
+
+        public void RequestDownloadImage(FSUrl url, IFSDownloadManagerListener listener, string filePath)
+        {
+            url.FilePath = filePath;
+            global::System.Threading.Tasks.Task.Run(async () =>
+            {
+                bool ok = false;
+                try
+                {
+                    byte[] bytes = await client.GetByteArrayAsync(url.Url);
+                    global::System.IO.Directory.CreateDirectory(global::System.IO.Path.GetDirectoryName(global::System.IO.Path.GetFullPath(filePath)));
+                    global::System.IO.File.WriteAllBytes(filePath, bytes);
+                    lock (done)
+                    {
+                        done[url.Url] = filePath;
+                    }
+                    ok = true;
+                }
+                catch (Exception e)
+                {
+                    Platform.Log("W", "CoBA", "download " + url.Url + " failed: " + e.Message, "", "", 0);
+                }
+                Platform.Post(() => listener?.OnDownloadComplete(ok, url));
+            });
         }
     }
 }

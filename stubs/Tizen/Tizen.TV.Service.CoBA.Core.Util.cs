@@ -7,7 +7,7 @@ namespace Tizen.TV.Service.CoBA.Core.Util
 {
     public class Disclaimer : Singleton<Disclaimer>
     {
-        public enum LaunchType { Settings, LaucnhForce }
+        public enum LaunchType { Settings, LaucnhForce, FIRST }
 
         public bool IsDisclaimerAgreeDefault() => Platform.GetBool("db/smarthub/disclaimer_agreed");
 
@@ -46,6 +46,26 @@ namespace Tizen.TV.Service.CoBA.Core.Util
                 ac.ExtraData.Add("__K_BG_LAUNCH", "enable");
             }
             AppControl.SendLaunchRequest(ac, reply);
+            return true;
+        }
+    }
+}
+
+namespace Tizen.TV.Service.CoBA.Core.Util
+{
+    /// <summary>Platform messages before an action. The account nudge shows (the nudge app is launched and the
+    /// action dropped) when the TV asks for sign-in (db/sso/enforce_login) and nobody is signed in.</summary>
+    public static class Message
+    {
+        public enum Type { V2C_SHOWA_COMMON_NUDGE }
+
+        public static bool Show(Type type, string caller, bool check = false)
+        {
+            if (!Platform.GetBool("db/sso/enforce_login") || Platform.GetInt("memory/sso/login_status") != 0)
+            {
+                return false;
+            }
+            AppLauncher.LaunchApp("com.quavilor.tv.NudgeService", new global::System.Collections.Generic.Dictionary<string, string> { { "caller", caller } });
             return true;
         }
     }

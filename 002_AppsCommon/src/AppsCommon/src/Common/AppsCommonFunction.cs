@@ -637,7 +637,7 @@ namespace Tizen.TV.Service.AppsCommon
             return textWidth;
         }
 
-        public static int GetTextHeightForWidth(string text, int width, int fontSize = 32)
+        public static int GetTextHeightForWidth(string text, int width, float fontSize = 32)
         {
             AppsCommonLogger.Debug("");
 

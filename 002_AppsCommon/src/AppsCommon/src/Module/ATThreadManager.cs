@@ -23,7 +23,7 @@ namespace Tizen.TV.Service.AppsCommon
             }
         }
 
-        public void SendTaskToMainThread<T>(FSEventManager.FunctionCallback<T> callback, T obj, bool checkDeadlock = true, FSEventManager.Priority priority = FSEventManager.Priority.PRIORITY_NORMAL) {
+        public void SendTaskToMainThread<T>(FSEventManager.FunctionCallback<T> callback, T obj = default, bool checkDeadlock = true, FSEventManager.Priority priority = FSEventManager.Priority.PRIORITY_NORMAL) {
             AppsCommonLogger.Debug("");
             if (CheckMainThread()) {
                 AppsCommonLogger.Debug("main thread, Invoke task directly");

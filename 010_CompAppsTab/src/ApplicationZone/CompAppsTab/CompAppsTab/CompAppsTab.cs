@@ -13,7 +13,9 @@ using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.Service.ViewPlugin.Page;
-using Tizen.TV.System.Vconf;
+using CurrentState = Tizen.TV.Service.AppsTab.PageManager.CurrentState;
+using BPI = Tizen.TV.Service.CoBA.BPI;
+using static Tizen.TV.System.Vconf;
 
 namespace Tizen.Tv.App.CoBA.Components
 {

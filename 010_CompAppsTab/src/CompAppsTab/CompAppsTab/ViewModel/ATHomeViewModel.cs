@@ -134,7 +134,7 @@ namespace Tizen.TV.Service.AppsTab
                 atCategory.SetSectionTileData(categoryId + "-0", listData);
                 ContentList.Add(categoryId, atCategory);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Debug("Exception e = " + e.Message);
             }
@@ -151,7 +151,7 @@ namespace Tizen.TV.Service.AppsTab
             tileData.type = "VPATPreviewGuide";
             tileData.InstanceID = "ATLIVETVBANNER-0Tile-0";
 
-            System.Text.StringBuilder builder = new System.Text.StringBuilder(tileData.title);
+            global::System.Text.StringBuilder builder = new global::System.Text.StringBuilder(tileData.title);
             builder.Append(tileData.subtitle).Append(",").Append(AppsLanguageResources.GetText("TV_SID_BUTTON"));
             tileData.content_detail.content_title = builder.ToString();
             return tileData;

@@ -102,7 +102,7 @@ namespace Tizen.TV.Service.AppsTab
                     }
                 }
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 AppsCommonLogger.Debug("SetFocusToTile ex = " + ex.Message);
             }
@@ -115,7 +115,7 @@ namespace Tizen.TV.Service.AppsTab
                 if (sidebarMode == null)
                 {
                     string mode = DB.PATH_ROOT + "shared/res/SidebarMode";
-                    sidebarMode = System.IO.File.Exists(mode);
+                    sidebarMode = global::System.IO.File.Exists(mode);
                 }
 
                 string modeStr = (sidebarMode ?? false) ? "TRUE" : "FALSE";

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Tizen.TV.Application.Utility;
 using Tizen.TV.Service.AppsCommon;
 using Tizen.TV.Service.CoBA.Common;
+using Tizen.TV.Service.CoBA.Core;
 
 namespace Tizen.TV.Service.AppsTab
 {
@@ -67,7 +68,7 @@ namespace Tizen.TV.Service.AppsTab
                 string loadPath = BASE_PATH + "/" + dotnetLanguage + "/";
                 AppsCommonLogger.Debug("Load dll path : " + loadPath);
                 var lib1 =
-                    System.Runtime.Loader.AssemblyLoadContext.Default.LoadFromAssemblyPath(loadPath + TEXT_RESOURCE_LOCAL_DLL);
+                    global::System.Runtime.Loader.AssemblyLoadContext.Default.LoadFromAssemblyPath(loadPath + TEXT_RESOURCE_LOCAL_DLL);
 
                 if (lib1 == null)
                 {

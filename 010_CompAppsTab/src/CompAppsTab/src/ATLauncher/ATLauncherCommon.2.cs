@@ -44,7 +44,7 @@ namespace Tizen.TV.Service.AppsTab
       }
       bool home_visible = false;
       bool addhomeable = false;
-      AppsCommonFunction.IsAvailableAddToHome(appId, ref home_visible, ref addhomeable);
+      AppsCommonFunction.IsAvailableAddToHome(appId, out home_visible, out addhomeable);
 
       if (AppsCommonFunction.IsLFDModel())
       {

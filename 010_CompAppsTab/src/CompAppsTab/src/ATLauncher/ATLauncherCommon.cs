@@ -66,7 +66,7 @@ namespace Tizen.TV.Service.AppsTab
                     {
                         var isInHome = false;
                         var isInEtcPanel = false;
-                        AppsCommonFunction.IsAvailableAddToHome(appId, ref isInHome, ref isInEtcPanel);
+                        AppsCommonFunction.IsAvailableAddToHome(appId, out isInHome, out isInEtcPanel);
                         bAvailable = isInHome;
                     }
                     break;

@@ -11,7 +11,7 @@ namespace Tizen.TV.Service.AppsTab
     public class AppsTabDataManager : Singleton<AppsTabDataManager>
     {
         private bool bInit = false;
-        private System.Timers.Timer timer;
+        private global::System.Timers.Timer timer;
         private bool IsOverTwoHours = false;
         private bool bChangedToAppsTabFirstTime = true;
 
@@ -68,7 +68,7 @@ namespace Tizen.TV.Service.AppsTab
                 WASAppListManager.Instance.OnDownloadedListChangedEvent -= new WASAppListManager.AppsDownloadedDelegate(OnUpdateDownloadedList);
                 RecommendedListManager.Instance.OnRecommendedDataChangedEvent -= new RecommendedListManager.AppsRecommendedDelegate(OnRecommendedDataChange);
             }
-            catch(System.Exception e)
+            catch(global::System.Exception e)
             {
                 AppsCommonLogger.Debug("Exception e = " + e.Message);
             }
@@ -90,7 +90,7 @@ namespace Tizen.TV.Service.AppsTab
         {
             StopTimer();
             AppsCommonLogger.Debug("CreateTimer! ");
-            timer = new System.Timers.Timer(AppsCommonDefine.TimeOfRefreshAppsTab);
+            timer = new global::System.Timers.Timer(AppsCommonDefine.TimeOfRefreshAppsTab);
             timer.Elapsed += new ElapsedEventHandler(TimerTick);
             timer.Start();
         }
@@ -107,7 +107,7 @@ namespace Tizen.TV.Service.AppsTab
             }
         }
 
-        private void TimerTick(object source, System.EventArgs e)
+        private void TimerTick(object source, global::System.EventArgs e)
         {
             IsOverTwoHours = true;
         }
@@ -133,7 +133,7 @@ namespace Tizen.TV.Service.AppsTab
                     }
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception e = " + e.Message);
             }
@@ -219,7 +219,7 @@ namespace Tizen.TV.Service.AppsTab
                 BrazilLockManager.Instance.BRLockStatusChanged = false;
                 BrazilLockManager.Instance.ShowFullList = false;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Debug("Exception e :" + e.ToString());
             }
@@ -259,7 +259,7 @@ namespace Tizen.TV.Service.AppsTab
                     }
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Debug("exception: " + e.Message);
             }
@@ -277,7 +277,7 @@ namespace Tizen.TV.Service.AppsTab
                 RefreshAppsHomeDataEvery2Hours();
                 IsFirstTimeEnterAppsTab();
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Debug("exception: " + e.Message);
             }
@@ -296,7 +296,7 @@ namespace Tizen.TV.Service.AppsTab
                     bChangedToAppsTabFirstTime = false;
                 }
             }
-            catch(System.Exception e)
+            catch(global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception e = " + e.Message);
             }
@@ -313,7 +313,7 @@ namespace Tizen.TV.Service.AppsTab
                     ATHomeViewModel.GetInstance().FetchData();
                 }
             }
-            catch(System.Exception e)
+            catch(global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception e = " + e.Message);
             }
@@ -333,7 +333,7 @@ namespace Tizen.TV.Service.AppsTab
                 AppsCommonServerAPI.GetInstance().SetHttpParm();
                 ATHomeViewModel.GetInstance().FetchData();
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception e = " + e.Message);
             }
@@ -374,7 +374,7 @@ namespace Tizen.TV.Service.AppsTab
                 BrazilLockManager.Instance.BRLockStatusChanged = false;
                 BrazilLockManager.Instance.ShowFullList = false;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Debug("Exception : " + e.ToString());
             }
@@ -412,7 +412,7 @@ namespace Tizen.TV.Service.AppsTab
                     UpdateAppsTabCategory("ATLIVETVBANNER");
                 }, null, true, Event.Priority.MidHigh);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception e = " + e.Message);
             }
@@ -493,7 +493,7 @@ namespace Tizen.TV.Service.AppsTab
                     AppsCommonLogger.Debug("end");
                 }
             }
-            catch(System.Exception e)
+            catch(global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception e = " + e.Message);
             }
@@ -519,7 +519,7 @@ namespace Tizen.TV.Service.AppsTab
                     cateRowViewModel.TileDataDic.Remove(ret.InstanceID);
                 }
             }
-            catch(System.Exception e)
+            catch(global::System.Exception e)
             {
                 AppsCommonLogger.Debug("Exception = " + e.Message);
             }
@@ -560,7 +560,7 @@ namespace Tizen.TV.Service.AppsTab
                     AppsCommonLogger.Debug("cateRowViewModel.TileDataDic.Count = " + cateRowViewModel.TileDataDic.Count);
                 }
             }
-            catch(System.Exception e)
+            catch(global::System.Exception e)
             {
                 AppsCommonLogger.Debug("Exception = " + e.Message);
             }
@@ -593,7 +593,7 @@ namespace Tizen.TV.Service.AppsTab
                     ATPreviewManager.GetInstance().Notify(cateRowViewModel.CategoryData.InstanceID);
                 }
             }
-            catch(System.Exception e)
+            catch(global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception e = " + e.Message);
             }
@@ -642,7 +642,7 @@ namespace Tizen.TV.Service.AppsTab
                     ATCommonFunction.UpdateCompAppsTab();
                 }
             }
-            catch(System.Exception e)
+            catch(global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception e = " + e.Message);
             }
@@ -674,7 +674,7 @@ namespace Tizen.TV.Service.AppsTab
                     }
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception e = " + e.Message);
             }

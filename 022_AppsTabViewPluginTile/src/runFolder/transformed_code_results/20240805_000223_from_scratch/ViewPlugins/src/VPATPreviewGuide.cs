@@ -5,7 +5,8 @@ namespace Tizen.TV.Service.ViewPlugin
     using ViewPlugin.Common;
     using TV.FLUX;
     using TV.FLUX.Component;
-    using NUI;
+    using global::Tizen.NUI;
+    using NUI = global::Tizen.NUI;
     using Newtonsoft.Json.Linq;
 
     /// <summary>

@@ -6,7 +6,8 @@ namespace Tizen.TV.Service.ViewPlugin
     using TV.FLUX.Component;
     using TV.FLUX;
     using AppsCommon;
-    using NUI;
+    using global::Tizen.NUI;
+    using NUI = global::Tizen.NUI;
     using System;
     using Newtonsoft.Json.Linq;
 
