@@ -101,7 +101,7 @@ namespace LitJson
                         return kv.Value;
                     }
                 }
-                throw new KeyNotFoundException(key);
+                return null;
             }
             set
             {

@@ -178,6 +178,7 @@ namespace Tizen.TV.Service.CoBA.Core
         {
             IsRunning = true;
             AppListManager.GetInstance().Add(this);
+            UpdateElements();
             ReloadChild();
         }
 

@@ -287,7 +287,7 @@ namespace Tizen
                 if (!FireNextTimer(until))
                 {
                     RunPosted();
-                    if (DateTime.UtcNow < realEnd && ms > 0 && !posted.IsEmpty)
+                    if (DateTime.UtcNow < realEnd && ms > 0 && (!posted.IsEmpty || HttpWatch.Busy))
                     {
                         continue;
                     }
@@ -297,6 +297,48 @@ namespace Tizen
             Now = Math.Max(Now, until);
         }
         #endregion
+
+        private static readonly bool httpWatched = HttpWatch.Started;
+
+        /// <summary>Requests to servers (HttpClient) are background work that `wait` lets finish: busy while one is
+        /// under way and for a short while after one ends (the reply's handling starts the next request).</summary>
+        private sealed class HttpWatch : IObserver<global::System.Diagnostics.DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        {
+            private static int inFlight;
+            private static long lastEnd;
+            private static readonly IDisposable subscription = global::System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
+
+            internal static bool Started => subscription != null;
+
+            internal static bool Busy => (Volatile.Read(ref inFlight) > 0 || DateTime.UtcNow.Ticks - Interlocked.Read(ref lastEnd) < TimeSpan.TicksPerMillisecond * 300);
+
+            public void OnNext(global::System.Diagnostics.DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                {
+                    listener.Subscribe(this);
+                }
+            }
+
+            public void OnNext(KeyValuePair<string, object> e)
+            {
+                if (e.Key.EndsWith("HttpRequestOut.Start"))
+                {
+                    Interlocked.Increment(ref inFlight);
+                }
+                else if (e.Key.EndsWith("HttpRequestOut.Stop"))
+                {
+                    Interlocked.Exchange(ref lastEnd, DateTime.UtcNow.Ticks);
+                    if (Interlocked.Decrement(ref inFlight) < 0)
+                    {
+                        Interlocked.Exchange(ref inFlight, 0);
+                    }
+                }
+            }
+
+            public void OnCompleted() { }
+            public void OnError(Exception error) { }
+        }
 
         #region launch requests
         internal static void RecordLaunch(string appId, string operation, IEnumerable<KeyValuePair<string, string>> extras)
