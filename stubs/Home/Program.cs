@@ -68,7 +68,10 @@ namespace Home
 
             ComponentVersionManager cvm = new ComponentVersionManager();
             Create<IComponentFactory>("CompAppsTab.dll").GetComponents(ref cvm);
-            Create<IViewPluginFactory>("AppsTabViewPluginTile.dll").GetViewPlugin(ref vvm);
+            // The view plug-ins run in the home's presentation process: their own copy of AppsCommon (its own singletons).
+            var presentation = new PresentationProcess();
+            var factory = presentation.LoadFromAssemblyName(new AssemblyName("AppsTabViewPluginTile")).GetTypes().First(t => typeof(IViewPluginFactory).IsAssignableFrom(t));
+            ((IViewPluginFactory)Activator.CreateInstance(factory)).GetViewPlugin(ref vvm);
             Vconf.SetInt("memory/volt/firstscreen_state", 1);
             Vconf.SetString("memory/eden/show_status", "full");
             Vconf.SetString("memory/eden/current_page", "d/media.category");
@@ -151,9 +154,10 @@ namespace Home
             }
             row = Math.Min(row, rows.Count - 1);
             col = row < 0 ? 0 : Math.Min(col, rows[row].Count - 1);
-            if (menu == null)
+            var current = FocusManager.Instance.GetCurrentFocusView();
+            if (menu == null && (current == null || current.Parent == null || IsOurs(current)))
             {
-                Focus();
+                Focus(false);
             }
         }
 
@@ -163,11 +167,11 @@ namespace Home
 
         private Component Focused => row >= 0 && row < rows.Count ? rows[row][col] : null;
 
-        private void Focus()
+        private void Focus(bool moved = true)
         {
             var tile = Focused;
             FocusManager.Instance.SetCurrentFocusView(tile != null ? tiles[tile].View : tabTitle);
-            if (tile != null)
+            if (tile != null && moved)
             {
                 tiles[tile].Plugin.OnFocused();
                 (tile.Parent as Component)?.OnChildEvent(ChildEvent.FocusGained, tile);
@@ -177,7 +181,7 @@ namespace Home
         private void OnKey(string key)
         {
             var current = FocusManager.Instance.GetCurrentFocusView();
-            if (current != null && !IsOurs(current))
+            if (current != null && current.Parent != null && !IsOurs(current))
             {
                 return;
             }
@@ -280,6 +284,12 @@ namespace Home
                     }
                     return;
             }
+        }
+
+        private class PresentationProcess : AssemblyLoadContext
+        {
+            protected override Assembly Load(AssemblyName name)
+                => name.Name == "AppsCommon" || name.Name == "AppsTabViewPluginTile" ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
         }
 
         public static void Main(string[] args)

@@ -1471,7 +1471,7 @@ namespace Tizen.TV.FLUX.Component
         {
             if (preset != null && PresetManager.Presets.TryGetValue(preset, out var type) && global::System.Activator.CreateInstance(type) is CardPresetBase card)
             {
-                foreach (var kv in card.Tree)
+                foreach (var kv in card.Tree.OrderBy(e => e.Key.Count(ch => ch == '-')))
                 {
                     Elements[kv.Key] = kv.Value;
                     int cut = kv.Key.LastIndexOf('-');

@@ -71,7 +71,7 @@ namespace Tizen.TV.Service.CoBA.BPI
         public Entity Parent { get; }
         public string ElementID => Parent?.InstanceID;
         public string UIJson { get; set; }
-        public List<MenuItem> Menu { get; set; }
+        public List<MenuItem> Menu { get; set; } = new List<MenuItem>();
 
         public virtual void Update() { }
     }

@@ -43,7 +43,7 @@ namespace Tizen.TV.Service.AppsTab
                 menu.Add(new LauncherMenuViewDetail(comp));
 
                 for (int i = 0; i < menu.Count; i++)
-                    menu[i].Enable = IsVisible(i, appId);
+                    menu[i].Enable = IsVisible(i < 2 || !AppsCommonFunction.IsLFDModel() ? i : i + 1, appId);
             }
 
             element.Menu = menu;
@@ -112,7 +112,7 @@ namespace Tizen.TV.Service.AppsTab
             List<CoBA.BPI.MenuItem>? menu = element.Menu;
             for (int i = 0; i < menu.Count; i++)
             {
-                menu[i].Enable = IsVisible(i, appId);
+                menu[i].Enable = IsVisible(i < 2 || !AppsCommonFunction.IsLFDModel() ? i : i + 1, appId);
                 menu[i].Update();
             }
         }

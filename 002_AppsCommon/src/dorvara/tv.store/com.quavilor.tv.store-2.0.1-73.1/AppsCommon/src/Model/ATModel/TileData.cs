@@ -11,6 +11,7 @@ namespace Tizen.TV.Service.AppsCommon
         public string subtitle2 { get; set; }
         public string description { get; set; }
         public string focused_icon { get; set; }
+        public string unfocused_icon { get { return focused_icon; } }
         public string genre { get; set; }
         public string genre_audio { get; set; }
         public string genre_video { get; set; }

@@ -125,6 +125,8 @@ namespace Tizen.Tv.App.CoBA.Components
         public override void OnChildEvent(ChildEvent type, Component comp)
         {
             AppsCommonLogger.Debug(FSLogger.GetEnumName(type) + ",InstanceID :" + comp.InstanceID + ",comp.ID : " + comp.ID);
+            if (type == ChildEvent.Add) OnAddChild(comp);
+            if (type == ChildEvent.FocusGained) OnFocusGained(comp);
             base.OnChildEvent(type, comp);
         }
 
