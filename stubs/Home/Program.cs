@@ -77,7 +77,11 @@ namespace Home
             Vconf.SetString("memory/eden/current_page", "d/media.category");
             tab = ComponentVersionManager.Create("d/apps.tab/0", null);
             Component.Updated += c => Draw();
-            Vconf.NotifyKeyChanged("memory/eden/current_tab", (n, d) => BPIFactory.GetInstance().SendEvent(AppsTabShown ? BPIEvent.Show : BPIEvent.Hide), IntPtr.Zero);
+            Vconf.NotifyKeyChanged("memory/eden/current_tab", (n, d) =>
+            {
+                BPIFactory.GetInstance().SendEvent(AppsTabShown ? BPIEvent.Show : BPIEvent.Hide);
+                Draw();
+            }, IntPtr.Zero);
             Window.Instance.KeyEvent += (s, e) => { if (e.Key.State == Key.StateType.Down) OnKey(e.Key.KeyPressedName); };
             Window.Instance.Add(screen);
             tab.Run();
