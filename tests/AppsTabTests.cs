@@ -8,8 +8,127 @@ namespace Tests
     /// <summary>The Apps-tab widget (003) over AppsCommon (002), run by the home program's stand-in (stubs/Home).</summary>
     public class AppsTabTests
     {
+        static AppsTabTests()
+        {
+            Servers.ServerHost.Start();
+        }
+
         private static string Home(string input, Dictionary<string, object> settings = null)
             => Run("stubs/Home", "Home", input, settings: settings);
+
+        /// <summary>Switches to the Apps tab and lets its data arrive from the server replacement.</summary>
+        private const string AppsTab = "set memory/eden/current_tab d/apps.tab\nwait 3000\n";
+        private const string ToDownloaded = "key Down\nkey Down\nkey Down\nkey Down\nkey Down\n";
+
+        private static string Row(string screen, string id) => screen.Substring(screen.IndexOf("View #" + id)).Split("\n  T")[0];
+
+        private static Dictionary<string, object> Set(params (string Key, object Value)[] values) => values.ToDictionary(v => v.Key, v => v.Value);
+
+        [Fact]
+        public void HomeData_RowsFromTheServer_EditorsChoiceUntil20_RetailOnlyDownloaded()
+        {
+            string screen = Screens(Home(AppsTab + "dump\n"))[0];
+            string[] rows = { "Recommended", "Provided by Quavilor", "Popular This Week", "Editor's Choice", "Downloaded", "Collections", "Genres", "New Apps", "Settings" };
+            Assert.Equal(rows, screen.Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
+            Assert.Equal(20, Row(screen, "EDITORSCHOICE-0").Split('\n').Count(l => l.Contains("FluxView")));
+            Assert.DoesNotContain("111299001912", Row(screen, "EDITORSCHOICE-0"));
+            Assert.Contains("GET /apps/marketplace/v2/dynamic/EDITORSCHOICE/apps?", string.Join("\n", Servers.ServerHost.Requests));
+
+            screen = Screens(Home(AppsTab + "dump\n", Set(("system_settings/StoreDemomode", 1), ("db/menu/smart_hub/homedatacontrol/defaultdisclaimeragree", 0))))[0];
+            Assert.Equal(new[] { "Downloaded App", "Settings" }, screen.Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
+        }
+
+        [Fact]
+        public void Rows_TilesDrawnByTheirViewPlugins()
+        {
+            string screen = Screens(Home(AppsTab + "dump\n"))[0];
+            Assert.Contains("ImageTileBottom #AppsTab_AppContent_ImageTile \"Puzzle Town\" size=40x35 image=https://media.example/shot/3202203026841_352x198.jpg", screen);
+            Assert.Contains("ImageTileBasic #AppsTab_Downloaded_ImageTile size=14x14 icons=i_icon_thumbnailinfo_update image=/opt/share/webappservice/apps_icon/all/3201608010191/icon.png", screen);
+            Assert.Contains("ImageBox image=https://content-cdn.example/group/best2026.png", Row(screen, "GROUPCONTENT-0"));
+            Assert.Contains("TextBox #subTitle \"12 apps\"", Row(screen, "GROUPCONTENT-0"));
+            Assert.Contains("TextBox \"Video\"", Row(screen, "GENRE-0"));
+            Assert.Contains("ImageTileBottom #AppsTab_SettingOption_imageTile \"App Settings\"", Row(screen, "SETTING-0"));
+        }
+
+        [Fact]
+        public void Start_BrazilLocked_OnlySettings_UnlockAsksThePinThenShowsAll()
+        {
+            var brazil = Set(("db/comss/countrycode", "BR"), ("db/appstore/brazil_lock_status", "1"));
+            var screens = Screens(Home(AppsTab + "dump\nkey Down\nkey Right\nkey Return\nwait 300\nkey 0\nkey 0\nkey 0\nkey 0\nwait 500\ndump\n", brazil));
+            Assert.Equal(new[] { "Settings" }, screens[0].Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
+            Assert.Contains("\"Unlock\"", screens[0]);
+            Assert.Contains("TextBox #row \"Editor's Choice\"", screens[1]);
+        }
+
+        [Fact]
+        public void ShowHide_ResumeRechecksBrazilLock_FirstVisitSyncsTheAccountApps()
+        {
+            var settings = Set(("db/comss/countrycode", "BR"), ("memory/sso/login_status", 1),
+                ("db/was/account_apps", new Newtonsoft.Json.Linq.JRaw("[{\"app_id\": \"3202203026841\", \"title\": \"Puzzle Town\"}]")));
+            var screens = Screens(Home(AppsTab + "wait 1000\ndump\nset db/appstore/brazil_lock_status 1\nkey XF86Home\ndump\nkey XF86Home\nwait 300\ndump\n", settings));
+            Assert.Contains("FluxView #DOWNLOADED-0-3202203026841", screens[0]);
+            Assert.Equal("View #home\n  TextBox #tab \"Apps\" *", screens[1]);
+            Assert.Equal(new[] { "Settings" }, screens[2].Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
+        }
+
+        [Fact]
+        public void SelectTiles_OpenStorePages_SettingsAndLogKpi()
+        {
+            string output = Home(AppsTab + "set memory/data-service/ready 1\nkey Down\nkey Return\n" + "key Down\nkey Down\nkey Down\nkey Down\nkey Down\nkey Return\nkey Down\nkey Return\nkey Down\nkey Down\nkey Return\nwait 300\n");
+            var launches = output.Split('\n').Where(l => l.StartsWith("launch")).ToList();
+            Assert.Equal(new[]
+            {
+                "launch com.quavilor.tv.store Sub_Menu=detail widget_id=3202100000014",
+                "launch com.quavilor.tv.store Sub_Menu=group category_id=1000000101",
+                "launch com.quavilor.tv.store Sub_Menu=group category_id=1000000019",
+                "launch com.quavilor.tv.store Sub_Menu=setting",
+            }, launches);
+            Assert.Contains("kpi 24_apps GROUPCONTENTSCLICK", output);
+        }
+
+        [Fact]
+        public void SelectTheTab_AsksTheContentHomeForTheDefaultRow()
+        {
+            Assert.Contains("launch com.quavilor.tv.csfs op=http://tizen.org/appcontrol/operation/default focustotab=defaultrow", Home(AppsTab + "key Return\n"));
+        }
+
+        [Fact]
+        public void SelectDownloaded_LaunchesIt_OrAsksToUpdate_ThenShowsProgress()
+        {
+            var catalog = Set(("db/was/catalog", new Newtonsoft.Json.Linq.JRaw("[{\"app_id\": \"3201608010191\", \"title\": \"TuneIn Radio\", \"size\": 20}]")));
+            string output = Home(AppsTab + ToDownloaded + "key Right\nkey Return\nkey Left\nkey Return\nwait 300\ndump\nkey Return\nwait 150\ndump\nwait 1000\ndump\n", catalog);
+            var screens = Screens(output);
+            Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.store", output);
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Update\" \"A new version is available. Update now?\"", screens[0]);
+            Assert.Contains("ProgressCircle progress=50", Row(screens[1], "DOWNLOADED-0"));
+            Assert.DoesNotContain("ProgressCircle", screens[2]);
+            Assert.Contains("FluxView #DOWNLOADED-0-3201608010191", screens[2]);
+        }
+
+        [Fact]
+        public void FailedInstall_RemovesTheTile()
+        {
+            var screens = Screens(Home(AppsTab + ToDownloaded + "key Return\nwait 300\nkey Return\nwait 1000\ndump\n"));
+            Assert.DoesNotContain("DOWNLOADED-0-3201608010191", screens[0]);
+            Assert.Contains("FluxView #DOWNLOADED-0-111299001912", screens[0]);
+        }
+
+        [Fact]
+        public void PreviewGuide_WhenTermsAreNotAgreed_OpensTheTermsSetUp()
+        {
+            string output = Home(AppsTab + "dump\nkey Down\nkey Return\n", Set(("db/smarthub/disclaimer_agreed", false)));
+            Assert.Contains("TextBox \"Sign in to your Quavilor account\"", Screens(output)[0]);
+            Assert.Contains("launch com.quavilor.tv.smarthub-terms op=http://tizen.org/appcontrol/operation/default launch_type=FIRST", output);
+        }
+
+        [Fact]
+        public void LongPressMenu_Delete_ConfirmsAndUninstalls()
+        {
+            var screens = Screens(Home(AppsTab + ToDownloaded + "key Right\nkey LongReturn\ndump\nkey Down\nkey Return\nwait 300\nkey Left\nkey Return\nwait 1000\ndump\n"));
+            Assert.Equal("View #menu\n  TextBox \"Add to Home\" *\n  TextBox \"Delete\"\n  TextBox \"Lock (disabled)\"\n  TextBox \"Reinstall\"\n  TextBox \"View Details\"",
+                screens[0].Substring(screens[0].IndexOf("View #menu")));
+            Assert.DoesNotContain("DOWNLOADED-0-111299001912", screens[1]);
+        }
 
         private const string DeleteConfirm = "message AppsTabMessageBoxPopupInfo type=12 extraParams={'app_title':'VideoBox','app_id':'111299001912'}\nwait 500\ndump\n";
 
@@ -21,7 +140,7 @@ namespace Tests
             Assert.Contains("PopupBottom #SAFMessageBox title=\"Delete\" \"Do you want to delete VideoBox?\"", screens[0]);
             Assert.EndsWith("\"Cancel\" *", screens[0].Split('\n').Last().TrimEnd());
             Assert.Contains("reply AppsTabMessageBoxPopupInfo button_clicked={\"buttonIdx\": 0,\"param\": {\"app_title\": \"VideoBox\",\"app_id\": \"111299001912\"}} KeepCB=false", output);
-            Assert.Equal("", screens[1]);
+            Assert.DoesNotContain("Popup", screens[1]);
 
             output = Home(DeleteConfirm + "key Return\nwait 300\n");
             Assert.DoesNotContain("reply", output);
@@ -40,7 +159,7 @@ namespace Tests
             Assert.Contains("reply AppsTabMessageBoxPopupInfo button_clicked=1 KeepCB=false", output);
 
             output = Home("message AppsTabMessageBoxPopupInfo type=27\nwait 300\nkey XF86Back\nwait 300\ndump\n");
-            Assert.Equal("", Screens(output)[0]);
+            Assert.DoesNotContain("Popup", Screens(output)[0]);
             Assert.DoesNotContain("reply", output);
         }
 
@@ -53,7 +172,7 @@ namespace Tests
             Assert.Contains("title=\"Unlock\"", screens[0]);
             Assert.Contains("Pin1Line \"Incorrect PIN. Try again.\" pin=---- *", screens[0]);
             Assert.Contains("reply AppsTabPinPopupInfo PIN_ACCEPTED=1", output);
-            Assert.Equal("", screens[1]);
+            Assert.DoesNotContain("Popup", screens[1]);
         }
 
         [Fact]
@@ -63,10 +182,10 @@ namespace Tests
             var screens = Screens(output);
             Assert.Contains("Pin1Line \"To load the available app list, enter your PIN.\" pin=---- *", screens[0]);
             Assert.Contains("reply AppsTabBRPinPopupInfo KeepCB=false", output);
-            Assert.Equal("", screens[1]);
+            Assert.DoesNotContain("Popup", screens[1]);
 
             output = Home("message AppsTabBRPinPopupInfo\nwait 300\nkey XF86Back\nwait 300\ndump\n");
-            Assert.Equal("", Screens(output)[0]);
+            Assert.DoesNotContain("Popup", Screens(output)[0]);
             Assert.DoesNotContain("reply", output);
         }
     }
