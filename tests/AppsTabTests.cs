@@ -122,6 +122,19 @@ namespace Tests
         }
 
         [Fact]
+        public void LongPressMenu_LockAsksThePin_AddToHome_ViewDetails()
+        {
+            var settings = Set(("db/menu/security/parental-lock", 1), ("memory/sso/login_status", 1));
+            string output = Home(AppsTab + ToDownloaded + "key Right\nkey LongReturn\nkey Down\nkey Down\nkey Return\nwait 300\ndump\nkey 0\nkey 0\nkey 0\nkey 0\nwait 1000\ndump\n"
+                + "key LongReturn\nkey Return\nkey LongReturn\nkey Down\nkey Down\nkey Down\nkey Down\nkey Return\nwait 300\n", settings);
+            var screens = Screens(output);
+            Assert.Contains("PopupBottom title=\"Lock\"", screens[0]);
+            Assert.Contains("ImageTileBasic #AppsTab_Downloaded_ImageTile size=14x14 icons=i_icon_thumbnailinfo_lock image=/opt/share/webappservice/apps_icon/all/111299001912/icon.png", screens[1]);
+            Assert.Contains("launch com.quavilor.tv.home --root=/usr/apps/com.quavilor.tv.home/ type=web_app appId=111299001912 title=VideoBox", output);
+            Assert.Contains("launch com.quavilor.tv.store Sub_Menu=detail widget_id=111299001912", output);
+        }
+
+        [Fact]
         public void LongPressMenu_Delete_ConfirmsAndUninstalls()
         {
             var screens = Screens(Home(AppsTab + ToDownloaded + "key Right\nkey LongReturn\ndump\nkey Down\nkey Return\nwait 300\nkey Left\nkey Return\nwait 1000\ndump\n"));
