@@ -16,6 +16,16 @@ namespace Tizen.TV.FLUX.Component
             target?.Dispose();
             target = null;
         }
+
+        /// <summary>Takes a component off its parent and disposes it.</summary>
+        public static void DisposeAndEraseComponent<T>(ref T target) where T : View
+        {
+            target?.Unparent();
+            target?.Dispose();
+            target = null;
+        }
+
+        public static void DisposeAndEraseLayout<T>(ref T target) where T : View => DisposeAndEraseComponent(ref target);
     }
 
     public static class ComponentEntry
@@ -34,6 +44,7 @@ namespace Tizen.TV.FLUX.Component
         LINEAR_HORIZONTAL = Horizontal, LAYOUT_TYPE_VBOX = Vertical, LAYOUT_TYPE_HBOX = Horizontal, LAYOUT_STYLE_RELATIVE = Free,
         HLayout = Horizontal, GridLayout = Grid,
         Auto = Free, Relative = Free, Default = Free, LAYOUT_AUTO_RESIZING = Free,
+        Layout_Guidecard_01_026 = Vertical,
     }
     public enum ResizePolicyTypes
     {
@@ -49,6 +60,7 @@ namespace Tizen.TV.FLUX.Component
         Fit = FitToChildren, WrapContent = FitToChildren, WrapContentWithMaxSize = FitToChildren, ShrinkToFit = FitToChildren,
         FillToParentMinusSiblingMargin = FillToParent, UseNaturalSizeAndExpandToUpperBoundAndScrollToLowerBound = UseNaturalSize,
         RESIZE_POLICY_TYPE_FILL = FillToParent,
+        FixedWithUnit = Fixed, FIT = FitToChildren, FillToParentOnlyWhenParentResizeToContent = FillToParent,
     }
     public enum Aligns
     {
@@ -74,7 +86,7 @@ namespace Tizen.TV.FLUX.Component
     public enum VerticalAlignmentType { Top = 0, Center, Bottom }
     public enum AutoCapitalTypes { None = 0, Automatic }
     public enum HorizontalAlignmentType { Left = 0, Center, Right, Begin = Left, End = Right }
-    public enum UnitCornerRadiusSizeTypes { None = 0, Size8, Size12, Size16, Size20 }
+    public enum UnitCornerRadiusSizeTypes { None = 0, Size8, Size12, Size16, Size20, Vertical, Custom }
     public enum ColorMode { UseParentColor = 0, UseOwnColor }
 
     public class ColorChipTable
@@ -116,6 +128,8 @@ namespace Tizen.TV.FLUX.Component
         public const string Selected = "Selected";
         public const string Disabled = "Disabled";
         public const string SelectedFocused = "SelectedFocused";
+        public const string Pressed = "Pressed";
+        public const string Basic = "Basic";
         public const string DisabledFocused = "DisabledFocused";
         public const string NormalChecked = "NormalChecked";
         public const string SelectedChecked = "SelectedChecked";
@@ -140,6 +154,7 @@ namespace Tizen.TV.FLUX.Component
     public class ThemeColorItem
     {
         public string ColorChip { get; set; }
+        public string ColorPreset { get; set; }
     }
 
     public class ThemeColorCollection
@@ -218,6 +233,21 @@ namespace Tizen.TV.FLUX.Component
         public bool Disabled { get; set; }
 
         public PointingBehaviorMode PointingBehavior { get; set; }
+        /// <summary>Which inputs (Touch, Tap, ...) the component takes.</summary>
+        public Dictionary<string, bool> InputEnabler { get; } = new Dictionary<string, bool>();
+        public string ThemeBackgroundColorPreset { get; set; }
+        public void SetFocus() => FocusManager.Instance.SetCurrentFocusView(this);
+
+        public void KillFocus()
+        {
+            if (FocusManager.Instance.GetCurrentFocusView() == this)
+            {
+                FocusManager.Instance.ClearFocus();
+            }
+        }
+
+        /// <summary>Adds a view into the component.</summary>
+        public void Attach(View view) => Add(view);
         public int Weight { get; set; }
         public string ThemeTextColorChip { get; set; }
         public Offset TouchAreaOffset { get; set; }
@@ -383,12 +413,12 @@ namespace Tizen.TV.FLUX.Component
     public class ImageBox : Component
     {
         public enum LoadingStatusTypes { Preparing = 0, Ready, Failed }
-        public enum ScaleTypes { Fill = 0, FitCenter, CenterCrop, ResizeFit, Fit, Center }
+        public enum ScaleTypes { Fill = 0, FitCenter, CenterCrop, ResizeFit, Fit, Center, CENTER_CROP = CenterCrop }
 
         public ScaleTypes ScaleType { get; set; }
         public bool UseOverlayColor { get; set; }
         public bool RoundCornerEnabled { get; set; }
-        public int UnitCornerRadiusSizeType { get; set; }
+        public UnitCornerRadiusSizeTypes UnitCornerRadiusSizeType { get; set; }
 
         public class ResourceReadyEventArgs : EventArgs
         {
@@ -433,6 +463,23 @@ namespace Tizen.TV.FLUX.Component
         public bool IsPlaying { get; private set; }
         public void Play() { IsPlaying = true; }
         public void Stop() { IsPlaying = false; }
+        public ImageBox.ScaleTypes ScaleType { get; set; }
+        public int TotalFrameCount { get; set; } = 60;
+        public int MinFrame { get; private set; }
+        public int MaxFrame { get; private set; }
+
+        public void SetMinandMaxFrame(int min, int max, bool play) => SetMinandMaxFrame(min, max);
+
+        public void SetMinandMaxFrame(int min, int max)
+        {
+            MinFrame = min;
+            MaxFrame = max;
+        }
+
+        public static class ScaleTypes
+        {
+            public const ImageBox.ScaleTypes FitCenter = ImageBox.ScaleTypes.FitCenter;
+        }
     }
 
     public class TextBox : Component
@@ -467,6 +514,11 @@ namespace Tizen.TV.FLUX.Component
         public static class OverflowTypes
         {
             public const int Ellipsis = 3;
+        }
+
+        public static class Overflows
+        {
+            public const int ELLIPSIS = 3;
         }
 
         public bool MultiLine { get; set; }
@@ -1009,7 +1061,7 @@ namespace Tizen.TV.FLUX.Component
     }
 
     /// <summary>A focusable tile with a main image.</summary>
-    public class ImageTileBasic : ButtonBase
+    public class ImageTileBasic : ImageTileBase
     {
         private string mainImage;
 
@@ -1017,6 +1069,8 @@ namespace Tizen.TV.FLUX.Component
 
         public event EventHandler<ImageBox.LoadingStatusTypes> MainImageReceivedLoadingState;
         public List<string> InfoTrayResourceURLList { get; set; }
+        public bool CheckBoxVisibility { get; set; }
+        public bool RoundCornerEnabled { get; set; }
 
         public string MainImageResourceURL
         {
@@ -1040,12 +1094,14 @@ namespace Tizen.TV.FLUX.Component
         public ImageTileBottom(string preset = null, string name = null) : base(preset, name) { }
         public string MainText { get => Text; set => Text = value; }
         public string SubText1 { get; set; }
+        public string SubImageResourceURL { get; set; }
 
         internal override string DumpText()
         {
             string s = base.DumpText();
             string main = "\"" + Text + "\"";
-            return SubText1 == null ? s : s != null && s.StartsWith(main) ? main + " \"" + SubText1 + "\"" + s.Substring(main.Length) : "\"" + SubText1 + "\"" + (s != null ? " " + s : "");
+            string r = string.IsNullOrEmpty(SubText1) ? s : s != null && s.StartsWith(main) ? main + " \"" + SubText1 + "\"" + s.Substring(main.Length) : "\"" + SubText1 + "\"" + (s != null ? " " + s : "");
+            return !string.IsNullOrEmpty(SubImageResourceURL) ? (r ?? "") + " icon=" + Window.ShortPath(SubImageResourceURL) : r;
         }
     }
 
@@ -1390,6 +1446,7 @@ namespace Tizen.TV.FLUX.Component
 
         public string SubText1 { get; set; }
         public string MainImageResourceURL { get; set; }
+        public bool MainImageStrokeEnabled { get; set; }
         public void SetFocus() => FocusManager.Instance.SetCurrentFocusView(this);
         public void KillFocus()
         {
@@ -1416,5 +1473,102 @@ namespace Tizen.TV.FLUX.Component
     public class TextArea : TextBox
     {
         public TextArea(string preset = null, string name = null) : base(preset, name) { }
+    }
+}
+
+namespace Tizen.TV.FLUX.Component
+{
+    public enum RoundedCardImageTypes { Rectangle, Circle }
+
+    /// <summary>Card presets by name: a RoundedCard of a preset builds the preset's element tree.</summary>
+    public static class PresetManager
+    {
+        internal static readonly Dictionary<string, global::System.Type> Presets = new Dictionary<string, global::System.Type>();
+
+        public static void RegisterPreset(string name, global::System.Type preset)
+        {
+            Presets[name] = preset;
+        }
+    }
+
+    /// <summary>A card preset: its elements by tree id ("1-2", "1-2-1": the child of "1-2").</summary>
+    public class CardPresetBase
+    {
+        internal readonly List<KeyValuePair<string, FluxView>> Tree = new List<KeyValuePair<string, FluxView>>();
+
+        public void AddToElementTree(string id, FluxView view)
+        {
+            Tree.Add(new KeyValuePair<string, FluxView>(id, view));
+        }
+    }
+
+    public class RoundedCard : Component
+    {
+        public RoundedCard(string preset, RoundedCardImageTypes imageType) : this(preset, (int)imageType) { }
+
+        public RoundedCard(string preset, int imageType) : base(preset)
+        {
+            if (preset != null && PresetManager.Presets.TryGetValue(preset, out var type) && global::System.Activator.CreateInstance(type) is CardPresetBase card)
+            {
+                foreach (var kv in card.Tree.OrderBy(e => e.Key.Count(ch => ch == '-')))
+                {
+                    Elements[kv.Key] = kv.Value;
+                    int cut = kv.Key.LastIndexOf('-');
+                    View parent = cut > 0 && Elements.TryGetValue(kv.Key.Substring(0, cut), out var p) ? p : this;
+                    parent.Add(kv.Value);
+                }
+            }
+        }
+
+        public bool RoundCornerEnabled { get; set; }
+    }
+
+    /// <summary>The base of the image tiles: its info-tray icons show in the dump.</summary>
+    public class ImageTileBase : ButtonBase
+    {
+        public ImageTileBase(string preset = null, string name = null) : base(preset, name)
+        {
+            if (preset != null)
+            {
+                Elements["MainInfo"] = new TextTileDoubleLine(null);
+                Elements["AdditionalInfo2"] = new ImageTileBasic();
+            }
+        }
+
+        /// <summary>What is put into the tile's additional-info area (a progress circle) shows as the tile's child.</summary>
+        internal override IEnumerable<View> DumpChildren()
+        {
+            var extra = GetElement("AdditionalInfo2");
+            return extra == null ? base.DumpChildren() : base.DumpChildren().Concat(extra.Children);
+        }
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            var icons = (this as ImageTileBasic)?.InfoTrayResourceURLList;
+            return icons != null && icons.Count > 0 ? (s != null ? s + " " : "") + "icons=" + string.Join(",", icons.Select(i => global::System.IO.Path.GetFileNameWithoutExtension(i))) : s;
+        }
+    }
+
+    /// <summary>A progress circle: its value shows in the dump while shown.</summary>
+    public class ProgressCircle : Component
+    {
+        public ProgressCircle(string preset = null, string name = null) : base(preset, name) { }
+
+        public int CurrentValue { get; set; }
+        public string CurrentValueText { get; set; }
+
+        internal override string DumpText() => "progress=" + CurrentValue;
+    }
+}
+
+namespace Tizen.TV.FLUX.Component
+{
+    public static class FluxTextLabel
+    {
+        public static class OverflowOptionTypes
+        {
+            public const int Marquee = 4;
+        }
     }
 }
