@@ -17,6 +17,8 @@ namespace Tizen.Applications
         /// <summary>An installed app: its program lies at /usr/apps/APPID/bin/APPID.</summary>
         public ApplicationInfo(string applicationId) { ApplicationId = applicationId; PackageId = applicationId; }
         public string ExecutablePath => "/usr/apps/" + ApplicationId + "/bin/" + ApplicationId;
+        /// <summary>The app's metadata: the setting db/apps/APPID/metadata (a JSON object), empty if unset.</summary>
+        public IDictionary<string, string> Metadata => global::System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(Platform.Get("db/apps/" + ApplicationId + "/metadata", "{}"));
         public string SharedResourcePath => AppContext.BaseDirectory.TrimEnd('/', '\\') + "/";
         public void Dispose() { }
     }

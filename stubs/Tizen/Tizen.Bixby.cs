@@ -12,6 +12,7 @@ namespace Tizen.Bixby
         public string ActionID { get; internal set; }
         public Bundle Parameters { get; internal set; }
         public int ActionHandlerKey { get; internal set; }
+        public string Response { get; set; }
     }
 
     public class StateRequestEventArgs : EventArgs

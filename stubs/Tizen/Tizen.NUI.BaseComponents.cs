@@ -232,6 +232,10 @@ namespace Tizen.NUI.BaseComponents
 
         public View GetParent() => Parent;
         public Rotation Orientation { get; set; }
+
+        /// <summary>The position on the screen: the positions of the view and its parents added up.</summary>
+        public Position2D ScreenPosition => new Position2D((int)(PositionX + (Parent?.ScreenPosition.X ?? 0)), (int)(PositionY + (Parent?.ScreenPosition.Y ?? 0)));
+        public Tizen.TV.FLUX.Component.VerticalAlignmentType CellVerticalAlignment { get; set; }
     }
 
     public class ImageView : View

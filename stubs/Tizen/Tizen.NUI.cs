@@ -638,3 +638,12 @@ namespace Tizen.NUI
     /// <summary>The IME context; the app only imports it.</summary>
     public static class DummyInputMethodContext { }
 }
+
+namespace Tizen.NUI
+{
+    /// <summary>The input method's options (the title of the action button).</summary>
+    public class InputMethod
+    {
+        public enum ActionButtonTitleType { Default = 0, Done, Go, Join, Login, Next, Previous, Search, Send, SignIn, Unspecified, None }
+    }
+}

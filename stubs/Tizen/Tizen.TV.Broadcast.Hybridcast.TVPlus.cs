@@ -5,5 +5,6 @@ namespace Tizen.TV.Broadcast.Hybridcast.TVPlus
     {
         bool SetDeepLink(string json);
         bool GetServiceIdFromOnTVProviderAndService(string providerId, string serviceId, out ulong tcServiceId);
+        bool GetFreesiaVersion(ref string version);
     }
 }

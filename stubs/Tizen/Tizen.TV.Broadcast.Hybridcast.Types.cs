@@ -20,6 +20,8 @@ namespace Tizen.TV.Broadcast.Hybridcast.Types
         public string ProgramSourceID { get; internal set; }
         public string ChannelName { get; internal set; }
         internal ulong ServiceId { get; set; }
+        public string IconUrl { get; internal set; }
+        public int UrlIndex { get; internal set; }
     }
 
     /// <summary>The TV's sources (the values of the platform's source table).</summary>

@@ -50,6 +50,12 @@ namespace Tizen.TV.Broadcast.Hybridcast
 
         private class Api : ILive, IServiceFinder, ITVPlus
         {
+            public bool GetFreesiaVersion(ref string version)
+            {
+                version = Platform.Get("db/tvplus/freesia_version");
+                return !string.IsNullOrEmpty(version);
+            }
+
             private static List<LiveChannelAttribute> Attributes() => Channel.All().Where(c => string.IsNullOrEmpty(c.ProviderId)).Select(c => new LiveChannelAttribute
             {
                 Major = c.Major,

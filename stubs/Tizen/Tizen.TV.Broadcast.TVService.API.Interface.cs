@@ -23,5 +23,7 @@ namespace Tizen.TV.Broadcast.TVService.API.Interface
     {
         int GetServiceList(CriteriaHelper criteria, List<ServiceData> list);
         int GetTvMode(TvMode mode);
+        int GetServiceList(CriteriaHelper criteria, List<ServiceData> list, TvMode mode, ServiceListType listType, bool includeHidden);
+        int GetCurrentServiceInfo(CriteriaHelper criteria, ServiceData data);
     }
 }

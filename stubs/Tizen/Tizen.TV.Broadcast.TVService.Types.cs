@@ -12,6 +12,10 @@ namespace Tizen.TV.Broadcast.TVService.Types
 
     public enum ServiceError { NONE = 0 }
 
+    public enum NavigationSortMode { Number = 0, Name }
+
+    public enum ServiceListType { Current = 0, All }
+
     public enum ChannelType { Normal = 0, TVPlusLinearChannel }
 
     public enum NavigationMode { NAVIGATION_ALL_SERVICE_LIST = 0, TVChannelAll = NAVIGATION_ALL_SERVICE_LIST }

@@ -59,18 +59,22 @@ namespace Tizen.TV.Broadcast.TVService
 
         public void Fetch(ServiceDataTag tag) => Fetched.Add((ulong)tag);
         public void Fetch(ulong tag) => Fetched.Add(tag);
+        public void Fetch(Criteria criteria) => Fetched.Add((ulong)criteria);
         public void Where(Criteria criteria, string value) => Conditions[criteria] = value;
         public void Where(Criteria criteria, int value) => Conditions[criteria] = value.ToString(CultureInfo.InvariantCulture);
+        public void Where(Criteria criteria, ChannelType value) => Conditions[criteria] = value.ToString();
 
         internal bool Matches(Channel c)
         {
-            return !Conditions.TryGetValue(Criteria.SERVICE_ID, out var id) || c.ServiceId.ToString(CultureInfo.InvariantCulture) == id;
+            return (!Conditions.TryGetValue(Criteria.SERVICE_ID, out var id) || c.ServiceId.ToString(CultureInfo.InvariantCulture) == id)
+                && (!Conditions.TryGetValue(Criteria.ChannelType, out var type) || new ServiceData { Channel = c }.GetChannelType().ToString() == type);
         }
     }
 
     public static class NavigationModeHelper
     {
         public static void GetNavigationCriteria(NavigationMode mode, ref CriteriaHelper criteria) { }
+        public static void GetNavigationCriteria(NavigationMode mode, ref CriteriaHelper criteria, NavigationSortMode sortMode) { }
     }
 
     public class ServiceData
@@ -81,6 +85,8 @@ namespace Tizen.TV.Broadcast.TVService
         public int GetMinor() => Channel?.Minor ?? -1;
         public int GetChannelNumber() => Channel?.ChannelNumber ?? -1;
         public ChannelType GetChannelType() => string.IsNullOrEmpty(Channel?.ProviderId) ? ChannelType.Normal : ChannelType.TVPlusLinearChannel;
+        public ulong GetServiceId() => Channel?.ServiceId ?? 0;
+        public string GetServiceName() => Channel?.Name;
 
         public object Get(ServiceDataTag tag)
         {
@@ -164,6 +170,15 @@ namespace Tizen.TV.Broadcast.TVService
             {
                 list.AddRange(Channel.All().Where(criteria.Matches).Select(c => new ServiceData { Channel = c }));
                 return list.Count;
+            }
+
+            public int GetServiceList(CriteriaHelper criteria, List<ServiceData> list, TvMode mode, ServiceListType listType, bool includeHidden) => GetServiceList(criteria, list);
+
+            /// <summary>The channel being watched: the setting memory/tvservice/current_service_id.</summary>
+            public int GetCurrentServiceInfo(CriteriaHelper criteria, ServiceData data)
+            {
+                data.Channel = Channel.All().FirstOrDefault(c => c.ServiceId.ToString(CultureInfo.InvariantCulture) == Platform.Get("memory/tvservice/current_service_id"));
+                return data.Channel == null ? -1 : 0;
             }
 
             public int GetTvMode(TvMode mode)

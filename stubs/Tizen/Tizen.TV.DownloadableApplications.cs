@@ -208,6 +208,14 @@ namespace Tizen.TV.DownloadableApplications
     {
         public enum SyncResult { Success = 0, Fail = 1, Stop = 2 }
 
+        /// <summary>The store server the apps come from: the setting db/was/server_type.</summary>
+        public class DebugInfo
+        {
+            public string ServerType { get; internal set; }
+        }
+
+        public DebugInfo GetDebugInfo() => new DebugInfo { ServerType = Platform.Get("db/was/server_type", "operating") };
+
         public enum AppSyncStatus { None = 0, Fetching, Syncing, Cached, Updated, Removed, Fail }
 
         public enum ErrorCodeEnum { WAS_SUCCESS = 0, WAS_ERROR_DISK_FULL = -1, WAS_ERROR_NOT_FOUND = -2 }
@@ -439,5 +447,10 @@ namespace Tizen.TV.DownloadableApplications
             SendLaunchRequest(request);
             return 0;
         }
+    }
+
+    public class DownLoadableAppException : Exception
+    {
+        public DownLoadableAppException(string message) : base(message) { }
     }
 }

@@ -36,12 +36,14 @@ namespace Tizen.TV.FLUX.Component.Extension
 
         public new class ItemClickEventArgs : EventArgs
         {
+            public string Type { get; set; }
             public Component ItemView { get; set; }
             public int GroupIndex { get; set; }
             public int ItemIndex { get; set; }
         }
 
         public NList(string preset = null, string name = null) : base(preset, name) { }
+        public void GetFirstCompleteVisibleItemIndex(out int groupIndex, out int itemIndex) => GetFocusedItemIndex(out groupIndex, out itemIndex);
 
         public new event EventHandler<ListEventArgs> ListEvent;
         public new event EventHandler<ItemClickEventArgs> ItemClickEvent;

@@ -135,6 +135,7 @@ namespace Tizen.TV.FLUX.Component
     public class ThemeColorItem
     {
         public string ColorChip { get; set; }
+        public string ColorPreset { get; set; }
     }
 
     public class ThemeColorCollection
@@ -286,6 +287,14 @@ namespace Tizen.TV.FLUX.Component
 
         public LayoutTypes LayoutType { get; set; }
         public bool BackgroundImageSynchronosLoading { get; set; }
+        public Layout(Styles style) { LayoutType = style == Styles.LINEARLAYOUT_HORIZONTAL ? LayoutTypes.Horizontal : LayoutTypes.Vertical; }
+        public void ClearBackground() => BackgroundImage = null;
+        public void Insert(int index, View view)
+        {
+            Add(view);
+            Children.Remove(view);
+            Children.Insert(Math.Min(index, Children.Count), view);
+        }
     }
 
     public class RootLayout : Layout
@@ -296,6 +305,7 @@ namespace Tizen.TV.FLUX.Component
             layer.Add(this);
         }
         public RootLayout(Layer layer, LayoutTypes type, bool isDefaultRoot) : this(layer, type) { }
+        public bool BackgroundEnabled { get; set; }
 
         public enum UpdateLayoutFinishedTypes { RULE_UPDATE_LAYOUT_FINISHED = 0 }
 
@@ -477,6 +487,7 @@ namespace Tizen.TV.FLUX.Component
         public TextBox(TextBoxTypes type) : base(type.ToString()) { }
         public bool EnableMarkup { get; set; }
         public string ThemeTextColorPreset { get; set; }
+        public event EventHandler Relayout;
 
         internal override string DumpText()
         {
@@ -508,6 +519,7 @@ namespace Tizen.TV.FLUX.Component
 
         public void NotifyDataAdded(int group, int count) => List?.Rebuild();
         public void NotifyDataInserted(int group, int itemIndex, bool keepFocus) => List?.Rebuild();
+        public void NotifyDataInserted(int group, int itemIndex, int count, bool isPrecreation, bool motionEnabled) => List?.Rebuild();
         public void NotifyDataRemoved(int group, int fromIndex, int count) => List?.Rebuild();
 
         public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => new UnitSize(-1, -1);
@@ -536,6 +548,7 @@ namespace Tizen.TV.FLUX.Component
         {
             public ListEventType EventType { get; set; }
             public int[] param = new int[] { -1, -1, -1, -1 };
+            public object data { get; set; }
         }
 
         public class ItemClickEventArgs : EventArgs
@@ -668,6 +681,7 @@ namespace Tizen.TV.FLUX.Component
             e.param[1] = beforeItem;
             e.param[2] = group;
             e.param[3] = item;
+            e.data = new object[] { ViewAt(beforeGroup, beforeItem), ViewAt(group, item) };
             ListEvent?.Invoke(this, e);
         }
 
@@ -679,6 +693,9 @@ namespace Tizen.TV.FLUX.Component
         internal int ItemCount => items.Count;
 
         public int GetFocusedItemIndex() => FocusedItem().item;
+        public void GetFocusedItemIndex(out int groupIndex, out int itemIndex) => (groupIndex, itemIndex) = FocusedItem();
+        public void BindBridge(Bridge b) => SetBridge(b);
+        public void UnbindBridge() { }
 
         internal override View FocusTarget()
         {
@@ -719,6 +736,7 @@ namespace Tizen.TV.FLUX.Component
             Elements["ScrollShadowRight"] = new FluxView();
             Elements["ScrollBar"] = new FluxView();
         }
+        public string SubtitleMotionType { get; set; }
     }
 
     public class ListV : ListBase
@@ -908,6 +926,7 @@ namespace Tizen.TV.FLUX.Component
     public class ButtonBasicText : ButtonBase
     {
         public ButtonBasicText(string preset = null, string name = null) : base(preset, name) { }
+        public ButtonBasicText(string preset, string name, CapsuleTypes capsuleType) : base(preset, name) { }
 
         protected virtual bool OnKeyEvent(object sender, KeyEventArgs e) => false;
 
@@ -925,7 +944,7 @@ namespace Tizen.TV.FLUX.Component
         public ButtonBasicIcon(string preset = null, string name = null) : base(preset, name) { }
         public string IconResourceURL { get; set; }
         public UnitSize IconSize { get; set; }
-        public Dictionary<string, object> IconPropertyMap { get; } = new Dictionary<string, object>();
+        public Dictionary<string, object> IconPropertyMap { get; set; } = new Dictionary<string, object>();
 
         internal override string DumpText()
         {
@@ -941,6 +960,7 @@ namespace Tizen.TV.FLUX.Component
         public class StateChangeEventArgs : EventArgs
         {
             public bool Checked { get; set; }
+            public bool CheckState => Checked;
         }
 
         public event EventHandler<StateChangeEventArgs> StateChangeEvent;
@@ -996,6 +1016,9 @@ namespace Tizen.TV.FLUX.Component
     {
         public ProgressBarStack(string preset = null, string name = null) : base(preset, name) { }
         public float Progress { get; set; }
+        public int MinValue { get; set; }
+        public int MaxValue { get; set; }
+        public int CurrentValue { get; set; }
     }
 
     /// <summary>A focusable tile with a main image.</summary>
@@ -1004,6 +1027,7 @@ namespace Tizen.TV.FLUX.Component
         private string mainImage;
 
         public ImageTileBasic(string preset = null, string name = null) : base(preset, name) { }
+        public void Attach(View view) => Add(view);
 
         public event EventHandler<ImageBox.LoadingStatusTypes> MainImageReceivedLoadingState;
         public List<string> InfoTrayResourceURLList { get; set; }
@@ -1037,6 +1061,7 @@ namespace Tizen.TV.FLUX.Component
         public float MinValue { get; set; }
         public float MaxValue { get; set; }
         public float CurrentValue { get; set; }
+        public void SetCurrentValue(uint value) => CurrentValue = value;
     }
 
     public class ColorPreset
@@ -1372,4 +1397,10 @@ namespace Tizen.TV.FLUX.Component
             return "\"" + MainText + "\"" + (SubText1 != null ? " \"" + SubText1 + "\"" : "") + (s != null ? " " + s : "");
         }
     }
+
+    /// <summary>A preset's part that holds other views.</summary>
+    public class Container : Component { }
+
+    /// <summary>The info tray of a tile.</summary>
+    public class InfoTray : Component { }
 }

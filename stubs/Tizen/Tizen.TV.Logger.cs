@@ -32,4 +32,9 @@ namespace Tizen.TV.Logger
             return 0;
         }
     }
+
+    public class LoggerException : global::System.Exception
+    {
+        public LoggerException(string message) : base(message) { }
+    }
 }

@@ -142,6 +142,7 @@ namespace Tizen.TV.Multimedia.ContentService
         internal readonly List<string> Paths;
         public StorageList(StorageDeviceType type) { Paths = Usb.Paths(); }
         public int Count => Paths.Count;
+        public int GetListCount() => Count;
         public void Dispose() { }
     }
 

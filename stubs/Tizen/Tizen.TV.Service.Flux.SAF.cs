@@ -87,6 +87,8 @@ namespace Tizen.TV.Service.Flux.SAF
 
     public class ViewModelBase
     {
+        public ViewModelBase() { }
+        public ViewModelBase(object model) { }
     }
 
     /// <summary>Key-value storage of the app, kept in memory for the run.</summary>
@@ -116,6 +118,12 @@ namespace Tizen.TV.Service.Flux.SAF
         public string uuid;
         public object param;
         public object SearchYouTubeAdditionalParam;
+        public NavigateViewInfo navigateViewInfo = new NavigateViewInfo();
+    }
+
+    public class NavigateViewInfo
+    {
+        public object Parameter;
     }
 
     /// <summary>A view of a SAF app or plug-in.</summary>
@@ -126,6 +134,8 @@ namespace Tizen.TV.Service.Flux.SAF
         public virtual void HideView(ViewInfo info = null) { }
         public virtual void DestroyView(ViewInfo info = null) { }
         public virtual void UpdateView(ViewInfo info = null) { }
+        public virtual void PauseView(ViewInfo info = null) { }
+        public virtual void WinFocusChange(bool focusGained) { }
     }
 
     /// <summary>Runs continuations on the main loop.</summary>

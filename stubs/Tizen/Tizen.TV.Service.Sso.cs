@@ -8,6 +8,7 @@ namespace Tizen.TV.Service.Sso
         public static bool CheckEnforceLoginCondition() => Platform.GetBool("db/sso/enforce_login");
         public static int GetAccountNumber() => Platform.GetInt("db/sso/account_count");
         public static bool CheckTemporaryLogoutCondition() => Platform.GetBool("db/sso/temporary_logout");
+        public static string GetGuid() => Platform.Get("db/sso/guid");
         public static string GetAccountUIApplicationPackageID() => Platform.Get("db/sso/account_ui_app", "com.quavilor.tv.account");
     }
 }

@@ -16,6 +16,7 @@ namespace Tizen.TV.Service.VoiceInteraction
     {
         public int Index { get; set; }
         public bool IsRelative { get; set; }
+        public static explicit operator int(VoiceSelection s) => s.Index;
     }
 
     public static class VoiceInteractionSearchTerm

@@ -13,6 +13,10 @@ namespace Tizen.TV.System.Manager
     {
         public PowerState State { get; internal set; }
         public PowerState PreviousState { get; internal set; }
+        public PowerState PrevState => PreviousState;
+        public PowerState CurState => State;
+        public AmbientMode PrevMode => PreviousState == PowerState.Ambient ? AmbientMode.On : AmbientMode.Off;
+        public AmbientMode CurMode => State == PowerState.Ambient ? AmbientMode.On : AmbientMode.Off;
     }
 
     public static class Deviced

@@ -97,5 +97,10 @@ namespace Tizen.TV.System
         public static int KeynodeGetInt(ref VconfKeyNode node) => Platform.GetInt(KeynodeGetName(ref node) ?? "");
         public static int KeynodeGetBool(ref VconfKeyNode node) => Platform.GetBool(KeynodeGetName(ref node) ?? "") ? 1 : 0;
         public static double KeynodeGetDbl(ref VconfKeyNode node) => double.TryParse(KeynodeGetStr(ref node), global::System.Globalization.NumberStyles.Float, global::System.Globalization.CultureInfo.InvariantCulture, out var d) ? d : 0;
+
+        public static int NotifyKeyChanged(string key, VconfCallBack callback)
+        {
+            return NotifyKeyChanged(key, callback, IntPtr.Zero);
+        }
     }
 }

@@ -2,4 +2,11 @@
 namespace Tizen.Uix.VoiceControl
 {
     internal static class NamespaceMarker { }
+
+    /// <summary>The voice control client: its language is the setting db/voice/language.</summary>
+    public static class VoiceControlClient
+    {
+        public static void Initialize() { }
+        public static string CurrentLanguage => Platform.Get("db/voice/language", "en_US");
+    }
 }

@@ -217,7 +217,7 @@ namespace Tizen.TV.Service.CommonSearch
             return uuid;
         }
 
-        public void VoiceGuide(string text, bool isNeedQueue)
+        public void VoiceGuide(string text, bool isNeedQueue = false)
         {
             SearchLogger.Log("begin");
 

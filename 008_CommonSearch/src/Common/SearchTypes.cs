@@ -1,18 +1,5 @@
 namespace Tizen.TV.Service.CommonSearch
 {
-    /// <summary>
-    /// Type names shared by the models.
-    /// </summary>
-    public static class Types
-    {
-        public enum ImageRatio
-        {
-            TYPE_16_9,
-            TYPE_1_1,
-            TYPE_2_3,
-        }
-    }
-
     /// <summary>Voice assistants that can drive YouTube.</summary>
     public enum YoutubeSupportVoiceAssistantType
     {

@@ -27,8 +27,8 @@ namespace Tizen.TV.Service.CommonSearch
                 {
                     Name = "youtube_item_duration",
                     PointSize = Constant.T20,
-                    WidthResizePolicy = ResizePolicyType.FillToParent,
-                    HeightResizePolicy = ResizePolicyType.FillToParent,
+                    WidthResizePolicy = ResizePolicyTypes.FillToParent,
+                    HeightResizePolicy = ResizePolicyTypes.FillToParent,
                     HorizontalAlign = HorizontalAlignment.Center,
                     VerticalAlign = VerticalAlignment.Center,
                     ThemeBackgroundColorChip = "CC_Basic230",
@@ -39,7 +39,7 @@ namespace Tizen.TV.Service.CommonSearch
                     (GetElement("AdditionalInfo3") as FluxView).UnitSizeWidth = CommonDefine.RESULT_ITEM_UNIT_16_9_W / 2;
                     (GetElement("AdditionalInfo3") as View).CellVerticalAlignment = VerticalAlignmentType.Bottom;
                     (GetElement("AdditionalInfo3") as Container).Add(textBoxYoutube);
-                    FunctionProvider.Instance.UpdateLayout(GetElement("AdditionalArea"), "BindItemView title = " + itemData.title);
+                    FunctionProvider.Instance.UpdateLayout(GetElement("AdditionalArea") as ComponentBase, "BindItemView title = " + itemData.title);
                 }
             }
 

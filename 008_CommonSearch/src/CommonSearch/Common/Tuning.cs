@@ -414,8 +414,8 @@ namespace Tizen.TV.Service.CommonSearch
                         SearchLogger.Log("tvMode.serviceMode : " + tvMode.serviceMode);
 
                         // Filter
-                        var criteria = new Tizen.TV.Broadcast.TVService.Types.CriteriaHelper();
-                        Tizen.TV.Broadcast.TVService.Types.NavigationModeHelper.GetNavigationCriteria(Tizen.TV.Broadcast.TVService.Types.NavigationMode.TVChannelAll, ref criteria, Tizen.TV.Broadcast.TVService.Types.NavigationSortMode.Number);
+                        var criteria = new CriteriaHelper();
+                        NavigationModeHelper.GetNavigationCriteria(Tizen.TV.Broadcast.TVService.Types.NavigationMode.TVChannelAll, ref criteria, Tizen.TV.Broadcast.TVService.Types.NavigationSortMode.Number);
                         criteria.Fetch(Tizen.TV.Broadcast.TVService.Types.Criteria.Name);
                         criteria.Fetch(Tizen.TV.Broadcast.TVService.Types.Criteria.Number);
                         criteria.Fetch(Tizen.TV.Broadcast.TVService.Types.Criteria.Major);
@@ -696,7 +696,7 @@ namespace Tizen.TV.Service.CommonSearch
                 var getServiceData = new ServiceData();
                 using (var serviceNavigation = TVServiceAPI.Instance().CreateServiceNavigation(Tizen.TV.Broadcast.TVService.Types.Profile.Core, 0))
                 {
-                    var criteria = new Tizen.TV.Broadcast.TVService.Types.CriteriaHelper();
+                    var criteria = new CriteriaHelper();
                     criteria.Fetch(Tizen.TV.Broadcast.TVService.Types.Criteria.ChannelType);
                     serviceNavigation.GetCurrentServiceInfo(criteria, getServiceData);
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Tizen.TV.Broadcast.TVService;
+using Tizen.TV.Broadcast.Hybridcast.Types;
 using static Tizen.TV.Service.CommonSearch.CommonDefine;
 using SearchTextResources;
 

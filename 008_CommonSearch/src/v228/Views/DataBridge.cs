@@ -209,7 +209,7 @@ namespace Tizen.TV.Service.CommonSearch {
             NotifyTitleChanged();
         }
 
-        public object GetData(int itemIndex) {
+        public object GetData(int itemIndex, int groupIndex = 0) {
             if (mDatas != null && mDatas.Count > 0 && mDatas[0].Count > itemIndex) {
                 SearchLogger.Log("--");
                 return mDatas[0][itemIndex];

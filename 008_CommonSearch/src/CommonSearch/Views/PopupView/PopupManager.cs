@@ -65,7 +65,7 @@ namespace Tizen.TV.Service.CommonSearch
                             if (string.Equals(paramStr, "wifi_connect_error"))
                             {
                                 SearchLogger.Log("Select Wifi Connect button");
-                                int ret = NetworkUtilPluginWrapper.Instance.ConnectWifi();
+                                int ret = (int)NetworkUtilPluginWrapper.Instance.ConnectWifi();
                                 if (ret == 0)
                                 {
                                     FunctionProvider.Instance.LaunchAppWithAul("org.tizen.smarthub-connection-test", null);

@@ -341,7 +341,7 @@ namespace Tizen.TV.Service.CommonSearch
 
             try
             {
-                var t1 = System.Threading.Tasks.Task.Factory.StartNew(
+                var t1 = global::System.Threading.Tasks.Task.Factory.StartNew(
                                     () =>
                                     {
                                         SearchLogger.Log("Starting to parse data...");

@@ -225,7 +225,7 @@ namespace Tizen.TV.Service.CommonSearch
             SearchLogger.Log("-----");
             String cachedData = SearchStorage.Instance.GetItem("domain_cache_data");
             String tempCachedTime = SearchStorage.Instance.GetItem("domain_cache_time");
-            long cachedTime = string.IsNullOrEmpty(tempCachedTime)?0:long.Parse(tempCachedTime, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
+            long cachedTime = string.IsNullOrEmpty(tempCachedTime)?0:long.Parse(tempCachedTime, global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture);
             String cachedCountry = SearchStorage.Instance.GetItem("domain_cache_country");
 
             long current_time = TimeMgr.GetCurUtcTimestamp();

@@ -189,7 +189,7 @@ namespace Tizen.TV.Service.CommonSearch
                     }, Tizen.TV.Service.Flux.SAF.UITaskSchedulerService.Instance.GetUITaskScheduler());
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 SearchLogger.Log("Catch Exception : " + e);
             }
@@ -221,7 +221,7 @@ namespace Tizen.TV.Service.CommonSearch
 
                 ImageCachePluginWrapper.Instance.AddImageList();
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 groupTitles.Clear();
                 foreach (RecommendationCollection c in recommendationCollections)

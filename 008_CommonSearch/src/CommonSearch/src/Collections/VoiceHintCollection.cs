@@ -190,7 +190,7 @@ namespace Tizen.TV.Service.CommonSearch
 
         private string removeSpaces(string v)
         {
-            return string.Join("", v.Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries));
+            return string.Join("", v.Split((char[])null, global::System.StringSplitOptions.RemoveEmptyEntries));
         }
 
         ///<summary>

@@ -207,7 +207,7 @@ namespace Tizen.TV.Service.CommonSearch
 
         public string GetGuid()
         {
-            return Sso.GetGuid();   
+            return Tizen.TV.Service.Sso.Sso.GetGuid();   
         }
 
         public string GetInfoLinkVersion()

@@ -38,7 +38,7 @@ namespace Tizen.TV.Service.CommonSearch
             var item = mDatas[groupIndex][itemIndex] as HistoryItemBaseModel;
             if (item == null)
             {
-                Log("-----error mDatas[" + groupIndex + "][" + itemIndex + "] == null !!!!!!!!!!!!!!!!!!!!!!!!!!! return !!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!");
+                SearchLogger.Log("-----error mDatas[" + groupIndex + "][" + itemIndex + "] == null !!!!!!!!!!!!!!!!!!!!!!!!!!! return !!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!");
                 return "";
             }
 
@@ -52,7 +52,7 @@ namespace Tizen.TV.Service.CommonSearch
         /// <returns> component </returns>
         public override Component OnCreateItemView(string viewType)
         {
-            Log("viewType = " + viewType);
+            SearchLogger.Log("viewType = " + viewType);
             Component re = null;
             switch (viewType)
             {
@@ -77,7 +77,7 @@ namespace Tizen.TV.Service.CommonSearch
         {
            if (itemView == null)
             {
-                Log("-----error itemView == null !!!!!!!!!!!!!!!!!!!!!!!!!!! return !!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!");
+                SearchLogger.Log("-----error itemView == null !!!!!!!!!!!!!!!!!!!!!!!!!!! return !!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!");
                 return;
             }
             var item =  this.mDatas[groupIndex][itemIndex] as HistoryItemBaseModel;
@@ -211,7 +211,7 @@ namespace Tizen.TV.Service.CommonSearch
             {
                 if (mDatas.Count > 0 && mDatas[0].Count > itemIndex)
                 {
-                    Log("--");
+                    SearchLogger.Log("--");
                     return mDatas[0][itemIndex];
                 }
             }
@@ -225,7 +225,7 @@ namespace Tizen.TV.Service.CommonSearch
         /// <param name="datas"> model list </param>
         public void ResetData(List<object> datas)
         {
-            Log("----- start");
+            SearchLogger.Log("----- start");
             try
             {
                 if (mDatas.Count > 0)
@@ -239,12 +239,12 @@ namespace Tizen.TV.Service.CommonSearch
                 mDatas[0] = datas;
                 this.NotifyDataReset();
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
-                Log("----- error = " + e);
+                SearchLogger.Log("----- error = " + e);
             }
 
-            Log("----- end");
+            SearchLogger.Log("----- end");
         }
 
         /// <summary>

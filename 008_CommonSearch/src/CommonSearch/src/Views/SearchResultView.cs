@@ -30,7 +30,7 @@ namespace Tizen.TV.Service.CommonSearch
         Layout bgLayout;
         TextBox text;
 
-        public NoResultLayout(LayoutTypes lType) : base(lType)
+        public NoResultLayout(LayoutTypes lType = LayoutTypes.Absolute) : base(lType)
         {
             SearchLogger.Log("---start---");
             Name = "noResultSLayout";

@@ -47,7 +47,7 @@ namespace Tizen.TV.Service.CommonSearch
             list.CellHorizontalAlignment = HorizontalAlignmentType.Left;
             list.LayoutParam.WidthResizePolicy = ResizePolicyTypes.Fill;
             list.LayoutParam.HeightResizePolicy = ResizePolicyTypes.FitToChildren;
-            list.ExpandingClippingArea = new ClippingArea
+            list.ExpandingClippingArea = new ListBase.ClippingArea
             {
                 ExpandingType = "Fixed",
                 ClippingUnitArea = new Extents(0, 0, 8, 0)

@@ -82,7 +82,7 @@ namespace Tizen.TV.Service.CommonSearch
             list.LayoutParam.WidthResizePolicy = ResizePolicyTypes.FILL_TO_PARENT;
             list.LayoutParam.HeightResizePolicy = ResizePolicyTypes.SET_TO_CHILD;
 
-            list.ExpandingClippingArea = new ClippingArea()
+            list.ExpandingClippingArea = new ListBase.ClippingArea()
             {
                 ExpandingType = "Fixed",
                 ClippingUnitArea = new Extents(0, 0, 8, 0)
@@ -429,7 +429,7 @@ namespace Tizen.TV.Service.CommonSearch
     {
         private Loading loading;
 
-        public BestMatchLoadingLayout(LayoutTypes lType) : base(lType)
+        public BestMatchLoadingLayout(LayoutTypes lType = LayoutTypes.Absolute) : base(lType)
         {
             SearchLogger.Log("---start---");
             Name = "loadingLayout";

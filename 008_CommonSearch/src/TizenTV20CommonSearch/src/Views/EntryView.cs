@@ -151,7 +151,7 @@ namespace Tizen.TV.Service.CommonSearch
             SearchLogger.Log("DestoryView end");
         }
 
-        public void SetFocus(object o)
+        public void SetFocus(object o = null)
         {
             if (StateMachine.SearchResultViewState.shownViewType == StateMachine.Shown_View_Type.PARTIAL_SEARCH_RESULT_VIEW_TYPE)
             {

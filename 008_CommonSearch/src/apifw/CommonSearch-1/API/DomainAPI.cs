@@ -61,7 +61,7 @@ namespace Tizen.TV.Service.CommonSearch
 
                 }, UITaskSchedulerService.Instance.GetUITaskScheduler());
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 SearchLogger.Log("e.message = " + e.Message);
             }

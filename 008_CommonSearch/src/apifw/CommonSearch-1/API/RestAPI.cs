@@ -26,7 +26,7 @@ namespace Tizen.TV.Service.CommonSearch
             utilPlugIn.CallAPI("SetTimeout", 10000, 3);
             utilPlugIn.CallAPI("SetHeader", "X-VD-Caller", CommonFunction.GetCallerID());
 
-            System.DateTime startDateTime = new System.DateTime(1970, 1, 1);//UTC 시작점
+            global::System.DateTime startDateTime = new global::System.DateTime(1970, 1, 1);//UTC 시작점
             long timeStamp = (DateTime.Now.ToUniversalTime().Ticks - startDateTime.ToUniversalTime().Ticks) / 10000;
 
             SearchLogger.Log("url= " + url);

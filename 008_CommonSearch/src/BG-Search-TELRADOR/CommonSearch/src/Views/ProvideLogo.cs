@@ -95,7 +95,7 @@ namespace Tizen.TV.Service.CommonSearch
                     TextWeight = "QuavilorOneUI_400",
                     ThemeTextColorChip = "CC_Basic150",
                     OverflowOption = TextBox.OverflowTypes.Ellipsis,
-                    Text = TextResources.Resources.TV_SID_UB_CAMAY_PROVIDED_BY,
+                    Text = TextResources.Resources.TV_SID_UB_VALRALIN_PROVIDED_BY,
                 };
 
                 providedBg.Add(headerLogoText);

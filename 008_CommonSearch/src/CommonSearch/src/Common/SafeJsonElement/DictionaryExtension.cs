@@ -130,7 +130,7 @@ namespace Tizen.TV.Service.CommonSearch
 
         public static JsonSerializerOptions jso = new JsonSerializerOptions
         {
-            Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+            Encoder = global::System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
         };
     }
 }

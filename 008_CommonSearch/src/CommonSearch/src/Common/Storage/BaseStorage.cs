@@ -17,7 +17,7 @@ namespace Tizen.TV.Service.CommonSearch
                     this.GetItem(key);
 
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 SearchLogger.Log("Catch Exception : " + e);
                 this.storage = null;
@@ -38,7 +38,7 @@ namespace Tizen.TV.Service.CommonSearch
                 SearchLogger.Log("storage read out [" + key + "]: " + v);
                 return v;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 SearchLogger.Log("Catch Exception : " + e);
                 return "";

@@ -21,7 +21,7 @@ namespace Tizen.TV.Service.CommonSearch
                         }
                     }
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     instance = new SearchStorage("/home/owner/apps_rw/com.quavilor.tv.searchall/data/local-storage.dat");
                     SearchLogger.Log("exception : " + e.ToString());

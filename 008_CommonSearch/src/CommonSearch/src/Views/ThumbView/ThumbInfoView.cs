@@ -472,7 +472,7 @@ namespace Tizen.TV.Service.CommonSearch
                         UnitSizeHeight = CommonDefine.RESULT_INFO_CP_LOGO_UNIT_W_H,
                         UseOverlayColor = false,
                         RoundCornerEnabled = true,
-                        UnitCornerRadiusSizeType = UnitCornerRadiusSizeTypes.Size20,
+                        UnitCornerRadiusSizeType = (int)UnitCornerRadiusSizeTypes.Size20,
                     };
                     cpLogos.Add(imageBox);
                     cpLogoListBgLayout.Add(cpLogos[i]);

@@ -497,7 +497,7 @@ namespace Tizen.TV.Service.CommonSearch
             }
             else
             {
-                tempLayout = new ResultListLayout(name: listName);
+                tempLayout = new ResultListLayout(default, listName);
             }
             tempLayout.GetList().KeyEvent += KeyEventHandler;
             tempLayout.GetList().SetBridge(bridge);

@@ -149,25 +149,25 @@ namespace Tizen.TV.Service.CommonSearch
 
             if (size < KB)
             {
-                formattedSize = size.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) + "B";
+                formattedSize = size.ToString("F2", global::System.Globalization.CultureInfo.InvariantCulture) + "B";
             }
             else if (size / MB < 1)
             {
                 calculatedTemp = (double)size / KB;
                 SearchLogger.Log($"KB size: [{calculatedTemp}]");
-                formattedSize = calculatedTemp.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) + "KB";
+                formattedSize = calculatedTemp.ToString("F2", global::System.Globalization.CultureInfo.InvariantCulture) + "KB";
             }
             else if (size / GB < 1)
             {
                 calculatedTemp = (double)size / MB;
                 SearchLogger.Log($"MB size: [{calculatedTemp}]");
-                formattedSize = calculatedTemp.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) + "MB";
+                formattedSize = calculatedTemp.ToString("F2", global::System.Globalization.CultureInfo.InvariantCulture) + "MB";
             }
             else
             {
                 calculatedTemp = (double)size / GB;
                 SearchLogger.Log($"GB size: [{calculatedTemp}]");
-                formattedSize = calculatedTemp.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) + "GB";
+                formattedSize = calculatedTemp.ToString("F2", global::System.Globalization.CultureInfo.InvariantCulture) + "GB";
             }
             return formattedSize;
         }

@@ -73,7 +73,7 @@ namespace Tizen.TV.Service.CommonSearch
                     SearchLogger.Log($"recent rawData: {item["rawData"].ToString()}");
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 SearchLogger.Log($"Catch Exception : {e}");
                 return;
@@ -223,7 +223,7 @@ namespace Tizen.TV.Service.CommonSearch
 
                 EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_UPDATE_RENCENT_SELECTION_VIEW);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 SearchLogger.Log($"Catch Exception : {e}");
             }

@@ -1,3 +1,4 @@
+using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.NUI;
@@ -19,8 +20,8 @@ namespace Tizen.TV.Service.CommonSearch
                 iconImage = new ImageBox()
                 {
                     UnitSize = new UnitSize(7, 7),
-                    ParentOrigin = NUI.ParentOrigin.Center,
-                    PivotPoint = NUI.PivotPoint.Center,
+                    ParentOrigin = Tizen.NUI.ParentOrigin.Center,
+                    PivotPoint = Tizen.NUI.PivotPoint.Center,
                     PositionUsesPivotPoint = true,
                 };
                 iconImage.ThemeColor["OverlayColor"].ColorPreset = "CP_Info1100";

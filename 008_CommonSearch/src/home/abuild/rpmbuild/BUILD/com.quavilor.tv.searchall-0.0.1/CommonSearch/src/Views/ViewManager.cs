@@ -426,7 +426,7 @@ namespace Tizen.TV.Service.CommonSearch
             Window.Instance.Hide();
         }
 
-        public void ShowParentView(object o)
+        public void ShowParentView(object o = null)
         {
             SearchLogger.Log("");
             if (parentView != null)
