@@ -24,6 +24,13 @@ namespace Tizen.NUI
         public Window GetDefaultWindow() => Window.Instance;
 
         internal override bool IsVisible => Window.Instance.Visible;
+
+        /// <summary>Runs the callback once the main loop is idle.</summary>
+        public bool AddIdle(global::System.Delegate func)
+        {
+            Platform.Post(() => func.DynamicInvoke());
+            return true;
+        }
     }
 
     public enum WindowType { Normal, Notification, Utility, Dialog }

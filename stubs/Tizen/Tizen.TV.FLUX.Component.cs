@@ -1026,7 +1026,19 @@ namespace Tizen.TV.FLUX.Component
     {
         private string mainImage;
 
-        public ImageTileBasic(string preset = null, string name = null) : base(preset, name) { }
+        public ImageTileBasic(string preset = null, string name = null) : base(preset, name)
+        {
+            if (preset != null)
+            {
+                // The tile preset's parts.
+                Elements["MainImage"] = new ImageBox();
+                Elements["AdditionalArea"] = new Container();
+                Elements["AdditionalInfo2"] = new ImageTileBasic();
+                Elements["AdditionalInfo3"] = new Container();
+                Elements["InfoTray"] = new InfoTray();
+                Elements["TextTile"] = new TextTileDoubleLine(null);
+            }
+        }
         public void Attach(View view) => Add(view);
 
         public event EventHandler<ImageBox.LoadingStatusTypes> MainImageReceivedLoadingState;
@@ -1372,6 +1384,7 @@ namespace Tizen.TV.FLUX.Component
         {
             Focusable = focusable;
             Elements["MainText"] = new TextBox();
+            Elements["SubTextArea"] = new FluxView();
         }
 
         public string MainText

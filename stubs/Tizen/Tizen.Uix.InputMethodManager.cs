@@ -2,4 +2,14 @@
 namespace Tizen.Uix.InputMethodManager
 {
     internal static class NamespaceMarker { }
+
+    /// <summary>The IME manager: a prelaunch request prints as `ime-prelaunch`.</summary>
+    public static class Manager
+    {
+        public static int PrelaunchIME()
+        {
+            Platform.Show("ime-prelaunch");
+            return 0;
+        }
+    }
 }

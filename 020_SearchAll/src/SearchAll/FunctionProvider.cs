@@ -44,7 +44,7 @@ namespace Tizen.TV.Service.SearchAll
         {
             SearchLogger.Log();
             try{
-                var assembly = Assembly.LoadFrom(System.IO.File.Exists(dllPath) ? dllPath : System.IO.Path.Combine(AppContext.BaseDirectory, System.IO.Path.GetFileName(dllPath)));
+                var assembly = Assembly.LoadFrom(global::System.IO.File.Exists(dllPath) ? dllPath : global::System.IO.Path.Combine(AppContext.BaseDirectory, global::System.IO.Path.GetFileName(dllPath)));
                 var type = assembly.GetType(className);
 
                 var plugin = Activator.CreateInstance(type) as SAFSdk.UIPlugIn;

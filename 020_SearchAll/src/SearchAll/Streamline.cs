@@ -1,5 +1,4 @@
 using System;
-using Tizen.System;
 
 namespace Tizen.TV.Service.SearchAll
 {
