@@ -110,6 +110,9 @@ namespace Stubs.Plugins
             JObject param = new JObject();
             param["eventType"] = eventType;
             param["popupType"] = info["popupType"]?.ToString() ?? "";
+            param["FocusButtonIndex"] = popup?.FocusedButtonIndex ?? 0;
+            param["message"] = popup?.MessageText ?? "";
+            param["buttonText"] = "";
             if (info["userParam"] != null)
             {
                 param["userParam"] = info["userParam"];
