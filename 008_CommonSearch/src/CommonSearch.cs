@@ -128,7 +128,7 @@ namespace Tizen.TV.Service.CommonSearch
                             SearchLogger.Log("search all do not need to load SearchTextResources dll");
                         }
                         string oriMenuLanguage;
-                        Tizen.TV.System.Information.SystemSettings.GetValueString(Tizen.TV.System.Information.SystemSettingsKey.LocaleCountry, out oriMenuLanguage);
+                        Tizen.TV.System.Information.SystemSettings.GetValueString(Tizen.TV.System.Information.SystemSettingsKey.LOCALE_LANGUAGE, out oriMenuLanguage);
                         string newMenuLanguage = CommonFunction.TizenToDotnetLocale(oriMenuLanguage);
                         SearchLogger.Log("menu language = " + oriMenuLanguage + ", TizenToDotnetLocale(menuLanguage) = " + newMenuLanguage);
                         AssemblyLoadContext.Default.LoadFromAssemblyPath(resourcePath + newMenuLanguage + "/SearchTextResources.resources.dll");
@@ -750,7 +750,7 @@ namespace Tizen.TV.Service.CommonSearch
         public void OnLocaleChanged(object o)
         {
             string oriMenuLanguage;
-            Tizen.TV.System.Information.SystemSettings.GetValueString(Tizen.TV.System.Information.SystemSettingsKey.LocaleCountry, out oriMenuLanguage);
+            Tizen.TV.System.Information.SystemSettings.GetValueString(Tizen.TV.System.Information.SystemSettingsKey.LOCALE_LANGUAGE, out oriMenuLanguage);
             string newMenuLanguage = CommonFunction.TizenToDotnetLocale(oriMenuLanguage);
             SearchLogger.Log("menu language = " + oriMenuLanguage + ", TizenToDotnetLocale(menuLanguage) = " + newMenuLanguage);
 

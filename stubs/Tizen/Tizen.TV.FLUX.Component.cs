@@ -303,6 +303,9 @@ namespace Tizen.TV.FLUX.Component
         public RootLayout(Layer layer, LayoutTypes type) : base(type)
         {
             layer.Add(this);
+            bool portrait = Platform.Get("memory/display_rotator/orientation", "").StartsWith("Portrait");
+            UnitSizeWidth = portrait ? 135 : 240;
+            UnitSizeHeight = portrait ? 240 : 135;
         }
         public RootLayout(Layer layer, LayoutTypes type, bool isDefaultRoot) : this(layer, type) { }
         public bool BackgroundEnabled { get; set; }

@@ -5,7 +5,7 @@ using System;
 namespace Tizen.TV.System.DisplayRotator
 {
     public enum DisplayRotatorStatus { Error = -1, Undefined = 0, In_LongEdge, In_ShortEdge }
-    public enum DisplayRotatorOrientation { Undefined = 0, LandScape, Portrait, LandScape180, Portrait180, Orientation_0 = LandScape, Orientation_180 = LandScape180 }
+    public enum DisplayRotatorOrientation { Undefined = 0, LandScape, Portrait, LandScape180, Portrait180, Orientation_0 = Portrait, Orientation_180 = Portrait180 }
 
     public class DisplayRotatorDataUpdatedEventArgs : EventArgs
     {

@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+using static Tests.AppRunner;
+
+namespace Tests
+{
+    /// <summary>SearchAll (020) hosting CommonSearch (008, 021), run as `dotnet run --project 020_SearchAll` with typed commands.</summary>
+    public class SearchTests
+    {
+        private static string SearchAll(string input, string args = "", Dictionary<string, object> settings = null)
+            => Run("020_SearchAll", "SearchAll", input, args, settings);
+
+        [Fact]
+        public void Start_HostsCommonSearchOnTheLandingPage_PreloadStaysHiddenUntilTheNextRequest()
+        {
+            string screen = Screens(SearchAll("wait 1000\ndump\n")).Last();
+            Assert.Contains("LandingPageView #landingPageScrollView", screen);
+            Assert.Contains("TextBox #PromotionTitle \"Find your favorite content.\"", screen);
+            Assert.StartsWith("InputFieldWide #InputFieldW", Focused(screen));
+
+            var preload = Screens(SearchAll("wait 1000\ndump\nappcontrol\nwait 1000\ndump\n", "--extra preloading=true"));
+            Assert.Equal("(window hidden)", preload[0]);
+            Assert.Contains("EntryView #entryBg", preload[1]);
+        }
+
+        [Fact]
+        public void EnterPoint_AKeywordFromAnotherAppShowsItsResultsInsteadOfTheLandingPage()
+        {
+            string screen = Screens(SearchAll("wait 1000\ndump\n", "--caller com.quavilor.tv.eden --extra keyword=news")).Last();
+            Assert.Contains("InputFieldWide #InputFieldW input=\"news\"", screen);
+            Assert.Contains("ScrollView #scrollViewV", screen);
+            Assert.DoesNotContain("LandingPageView", screen);
+        }
+
+        [Fact]
+        public void Screen_HasTheEntryFieldLogoAreaAndViews_AndTurnsWithTheScreen()
+        {
+            var screens = Screens(SearchAll("wait 1000\ndump\nset memory/display_rotator/orientation Portrait\nwait 500\ndump\n"));
+            Assert.Contains("Layout #entryViewBg", screens[0]);
+            Assert.Contains("Layout #providedBg", screens[0]);
+            Assert.Contains("bg=/opt/usr/apps/com.quavilor.tv.searchall/shared/res/images/search_bg_promotion.png", screens[0]);
+            Assert.Contains("search_bg_promotion_p.png", screens[1]);
+        }
+
+        [Fact]
+        public void MenuItems_GreyedWhileInFront_GivenBackOnPause()
+        {
+            var lines = SearchAll("wait 1000\n").Split('\n').ToList();
+            int disable = lines.FindIndex(l => l.StartsWith("menu-disable com.quavilor.tv.searchall picturesize,3d,pip,resetpicture,broadcasting,setup,osd-language,self-diagnosis-reset,sm-zoom-to-fill"));
+            Assert.True(disable >= 0);
+            Assert.True(lines.FindIndex(l => l == "menu-enable com.quavilor.tv.searchall") > disable);
+        }
+
+        [Fact]
+        public void LiteMode_PrelaunchesTheIme()
+        {
+            Assert.Contains("ime-prelaunch", SearchAll("wait 1000\n", settings: new Dictionary<string, object> { ["OPEN_API_BASE"] = 1 }));
+            Assert.DoesNotContain("ime-prelaunch", SearchAll("wait 1000\n"));
+        }
+
+        [Fact]
+        public void Keys_DownToTheLandingPage_UpToTheEntry_BackHides()
+        {
+            var screens = Screens(SearchAll("wait 1000\nkey Down\ndump\nkey Up\ndump\nkey XF86Back\nwait 300\ndump\n"));
+            Assert.StartsWith("SearchOptionView #Settings \"Privacy Settings\"", Focused(screens[0]));
+            Assert.StartsWith("InputFieldWide #InputFieldW", Focused(screens[1]));
+            Assert.Equal("(window hidden)", screens[2]);
+        }
+
+        [Fact]
+        public void Language_AChangeRelabelsTheViews()
+        {
+            string screen = Screens(SearchAll("wait 1000\nset system_settings/LOCALE_LANGUAGE de_DE.UTF-8\nwait 300\ndump\n")).Last();
+            Assert.Contains("TextBox #PromotionTitle \"Finden Sie Ihre Lieblingsinhalte.\"", screen);
+        }
+
+        [Fact]
+        public void Exit_TheSearchKeyHidesAndEndsTheApp()
+        {
+            string output = SearchAll("wait 1000\nkey XF86Search\nwait 300\ndump\n");
+            Assert.Contains("menu-enable com.quavilor.tv.searchall", output);
+            Assert.Empty(Screens(output));
+        }
+    }
+}
