@@ -82,5 +82,20 @@ namespace Tests
             Assert.Contains("menu-enable com.quavilor.tv.searchall", output);
             Assert.Empty(Screens(output));
         }
+
+        [Fact]
+        public void Search_AKeywordShowsTheServersMatchesInTheBestMatchAndAppRows_NoMatchShowsNoResult()
+        {
+            Servers.ServerHost.Start();
+            string screen = Screens(SearchAll("wait 1000\nwait 1000\nwait 1000\ndump\n", "--extra keyword=news")).Last();
+            Assert.Contains("NList #best_match", screen);
+            Assert.Contains("NList #app", screen);
+            Assert.Contains("AppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png *", screen);
+            Assert.Contains("img/3201601007625.png", screen);
+            Assert.DoesNotContain("img/3201910019365.png", screen);
+
+            string none = Screens(SearchAll("wait 1000\nwait 1000\nwait 1000\ndump\n", "--extra keyword=zzz")).Last();
+            Assert.Contains("No search results found.", none);
+        }
     }
 }

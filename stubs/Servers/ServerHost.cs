@@ -124,6 +124,10 @@ namespace Servers
             {
                 return ServiceProviderMeta(segments);
             }
+            if (segments.Length == 4 && segments[0] == "searchall" && segments[1] == "service" && segments[2] == "v7")
+            {
+                return SearchAll(segments[3], req.QueryString["sentence"] ?? "");
+            }
             return (404, Error("ERR404", "no such path: " + path));
         }
 
@@ -173,6 +177,35 @@ namespace Servers
             }
             return (404, Error("ERR404", "no such path"));
         }
+
+        /// <summary>The search back end: /searchall/service/v7/programs (the contents whose title holds the keyword),
+        /// /keywords (up to 7 titles that start with or hold it), /domains, /sentences (recorded).</summary>
+        private static (int, JToken) SearchAll(string api, string keyword)
+        {
+            var search = data["searchall"];
+            var found = search["tvcontent"].Where(c => Title(c).IndexOf(keyword, StringComparison.OrdinalIgnoreCase) >= 0 && keyword.Length > 0).Select(c =>
+            {
+                var o = (JObject)c.DeepClone();
+                o["scores"]["match"] = string.Equals(Title(c), keyword, StringComparison.OrdinalIgnoreCase) ? "EXACT" : "PARTIAL";
+                return o;
+            }).ToList();
+            var categories = new JArray(search["domains"].Select(d => new JObject { ["domain"] = d }));
+            switch (api)
+            {
+                case "programs":
+                    return (200, new JObject { ["rsp"] = new JObject { ["stat"] = "ok", ["uuid"] = Guid.NewGuid().ToString(), ["categories"] = categories, ["tvcontent"] = new JArray(found) } });
+                case "keywords":
+                    var words = found.Select(c => Title(c)).OrderBy(t => t.StartsWith(keyword, StringComparison.OrdinalIgnoreCase) ? 0 : 1).Take(7);
+                    return (200, new JObject { ["rsp"] = new JObject { ["stat"] = "ok", ["completions"] = new JArray(words.Select(w => new JObject { ["completion"] = w })) } });
+                case "domains":
+                    return (200, new JObject { ["rsp"] = new JObject { ["stat"] = "ok", ["categories"] = categories } });
+                case "sentences":
+                    return (200, new JObject { ["rsp"] = new JObject { ["stat"] = "ok" } });
+            }
+            return (404, Error("ERR404", "no such path"));
+        }
+
+        private static string Title(JToken c) => (string)(c["app_info"]?["title"] ?? c["title"]) ?? "";
 
         private static JObject Lineup(JToken l)
         {
