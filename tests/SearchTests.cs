@@ -11,6 +11,9 @@ namespace Tests
         private static string SearchAll(string input, string args = "", Dictionary<string, object> settings = null)
             => Run("020_SearchAll", "SearchAll", input, args, settings);
 
+        /// <summary>Server replies arrive in real time: each `wait` gives the loop a little of it.</summary>
+        private static readonly string Settle = string.Concat(Enumerable.Repeat("wait 100\n", 40));
+
         [Fact]
         public void Start_HostsCommonSearchOnTheLandingPage_PreloadStaysHiddenUntilTheNextRequest()
         {
@@ -87,15 +90,37 @@ namespace Tests
         public void Search_AKeywordShowsTheServersMatchesInTheBestMatchAndAppRows_NoMatchShowsNoResult()
         {
             Servers.ServerHost.Start();
-            string screen = Screens(SearchAll("wait 1000\nwait 1000\nwait 1000\ndump\n", "--extra keyword=news")).Last();
+            string screen = Screens(SearchAll(Settle + "dump\n", "--extra keyword=news")).Last();
             Assert.Contains("NList #best_match", screen);
             Assert.Contains("NList #app", screen);
             Assert.Contains("AppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png *", screen);
             Assert.Contains("img/3201601007625.png", screen);
             Assert.DoesNotContain("img/3201910019365.png", screen);
 
-            string none = Screens(SearchAll("wait 1000\nwait 1000\nwait 1000\ndump\n", "--extra keyword=zzz")).Last();
+            string none = Screens(SearchAll(Settle + "dump\n", "--extra keyword=zzz")).Last();
             Assert.Contains("No search results found.", none);
+        }
+
+        [Fact]
+        public void Reset_AFactoryResetClearsTheKeptSearchHistory()
+        {
+            string kept = Newtonsoft.Json.JsonConvert.ToString("{\"state\":true,\"keywords\":\"[{\\\"Name\\\":\\\"news\\\",\\\"isVoice\\\":false,\\\"timestamp\\\":\\\"1\\\"}]\",\"imekeywords\":\"\"}").Trim('"');
+            var settings = new Dictionary<string, object> { ["local_storage/recent_keywords"] = kept };
+            Assert.Contains("KButtonBasicText #keyword_item \"news\"", SearchAll("wait 1000\ndump\n", settings: settings));
+            settings["system_settings/SYSTEM_SETTINGS_KEY_SEARCH_ALL_RESET"] = 1;
+            Assert.DoesNotContain("keyword_item", SearchAll("wait 1000\ndump\n", settings: settings));
+        }
+
+        [Fact]
+        public void Open_AnInstalledAppResultLaunchesIt_AndIsKeptInTheHistory()
+        {
+            Servers.ServerHost.Start();
+            string output = SearchAll(Settle + "key Return\n" + Settle + "key XF86Back\nappcontrol\n" + Settle + "dump\n", "--extra keyword=news");
+            Assert.Contains("launch 3201907018807 CallerId=com.quavilor.tv.searchall Operation=default", output);
+            string landing = Screens(output).Last();
+            Assert.Contains("RecentAppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png", landing);
+            Assert.Contains("KButtonBasicText #keyword_item \"news\"", landing);
+            Assert.Contains("hint=\"Search Movies, TV Shows, YouTube, Apps and more\"", landing);
         }
     }
 }

@@ -99,7 +99,8 @@ namespace Tizen.TV.Service.Flux.SAF
         private readonly Dictionary<string, string> items = new Dictionary<string, string>();
 
         public void Init(string appId = null) { }
-        public string GetItem(string key) { lock (items) { return items.TryGetValue(key, out var v) ? v : null; } }
+        /// <summary>An item not set in this run is the one the device kept: the setting local_storage/KEY.</summary>
+        public string GetItem(string key) { lock (items) { return items.TryGetValue(key, out var v) ? v : Platform.Get("local_storage/" + key); } }
         public void SetItem(string key, string value) { lock (items) { items[key] = value; } }
         public void RemoveItem(string key) { lock (items) { items.Remove(key); } }
         public void Clear() { lock (items) { items.Clear(); } }
