@@ -122,5 +122,25 @@ namespace Tests
             Assert.Contains("KButtonBasicText #keyword_item \"news\"", landing);
             Assert.Contains("hint=\"Search Movies, TV Shows, YouTube, Apps and more\"", landing);
         }
+
+        [Fact]
+        public void AutoComplete_TypedTextSendsTheServersKeywordsToTheIme()
+        {
+            Servers.ServerHost.Start();
+            string output = SearchAll("wait 500\nkey Return\ntext ne\n" + Settle);
+            Assert.Contains("ime-data ignorecaller=1&autoword=News Now\u0007\u0006World News Live", output);
+        }
+
+        [Fact]
+        public void Gates_TermsNotAgreedAsksAndLaunchesTheSetUp_NoNetworkShowsItsPopup()
+        {
+            string terms = SearchAll("wait 500\ntext ne\nwait 300\ndump\nkey Return\nwait 300\n",
+                settings: new Dictionary<string, object> { ["system_settings/TermsAgreedForDataCollectionForImprovingProduct"] = 0 });
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Terms & Conditions\"", Screens(terms)[0]);
+            Assert.Contains("launch org.tizen.wizard type=SMARTHUB_SETUP", terms);
+
+            string net = Screens(SearchAll("wait 500\ntext ne\nwait 300\ndump\n", settings: new Dictionary<string, object> { ["memory/dnet/gateway"] = 0 }))[0];
+            Assert.Contains("PopupBottom #NetErrorPopup title=\"Network Error\"", net);
+        }
     }
 }

@@ -1272,7 +1272,8 @@ namespace Tizen.TV.FLUX.Component
             InputPanelVisibilityChanged?.Invoke(this, false);
         }
 
-        public void SendSpecificDataToInputPanel(string data) { }
+        /// <summary>Private data for the IME (suggested words, options), printed as `ime-data DATA`.</summary>
+        public void SendSpecificDataToInputPanel(string data) => Platform.Show("ime-data " + data);
         public void EnableMetaKeyAtInputPanel(bool enable, InputBox.InputPanelMetaKey key) { }
 
         /// <summary>The typed text; setting another text fires TextChanged.</summary>
