@@ -12,7 +12,7 @@ namespace Tests
             => Run("020_SearchAll", "SearchAll", input, args, settings);
 
         /// <summary>Server replies arrive in real time: each `wait` gives the loop a little of it.</summary>
-        private static readonly string Settle = string.Concat(Enumerable.Repeat("wait 100\n", 40));
+        private static readonly string Settle = string.Concat(Enumerable.Repeat("wait 100\n", 80));
 
         [Fact]
         public void Start_HostsCommonSearchOnTheLandingPage_PreloadStaysHiddenUntilTheNextRequest()
