@@ -142,5 +142,27 @@ namespace Tests
             string net = Screens(SearchAll("wait 500\ntext ne\nwait 300\ndump\n", settings: new Dictionary<string, object> { ["memory/dnet/gateway"] = 0 }))[0];
             Assert.Contains("PopupBottom #NetErrorPopup title=\"Network Error\"", net);
         }
+
+        [Fact]
+        public void Open_AYouTubeResultDeepLinksTheVideo_AGameOpensTheGamingHub()
+        {
+            Servers.ServerHost.Start();
+            string video = SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=cooking");
+            Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.searchall Operation=DeepLink RelocateBelowApp=com.quavilor.tv.searchall PayLoad=cook1", video);
+            string game = SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=quiz");
+            Assert.Contains("launch com.quavilor.tv.gaminghub __K_SPLASH_SCREEN=LA_UI_DEFAULT DeeplinkType=detail DeeplinkId=quiz1", game);
+        }
+
+        [Fact]
+        public void Lock_ALockedGameRatingAsksForThePin_AWrongPinKeepsItClosed_TheRightOneOpensIt()
+        {
+            Servers.ServerHost.Start();
+            var locked = new Dictionary<string, object> { ["db/gaminghub/rating/locked"] = "E", ["db/gaminghub/rating/full"] = "E,T,M" };
+            string output = SearchAll(Settle + "key Return\nwait 300\nkey 1\nkey 2\nkey 3\nkey 4\nwait 300\ndump\nkey 0\nkey 0\nkey 0\nkey 0\n" + Settle, "--extra keyword=quiz", locked);
+            string screen = Screens(output).Last();
+            Assert.Contains("PopupBottom #GHRatingLockPinPopup title=\"PIN\" \"The PIN you entered is incorrect. Try again.\"", screen);
+            Assert.Equal(1, output.Split('\n').Count(l => l.StartsWith("launch com.quavilor.tv.gaminghub ")));
+            Assert.True(output.IndexOf("launch com.quavilor.tv.gaminghub") > output.IndexOf("incorrect"));
+        }
     }
 }

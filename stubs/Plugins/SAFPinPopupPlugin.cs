@@ -109,6 +109,10 @@ namespace Stubs.Plugins
             JObject param = new JObject();
             param["eventType"] = eventType;
             param["popupType"] = info["popupType"]?.ToString() ?? "";
+            param["title"] = popup?.TitleText ?? "";
+            param["message"] = popup?.MessageText ?? "";
+            param["buttonText"] = popup?.GetButtonText(0) ?? "";
+            param["FocusButtonIndex"] = 0;
             return param;
         }
 

@@ -205,7 +205,7 @@ namespace Servers
             return (404, Error("ERR404", "no such path"));
         }
 
-        private static string Title(JToken c) => (string)(c["app_info"]?["title"] ?? c["title"]) ?? "";
+        private static string Title(JToken c) => (string)(c["app_info"]?["title"] ?? c["content_info"]?["title"] ?? c["title"]) ?? "";
 
         private static JObject Lineup(JToken l)
         {
