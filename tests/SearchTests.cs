@@ -144,13 +144,15 @@ namespace Tests
         }
 
         [Fact]
-        public void Open_AYouTubeResultDeepLinksTheVideo_AGameOpensTheGamingHub()
+        public void Open_AYouTubeResultDeepLinksTheVideo_AGameOpensTheGamingHub_ArtOpensTheArtApp()
         {
             Servers.ServerHost.Start();
             string video = SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=cooking");
             Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.searchall Operation=DeepLink RelocateBelowApp=com.quavilor.tv.searchall PayLoad=cook1", video);
             string game = SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=quiz");
             Assert.Contains("launch com.quavilor.tv.gaminghub __K_SPLASH_SCREEN=LA_UI_DEFAULT DeeplinkType=detail DeeplinkId=quiz1", game);
+            string art = SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=sunflowers");
+            Assert.Contains("launch org.tizen.art-app PayLoad=art://artwork/sun1 caller_id=com.quavilor.tv.searchall", art);
         }
 
         [Fact]
