@@ -166,5 +166,17 @@ namespace Tests
             Assert.Equal(1, output.Split('\n').Count(l => l.StartsWith("launch com.quavilor.tv.gaminghub ")));
             Assert.True(output.IndexOf("launch com.quavilor.tv.gaminghub") > output.IndexOf("incorrect"));
         }
+
+        [Fact]
+        public void Feedback_WithViewingHistoryAgreedOpeningAResultSendsTheSentence_WithoutItDoesNot()
+        {
+            Servers.ServerHost.Start();
+            int Sent() => Servers.ServerHost.Requests.Count(r => r.StartsWith("POST /searchall/service/v7/sentences"));
+            int before = Sent();
+            SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=cooking", new Dictionary<string, object> { ["db/terms/viewing"] = 1 });
+            Assert.Equal(1, Sent() - before);
+            SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=cooking");
+            Assert.Equal(1, Sent() - before);
+        }
     }
 }
