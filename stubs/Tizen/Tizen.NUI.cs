@@ -24,6 +24,13 @@ namespace Tizen.NUI
         public Window GetDefaultWindow() => Window.Instance;
 
         internal override bool IsVisible => Window.Instance.Visible;
+
+        /// <summary>Runs the callback once the main loop is idle.</summary>
+        public bool AddIdle(global::System.Delegate func)
+        {
+            Platform.Post(() => func.DynamicInvoke());
+            return true;
+        }
     }
 
     public enum WindowType { Normal, Notification, Utility, Dialog }
@@ -651,4 +658,13 @@ namespace Tizen.NUI
 
     /// <summary>The IME context; the app only imports it.</summary>
     public static class DummyInputMethodContext { }
+}
+
+namespace Tizen.NUI
+{
+    /// <summary>The input method's options (the title of the action button).</summary>
+    public class InputMethod
+    {
+        public enum ActionButtonTitleType { Default = 0, Done, Go, Join, Login, Next, Previous, Search, Send, SignIn, Unspecified, None }
+    }
 }

@@ -323,6 +323,14 @@ namespace Tizen.TV.FLUX.Component
 
         public LayoutTypes LayoutType { get; set; }
         public bool BackgroundImageSynchronosLoading { get; set; }
+        public Layout(Styles style) { LayoutType = style == Styles.LINEARLAYOUT_HORIZONTAL ? LayoutTypes.Horizontal : LayoutTypes.Vertical; }
+        public void ClearBackground() => BackgroundImage = null;
+        public void Insert(int index, View view)
+        {
+            Add(view);
+            Children.Remove(view);
+            Children.Insert(Math.Min(index, Children.Count), view);
+        }
     }
 
     public class RootLayout : Layout
@@ -331,8 +339,12 @@ namespace Tizen.TV.FLUX.Component
         public RootLayout(Layer layer, LayoutTypes type) : base(type)
         {
             layer.Add(this);
+            bool portrait = Platform.Get("memory/display_rotator/orientation", "").StartsWith("Portrait");
+            UnitSizeWidth = portrait ? 135 : 240;
+            UnitSizeHeight = portrait ? 240 : 135;
         }
         public RootLayout(Layer layer, LayoutTypes type, bool isDefaultRoot) : this(layer, type) { }
+        public bool BackgroundEnabled { get; set; }
 
         public enum UpdateLayoutFinishedTypes { RULE_UPDATE_LAYOUT_FINISHED = 0 }
 
@@ -536,6 +548,7 @@ namespace Tizen.TV.FLUX.Component
         public TextBox(TextBoxTypes type) : base(type.ToString()) { }
         public bool EnableMarkup { get; set; }
         public string ThemeTextColorPreset { get; set; }
+        public event EventHandler Relayout;
 
         internal override string DumpText()
         {
@@ -567,6 +580,7 @@ namespace Tizen.TV.FLUX.Component
 
         public void NotifyDataAdded(int group, int count) => List?.Rebuild();
         public void NotifyDataInserted(int group, int itemIndex, bool keepFocus) => List?.Rebuild();
+        public void NotifyDataInserted(int group, int itemIndex, int count, bool isPrecreation, bool motionEnabled) => List?.Rebuild();
         public void NotifyDataRemoved(int group, int fromIndex, int count) => List?.Rebuild();
 
         public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => new UnitSize(-1, -1);
@@ -595,6 +609,7 @@ namespace Tizen.TV.FLUX.Component
         {
             public ListEventType EventType { get; set; }
             public int[] param = new int[] { -1, -1, -1, -1 };
+            public object data { get; set; }
         }
 
         public class ItemClickEventArgs : EventArgs
@@ -727,6 +742,7 @@ namespace Tizen.TV.FLUX.Component
             e.param[1] = beforeItem;
             e.param[2] = group;
             e.param[3] = item;
+            e.data = new object[] { ViewAt(beforeGroup, beforeItem), ViewAt(group, item) };
             ListEvent?.Invoke(this, e);
         }
 
@@ -738,6 +754,9 @@ namespace Tizen.TV.FLUX.Component
         internal int ItemCount => items.Count;
 
         public int GetFocusedItemIndex() => FocusedItem().item;
+        public void GetFocusedItemIndex(out int groupIndex, out int itemIndex) => (groupIndex, itemIndex) = FocusedItem();
+        public void BindBridge(Bridge b) => SetBridge(b);
+        public void UnbindBridge() { }
 
         internal override View FocusTarget()
         {
@@ -778,6 +797,7 @@ namespace Tizen.TV.FLUX.Component
             Elements["ScrollShadowRight"] = new FluxView();
             Elements["ScrollBar"] = new FluxView();
         }
+        public string SubtitleMotionType { get; set; }
     }
 
     public class ListV : ListBase
@@ -970,6 +990,7 @@ namespace Tizen.TV.FLUX.Component
     public class ButtonBasicText : ButtonBase
     {
         public ButtonBasicText(string preset = null, string name = null) : base(preset, name) { }
+        public ButtonBasicText(string preset, string name, CapsuleTypes capsuleType) : base(preset, name) { }
 
         protected virtual bool OnKeyEvent(object sender, KeyEventArgs e) => false;
 
@@ -987,7 +1008,7 @@ namespace Tizen.TV.FLUX.Component
         public ButtonBasicIcon(string preset = null, string name = null) : base(preset, name) { }
         public string IconResourceURL { get; set; }
         public UnitSize IconSize { get; set; }
-        public Dictionary<string, object> IconPropertyMap { get; } = new Dictionary<string, object>();
+        public Dictionary<string, object> IconPropertyMap { get; set; } = new Dictionary<string, object>();
 
         internal override string DumpText()
         {
@@ -1003,6 +1024,7 @@ namespace Tizen.TV.FLUX.Component
         public class StateChangeEventArgs : EventArgs
         {
             public bool Checked { get; set; }
+            public bool CheckState => Checked;
         }
 
         public event EventHandler<StateChangeEventArgs> StateChangeEvent;
@@ -1058,6 +1080,9 @@ namespace Tizen.TV.FLUX.Component
     {
         public ProgressBarStack(string preset = null, string name = null) : base(preset, name) { }
         public float Progress { get; set; }
+        public int MinValue { get; set; }
+        public int MaxValue { get; set; }
+        public int CurrentValue { get; set; }
     }
 
     /// <summary>A focusable tile with a main image.</summary>
@@ -1065,7 +1090,20 @@ namespace Tizen.TV.FLUX.Component
     {
         private string mainImage;
 
-        public ImageTileBasic(string preset = null, string name = null) : base(preset, name) { }
+        public ImageTileBasic(string preset = null, string name = null) : base(preset, name)
+        {
+            if (preset != null)
+            {
+                // The tile preset's parts.
+                Elements["MainImage"] = new ImageBox();
+                Elements["AdditionalArea"] = new Component();
+                Elements["AdditionalInfo2"] = new ImageTileBasic();
+                Elements["AdditionalInfo3"] = new Component();
+                Elements["InfoTray"] = new InfoTray();
+                Elements["TextTile"] = new TextTileDoubleLine(null);
+            }
+        }
+        public void Attach(View view) => Add(view);
 
         public event EventHandler<ImageBox.LoadingStatusTypes> MainImageReceivedLoadingState;
         public List<string> InfoTrayResourceURLList { get; set; }
@@ -1111,6 +1149,7 @@ namespace Tizen.TV.FLUX.Component
         public float MinValue { get; set; }
         public float MaxValue { get; set; }
         public float CurrentValue { get; set; }
+        public void SetCurrentValue(uint value) => CurrentValue = value;
     }
 
     public class ColorPreset
@@ -1310,7 +1349,8 @@ namespace Tizen.TV.FLUX.Component
             InputPanelVisibilityChanged?.Invoke(this, false);
         }
 
-        public void SendSpecificDataToInputPanel(string data) { }
+        /// <summary>Private data for the IME (suggested words, options), printed as `ime-data DATA`.</summary>
+        public void SendSpecificDataToInputPanel(string data) => Platform.Show("ime-data " + data);
         public void EnableMetaKeyAtInputPanel(bool enable, InputBox.InputPanelMetaKey key) { }
 
         /// <summary>The typed text; setting another text fires TextChanged.</summary>
@@ -1436,6 +1476,7 @@ namespace Tizen.TV.FLUX.Component
         {
             Focusable = focusable;
             Elements["MainText"] = new TextBox();
+            Elements["SubTextArea"] = new FluxView();
         }
 
         public string MainText
@@ -1571,4 +1612,6 @@ namespace Tizen.TV.FLUX.Component
             public const int Marquee = 4;
         }
     }
+    /// <summary>The info tray of a tile.</summary>
+    public class InfoTray : Component { }
 }

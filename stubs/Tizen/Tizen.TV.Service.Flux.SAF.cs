@@ -87,6 +87,8 @@ namespace Tizen.TV.Service.Flux.SAF
 
     public class ViewModelBase
     {
+        public ViewModelBase() { }
+        public ViewModelBase(object model) { }
     }
 
     /// <summary>Key-value storage of the app, kept in memory for the run.</summary>
@@ -97,7 +99,8 @@ namespace Tizen.TV.Service.Flux.SAF
         private readonly Dictionary<string, string> items = new Dictionary<string, string>();
 
         public void Init(string appId = null) { }
-        public string GetItem(string key) { lock (items) { return items.TryGetValue(key, out var v) ? v : null; } }
+        /// <summary>An item not set in this run is the one the device kept: the setting local_storage/KEY.</summary>
+        public string GetItem(string key) { lock (items) { return items.TryGetValue(key, out var v) ? v : Platform.Get("local_storage/" + key); } }
         public void SetItem(string key, string value) { lock (items) { items[key] = value; } }
         public void RemoveItem(string key) { lock (items) { items.Remove(key); } }
         public void Clear() { lock (items) { items.Clear(); } }
@@ -116,6 +119,12 @@ namespace Tizen.TV.Service.Flux.SAF
         public string uuid;
         public object param;
         public object SearchYouTubeAdditionalParam;
+        public NavigateViewInfo navigateViewInfo = new NavigateViewInfo();
+    }
+
+    public class NavigateViewInfo
+    {
+        public object Parameter;
     }
 
     /// <summary>A view of a SAF app or plug-in.</summary>
@@ -126,6 +135,8 @@ namespace Tizen.TV.Service.Flux.SAF
         public virtual void HideView(ViewInfo info = null) { }
         public virtual void DestroyView(ViewInfo info = null) { }
         public virtual void UpdateView(ViewInfo info = null) { }
+        public virtual void PauseView(ViewInfo info = null) { }
+        public virtual void WinFocusChange(bool focusGained) { }
     }
 
     /// <summary>Runs continuations on the main loop.</summary>

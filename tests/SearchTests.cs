@@ -1,0 +1,182 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+using static Tests.AppRunner;
+
+namespace Tests
+{
+    /// <summary>SearchAll (020) hosting CommonSearch (008, 021), run as `dotnet run --project 020_SearchAll` with typed commands.</summary>
+    public class SearchTests
+    {
+        private static string SearchAll(string input, string args = "", Dictionary<string, object> settings = null)
+            => Run("020_SearchAll", "SearchAll", input, args, settings);
+
+        /// <summary>Server replies arrive in real time: each `wait` gives the loop a little of it.</summary>
+        private static readonly string Settle = string.Concat(Enumerable.Repeat("wait 100\n", 80));
+
+        [Fact]
+        public void Start_HostsCommonSearchOnTheLandingPage_PreloadStaysHiddenUntilTheNextRequest()
+        {
+            string screen = Screens(SearchAll("wait 1000\ndump\n")).Last();
+            Assert.Contains("LandingPageView #landingPageScrollView", screen);
+            Assert.Contains("TextBox #PromotionTitle \"Find your favorite content.\"", screen);
+            Assert.StartsWith("InputFieldWide #InputFieldW", Focused(screen));
+
+            var preload = Screens(SearchAll("wait 1000\ndump\nappcontrol\nwait 1000\ndump\n", "--extra preloading=true"));
+            Assert.Equal("(window hidden)", preload[0]);
+            Assert.Contains("EntryView #entryBg", preload[1]);
+        }
+
+        [Fact]
+        public void EnterPoint_AKeywordFromAnotherAppShowsItsResultsInsteadOfTheLandingPage()
+        {
+            string screen = Screens(SearchAll("wait 1000\ndump\n", "--caller com.quavilor.tv.eden --extra keyword=news")).Last();
+            Assert.Contains("InputFieldWide #InputFieldW input=\"news\"", screen);
+            Assert.Contains("ScrollView #scrollViewV", screen);
+            Assert.DoesNotContain("LandingPageView", screen);
+        }
+
+        [Fact]
+        public void Screen_HasTheEntryFieldLogoAreaAndViews_AndTurnsWithTheScreen()
+        {
+            var screens = Screens(SearchAll("wait 1000\ndump\nset memory/display_rotator/orientation Portrait\nwait 500\ndump\n"));
+            Assert.Contains("Layout #entryViewBg", screens[0]);
+            Assert.Contains("Layout #providedBg", screens[0]);
+            Assert.Contains("bg=/opt/usr/apps/com.quavilor.tv.searchall/shared/res/images/search_bg_promotion.png", screens[0]);
+            Assert.Contains("search_bg_promotion_p.png", screens[1]);
+        }
+
+        [Fact]
+        public void MenuItems_GreyedWhileInFront_GivenBackOnPause()
+        {
+            var lines = SearchAll("wait 1000\n").Split('\n').ToList();
+            int disable = lines.FindIndex(l => l.StartsWith("menu-disable com.quavilor.tv.searchall picturesize,3d,pip,resetpicture,broadcasting,setup,osd-language,self-diagnosis-reset,sm-zoom-to-fill"));
+            Assert.True(disable >= 0);
+            Assert.True(lines.FindIndex(l => l == "menu-enable com.quavilor.tv.searchall") > disable);
+        }
+
+        [Fact]
+        public void LiteMode_PrelaunchesTheIme()
+        {
+            Assert.Contains("ime-prelaunch", SearchAll("wait 1000\n", settings: new Dictionary<string, object> { ["OPEN_API_BASE"] = 1 }));
+            Assert.DoesNotContain("ime-prelaunch", SearchAll("wait 1000\n"));
+        }
+
+        [Fact]
+        public void Keys_DownToTheLandingPage_UpToTheEntry_BackHides()
+        {
+            var screens = Screens(SearchAll("wait 1000\nkey Down\ndump\nkey Up\ndump\nkey XF86Back\nwait 300\ndump\n"));
+            Assert.StartsWith("SearchOptionView #Settings \"Privacy Settings\"", Focused(screens[0]));
+            Assert.StartsWith("InputFieldWide #InputFieldW", Focused(screens[1]));
+            Assert.Equal("(window hidden)", screens[2]);
+        }
+
+        [Fact]
+        public void Language_AChangeRelabelsTheViews()
+        {
+            string screen = Screens(SearchAll("wait 1000\nset system_settings/LOCALE_LANGUAGE de_DE.UTF-8\nwait 300\ndump\n")).Last();
+            Assert.Contains("TextBox #PromotionTitle \"Finden Sie Ihre Lieblingsinhalte.\"", screen);
+        }
+
+        [Fact]
+        public void Exit_TheSearchKeyHidesAndEndsTheApp()
+        {
+            string output = SearchAll("wait 1000\nkey XF86Search\nwait 300\ndump\n");
+            Assert.Contains("menu-enable com.quavilor.tv.searchall", output);
+            Assert.Empty(Screens(output));
+        }
+
+        [Fact]
+        public void Search_AKeywordShowsTheServersMatchesInTheBestMatchAndAppRows_NoMatchShowsNoResult()
+        {
+            Servers.ServerHost.Start();
+            string screen = Screens(SearchAll(Settle + "dump\n", "--extra keyword=news")).Last();
+            Assert.Contains("NList #best_match", screen);
+            Assert.Contains("NList #app", screen);
+            Assert.Contains("AppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png *", screen);
+            Assert.Contains("img/3201601007625.png", screen);
+            Assert.DoesNotContain("img/3201910019365.png", screen);
+
+            string none = Screens(SearchAll(Settle + "dump\n", "--extra keyword=zzz")).Last();
+            Assert.Contains("No search results found.", none);
+        }
+
+        [Fact]
+        public void Reset_AFactoryResetClearsTheKeptSearchHistory()
+        {
+            string kept = Newtonsoft.Json.JsonConvert.ToString("{\"state\":true,\"keywords\":\"[{\\\"Name\\\":\\\"news\\\",\\\"isVoice\\\":false,\\\"timestamp\\\":\\\"1\\\"}]\",\"imekeywords\":\"\"}").Trim('"');
+            var settings = new Dictionary<string, object> { ["local_storage/recent_keywords"] = kept };
+            Assert.Contains("KButtonBasicText #keyword_item \"news\"", SearchAll("wait 1000\ndump\n", settings: settings));
+            settings["system_settings/SYSTEM_SETTINGS_KEY_SEARCH_ALL_RESET"] = 1;
+            Assert.DoesNotContain("keyword_item", SearchAll("wait 1000\ndump\n", settings: settings));
+        }
+
+        [Fact]
+        public void Open_AnInstalledAppResultLaunchesIt_AndIsKeptInTheHistory()
+        {
+            Servers.ServerHost.Start();
+            string output = SearchAll(Settle + "key Return\n" + Settle + "key XF86Back\nappcontrol\n" + Settle + "dump\n", "--extra keyword=news");
+            Assert.Contains("launch 3201907018807 CallerId=com.quavilor.tv.searchall Operation=default", output);
+            string landing = Screens(output).Last();
+            Assert.Contains("RecentAppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png", landing);
+            Assert.Contains("KButtonBasicText #keyword_item \"news\"", landing);
+            Assert.Contains("hint=\"Search Movies, TV Shows, YouTube, Apps and more\"", landing);
+        }
+
+        [Fact]
+        public void AutoComplete_TypedTextSendsTheServersKeywordsToTheIme()
+        {
+            Servers.ServerHost.Start();
+            string output = SearchAll("wait 500\nkey Return\ntext ne\n" + Settle);
+            Assert.Contains("ime-data ignorecaller=1&autoword=News Now\u0007\u0006World News Live", output);
+        }
+
+        [Fact]
+        public void Gates_TermsNotAgreedAsksAndLaunchesTheSetUp_NoNetworkShowsItsPopup()
+        {
+            string terms = SearchAll("wait 500\ntext ne\nwait 300\ndump\nkey Return\nwait 300\n",
+                settings: new Dictionary<string, object> { ["system_settings/TermsAgreedForDataCollectionForImprovingProduct"] = 0 });
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Terms & Conditions\"", Screens(terms)[0]);
+            Assert.Contains("launch org.tizen.wizard type=SMARTHUB_SETUP", terms);
+
+            string net = Screens(SearchAll("wait 500\ntext ne\nwait 300\ndump\n", settings: new Dictionary<string, object> { ["memory/dnet/gateway"] = 0 }))[0];
+            Assert.Contains("PopupBottom #NetErrorPopup title=\"Network Error\"", net);
+        }
+
+        [Fact]
+        public void Open_AYouTubeResultDeepLinksTheVideo_AGameOpensTheGamingHub_ArtOpensTheArtApp()
+        {
+            Servers.ServerHost.Start();
+            string video = SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=cooking");
+            Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.searchall Operation=DeepLink RelocateBelowApp=com.quavilor.tv.searchall PayLoad=cook1", video);
+            string game = SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=quiz");
+            Assert.Contains("launch com.quavilor.tv.gaminghub __K_SPLASH_SCREEN=LA_UI_DEFAULT DeeplinkType=detail DeeplinkId=quiz1", game);
+            string art = SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=sunflowers");
+            Assert.Contains("launch org.tizen.art-app PayLoad=art://artwork/sun1 caller_id=com.quavilor.tv.searchall", art);
+        }
+
+        [Fact]
+        public void Lock_ALockedGameRatingAsksForThePin_AWrongPinKeepsItClosed_TheRightOneOpensIt()
+        {
+            Servers.ServerHost.Start();
+            var locked = new Dictionary<string, object> { ["db/gaminghub/rating/locked"] = "E", ["db/gaminghub/rating/full"] = "E,T,M" };
+            string output = SearchAll(Settle + "key Return\nwait 300\nkey 1\nkey 2\nkey 3\nkey 4\nwait 300\ndump\nkey 0\nkey 0\nkey 0\nkey 0\n" + Settle, "--extra keyword=quiz", locked);
+            string screen = Screens(output).Last();
+            Assert.Contains("PopupBottom #GHRatingLockPinPopup title=\"PIN\" \"The PIN you entered is incorrect. Try again.\"", screen);
+            Assert.Equal(1, output.Split('\n').Count(l => l.StartsWith("launch com.quavilor.tv.gaminghub ")));
+            Assert.True(output.IndexOf("launch com.quavilor.tv.gaminghub") > output.IndexOf("incorrect"));
+        }
+
+        [Fact]
+        public void Feedback_WithViewingHistoryAgreedOpeningAResultSendsTheSentence_WithoutItDoesNot()
+        {
+            Servers.ServerHost.Start();
+            int Sent() => Servers.ServerHost.Requests.Count(r => r.StartsWith("POST /searchall/service/v7/sentences"));
+            int before = Sent();
+            SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=cooking", new Dictionary<string, object> { ["db/terms/viewing"] = 1 });
+            Assert.Equal(1, Sent() - before);
+            SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=cooking");
+            Assert.Equal(1, Sent() - before);
+        }
+    }
+}
