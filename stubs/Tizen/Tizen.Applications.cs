@@ -296,6 +296,12 @@ namespace Tizen.Applications
             }
             public override SynchronizationContext CreateCopy() => this;
         }
+        /// <summary>Runs the callback once, when the main loop is idle.</summary>
+        public bool AddIdle(Delegate callback)
+        {
+            Platform.Post(() => callback?.DynamicInvoke());
+            return true;
+        }
     }
 
     public static class AppControlOperations
@@ -518,11 +524,17 @@ namespace Tizen.Applications
 namespace Tizen.Applications
 {
     /// <summary>An installed package; its version is the setting `package/<id>/version`.</summary>
+    public enum PackageType { Tpk = 0, Wgt }
+
     public class Package
     {
         public string Id { get; internal set; }
         public string Version { get; internal set; }
         public string RootPath { get; internal set; }
+        public string IconPath { get; internal set; }
+        public string InstalledTime { get; internal set; }
+        public bool IsPreloaded { get; internal set; }
+        public bool IsRemovable { get; internal set; } = true;
     }
 
     public static class PackageManager

@@ -10,6 +10,7 @@ namespace Tizen.Bixby
     public class ActionRequestEventArgs : EventArgs
     {
         public string ActionID { get; internal set; }
+        public string Response { get; set; }
         public Bundle Parameters { get; internal set; }
         public int ActionHandlerKey { get; internal set; }
     }
@@ -18,6 +19,7 @@ namespace Tizen.Bixby
     {
         public string ApplicationState { get; set; }
         public string Response { get; set; }
+        public int AppStateHandlerKey { get; internal set; }
     }
 
     public class Bixby : IDisposable
@@ -39,6 +41,9 @@ namespace Tizen.Bixby
         }
 
         public void Dispose() { }
+
+        /// <summary>The app's answer to a state request: printed by Deliver from the event's ApplicationState.</summary>
+        public void CompleteApplicationStateRequestHandler(int appStateHandlerKey, string state) { }
 
         internal static void Deliver(string action, Dictionary<string, string> data)
         {

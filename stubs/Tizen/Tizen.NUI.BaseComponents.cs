@@ -7,7 +7,13 @@ using Tizen.NUI;
 
 namespace Tizen.NUI.BaseComponents
 {
-    public class View : Animatable, IDisposable
+    /// <summary>A view that holds child views.</summary>
+    public abstract class Container : Animatable
+    {
+        public void Add(View child) => ((View)this).Add(child);
+    }
+
+    public class View : Container, IDisposable
     {
         private readonly List<View> children = new List<View>();
         private bool visible = true;
@@ -232,6 +238,26 @@ namespace Tizen.NUI.BaseComponents
 
         public View GetParent() => Parent;
         public Rotation Orientation { get; set; }
+
+        // Members the Store (009) calls.
+        public bool IsOnWindow
+        {
+            get
+            {
+                View v = this;
+                while (v.Parent != null)
+                {
+                    v = v.Parent;
+                }
+                return v.Layer != null;
+            }
+        }
+        public uint GetChildCount() => ChildCount;
+        public ResizePolicyType WidthResizePolicy { get; set; }
+        public ResizePolicyType HeightResizePolicy { get; set; }
+        public event EventHandler Relayout;
+        /// <summary>A view handle is true while it is alive.</summary>
+        public static implicit operator bool(View view) => !ReferenceEquals(view, null);
     }
 
     public class ImageView : View

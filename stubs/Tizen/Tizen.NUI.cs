@@ -24,7 +24,11 @@ namespace Tizen.NUI
         public Window GetDefaultWindow() => Window.Instance;
 
         internal override bool IsVisible => Window.Instance.Visible;
+        public NUIApplication(string styleSheet, Size2D windowSize, Position2D windowPosition, IBorderInterface borderInterface, WindowMode windowMode = WindowMode.Opaque) { }
     }
+
+    /// <summary>The border (frame) of a desktop-style window.</summary>
+    public interface IBorderInterface { }
 
     public enum WindowType { Normal, Notification, Utility, Dialog }
     public enum NotificationLevel { None = -1, Base = 10, Medium = 20, High = 30, Top = 40 }
@@ -72,6 +76,8 @@ namespace Tizen.NUI
         public void RaiseToTop() { }
         public uint ChildCount => (uint)Views.Count;
         public void Dispose() => Window.Instance.RemoveLayer(this);
+        public uint GetChildCount() => (uint)Views.Count;
+        public View GetChildAt(uint index) => index < Views.Count ? Views[(int)index] : null;
     }
 
     public class Window
@@ -289,6 +295,8 @@ namespace Tizen.NUI
         {
             public View Previous { get; set; }
             public View Current { get; set; }
+            public View CurrentView => Previous;
+            public View NextView => Current;
         }
 
         public event EventHandler<FocusChangedEventArgs> FocusChanged;
@@ -491,6 +499,8 @@ namespace Tizen.NUI
     {
         public Position() { }
         public Position(float x, float y, float z = 0) : base(x, y, z) { }
+        public static ParentOrigin ParentOriginCenter => new ParentOrigin(0.5f, 0.5f);
+        public static PivotPoint PivotPointCenter => new PivotPoint(0.5f, 0.5f);
     }
 
     public class Size : Vector3
@@ -613,6 +623,10 @@ namespace Tizen.NUI
     {
         public class DetectedEventArgs : EventArgs { }
         public event EventHandler<DetectedEventArgs> Detected;
+        public static Vector2 DirectionHorizontal => new Vector2(1, 0);
+        public static Vector2 DirectionVertical => new Vector2(0, 1);
+        public void AddDirection(Vector2 direction) { }
+        public void Detach(View view) { }
     }
 
     public class TapGestureDetector : GestureDetector
@@ -637,4 +651,13 @@ namespace Tizen.NUI
 
     /// <summary>The IME context; the app only imports it.</summary>
     public static class DummyInputMethodContext { }
+
+    /// <summary>Text overflow options of layout items.</summary>
+    public static class LayoutItemOption
+    {
+        public static class Overflow
+        {
+            public const int ClipEllipsis = 3;
+        }
+    }
 }

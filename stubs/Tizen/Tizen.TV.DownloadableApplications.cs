@@ -11,10 +11,10 @@ using Tizen.Applications;
 
 namespace Tizen.TV.DownloadableApplications
 {
-    public enum APPFeature { ALL = 0, All = 0 }
-    public enum WASDBSyncState { NotSynced = 0, Syncing, SyncComplete }
+    public enum APPFeature { ALL = 0, All = 0, APPDefault = 0, USB = 1, PKGMGR_APPLIST_GET_ALL_HIDDEN_APP = 2, PKGMGR_APPLIST_GET_INSTALLED_APP_ALL = 4 }
+    public enum WASDBSyncState { NotSynced = 0, Syncing, SyncComplete, SyncSuccess = SyncComplete, WAS_DB_SYNC_SUCCESS = SyncComplete, unknown = 100 }
 
-    public enum APPViewMode { All = 0, MODE_USER = 2 }
+    public enum APPViewMode { All = 0, MODE_USER = 2, NO_VIEWMODE = 0, ViewForGUI = 1, APP_VIEWMODE_NORMAL_APP = 3, BROWSER = 4 }
 
     public enum AppLock { Unlock = 0, Lock = 1 }
 
@@ -107,6 +107,14 @@ namespace Tizen.TV.DownloadableApplications
         }
     }
 
+    public enum NeedMemoryType { Install = 0, Update }
+
+    public class DeviceNeedMemory
+    {
+        public string DevicePath { get; set; }
+        public long NeedMemory { get; set; }
+    }
+
     public class AppDB
     {
         public DownloadableApp GetDownloadableApp(string storeId)
@@ -165,6 +173,28 @@ namespace Tizen.TV.DownloadableApplications
                 WasStore.Write(apps);
             }
         }
+
+        // Members the Store (009) calls.
+        /// <summary>The user's rating of an app (`user_rating` of its entry); 0 when not rated.</summary>
+        public void GetAppRating(string storeId, out int rate)
+        {
+            var node = WasStore.Find("db/was/apps", storeId);
+            rate = int.TryParse(node?["user_rating"]?.ToString(), out int r) ? r : 0;
+        }
+
+        public void SetAppRating(string storeId, int rate)
+        {
+            var apps = WasStore.Read("db/was/apps");
+            var node = apps.OfType<JsonObject>().FirstOrDefault(a => a["app_id"]?.ToString() == storeId);
+            if (node != null)
+            {
+                node["user_rating"] = rate;
+                WasStore.Write(apps);
+            }
+        }
+
+        /// <summary>The installed apps, most used first.</summary>
+        public List<DownloadableApp> GetRecentlyUsedAppList(int count) => GetAllAppList().OrderByDescending(a => a.UseCount).Take(count).ToList();
     }
 
     public class InstallControl
@@ -206,9 +236,9 @@ namespace Tizen.TV.DownloadableApplications
 
     public class AppManager
     {
-        public enum SyncResult { Success = 0, Fail = 1, Stop = 2 }
+        public enum SyncResult { Success = 0, Fail = 1, Stop = 2, AppManager_SYNC_RESULT_SUCCESS = Success, AppManager_SYNC_RESULT_FAIL = Fail, AppManager_SYNC_RESULT_ABORTED = Stop }
 
-        public enum AppSyncStatus { None = 0, Fetching, Syncing, Cached, Updated, Removed, Fail }
+        public enum AppSyncStatus { None = 0, Fetching, Syncing, Cached, Updated, Removed, Fail, Sync_Not_Started = None, Sync_InProgress = Syncing, AppManager_SYNC_FINISH = Updated, AppManager_SYNC_FAILED = Fail, Uninitialized = None, Start = Fetching, InProgress = Syncing, Initialized = Cached }
 
         public enum ErrorCodeEnum { WAS_SUCCESS = 0, WAS_ERROR_DISK_FULL = -1, WAS_ERROR_NOT_FOUND = -2 }
 
@@ -240,6 +270,23 @@ namespace Tizen.TV.DownloadableApplications
             WasEventInstallAccountRequire = WAS_EVENT_INSTALL_ACCOUNT_REQUIRE,
             WasEventDownloadSetCancel = WAS_EVENT_DOWNLOAD_SET_CANCEL,
             WasEventUninstallSuccess = WAS_EVENT_UNINSTALL_SUCCESS,
+            Install_Download_Start = WAS_EVENT_INSTALL_START,
+            Install_Download_Progress = WAS_EVENT_DOWNLOAD_PROGRESS,
+            Install_Download_Done = WAS_EVENT_DOWNLOAD_SUCCESS,
+            Install_Download_Failed = WAS_EVENT_DOWNLOAD_FAIL,
+            Install_Download_Cancelled = WAS_EVENT_DOWNLOAD_SET_CANCEL,
+            Install_Progress = 20,
+            Install_Done = WAS_EVENT_INSTALL_SUCCESS,
+            Install_Failed = WAS_EVENT_INSTALL_FAIL,
+            Notification_Silent_Update_Info = 21,
+            Uninstall_Progress = 22,
+            Uninstall_Done = WAS_EVENT_UNINSTALL_SUCCESS,
+            Uninstall_Failed = WAS_EVENT_UNINSTALL_FAIL,
+            Cancel_Install_Success = 23,
+            Cancel_Install_Failed = 24,
+            WAS_EVENT_UNINSTALL_PROGRESS = 25,
+            WAS_EVENT_UNINSTALL_ERROR = WAS_EVENT_UNINSTALL_FAIL,
+            WAS_EVENT_MULTI_UNINSTALL_COMPLETE = 26,
         }
 
         public delegate void InstallEventHandler(string storeId, CallBackEventType type, int progress, ErrorCodeEnum errorcode, IntPtr userData);
@@ -247,8 +294,8 @@ namespace Tizen.TV.DownloadableApplications
         private static readonly Dictionary<string, List<InstallEventHandler>> monitors = new Dictionary<string, List<InstallEventHandler>>();
         private static readonly HashSet<string> installing = new HashSet<string>();
 
-        public event EventHandler<SyncResultEventArgs> SyncResultNotify;
-        public event EventHandler<MgrListEventArgs> SyncListNotify;
+        public event SyncEventHandler SyncResultNotify;
+        public event SyncListEventHandler SyncListNotify;
 
         private static void Notify(string id, CallBackEventType type, int progress, ErrorCodeEnum error, InstallEventHandler handler)
         {
@@ -412,6 +459,108 @@ namespace Tizen.TV.DownloadableApplications
         public void GetAppSyncStatus(out AppSyncStatus status)
         {
             status = (AppSyncStatus)Platform.GetInt("memory/was/appsync_status", (int)AppSyncStatus.Cached);
+        }
+
+        // The Store's spellings: nested event types and delegates, and the auto-update monitor.
+        public class SyncResultEventArgs : Tizen.TV.DownloadableApplications.SyncResultEventArgs { }
+        public class MgrListEventArgs : Tizen.TV.DownloadableApplications.MgrListEventArgs { }
+        public delegate void SyncEventHandler(object sender, SyncResultEventArgs e);
+        public delegate void SyncListEventHandler(object sender, MgrListEventArgs e);
+
+        public enum AutoUpdateResult { SuccessGetMarket = 0, SuccessNoCandidate, Fail }
+        public enum AutoUpdateStatus { SUCCESS = 0, IN_PROGRESS, FAIL_NOT_READY }
+
+        public class AutoUpdateResultEventArgs : EventArgs
+        {
+            public AutoUpdateResult Result { get; set; }
+        }
+
+        public event EventHandler<AutoUpdateResultEventArgs> AutoUpdateResultNotify;
+        public event EventHandler<MgrListEventArgs> AutoUpdateListNotify;
+
+        /// <summary>Checks the installed apps for updates (`is_need_update`): lists them, then reports the result.</summary>
+        public void MonitorAppAutoUpdate(IntPtr userData)
+        {
+            var args = new MgrListEventArgs();
+            foreach (var app in WasStore.Read("db/was/apps").OfType<JsonObject>().Where(a => a["is_need_update"]?.ToString() == "1"))
+            {
+                args.AppsList.Add(new SyncApp { StoreId = app["app_id"]?.ToString(), Title = app["title"]?.ToString() });
+            }
+            Platform.Post(() =>
+            {
+                if (args.Count > 0)
+                {
+                    AutoUpdateListNotify?.Invoke(this, args);
+                }
+                AutoUpdateResultNotify?.Invoke(this, new AutoUpdateResultEventArgs { Result = args.Count > 0 ? AutoUpdateResult.SuccessGetMarket : AutoUpdateResult.SuccessNoCandidate });
+            });
+        }
+
+        public void GetAppAutoUpdateStatus(ref AutoUpdateStatus status)
+        {
+            status = AutoUpdateStatus.SUCCESS;
+        }
+
+        public class DebugInfo
+        {
+            public string AppsDBStatus { get; set; } = "ready";
+            public string NetworkStatus { get; set; } = "connected";
+            public string HubsiteStatus { get; set; } = "";
+            public string SyncStatus { get; set; } = "";
+            public string ServerType { get; set; } = "operating";
+            public string Duid { get; set; } = "";
+            public string Country { get; set; } = "";
+            public string ModelId { get; set; } = "";
+            public string Mac { get; set; } = "";
+            public string FirmwareVer { get; set; } = "";
+            public string SefVer { get; set; } = "";
+            public string WPBaseline { get; set; } = "";
+            public string LocalTime { get; set; } = "";
+            public string ProductType { get; set; } = "";
+            public string CategoryType { get; set; } = "";
+            public string ChipInfo { get; set; } = "";
+            public string Lineup { get; set; } = "";
+            public string LocalSet { get; set; } = "";
+            public string WebRunTimeDataBase { get; set; } = "";
+            public string WebAppLaunchFail { get; set; } = "";
+        }
+
+        public DebugInfo GetDebugInfo() => new DebugInfo
+        {
+            Duid = Platform.Get("db/comss/duid", ""),
+            Country = Platform.Get("db/comss/countrycode", ""),
+            ModelId = Platform.Get("db/comss/modelid", ""),
+            SyncStatus = Platform.GetInt("memory/was/appsync_status", (int)AppSyncStatus.Cached).ToString(),
+            LocalTime = Platform.Now.ToString(),
+        };
+
+        public void CancelDownload(InstallControl control, InstallEventHandler handler)
+        {
+            lock (installing)
+            {
+                installing.Remove(control.Id);
+            }
+            Notify(control.Id, CallBackEventType.WAS_EVENT_DOWNLOAD_SET_CANCEL, 0, ErrorCodeEnum.WAS_SUCCESS, handler);
+        }
+
+        /// <summary>Uninstalls the apps one after the other, then reports the whole batch complete.</summary>
+        public void MultiUninstall(string[] storeIds, int count, InstallEventHandler handler, IntPtr userData)
+        {
+            for (int i = 0; i < Math.Min(count, storeIds.Length); i++)
+            {
+                Uninstall(new InstallControl(storeIds[i]), handler);
+            }
+            WasStore.Later(300, () => Notify("", CallBackEventType.WAS_EVENT_MULTI_UNINSTALL_COMPLETE, 100, ErrorCodeEnum.WAS_SUCCESS, handler));
+        }
+
+        public void CancelMultiUninstall(InstallEventHandler handler, IntPtr userData) { }
+
+        /// <summary>Memory an install needs on each device: the USB drives of `memory/usb/mount_paths`.</summary>
+        public void GetDeviceNeedMemoryForOperation(NeedMemoryType type, ref List<DeviceNeedMemory> list, ref int count)
+        {
+            list = (Platform.Get("memory/usb/mount_paths") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries)
+                .Select(p => new DeviceNeedMemory { DevicePath = p.Trim(), NeedMemory = 0 }).ToList();
+            count = list.Count;
         }
     }
 

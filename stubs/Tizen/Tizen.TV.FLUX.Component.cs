@@ -32,6 +32,25 @@ namespace Tizen.TV.FLUX.Component
         HORIZONTAL = Horizontal, LAYOUT_HORIZONTAL = Horizontal, HorizontalLayout = Horizontal, HorizontalStack = Horizontal, LayoutLinearH = Horizontal, LayoutLinearHorizontal = Horizontal, FlexLayout = Horizontal, LayoutFlex = Horizontal,
         RootFlexLayout = Vertical, FrameLayout = Free, FX = Free, Box = Free, AbsoluteLayout = Absolute,
         LINEAR_HORIZONTAL = Horizontal, LAYOUT_TYPE_VBOX = Vertical, LAYOUT_TYPE_HBOX = Horizontal, LAYOUT_STYLE_RELATIVE = Free,
+        BoxLayout = Free,
+        CANVAS = Absolute,
+        FLEX = Horizontal,
+        Flex = Horizontal,
+        HBOX_LAYOUT = Horizontal,
+        HorizLayout = Horizontal,
+        HorizontalFlow = Horizontal,
+        LAYOUT_LINEAR = Vertical,
+        LAYOUT_LINEAR_VERTICAL = Vertical,
+        LAYOUT_RELATIVE = Free,
+        LINEARLAYOUT = Horizontal,
+        LINEAR_LAYOUT_VERTICAL = Vertical,
+        LayoutLinear = Vertical,
+        LayoutNone = None,
+        RELATIVE_LAYOUT = Free,
+        RelativeLayout = Free,
+        TypeVLayout = Vertical,
+        VerticalFlow = Vertical,
+        eAbsolute = Absolute,
     }
     public enum ResizePolicyTypes
     {
@@ -45,6 +64,27 @@ namespace Tizen.TV.FLUX.Component
         USE_SET_SIZE = Fixed, UseAssignedSize = Fixed, Free = Fixed, BY_LAYOUTPARAM = Fixed, KEEP_MINIMUM = Fixed, Sync = Fixed,
         MatchParent = FillToParent, Expand = FillToParent, SizeRelativeToParent = FillToParent, MatchDependent = FillToParent,
         Fit = FitToChildren, WrapContent = FitToChildren, WrapContentWithMaxSize = FitToChildren, ShrinkToFit = FitToChildren,
+        Absolute = Fixed,
+        FillToParentHorizontal = FillToParent,
+        FillToParentVertical = FillToParent,
+        FillToParentWithRatio = FillParentRatio,
+        FillToRemainingSpace = FillToParent,
+        FillToSiblings = FillToParent,
+        FitToFixedParent = FitToParent,
+        KeepAspectRatio = Fixed,
+        Matching = FillToParent,
+        ResizeAbsolute = Fixed,
+        ResizeChildren = FitToChildren,
+        ResizeToFitContents = FitToChildren,
+        ResizeToOpposite = Fixed,
+        SIZE_RELATIVE_TO_CHILDREN = FitToChildren,
+        SIZE_RELATIVE_TO_PARENT = FillParentRatio,
+        SameWithOther = Fixed,
+        Sharing = Fixed,
+        USE_PARENT = FillToParent,
+        USE_SIBLING_SIZE = Fixed,
+        UseNaturalSizeAlways = UseNaturalSize,
+        Weight = FillToParent,
     }
     public enum Aligns
     {
@@ -52,6 +92,17 @@ namespace Tizen.TV.FLUX.Component
         LEFT = Left, TOP = Top, MIDDLE = Center, ViewCenter = Center, HORIZONTAL_CENTER = HorizontalCenter, RightCenter = Right, RIGHT = Right, BOTTOM = Bottom, BottomFit = Bottom, BottomPosition = Bottom,
         CENTER = Center, Middle = Center, BOTTOM_CENTER = BottomCenter, TOP_CENTER = TopCenter, CenterBegin = CenterLeft, START_LEFT = LEFT,
         VCENTER = VerticalCenter, CenterVertical = VerticalCenter, CENTER_VERTICAL = VerticalCenter, HCENTER = HorizontalCenter, CenterHorizontal = HorizontalCenter, CENTER_HORIZONTAL = HorizontalCenter,
+        BOTTOM_LEFT = BottomLeft,
+        BoxCenter = Center,
+        FILL = None,
+        HORIZONTAL_END = Right,
+        Horizontal = HorizontalCenter,
+        MIDDLE_CENTER = Center,
+        MiddleCenter = Center,
+        TOP_LEFT = TopLeft,
+        VERTICAL_CENTER = VerticalCenter,
+        VThree = Center,
+        VerticalC = VerticalCenter,
     }
     public enum CapsuleTypes { None = 0, WholeRound, RoundCapsule }
 
@@ -65,11 +116,16 @@ namespace Tizen.TV.FLUX.Component
     }
 
     public enum RearrangeRules { None = 0, LeftToRight, AlongBox, ExpandItem, InsideFill, Stretch, WEIGTH_OF_ZERO, Wrap, ALL, Linear, Row_LTR_Ttb, SAME_WIDTH,
-        Auto, Exchange, Descend, REVERSE, Horizontal, Vertical, PACK_BEGIN, PACK_END, LEFT_TO_RIGHT = LeftToRight, NEVER = None }
+        Auto, Exchange, Descend, REVERSE, Horizontal, Vertical, PACK_BEGIN, PACK_END, LEFT_TO_RIGHT = LeftToRight, NEVER = None,
+        BOTTOM_UP = 1000,
+        Basic = 1001,
+        Fill = 1002,
+        IndividualRelocate = 1003,
+        ResizeWidth = 1004, }
     public enum VerticalAlignmentType { Top = 0, Center, Bottom }
     public enum AutoCapitalTypes { None = 0, Automatic }
     public enum HorizontalAlignmentType { Left = 0, Center, Right, Begin = Left, End = Right }
-    public enum UnitCornerRadiusSizeTypes { None = 0, Size8, Size12, Size16, Size20 }
+    public enum UnitCornerRadiusSizeTypes { None = 0, Size8, Size12, Size16, Size20, SIZE_SMALL = Size8, SMALL = Size8 }
     public enum ColorMode { UseParentColor = 0, UseOwnColor }
 
     public class ColorChipTable
@@ -122,6 +178,8 @@ namespace Tizen.TV.FLUX.Component
         public const string NormalFocusedPressed = "NormalFocusedPressed";
         public const string NormalFocused = "NormalFocused";
         public const string Focused = "Focused";
+        public const string Basic = "Basic";
+        public const string Pressed = "Pressed";
     }
 
     public static class Utility
@@ -135,6 +193,7 @@ namespace Tizen.TV.FLUX.Component
     public class ThemeColorItem
     {
         public string ColorChip { get; set; }
+        public string ColorPreset { get; set; }
     }
 
     public class ThemeColorCollection
@@ -150,10 +209,11 @@ namespace Tizen.TV.FLUX.Component
     }
 
     /// <summary>The base of the FLUX components.</summary>
-    public class ComponentBase : FluxView
+    public class ComponentBase : UIComponent
     {
         public virtual void UpdateLayout() { }
         public View GetParent() => Parent;
+        public LayoutParameter LayoutParam => (this as Component)?.LayoutParam;
     }
 
     public class Component : ComponentBase
@@ -205,7 +265,17 @@ namespace Tizen.TV.FLUX.Component
 
         /// <summary>The preset's named parts (a popup has its Title, Message and Custom parts).</summary>
         protected readonly Dictionary<string, FluxView> Elements = new Dictionary<string, FluxView>();
-        public FluxView GetElement(string name) => Elements.TryGetValue(name, out var e) ? e : null;
+        public Component GetElement(string name)
+        {
+            // A named part of the preset that is not drawn yet: an empty part of this component.
+            if (!Elements.TryGetValue(name, out var e))
+            {
+                e = new Layout { Name = name };
+                Elements[name] = e;
+                Add(e);
+            }
+            return e as Component;
+        }
         public void UpdateStateProperty(string state, string property, object value) => State.ChangeStatePropertyValue(state, property, value);
         public UnitSize MinimumUnitSize { get; set; }
         public bool Disabled { get; set; }
@@ -238,6 +308,9 @@ namespace Tizen.TV.FLUX.Component
             }
             return s;
         }
+        public int ID { get; set; }
+        public Dictionary<string, bool> InputEnabler { get; } = new Dictionary<string, bool>();
+        public void DettachTooltip(Tooltip tooltip) { }
     }
 
     public class UIPlate : Component { }
@@ -261,6 +334,8 @@ namespace Tizen.TV.FLUX.Component
         public bool ExpandWidthToUIArea { get; set; }
         public LayoutPadding Padding { get; set; } = new LayoutPadding();
         public float Weight { get; set; }
+        public bool EnableGetHeightByWidth { get; set; }
+        public bool EnableRTL { get; set; }
     }
 
     public class LayoutItemParam : LayoutParameter { }
@@ -355,6 +430,7 @@ namespace Tizen.TV.FLUX.Component
             UpdateLayoutFinished?.Invoke(this, new UpdateLayoutFinishedEventArgs { Types = UpdateLayoutFinishedTypes.RULE_UPDATE_LAYOUT_FINISHED });
         }
 
+        public event EventHandler ResourcesLoaded;
     }
 
     public class ButtonBase : Component
@@ -375,13 +451,13 @@ namespace Tizen.TV.FLUX.Component
 
     public class ImageBox : Component
     {
-        public enum LoadingStatusTypes { Preparing = 0, Ready, Failed }
-        public enum ScaleTypes { Fill = 0, FitCenter, CenterCrop, ResizeFit, Fit, Center }
+        public enum LoadingStatusTypes { Preparing = 0, Ready, Failed, Error = Failed, FAILED = Failed, LoadFailed = Failed }
+        public enum ScaleTypes { Fill = 0, FitCenter, CenterCrop, ResizeFit, Fit, Center, OriginalFill = 100 }
 
         public ScaleTypes ScaleType { get; set; }
         public bool UseOverlayColor { get; set; }
         public bool RoundCornerEnabled { get; set; }
-        public int UnitCornerRadiusSizeType { get; set; }
+        public UnitCornerRadiusSizeTypes UnitCornerRadiusSizeType { get; set; }
 
         public class ResourceReadyEventArgs : EventArgs
         {
@@ -415,6 +491,9 @@ namespace Tizen.TV.FLUX.Component
             string s = base.DumpText();
             return ResourceUrl != null ? "image=" + Window.ShortPath(ResourceUrl) + (s != null ? " " + s : "") : s;
         }
+        public string AlphaMaskUrl { get; set; }
+        public bool SynchronousLoading { get; set; }
+        public float UnitCornerRadius { get; set; }
     }
 
     public class FrameImageBox : Component
@@ -483,6 +562,11 @@ namespace Tizen.TV.FLUX.Component
             string s = base.DumpText();
             return Text != null ? "\"" + Text + "\"" + (s != null ? " " + s : "") : s;
         }
+        public static class OverFlowOptions
+        {
+            public const int Cutoff = 1;
+            public const int Ellipsis = 3;
+        }
     }
 
     /// <summary>Feeds a list with item views.</summary>
@@ -514,13 +598,16 @@ namespace Tizen.TV.FLUX.Component
         public virtual void GetTitleTextProperty(int groupIndex, Dictionary<string, object> propertyMap) { }
         public virtual bool IsNeedGroupDivider(int groupIndex) => false;
         public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
+        public virtual void OnItemMoved(int groupIndex, int fromIndex, int toIndex) { }
+        public void NotifyDataInserted(int group, int itemIndex, int count) => List?.Rebuild();
+        public void NotifyDataMoved(int group, int fromIndex, int toIndex) => List?.Rebuild();
     }
 
     public class ListBase : Component
     {
         public enum ListEventParamKey { BEFORE_FOCUS_GROUP_INDEX = 0, BEFORE_FOCUS_ITEM_INDEX, CURRENT_FOCUS_GROUP_INDEX, CURRENT_FOCUS_ITEM_INDEX }
 
-        public enum ListEventType { ItemFocused = 0, ItemSelected, NewFocusImge, DataFocused = ItemFocused, DataSelected = ItemSelected, DataClicked, FOCUS_CHANGED = ItemFocused, ITEM_FOCUSED = ItemFocused, MOVE_IN, MOVE_OUT }
+        public enum ListEventType { ItemFocused = 0, ItemSelected, NewFocusImge, DataFocused = ItemFocused, DataSelected = ItemSelected, DataClicked, FOCUS_CHANGED = ItemFocused, ITEM_FOCUSED = ItemFocused, MOVE_IN, MOVE_OUT, FOCUS_CHANGE = ItemFocused, FocusChanged = ItemFocused, CurrentFocusChanged = ItemFocused, EVENT_FOCUSED_ITEM_CHANGED = ItemFocused, EventFocusedItemChange = ItemFocused, Focused = ItemFocused, ControlUp = 100, ControlDown = 101, PageEnd = 102 }
 
         public class ClippingArea
         {
@@ -536,11 +623,13 @@ namespace Tizen.TV.FLUX.Component
         {
             public ListEventType EventType { get; set; }
             public int[] param = new int[] { -1, -1, -1, -1 };
+            public object data { get; set; }
         }
 
         public class ItemClickEventArgs : EventArgs
         {
             public Component ItemView { get; set; }
+            public string Type { get; set; } = "Execute";
             public int GroupIndex { get; set; }
             public int ItemIndex { get; set; }
         }
@@ -668,6 +757,7 @@ namespace Tizen.TV.FLUX.Component
             e.param[1] = beforeItem;
             e.param[2] = group;
             e.param[3] = item;
+            e.data = new object[] { ViewAt(beforeGroup, beforeItem), ViewAt(group, item) };
             ListEvent?.Invoke(this, e);
         }
 
@@ -709,15 +799,47 @@ namespace Tizen.TV.FLUX.Component
             }
             return false;
         }
+
+        // Members the Store (009) calls.
+        public enum ListEventDataKey { BEFORE_FOCUS = 0, CURRENT_FOCUS = 1 }
+
+        public class Item
+        {
+            public int GroupIndex { get; set; }
+            public int ItemIndex { get; set; }
+            public Component ItemView { get; set; }
+        }
+
+        public bool AutoEditModeEnabled { get; set; }
+        public bool AutoFocusEnabled { get; set; }
+        public int CacheSize { get; set; }
+        public bool StateSelectEnabled { get; set; }
+        public bool ScrollBarEnable { get; set; }
+
+        public void GetFocusedItemIndex(out int groupIndex, out int itemIndex)
+        {
+            var f = FocusedItem();
+            groupIndex = f.group;
+            itemIndex = f.item;
+        }
+
+        public bool SetFocusTo(int item) => SetFocusTo(0, item);
+
+        /// <summary>Scrolls so that the item shows: the list keeps all its items, so only the position is kept.</summary>
+        public void ScrollTo(int group, int item) => current = (group, item);
+
+        public List<Item> GetLoadedItems() => items.Select(x => new Item { GroupIndex = x.group, ItemIndex = x.item, ItemView = x.view }).ToList();
+
+        public Vector2 GetItemScreenPosition2D(int group, int item) => new Vector2(0, 0);
     }
 
     public class ListH : ListBase
     {
         public ListH(string preset = null, string name = null) : base(preset, name)
         {
-            Elements["ScrollShadowLeft"] = new FluxView();
-            Elements["ScrollShadowRight"] = new FluxView();
-            Elements["ScrollBar"] = new FluxView();
+            Elements["ScrollShadowLeft"] = new Component();
+            Elements["ScrollShadowRight"] = new Component();
+            Elements["ScrollBar"] = new Component();
         }
     }
 
@@ -730,7 +852,7 @@ namespace Tizen.TV.FLUX.Component
 
     public class PopupBase : Component
     {
-        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent, FocusChanged = FocusEvent, ButtonFocused = FocusEvent }
+        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent, FocusChanged = FocusEvent, ButtonFocused = FocusEvent, EVENT_BUTTON_CLICKED = SelectEvent, Selected = SelectEvent }
 
         public class ButtonEventArgs : EventArgs
         {
@@ -941,6 +1063,7 @@ namespace Tizen.TV.FLUX.Component
         public class StateChangeEventArgs : EventArgs
         {
             public bool Checked { get; set; }
+            public bool CheckState => Checked;
         }
 
         public event EventHandler<StateChangeEventArgs> StateChangeEvent;
@@ -970,6 +1093,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         internal override string DumpText() => (base.DumpText() ?? "").Trim() + (Checked ? " [on]" : " [off]");
+
     }
 
     /// <summary>An on/off switch; OK toggles it.</summary>
@@ -985,7 +1109,7 @@ namespace Tizen.TV.FLUX.Component
 
     public class Tooltip : Component
     {
-        public enum ArrowImagePosition { Top = 0, Bottom, Left, Right }
+        public enum ArrowImagePosition { Top = 0, Bottom, Left, Right, BELOW = Bottom, LEFT = Left, RIGHT = Right, NONE = 10, LeftBottom = 11, RightTop = 12, TXTP_ARROW_IMAGE_POSITION_LEFT = Left }
 
         public Tooltip(string preset = null, string label = null) : base(preset) { Label = label; }
         public string Label { get; set; }
@@ -996,10 +1120,17 @@ namespace Tizen.TV.FLUX.Component
     {
         public ProgressBarStack(string preset = null, string name = null) : base(preset, name) { }
         public float Progress { get; set; }
+        public int CurrentValue { get; set; }
+        public int MinValue { get; set; }
+        public int MaxValue { get; set; }
+        public string CurrentValue1Text { get; set; }
+        public string CurrentValue2Text { get; set; }
+        public string TotalValue1Text { get; set; }
+        public string TotalValue2Text { get; set; }
     }
 
     /// <summary>A focusable tile with a main image.</summary>
-    public class ImageTileBasic : ButtonBase
+    public class ImageTileBasic : ImageTileBase
     {
         private string mainImage;
 
@@ -1023,6 +1154,9 @@ namespace Tizen.TV.FLUX.Component
             string s = base.DumpText();
             return !string.IsNullOrEmpty(mainImage) ? (s != null ? s + " " : "") + "image=" + Window.ShortPath(mainImage) : s;
         }
+        public string SubText1 { get; set; }
+        public string SubImageResourceURL { get; set; }
+        public bool RoundCornerEnabled { get; set; }
     }
 
     public class ImageTileBottom : ImageTileBasic
@@ -1094,6 +1228,8 @@ namespace Tizen.TV.FLUX.Component
         public bool ExpandClippingWidthToUIArea { get; set; }
         public bool ScrollBarEnabled { get; set; }
         public void RequestChildOnScreen(View child, bool animation = true) { }
+        public Extents ClippingOffset { get; set; }
+        public event EventHandler ScrollFinished;
     }
 
     /// <summary>A text input field: `text STRING` types into it when it has the focus.</summary>
@@ -1112,7 +1248,7 @@ namespace Tizen.TV.FLUX.Component
 namespace Tizen.TV.FLUX.Component
 {
 
-    public enum PointingBehaviorMode { None = 0, UsePointingBehavior }
+    public enum PointingBehaviorMode { None = 0, UsePointingBehavior, COMPONENT_EXECUTE = 10, ENTIRE_COMPONENT = 11, Enable = UsePointingBehavior, EventReceiveOnly = 12, ExecuteIsFocus = 13, NOT_EXECUTE = 14, PlayVoiceGuide = 15, PointingImmediatelyFocus = 16 }
 
     public class Padding : LayoutPadding { }
 
@@ -1190,11 +1326,14 @@ namespace Tizen.TV.FLUX.Component
             }
             return mark + (s != null ? " " + s : "");
         }
+        public string ThemeBackgroundColorPreset { get; set; }
+        public string SubText1 { get; set; }
+        public string MainImageResourceURL { get; set; }
     }
 
 
     /// <summary>An input field; `text STRING` types into it while it has the focus.</summary>
-    public class InputFieldStack : ButtonBase
+    public class InputFieldStack : InputFieldBase
     {
         public InputFieldStack(string preset = null, string name = null) : base(preset, name) { }
         public string HintText { get; set; }
@@ -1371,5 +1510,297 @@ namespace Tizen.TV.FLUX.Component
             string s = base.DumpText();
             return "\"" + MainText + "\"" + (SubText1 != null ? " \"" + SubText1 + "\"" : "") + (s != null ? " " + s : "");
         }
+        public bool ImageBoxVisibility { get; set; }
+        public bool MainImageStrokeEnabled { get; set; }
+    }
+
+    // Components used by the Store (009).
+    public class ListOption : ListBase
+    {
+        public class ItemData
+        {
+            public string Text { get; set; }
+            public string MainText { get; set; }
+            public bool Disabled { get; set; }
+            public object Data { get; set; }
+        }
+
+        public ListOption(string preset = null, string name = null) : base(preset, name) { }
+        private readonly List<ItemData> data = new List<ItemData>();
+        private readonly HashSet<int> disabled = new HashSet<int>();
+
+        public bool ItemDividerEnabled { get; set; }
+        public int ItemHeight { get; set; }
+        public int NumOfItem => data.Count;
+
+        public void AddData(List<ItemData> items)
+        {
+            data.AddRange(items);
+            Redraw();
+        }
+
+        public void AddData(ItemData item) => AddData(new List<ItemData> { item });
+        public void RemoveData(int index) => RemoveData(index, 1);
+
+        public void ResetData(List<ItemData> items)
+        {
+            data.Clear();
+            data.AddRange(items);
+            Redraw();
+        }
+
+        public void UpdateData(int index, ItemData item)
+        {
+            if (index >= 0 && index < data.Count)
+            {
+                data[index] = item;
+                Redraw();
+            }
+        }
+
+        public void RemoveData(int index, int count)
+        {
+            if (index >= 0 && index < data.Count)
+            {
+                data.RemoveRange(index, Math.Min(count, data.Count - index));
+                Redraw();
+            }
+        }
+
+        public void DisableItem(int index, bool disable)
+        {
+            if (disable)
+            {
+                disabled.Add(index);
+            }
+            else
+            {
+                disabled.Remove(index);
+            }
+            Redraw();
+        }
+
+        /// <summary>The options as text tiles in this list.</summary>
+        private void Redraw()
+        {
+            if (GetBridge() is OptionBridge b)
+            {
+                b.NotifyDataReset(true);
+            }
+            else
+            {
+                SetBridge(new OptionBridge(this));
+            }
+        }
+
+        private class OptionBridge : Bridge
+        {
+            private readonly ListOption owner;
+            public OptionBridge(ListOption owner) { this.owner = owner; }
+            public override int GetGroupCount() => 1;
+            public override int GetItemCount(int groupIndex) => owner.data.Count;
+            public override Component OnCreateItemView(string viewType) => new TextTileSingleLine("C_TextTileSingleLine_01", true);
+            public override void OnBindItemView(Component itemView, int groupIndex, int itemIndex)
+            {
+                var tile = (TextTileSingleLine)itemView;
+                tile.Text = owner.data[itemIndex].MainText ?? owner.data[itemIndex].Text;
+                tile.Disabled = owner.disabled.Contains(itemIndex);
+            }
+            public override void OnDestroyItemView(Component itemView) { }
+        }
+    }
+
+    public class TextArea : TextBox
+    {
+        public enum ScrollTypes { EvasStandard = 0, AutoScrollContinuous, LineByLine = 2 }
+
+        public TextArea(string preset = null) : base(preset) { }
+        public ScrollTypes ScrollType { get; set; }
+        public void ScrollText(string direction) { }
+    }
+
+    public class OpenView : Layout
+    {
+        public OpenView(string preset = null) : base(preset) { }
+    }
+
+    public class Header : Layout
+    {
+        public Header(string preset = null) : base(preset) { }
+        public string Text { get; set; }
+        public string MainIcon { get; set; }
+        public bool ExpandBgWidthToUIArea { get; set; }
+        public Layout ComponentArea => GetElement("ComponentArea") as Layout;
+        public Layout FunctionArea => GetElement("FunctionArea") as Layout;
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            return Text != null ? "\"" + Text + "\"" + (s != null ? " " + s : "") : s;
+        }
+    }
+
+    public class ProgressCircle : Component
+    {
+        public ProgressCircle(string preset = null) : base(preset) { }
+        public int CurrentValue { get; set; }
+        public string CurrentValueText { get; set; }
+    }
+
+    public class TextTileBase : ButtonBase
+    {
+        public event EventHandler<ImageBox.LoadingStatusTypes> MainImageReceivedLoadingState;
+    }
+
+    /// <summary>A card preset: the parts of the card by their place in the element tree.</summary>
+    public class CardPresetBase
+    {
+        public Dictionary<string, View> ElementTree { get; } = new Dictionary<string, View>();
+        protected void AddToElementTree(string key, View element) => ElementTree[key] = element;
+    }
+
+    /// <summary>Presets registered under a name replace the platform's preset of that name.</summary>
+    public static class PresetManager
+    {
+        internal static readonly Dictionary<string, Type> Presets = new Dictionary<string, Type>();
+        public static void RegisterPreset(string name, Type presetType) => Presets[name] = presetType;
+    }
+
+    public class ImageTileBase : ButtonBase
+    {
+        public ImageTileBase(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    public class InputFieldBase : ButtonBase
+    {
+        public InputFieldBase(string preset = null, string name = null) : base(preset, name) { }
+        public void ShowInputPanel() { }
+    }
+
+    public class UIComponent : FluxView
+    {
+    }
+
+    public class PopupRight : PopupBase
+    {
+        public PopupRight(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    public class RoundedCard : ButtonBase
+    {
+        public RoundedCard(string preset = null) : base(preset) { }
+        public bool RoundCornerEnabled { get; set; }
+
+        /// <summary>A part of the card at its place in the element tree: added to the card.</summary>
+        protected void AddToElementTree(string key, View element)
+        {
+            element.Name ??= key;
+            Add(element);
+        }
+    }
+
+    public class GridV : ListBase
+    {
+        public GridV(string preset = null, string name = null) : base(preset, name) { }
+        internal override string PrevKey => "Up";
+        internal override string NextKey => "Down";
+        public int SpanCount { get; set; } = 1;
+    }
+
+    public class ButtonDropDown : ButtonBase
+    {
+        public enum IndicatorDirectionType { Left = 0, Right, Up, Down }
+        public enum ListOptionTypes { Popup = 0, Normal }
+
+        public ButtonDropDown(string preset = null) : base(preset) { }
+        public IndicatorDirectionType IndicatorDirection { get; set; }
+        public ListOptionTypes ListOptionType { get; set; }
+
+        private ListOption listOption;
+        public int ListOptionFocusedItemIndex { get; set; }
+        public int ListOptionItemHeight { get; set; }
+        public int ListOptionMaxWrapItemNum { get; set; }
+        public event EventHandler<ListBase.ItemClickEventArgs> ListOptionItemClickEvent;
+
+        /// <summary>The drop-down list, created with the button and shown under it.</summary>
+        public ListOption GetListOption()
+        {
+            if (listOption == null)
+            {
+                listOption = new ListOption("P_ListOption_01");
+                listOption.ItemClickEvent += (s, e) => ListOptionItemClickEvent?.Invoke(this, e);
+                listOption.Hide();
+                Add(listOption);
+            }
+            return listOption;
+        }
+
+        public void ShowListOption()
+        {
+            GetListOption().Show();
+            GetListOption().SetFocusTo(0, ListOptionFocusedItemIndex);
+        }
+
+        public void HideListOption() => listOption?.Hide();
+    }
+
+    public class Banner : Layout
+    {
+        public Banner(string preset = null) : base(preset) { }
+        public int AutoScrollTimerInterval { get; set; }
+        public bool EnableAutoScroll { get; set; }
+        public bool EnableLoopScroll { get; set; }
+        public float ItemAspectRatio { get; set; }
+        public int ItemGap { get; set; }
+        public void AddItem(View item) => Add(item);
+        public void RemoveItem(View item) => Remove(item);
+    }
+
+    /// <summary>A key held down: the repeat of a list's key. Keys here are single presses, so it never repeats.</summary>
+    public class RepeatKeyManager
+    {
+        public enum EventType { KeyPressed = 0, KeyReleased }
+
+        public class RepeatKeyEventArgs : EventArgs
+        {
+            public EventType EventType { get; set; }
+        }
+
+        public static RepeatKeyManager Instance { get; } = new RepeatKeyManager();
+        public event EventHandler<RepeatKeyEventArgs> RepeatKeyEvent;
+    }
+
+    public class WindowHeader : Layout
+    {
+        public WindowHeader(string preset = null) : base(preset) { }
+        public int UnitHeight { get => UnitSizeHeight; set => UnitSizeHeight = value; }
+        public Layout InformationArea => GetElement("InformationArea") as Layout;
+    }
+
+    /// <summary>The window of a "Flip" product with its header and footer bars.</summary>
+    public class DesktopWindow : IBorderInterface, IDisposable
+    {
+        public Layout Header { get; set; }
+        public Layout Footer { get; set; }
+        public bool KeepRatio { get; set; }
+        public UnitSize MinimumUnitSize { get; set; }
+        public void UpdateLayout() { }
+        public void Dispose() { }
+    }
+
+    public static class OverflowOptionType
+    {
+        public const int XDOTS_1_LINE = 3;
+    }
+
+    public static class TextOverflowModes
+    {
+        public const int Ellipsis = 3;
+    }
+
+    public static class EventConstant
+    {
+        public const bool KEY_EVENT_HANDLED = true;
+        public const bool KEY_EVENT_NOT_HANDLED = false;
     }
 }

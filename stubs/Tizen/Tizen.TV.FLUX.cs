@@ -11,6 +11,7 @@ namespace Tizen.TV.FLUX
     {
         public FluxApplication() { }
         public FluxApplication(WindowMode windowMode) : base(windowMode) { }
+        public FluxApplication(string appName, Size2D windowSize, Position2D windowPosition, IBorderInterface borderInterface, WindowMode windowMode = WindowMode.Opaque) : base(appName, windowSize, windowPosition, borderInterface, windowMode) { }
     }
 
     public class UnitSize
@@ -135,5 +136,18 @@ namespace Tizen.TV.FLUX
         public int PixelToUnit(int pixel) => pixel / 8;
         public int PixelToUnit(float pixel) => (int)(pixel / 8);
         public int UnitToPixel(int unit) => unit * 8;
+    }
+
+    /// <summary>An image loaded into memory from a file or URL.</summary>
+    public class ImageBuffer
+    {
+        public ImageBuffer(string url) { Url = url; }
+        public string Url { get; }
+        /// <summary>Writes the image: here the buffer holds only its URL, so the file names it.</summary>
+        public bool SaveToFile(string fileName)
+        {
+            global::System.IO.File.WriteAllText(fileName, Url ?? "");
+            return true;
+        }
     }
 }

@@ -23,7 +23,7 @@ namespace Tizen.TV.Multimedia.ContentService
     public enum EventType { CSF_EVENT_TYPE_DISCOVER_CONTENT = 0, CSF_EVENT_TYPE_EXTRACT_COMPLETE }
     public enum ErrorCode { CSF_ERROR_NONE = 0, CSF_ERROR_FAIL = -1, None = CSF_ERROR_NONE, InvalidParameter = CSF_ERROR_FAIL }
     public enum StorageEvent { Mounted = 0, Unmounted, Add = Mounted, Remove = Unmounted }
-    public enum StorageDeviceType { ExternalUsb = 0 }
+    public enum StorageDeviceType { ExternalUsb = 0, External = ExternalUsb }
     public enum PageOrder { CSF_PAGE_ORDER_SORT = 0 }
     public enum Orientation { ORIENTATION_EXIF_ALIGN = 0 }
     public enum ExtendDevType { EXTEND_DEVICE_TYPE_STORAGE = 0 }
@@ -143,6 +143,7 @@ namespace Tizen.TV.Multimedia.ContentService
         public StorageList(StorageDeviceType type) { Paths = Usb.Paths(); }
         public int Count => Paths.Count;
         public void Dispose() { }
+        public int GetListCount() => Count;
     }
 
     public class StorageItem : IDisposable
@@ -153,6 +154,16 @@ namespace Tizen.TV.Multimedia.ContentService
         public string Name => Path.GetFileName(MountPath.TrimEnd('/'));
         public string devicePath => MountPath;
         public void Dispose() { }
+        public string Id => Name;
+        public int Index => Usb.Paths().IndexOf(MountPath);
+        public string SerialNumber => Name;
+        public string Vendor => "USB";
+        public string Address => MountPath;
+        public string Bus => "usb";
+        public StorageDeviceType Class => StorageDeviceType.ExternalUsb;
+        /// <summary>Sizes in KB from `memory/usb/free_kb` and `memory/usb/total_kb`.</summary>
+        public long AvailableSize => Platform.GetInt("memory/usb/free_kb", 0);
+        public long TotalSize => Platform.GetInt("memory/usb/total_kb", 0);
     }
 
     public static class StorageMgr

@@ -128,6 +128,7 @@ namespace Tizen.TV.Service.CoBA.Common
     public static class DB
     {
         public static string PACKAGE_NAME => Tizen.Applications.Application.Current?.ApplicationInfo.ApplicationId;
+        public static void Initialize(string packageName, object option) { }
     }
 
     public delegate object WorkerTask(object param);
@@ -157,6 +158,7 @@ namespace Tizen.TV.Service.CoBA.Common
                 t.Wait(timeout > 0 ? timeout : -1);
             }
         }
+        public static void Initialize(int threadCount) { }
     }
 
     public static class FSLogger
@@ -164,6 +166,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public static string GetEnumName(Enum value) => value?.ToString();
         public static void Debug(string msg = "", [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Tizen.InternalLog.Debug("CoBA", msg, file, func, line);
         public static void Error(string msg = "", [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Tizen.InternalLog.Error("CoBA", msg, file, func, line);
+        public static void Initialize(string packageName, string tag, string logFile, string option) { }
     }
 
     /// <summary>Package-service definitions: how an app was installed (WAS `installed_source_type`).</summary>
@@ -175,5 +178,74 @@ namespace Tizen.TV.Service.CoBA.Common
             public const string PRELOAD = "1";
             public const string OTHER = "2";
         }
+    }
+
+    public enum FSDLResult { SUCCESS = 0, SKIP, FAIL }
+
+    public interface IFSGlobalHandler
+    {
+        void OnDownloadComponet(FSDownloadManager.FSUrl url, FSDLResult result);
+    }
+
+    public interface IFSDownloadManagerListener
+    {
+        void OnDownloadComplete(bool isFSDMSuccess, FSDownloadManager.FSUrl url);
+    }
+
+    /// <summary>The image download cache. The image servers are not reachable here: a request is answered as
+    /// failed, so the callers keep their default images.</summary>
+    public class FSDownloadManager
+    {
+        public class FSInit
+        {
+            public string ImagePath { get; set; }
+            public int DownloadableMax { get; set; }
+            public int MaxSize { get; set; }
+            public int MaxFileSize { get; set; }
+        }
+
+        public class FSUrl
+        {
+            public string appId;
+            public string key;
+            public string url;
+            public string fullfilename;
+
+            public FSUrl(string appId, string key, string url)
+            {
+                this.appId = appId;
+                this.key = key;
+                this.url = url;
+            }
+
+            public override string ToString() => url;
+        }
+
+        private static FSInit settings;
+        private readonly global::System.Collections.Generic.Dictionary<string, string> paths = new global::System.Collections.Generic.Dictionary<string, string>();
+        private readonly global::System.Collections.Generic.List<IFSGlobalHandler> handlers = new global::System.Collections.Generic.List<IFSGlobalHandler>();
+
+        public static void Initialize(FSInit init) => settings = init;
+        public static void Finish() => settings = null;
+
+        public string GetPath(string url) => url != null && paths.TryGetValue(url, out var p) ? p : null;
+
+        public void RequestDownloadImage(FSUrl url, IFSDownloadManagerListener listener)
+        {
+            Platform.Log("I", "FSDownloadManager", "image not reachable: " + url?.url, "", "", 0);
+            Platform.Post(() =>
+            {
+                listener?.OnDownloadComplete(false, url);
+                foreach (var h in handlers.ToArray())
+                {
+                    h.OnDownloadComponet(url, FSDLResult.FAIL);
+                }
+            });
+        }
+
+        public void Clear() => paths.Clear();
+        public bool RemoveImage(string url) => url != null && paths.Remove(url);
+        public void SubscribeHandler(IFSGlobalHandler handler) => handlers.Add(handler);
+        public void UnsubscribeHandler(IFSGlobalHandler handler) => handlers.Remove(handler);
     }
 }

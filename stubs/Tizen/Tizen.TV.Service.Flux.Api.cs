@@ -3,3 +3,9 @@ namespace Tizen.TV.Service.Flux.Api
 {
     internal static class NamespaceMarker { }
 }
+
+// The same namespace spelled `Tizen.TV.Service.Flux.API` by the Store.
+namespace Tizen.TV.Service.Flux.API
+{
+    internal static class NamespaceMarker { }
+}

@@ -83,10 +83,71 @@ namespace Tizen.TV.Service.Flux.SAF
         public object GetModel(int index) => index >= 0 && index < ModelSize ? DataList[index] : null;
         public List<object> GetDataList() => DataList;
         public virtual void ClearAll() => DataList.Clear();
+
+        // Members the Store (009) calls: the list tells its views what changed.
+        public event global::System.Collections.Specialized.NotifyCollectionChangedEventHandler CollectionChanged;
+
+        protected void OnCollectionChanged(global::System.Collections.Specialized.NotifyCollectionChangedEventArgs e) => CollectionChanged?.Invoke(this, e);
+
+        public virtual void RemoveModel(int index, bool notify, int count = 1)
+        {
+            for (int i = 0; i < count && index >= 0 && index < DataList.Count; i++)
+            {
+                object old = DataList[index];
+                DataList.RemoveAt(index);
+                if (notify)
+                {
+                    OnCollectionChanged(new global::System.Collections.Specialized.NotifyCollectionChangedEventArgs(global::System.Collections.Specialized.NotifyCollectionChangedAction.Remove, old, index));
+                }
+            }
+        }
+
+        public virtual void MoveModel(int fromIndex, int toIndex)
+        {
+            if (fromIndex < 0 || fromIndex >= DataList.Count || toIndex < 0 || toIndex >= DataList.Count)
+            {
+                return;
+            }
+            object item = DataList[fromIndex];
+            DataList.RemoveAt(fromIndex);
+            DataList.Insert(toIndex, item);
+            OnCollectionChanged(new global::System.Collections.Specialized.NotifyCollectionChangedEventArgs(global::System.Collections.Specialized.NotifyCollectionChangedAction.Move, item, toIndex, fromIndex));
+        }
     }
 
     public class ViewModelBase
     {
+        public event PropertyChangedEventHandler PropertyChanged;
+        public IBaseView View { get; private set; }
+        protected List<DataCollectionBase> Collections { get; } = new List<DataCollectionBase>();
+        public List<DataCollectionBase> DataCollectionList => Collections;
+
+        public void ClearAll()
+        {
+            foreach (var c in Collections)
+            {
+                c.ClearAll();
+            }
+        }
+
+        public ViewModelBase() { }
+        public ViewModelBase(IBaseView view) { View = view; }
+
+        /// <summary>Stores the value and tells the bound views which property changed.</summary>
+        protected bool SetProperty<T>(ref T field, T value, [global::System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            field = value;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            return true;
+        }
+
+        public void AddCollection(DataCollectionBase collection)
+        {
+            if (collection != null && !Collections.Contains(collection))
+            {
+                Collections.Add(collection);
+            }
+        }
     }
 
     /// <summary>Key-value storage of the app, kept in memory for the run.</summary>
@@ -109,6 +170,8 @@ namespace Tizen.TV.Service.Flux.SAF
         public static SAFFocusMgr GetInstance() => instance;
         public FluxView GetFocus() => FocusManager.Instance.GetCurrentFocusView() as FluxView;
         public void SetFocus(View view, bool animation = false) => FocusManager.Instance.SetCurrentFocusView(view);
+        public FluxView DeactiveFocusedView { get; set; }
+        public void ClearFocus() => FocusManager.Instance.ClearFocus();
     }
 
     public class ViewInfo
@@ -116,6 +179,8 @@ namespace Tizen.TV.Service.Flux.SAF
         public string uuid;
         public object param;
         public object SearchYouTubeAdditionalParam;
+        public ViewInfoItem currentViewInfo = new ViewInfoItem();
+        public ViewInfoItem navigateViewInfo = new ViewInfoItem();
     }
 
     /// <summary>A view of a SAF app or plug-in.</summary>
@@ -141,5 +206,163 @@ namespace Tizen.TV.Service.Flux.SAF
             protected override bool TryExecuteTaskInline(Task task, bool previouslyQueued) => Thread.CurrentThread == Platform.MainThread && TryExecuteTask(task);
             protected override IEnumerable<Task> GetScheduledTasks() => Enumerable.Empty<Task>();
         }
+    }
+
+    /// <summary>What a view hands to the next view (navigateViewInfo) and keeps for its own return (currentViewInfo).</summary>
+    public class ViewInfoItem
+    {
+        public string ViewID;
+        public object Parameter;
+        public FluxView FocusWidget;
+        public string focusWidgetID;
+        public FluxView ParentView;
+        public bool IsDestroyView;
+    }
+
+    public class PropertyChangedEventArgs : global::System.ComponentModel.PropertyChangedEventArgs
+    {
+        public PropertyChangedEventArgs(string propertyName) : base(propertyName) { }
+    }
+
+    public delegate void PropertyChangedEventHandler(object sender, PropertyChangedEventArgs e);
+
+    /// <summary>A model whose property changes are told to its views.</summary>
+    public class ModelBase
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName, object value = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+
+    /// <summary>A view the Router creates by its class name and shows, hides, pauses and resumes.</summary>
+    public interface IBaseView
+    {
+        void RenderView(ViewInfo viewInfo = null);
+        void ShowView(ViewInfo viewInfo = null);
+        void HideView(ViewInfo viewInfo = null);
+        void ResumeView(ViewInfo viewInfo = null);
+        void PauseView(ViewInfo viewInfo = null);
+        void DestroyView(ViewInfo viewInfo = null);
+    }
+
+    /// <summary>The focused widget as SAF hands it round.</summary>
+    public class FluxViewEx
+    {
+        public FluxView FocusWidget { get; set; }
+        public int FocusWidgetGroupIndex { get; set; } = -1;
+        public int FocusWidgetItemIndex { get; set; } = -1;
+        public void Dispose() => FocusWidget = null;
+    }
+
+    /// <summary>The app's view stack. Navigate creates the view of that class name in the app (once), hides the
+    /// current view and shows the new one; Back hides the top view and shows the one below it again with the
+    /// ViewInfo it was left with.</summary>
+    public class Router
+    {
+        private static readonly Router instance = new Router();
+        private readonly Dictionary<string, IBaseView> views = new Dictionary<string, IBaseView>();
+        private readonly List<KeyValuePair<string, ViewInfo>> history = new List<KeyValuePair<string, ViewInfo>>();
+
+        public static Router GetInstance() => instance;
+
+        private IBaseView GetView(string name)
+        {
+            if (views.TryGetValue(name, out var view))
+            {
+                return view;
+            }
+            var assembly = global::System.Reflection.Assembly.GetEntryAssembly();
+            var type = assembly?.GetTypes().FirstOrDefault(t => t.Name == name && typeof(IBaseView).IsAssignableFrom(t) && !t.IsAbstract);
+            if (type == null)
+            {
+                Platform.Log("E", "SAF", "no view named " + name, "", "", 0);
+                return null;
+            }
+            view = (IBaseView)Activator.CreateInstance(type, true);
+            var nameProperty = type.GetProperty("ViewName");
+            if (nameProperty != null && nameProperty.CanWrite && nameProperty.GetValue(view) == null)
+            {
+                nameProperty.SetValue(view, name);
+            }
+            views[name] = view;
+            return view;
+        }
+
+        public void Navigate(string name, ViewInfo viewInfo = null, object from = null, object to = null)
+        {
+            viewInfo ??= new ViewInfo();
+            bool fresh = !views.ContainsKey(name);
+            var view = GetView(name);
+            if (view == null)
+            {
+                return;
+            }
+            if (history.Count > 0)
+            {
+                var top = history[history.Count - 1];
+                history[history.Count - 1] = new KeyValuePair<string, ViewInfo>(top.Key, viewInfo);
+                if (top.Key != name && !IsPopup(name))
+                {
+                    views[top.Key].HideView(viewInfo);
+                }
+                if (top.Key == name)
+                {
+                    history.RemoveAt(history.Count - 1);
+                }
+                else
+                {
+                    history.RemoveAll(h => h.Key == name);
+                }
+            }
+            history.Add(new KeyValuePair<string, ViewInfo>(name, viewInfo));
+            if (fresh)
+            {
+                view.RenderView(viewInfo);
+            }
+            view.ShowView(viewInfo);
+        }
+
+        public void Back(ViewInfo viewInfo = null)
+        {
+            if (history.Count == 0)
+            {
+                return;
+            }
+            var top = history[history.Count - 1];
+            history.RemoveAt(history.Count - 1);
+            views[top.Key].HideView(viewInfo ?? top.Value);
+            if (history.Count > 0 && !IsPopup(top.Key))
+            {
+                var below = history[history.Count - 1];
+                views[below.Key].ShowView(viewInfo ?? below.Value);
+            }
+        }
+
+        public void ClearHistory(bool keepCurrent) => ClearHistory();
+
+        public void ClearHistory()
+        {
+            if (history.Count > 1)
+            {
+                history.RemoveRange(0, history.Count - 1);
+            }
+        }
+
+        /// <summary>A popup view (named ...Popup...) shows over the page under it, which stays shown.</summary>
+        private static bool IsPopup(string name) => name.Contains("Popup");
+
+        public int GetListCount() => history.Count(h => !IsPopup(h.Key));
+        public string GetCurViewName() => history.Count > 0 ? history[history.Count - 1].Key : null;
+        public IBaseView GetCurrentView() => history.Count > 0 ? views[history[history.Count - 1].Key] : null;
+    }
+
+    public class RouterController
+    {
+        private static readonly RouterController instance = new RouterController();
+        public static RouterController GetInstance() => instance;
+        public IBaseView GetCurrentView() => Router.GetInstance().GetCurrentView();
     }
 }

@@ -2,4 +2,6 @@
 namespace Tizen.TV.Service.Flux
 {
     internal static class NamespaceMarker { }
+
+    public static class StoreBeforeLaunch { }
 }

@@ -40,4 +40,10 @@ namespace Tizen.TV.System.Manager
         public static AmbientModeType GetAmbientModeType() => Current == PowerState.Ambient ? AmbientModeType.Ambient : AmbientModeType.None;
         public static WakeupReason DevicePowerGetWakeupReason() => WakeupReason.RemoteKey;
     }
+
+    public static class InternalStorage
+    {
+        /// <summary>Removes caches the TV can rebuild; there are none here, so nothing is freed.</summary>
+        public static int InternalStorageCleanupUnnecessaryFiles() => 0;
+    }
 }

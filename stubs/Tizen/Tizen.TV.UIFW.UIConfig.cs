@@ -26,7 +26,7 @@ namespace Tizen.TV.UIFW.UIConfig
     /// <summary>Whether the app takes pointer (mouse) input; only kept.</summary>
     public static class UIConfig
     {
-        public enum PointingMode { PointingModeNone = 0, PointingModeProvide }
+        public enum PointingMode { PointingModeNone = 0, PointingModeProvide, FMS = 2 }
         public static PointingMode SupportPointingMode { get; set; }
     }
 

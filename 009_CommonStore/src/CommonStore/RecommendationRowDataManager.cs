@@ -83,7 +83,7 @@ namespace Tizen.TV.Service.CommonStore
 
                         if (app["AdminApp"] != null)
                         {
-                            model.AdminApp = System.Convert.ToBoolean(app["AdminApp"].ToString());
+                            model.AdminApp = global::System.Convert.ToBoolean(app["AdminApp"].ToString());
                         }
 
                         RecommendationRowCacheDataCollection.AddModel(model);
@@ -229,7 +229,7 @@ namespace Tizen.TV.Service.CommonStore
 
                                 if (app["adminApp"] != null)
                                 {
-                                    model.AdminApp = System.Convert.ToBoolean(app["adminApp"].ToString());
+                                    model.AdminApp = global::System.Convert.ToBoolean(app["adminApp"].ToString());
                                 }
                                 collection.AddModel(model);
                                 ExcludedAppManager.Instance.CheckRecommendationRowAppVisible(model);
@@ -329,7 +329,7 @@ namespace Tizen.TV.Service.CommonStore
                         }
                         else
                         {
-                            savedAppIndex = int.Parse(savedAppIndexStore, System.Globalization.CultureInfo.InvariantCulture);
+                            savedAppIndex = int.Parse(savedAppIndexStore, global::System.Globalization.CultureInfo.InvariantCulture);
                             if (savedAppIndex < 0 || savedAppIndex >= serverData.DataList.Count)
                             {
                                 savedAppIndex = 0;
@@ -539,11 +539,11 @@ namespace Tizen.TV.Service.CommonStore
 
                             if (category["useCount"] != null)
                             {
-                                categoryPriority.useCount = uint.Parse(category["useCount"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                                categoryPriority.useCount = uint.Parse(category["useCount"].ToString(), global::System.Globalization.CultureInfo.InvariantCulture);
                             }
                             if (category["appCount"] != null)
                             {
-                                categoryPriority.appCount = int.Parse(category["appCount"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                                categoryPriority.appCount = int.Parse(category["appCount"].ToString(), global::System.Globalization.CultureInfo.InvariantCulture);
                             }
                             CategoryPriorityList.Add(categoryPriority);
                         }

@@ -1,6 +1,6 @@
 namespace Tizen.TV.Service.CommonStore
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
 
     /// <summary>Contains all apps model.</summary>
     public static class AppModelContainer
@@ -43,7 +43,7 @@ namespace Tizen.TV.Service.CommonStore
                     }
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsLogger.Log("GetAppModel exception = " + e.Message, AppsLogger.LogLevel.LOG_ERROR);
             }

@@ -1,6 +1,6 @@
 namespace Tizen.TV.Service.CommonStore
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
     using Tizen.TV.Service.Flux.SAF;
 
     public static class ViewModelContainer

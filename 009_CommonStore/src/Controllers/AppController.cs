@@ -26,6 +26,10 @@ namespace Tizen.TV.Service.CommonStore
             Stat_Pause = 2,
             Stat_Resume = 3,
             Stat_Terminate = 4,
+            AppActive = Stat_Active,
+            AppInactive = Stat_Deactive,
+            Background = Stat_Pause,
+            Unavailable = Stat_Terminate,
         }
 
         public static void OnCreate()
@@ -136,7 +140,7 @@ namespace Tizen.TV.Service.CommonStore
                 string[] menuList = { "picturesize", "3d", "pip", "resetpicture", "broadcasting", "setup", "osd-language", "self-diagnosis-reset", "sm-zoom-to-fill" };
                 Settings.DisableItemsByList(menuList, menuList.Length, "com.quavilor.tv.store");
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsLogger.Log("DisableMenu exception e = " + e.Message, AppsLogger.LogLevel.LOG_ERROR);
             }
@@ -153,7 +157,7 @@ namespace Tizen.TV.Service.CommonStore
             {
                 Settings.RemoveDisabledItemsByAppname("com.quavilor.tv.store");
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsLogger.Log("EnableMenu exception e = " + e.Message, AppsLogger.LogLevel.LOG_ERROR);
             }

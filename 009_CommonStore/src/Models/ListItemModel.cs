@@ -1,5 +1,4 @@
 using Tizen.Applications;
-using Tizen.Applications.PackageManager;
 using Tizen.TV.Service.Flux.SAF;
 using LitJson;
 using Tizen.TV.UIFW.UIConfig;
@@ -41,5 +40,7 @@ namespace Tizen.TV.Service.CommonStore
         public int CustomSize { get; set; }
         public bool CustomChecked { get; set; }
         public bool AdminApp { get; set; }
+        // The icon of the installed app of this item (its AppModel), else the item's own icon.
+        public string AppIconUrl => AppModelContainer.GetAppModel(Id)?.AppIconUrl ?? Icon ?? "";
     }
 }

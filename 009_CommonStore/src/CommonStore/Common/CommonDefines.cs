@@ -96,6 +96,28 @@ namespace Tizen.TV.Service.CommonStore
         public const string DeepLink_Search = "search";
         public const string DeepLink_SmartHubInfo = "smartHubInfo"; // Launch by smarthub info
         public const string DeepLink_InsufficientPopup = "insufficient"; //Alert on reset memory insufficient popup
+        public const string MAIN = DeepLink_Main;
+        public const string DETAIL = DeepLink_Detail;
+        public const string SETTING = DeepLink_Setting;
+        public const string GROUP = DeepLink_Group;
+        public const string HOTEL = DeepLink_Hotel;
+        public const string SEARCH = DeepLink_Search;
+        public const string SMARTHUBINFO = DeepLink_SmartHubInfo;
+        public const string INSUFFICIENT = DeepLink_InsufficientPopup;
+        public const string strMsgBoxType = "msgBoxType";
+        public const string SAF_EVENT_SETUP_AFTER_SHOW_MAINVIEW = EVENT_SETUP_AFTER_SHOW_MAINVIEW;
+        public const string SAF_EVENT_EXIT_APP = EVENT_EXIT_APP;
+        public const string SAF_EVENT_HIDE_APP = EVENT_HIDE_APP;
+        public const string SAF_EVENT_WINDOW_RESIZED_ON_FLIP = EVENT_WINDOW_RESIZED_ON_FLIP;
+        public const string SAF_EVENT_BIXBY_ACTION_DEEPLINK = EVENT_BIXBY_ACTION_DEEPLINK;
+        public const string SAF_EVENT_SAVE_MEMORY = EVENT_SAVE_MEMORY;
+        public const string SAF_EVENT_RESET_THUMBNAIL = EVENT_RESET_THUMBNAIL;
+        public const string SAF_EVENT_EXIT_AD_VIEW = EVENT_EXIT_AD_VIEW;
+        public const string SAF_EVENT_RESET_SETTING_VIEW_STATUS = EVENT_RESET_SETTING_VIEW_STATUS;
+        public const string SAF_EVENT_MAIN_SET_FOCUS = EVENT_MAIN_SET_FOCUS;
+        public const string SAF_EVENT_ENTER_DEEPLINK_MODE = EVENT_ENTER_DEEPLINK_MODE;
+        public const string SAF_EVENT_MAIN_SET_DEFAULT_FOCUS = EVENT_MAIN_SET_DEFAULT_FOCUS;
+        public const string SAF_EVENT_DEEPLINK_MENU_PARENTALOCK = EVENT_DEEPLINK_MENU_PARENTALOCK;
 
         #endregion
 
@@ -524,6 +546,7 @@ namespace Tizen.TV.Service.CommonStore
             SettingActivationPopup,
             SmartHubInfoPopup,
             MAX,
+            MsgBox = MessageBox,
         };
 
         public enum ViewType
@@ -599,7 +622,50 @@ namespace Tizen.TV.Service.CommonStore
             eMsgBoxTypeGroupEmpty,                  //The apps that do not activated.
             eMsgBoxTypeEUUserCount,
             eMsgBoxTypeBetaTestError,               //The beta test app cannot be installed or downloaded
-            eMsgBoxTypeMax = 100
+            eMsgBoxTypeMax = 100,
+            ONE_BUTTON_POPUP = eMsgBoxTypeServerErrorGuide,
+            NORMAL_CLOSE_APP_NO_FOCUS = eMsgBoxTypePressReturnButton,
+            CloseApp = eMsgBoxTypePressReturnButton,
+        }
+
+        // Other spellings of the message box types.
+        public enum MessageBoxType
+        {
+            AddToHomeFailed = MsgBoxType.eMsgBoxTypeFailAddToHome,
+            AlreadyExistInHome = MsgBoxType.eMsgBoxTypeAlreadyAddAppHomeScreen,
+            AddToHomeFail = MsgBoxType.eMsgBoxTypeRechedMaxximumItemAllowed,
+            NetworkError = MsgBoxType.eMsgBoxTypeNetworkError,
+            AppNotSupport = MsgBoxType.eMsgBoxTypeAppNotSupport,
+        }
+
+        public enum BoxType
+        {
+            BoxType_NetworkError = MsgBoxType.eMsgBoxTypeNetworkError,
+            BoxType_OnlyMassege = MsgBoxType.eMsgBoxTypeAppNotSupport,
+        }
+
+        public enum CommonMsgBoxType
+        {
+            POPUP_CLOSE_APP = MsgBoxType.eMsgBoxTypePressReturnButton,
+        }
+
+        // Results of the app launch plug-in.
+        public enum PlatLaunchResult
+        {
+            LaunchResult_SUCCESS = 0,
+            LaunchResult_INSTALLING = 10,
+            LaunchResult_SSO = 13,
+            LaunchResult_RESOLUTION_MISMATCH = 14,
+            LaunchResult_GENRE_MISMATCH = 15,
+            LaunchResult_SSO_UPDATE = 16,
+        }
+
+        // Results of the network check of the network utility plug-in: with the network up, a failed request is the server's.
+        public enum NetworkCheckResult
+        {
+            ErrorConnectFail = 0,
+            ErrorNotConnected = 1,
+            ErrorNoGateway = 2,
         }
 
         public enum ToastType

@@ -250,7 +250,7 @@ namespace Tizen.TV.Service.CommonStore
                         var appInfo = item as ListItemModel;
                         if (appInfo != null && ExcludedAppManager.Instance.BestAppsAllDataDictionary.ContainsKey(appInfo.Id))
                         {
-                            AppVisible visible = AppVisible.AppHidden;
+                            AppVisible visible = AppVisible.AppHide;
                             ExcludedAppManager.Instance.BestAppsAllDataDictionary.TryGetValue(appInfo.Id, out visible);
                             if (visible == AppVisible.AppShown)
                             {

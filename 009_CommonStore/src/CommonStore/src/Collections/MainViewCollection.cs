@@ -63,7 +63,7 @@ namespace Tizen.TV.Service.CommonStore
                     }
                 }
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 AppsLogger.Log("Parse cache data error " + ex, AppsLogger.LogLevel.LOG_ERROR);
             }

@@ -219,8 +219,8 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log("UnitSize.Width:" + UnitSize.Width + ",UnitSize.Height:" + UnitSize.Height);
             AppsLogger.Log("UnitSizeWidth:" + UnitSizeWidth + ",UnitSizeHeight:" + UnitSizeHeight);
 
-            OSDDefines.Multi_SCREEN_W = (float)UnitSize.Width;
-            OSDDefines.Multi_SCREEN_H = (float)UnitSize.Height;
+            OSDDefines.Multi_SCREEN_W = (int)UnitSize.Width;
+            OSDDefines.Multi_SCREEN_H = (int)UnitSize.Height;
 
             GetRotatorStatus();
 
@@ -284,7 +284,7 @@ namespace Tizen.TV.Service.CommonStore
             GetRotatorStatus();
 
             AngleData = data;
-            EventMediator.Trigger(ConstantDefines.EVENT_ROTATION_CHANGED, data);
+            EventMediator.Trigger(CommonDefines.EVENT_ROTATION_CHANGED, data);
         }
 
         public bool CheckAngleChange()

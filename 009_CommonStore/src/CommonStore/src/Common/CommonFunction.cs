@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 using Tizen;
 using Tizen.Applications;
 using Tizen.TV.FLUX.Component;
-using Tizen.System;
+using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.System;
 using static Tizen.TV.Service.CommonStore.CommonDefines;
 
@@ -449,7 +449,7 @@ namespace Tizen.TV.Service.CommonStore
                 popupRootLayout.Name = "popupRoot";
                 popupRootLayout.RaiseToTop();//공통 popup 및 상세화면 위로, 공통 popup 에서 부모layout 이 필요하여 provider 에서 parentLayout 을 만들지 못함.
                 popupRootLayout.Focusable = true;
-                if (CommonStatus.CommonStatusFunction.IsCommonDetail)
+                if (CommonStatusFunction.IsCommonDetail)
                 {
                     AppsLogger.Log("popupRootLayout UnitSize W:" + popupRootLayout.UnitSize.Width + ",H:" + popupRootLayout.UnitSize.Height, AppsLogger.LogLevel.LOG_ERROR);
                     OSDDefines.Multi_SCREEN_W = popupRootLayout.UnitSize.Width;
@@ -479,7 +479,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log("", AppsLogger.LogLevel.LOG_ERROR);
             string curViewName = "Not Found";
 
-            if (PopupController.BIsBasicPopupShow)
+            if (PopupController.BIsBasicPopupShow())
             {
                 switch (PopupController.CurrentBasicType)
                 {
@@ -497,7 +497,7 @@ namespace Tizen.TV.Service.CommonStore
             else
             {
                 AppsLogger.Log("get viewname from router", AppsLogger.LogLevel.LOG_ERROR);
-                curViewName = Controller.Router.GetInstance().GetCurViewName();
+                curViewName = Router.GetInstance().GetCurViewName();
             }
 
             AppsLogger.Log("currentViewName:" + curViewName, AppsLogger.LogLevel.LOG_ERROR);

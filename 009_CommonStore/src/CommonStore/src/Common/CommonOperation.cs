@@ -712,7 +712,7 @@ namespace Tizen.TV.Service.CommonStore
             SyncWrapper.StartSync();
             AutoUpdateWrapper.MonitorAppAutoUpdate();
             //InstallingApps related
-            InstallWrapper.GetInstallingApps();
+            InstallWrapper.GetInstallingApps(null);
         }
 
         public static void OnCheckYoutubeUpdate()

@@ -271,7 +271,7 @@ namespace Tizen.TV.Service.CommonStore
             int nYear = (int)modifyData.Year;
             int nMonth = (int)modifyData.Month;
             int nDay = (int)modifyData.Day;
-            int dtvType = (int)Config.system_info.GetInt(Config.SystemInfoKeye.VCONFKEY_SETAPPL_VISUAL_DECELERATION_EFFECT_BOOL_INT);
+            int dtvType = (int)Tizen.TV.System.Config.system_info.GetInt(Tizen.TV.System.Config.SystemInfoKeye.VCONFKEY_SETAPPL_VISUAL_DECELERATION_EFFECT_BOOL_INT);
 
             AppsLogger.Log("dtvType = " + dtvType.ToString(), AppsLogger.LogLevel.LOG_ERROR);
             if (DeviceInfo.Instance.Countrycode == "KR")

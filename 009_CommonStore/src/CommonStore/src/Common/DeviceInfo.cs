@@ -2,7 +2,6 @@ using Tizen.TV.Service.Flux.SAF;
 using System;
 using System.Globalization;
 using Tizen.TV.System;
-using Tizen.TV.System.Vconf;
 
 namespace Tizen.TV.Service.CommonStore
 {

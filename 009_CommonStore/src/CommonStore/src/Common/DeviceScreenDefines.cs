@@ -14,6 +14,11 @@ namespace Tizen.TV.Service.CommonStore
         /// Defines the unit constant.
         /// </summary>
         public const int UNIT = 1;
+
+        // Size units in bytes.
+        public const long KILOBYTE = 1024;
+        public const long MEGABYTE = 1024 * KILOBYTE;
+        public const long GIGABYTE = 1024 * MEGABYTE;
         /// <summary>
         /// Defines the Multi screen width.
         /// </summary>

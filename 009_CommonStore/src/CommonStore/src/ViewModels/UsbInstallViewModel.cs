@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.Service.Storage;
 using LitJson;
 
 namespace Tizen.TV.Service.CommonStore

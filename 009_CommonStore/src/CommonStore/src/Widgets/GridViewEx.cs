@@ -4,7 +4,6 @@ using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Binding;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
-using System.ComponentModel;
 using System.Reflection;
 
 namespace Tizen.TV.Service.CommonStore

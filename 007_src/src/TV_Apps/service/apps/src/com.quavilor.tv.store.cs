@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using LitJson;
 using Tizen;
 using Tizen.Applications;
-using Tizen.System;
 using Tizen.NUI;
 
 using TVQuavilor;
@@ -833,7 +832,7 @@ namespace Tizen.TV.Service.CommonStore
                             if (AppController.AppState.AppInactive == AppController.GetAppState())
                             {
                                 AppsLogger.Log("AppState is Deactive, set Active first.");
-                                RecommendedAppsCollection.Instance.CheckEdenLauncherVariation();
+                                RecommendedAppsCollection.Instance.CheckEdenLauncherVariation(null);
                                 AppController.SetAppState(AppController.AppState.AppActive);
                                 StoreFocusController.IsActive = true;
                             }

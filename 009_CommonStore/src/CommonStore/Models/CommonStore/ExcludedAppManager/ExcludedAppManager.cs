@@ -287,7 +287,7 @@ namespace Tizen.TV.Service.CommonStore
                 }
                 AppsLogger.Log("installedAppsDic.Count = " + InstalledAppsDictionary.Count);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsLogger.Log("GetAppList exception : " + e);
             }

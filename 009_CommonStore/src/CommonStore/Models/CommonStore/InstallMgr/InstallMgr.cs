@@ -2,6 +2,7 @@ using System.Runtime.CompilerServices;
 using System;
 using Tizen.Security;
 using Tizen.Applications;
+using Tizen.TV.Service.Flux.SAF;
 using LitJson;
 using Tizen.TV.System.Manager;
 
@@ -102,7 +103,7 @@ namespace Tizen.TV.Service.CommonStore
                     int removedSize = InternalStorage.InternalStorageCleanupUnnecessaryFiles();
                     AppsLogger.Log("kBytes: " + removedSize);
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     AppsLogger.Log("exception e = " + e.Message);
                 }

@@ -338,7 +338,7 @@ namespace Tizen.TV.Service.CommonStore
 			Task.Run(() => {
 					while(addImageTaskCount > 0 && count > 0)
 					{
-						System.Threading.Thread.Sleep(1000);
+						global::System.Threading.Thread.Sleep(1000);
 						AppsLogger.Log("addImageTaskCount = " + addImageTaskCount + ", count = " + count, AppsLogger.LogLevel.LOG_ERROR);
 						count --;
 					}

@@ -8,7 +8,6 @@ using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.Service.SAFSdk;
 using Tizen.TV.Service.SAFSdk.CordXML;
-using Tizen.TV.Service.PackageManager;
 using Tizen.TV.Service.CoBASdk;
 using static Tizen.TV.Service.CommonStore.CommonDefines;
 using Tizen.TV.Tts;

@@ -181,7 +181,7 @@ namespace Tizen.TV.Service.CommonStore
 						if (DeviceInfo.Instance.TTSOn)
 						{
 							AppsLogger.Log("paras.defaultfocus : " + buttonIndex, AppsLogger.LogLevel.LOG_ERROR);
-							System.Text.StringBuilder voiceGuideSB = new System.Text.StringBuilder();
+							global::System.Text.StringBuilder voiceGuideSB = new global::System.Text.StringBuilder();
 							voiceGuideSB.Append(title).Append(",").Append(message.Replace("\n"," ")).
 								Append(",").Append(buttonText).Append(" ").Append(StoreResources.GetText("TV_SID_BUTTON"));
 							VoiceGuideMgr.Instance.VoiceGuide(voiceGuideSB.ToString());

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Tizen.Applications;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.System.Vconf;
 using StoreCommon;
 
 namespace Tizen.TV.Service.CommonStore

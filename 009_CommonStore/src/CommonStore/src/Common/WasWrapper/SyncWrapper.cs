@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Tizen.Applications.PackageManager;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Network.TVConnection;
 using Tizen.TV.Service.Flux;

@@ -1,9 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using Tizen.Applications.PackageManager;
 using Tizen.Security;
 using Tizen.TV.DownloadableApplications;
-using Tizen.TV.System.Vconf;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.Flux;
 using Tizen.TV.Service.Flux.SAF;

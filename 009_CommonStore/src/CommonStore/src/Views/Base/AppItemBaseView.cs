@@ -157,7 +157,7 @@ namespace Tizen.TV.Service.CommonStore
                 SetProgressValue(model.InstallProgress);
                 UpdateItemContents(true);
             }
-            else if (model.InstallStatus == AppModel.AppInstallStatus.Status_NotInstalled)
+            else if (model.InstallStatus == AppModel.AppInstallStatus.Status_None)
             {
                 HideProgress();
                 UpdateItemContents(false);

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using Tizen.TV.FLUX.Component;
+using Tizen.NUI.BaseComponents;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.NUI;
 using Tizen.TV.FLUX;

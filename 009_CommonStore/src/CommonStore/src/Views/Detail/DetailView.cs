@@ -12,7 +12,7 @@ using ScrollView = Tizen.TV.FLUX.Component.ScrollView;
 
 namespace Tizen.TV.Service.CommonStore
 {
-    using System.Text;
+    using global::System.Text;
 
     public class DetailView : BaseView
     {

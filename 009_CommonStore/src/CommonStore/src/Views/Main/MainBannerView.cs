@@ -1,7 +1,5 @@
 using System;
 
-using Log = AppsLogger;
-using SAF = Tizen.TV.Service.Flux.SAF;
 
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
@@ -11,6 +9,8 @@ using Tizen.TV.Service.AdViewBridge;
 
 namespace Tizen.TV.Service.CommonStore
 {
+    using Log = global::AppsLogger;
+    using SAF = Tizen.TV.Service.Flux.SAF;
     internal class MainBannerView
     {
         public Tizen.TV.FLUX.Component.Layout BgLayout;
@@ -267,7 +267,7 @@ namespace Tizen.TV.Service.CommonStore
                 viewInfo.currentViewInfo.Parameter = BannerViewInfo;
                 viewInfo.navigateViewInfo.Parameter = BannerItemInfo;
 
-                Router.GetInstance().Navigate("MainGroupView", viewInfo, null, null);
+                SAF.Router.GetInstance().Navigate("MainGroupView", viewInfo, null, null);
             }
                 
         }

@@ -248,7 +248,7 @@ namespace Tizen.TV.Service.CommonStore
                     if ((item != null) && (changedApp.Id == item.Id))
                     {
                         AppsLogger.Log("Find index = " + i);
-                        bridge.RemoveData(1, i);
+                        bridge.RemoveData(1, i, 1);
                         return;
                     }
                 }

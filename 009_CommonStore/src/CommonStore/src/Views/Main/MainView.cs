@@ -52,7 +52,7 @@ namespace Tizen.TV.Service.CommonStore
         public MainView()
         {
             this.ViewName = "MainView";
-            this.mainViewModel = this.ViewModelContainer.GetViewModel("MainView", this) as MainViewModel;
+            this.mainViewModel = ViewModelContainer.GetViewModel("MainView", this) as MainViewModel;
         }
 
         public override void RenderView(ViewInfo viewInfo = null)
@@ -254,7 +254,7 @@ namespace Tizen.TV.Service.CommonStore
             }
             if (this.bannerView != null)
             {
-                this.bannerView.DestroyView();
+                this.bannerView.DestroyView(null);
                 this.bannerView = null;
             }
             if (this.contentView != null)
@@ -637,7 +637,7 @@ namespace Tizen.TV.Service.CommonStore
             }
         }
 
-        private void OnFocusGained(object sender, System.EventArgs e)
+        private void OnFocusGained(object sender, global::System.EventArgs e)
         {
             AppsLogger.Log("");
             if (DeviceInfo.Instance.TTSOn)

@@ -10,6 +10,7 @@ using Tizen.TV.Log;
 
 using Tizen.TV.UIFW.UIConfig;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.FLUX;
 using Tizen.TV.Service.Flux.SAF;
 using SAF.View;
 
@@ -142,7 +143,7 @@ namespace Tizen.TV.Service.CommonStore
             {
                 if(viewInfo.currentViewInfo.Parameter != null)
                 {
-                    PopupParam para = viewInfo.currentViewInfo.Parameter;
+                    BasePopupPara para = viewInfo.currentViewInfo.Parameter as BasePopupPara;
                     if(para.Param != null)
                     {
                         param = para.Param;
@@ -484,7 +485,7 @@ namespace Tizen.TV.Service.CommonStore
         {
                 if (DeviceInfo.Instance.TTSOn)
                 {
-                    System.Text.StringBuilder strBuild = new System.Text.StringBuilder();
+                    global::System.Text.StringBuilder strBuild = new global::System.Text.StringBuilder();
                     strBuild.Append(StoreResources.GetText("TV_SID_DELETE_APP")).Append(", ")
                     .Append(StoreResources.GetText("TV_SID_VOICE_GUIDE_NOT_SUPPORTED")).Append(", ")
                     .Append(StoreResources.GetText("COM_TV_SID_PRESS_RETURN_PREVIOUS_SCREEN"));

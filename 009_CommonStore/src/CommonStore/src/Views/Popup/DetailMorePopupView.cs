@@ -3,6 +3,7 @@ using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Components;
 using Tizen.NUI.Binding;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.FLUX;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.Applications;
 using Tizen.Security;

@@ -150,7 +150,7 @@ namespace Tizen.TV.Service.CommonStore
             }
         }
 
-        private bool TimerTick(System.Object source, EventArgs e)
+        private bool TimerTick(global::System.Object source, EventArgs e)
         {
             AppsLogger.Log("", AppsLogger.LogLevel.LOG_ERROR);
             HideView();

@@ -2,8 +2,10 @@ using System;
 using System.Globalization;
 using System.Text;
 using SAF = Tizen.TV.Service.Flux.SAF;
+using Tizen.TV.Service.Flux.SAF;
 using StoreBeforeLaunch = Tizen.TV.Service.Flux.StoreBeforeLaunch;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.FLUX;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Components;
 using Tizen.NUI;
@@ -87,7 +89,7 @@ namespace Tizen.TV.Service.CommonStore
         private ListVEx usbList = null;
         private UsbInstallViewModel viewModel;
         private DetailModel appModel;
-        private SAF.ViewInfo viewInfo;
+        private ViewInfo viewInfo;
         private TextBox appInfo = null;
         private TextBox appSizeInfo = null;
         private Layout AppInfoLayout = null;
@@ -100,7 +102,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log($"viewModel :{viewModel?.ToString()}");
         }
 
-        public override void HideView(SAF.ViewInfo viewInfo = null)
+        public override void HideView(ViewInfo viewInfo = null)
         {
             AppsLogger.Log("HideView");
             PopupController.NotifyPopupHide(CommonDefines.PopupType.UsbInstallPopup);
@@ -131,7 +133,7 @@ namespace Tizen.TV.Service.CommonStore
             base.HideView(viewInfo);
         }
 
-        public override void ShowView(SAF.ViewInfo viewInfo = null)
+        public override void ShowView(ViewInfo viewInfo = null)
         {
             AppsLogger.Log(" ");
             PopupController.NotifyPopupShow(CommonDefines.PopupType.UsbInstallPopup,null);

@@ -525,7 +525,7 @@ namespace Tizen.TV.Service.CommonStore
             }
         }
 
-        private void OnEventHandler(System.Object obj)
+        private void OnEventHandler(global::System.Object obj)
         {
             AppsLogger.Log();
             var evt = obj as JsonData;
@@ -577,7 +577,7 @@ namespace Tizen.TV.Service.CommonStore
             {   
                 PopupController.HideView();
             }
-            if (AppConstants.APP_STATE_FOREGROUND == AppController.GetAppState())
+            if (AppController.AppState.Stat_Active == AppController.GetAppState())
             {
                 AppsLogger.Log("App Num Changed,  update option list position!");
                 EventMediator.Trigger("EVENT_SETTING_OPTION_LIST_REFRESH", null);
@@ -825,7 +825,7 @@ namespace Tizen.TV.Service.CommonStore
             {
                 FluxViewEx focusView = StoreFocusController.GetCurrentFocus();
                 focusView.FocusWidgetGroupIndex = (int)SettingOptionGroupType.GroupMenu;
-                focusView.FocusWidgetItemIndex = (int)SettingOptionType.AddToHome;
+                focusView.FocusWidgetItemIndex = (int)CommonDefines.OptionListItems.AddToHome;
                 CommonOperation.AddToHome(itemModel.Id,itemModel.MainText,appModel.AppIconUrl,focusView);
             }
             else
@@ -851,7 +851,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsKPILogger.AddEventLog("SETTINGSDELETE", kpides);
             FluxViewEx focusView = StoreFocusController.GetCurrentFocus();
             focusView.FocusWidgetGroupIndex = (int)SettingOptionGroupType.GroupMenu;
-            focusView.FocusWidgetItemIndex = (int)SettingOptionType.Delete;
+            focusView.FocusWidgetItemIndex = (int)CommonDefines.OptionListItems.Delete;
 
             if (!itemView.Disabled)
             {
@@ -889,7 +889,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log("delete App : " + itemModel.MainText);
             FluxViewEx focusView = StoreFocusController.GetCurrentFocus();
             focusView.FocusWidgetGroupIndex = (int)SettingOptionGroupType.GroupMenu;
-            focusView.FocusWidgetItemIndex = (int)SettingOptionType.Delete;
+            focusView.FocusWidgetItemIndex = (int)CommonDefines.OptionListItems.Delete;
 
             JsonData data = new JsonData
             {
@@ -925,7 +925,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsKPILogger.AddEventLog("SETTINGSLOCK", kpides);
             FluxViewEx focusView = StoreFocusController.GetCurrentFocus();
             focusView.FocusWidgetGroupIndex = (int)SettingOptionGroupType.GroupMenu;
-            focusView.FocusWidgetItemIndex = (int)SettingOptionType.Lock;
+            focusView.FocusWidgetItemIndex = (int)CommonDefines.OptionListItems.Lock;
             if (!itemView.Disabled)
             {
                 bool isLocked = appModel.IsLock;
@@ -964,7 +964,7 @@ namespace Tizen.TV.Service.CommonStore
             {
                 FluxViewEx focusView = StoreFocusController.GetCurrentFocus();
                 focusView.FocusWidgetGroupIndex = (int)SettingOptionGroupType.GroupMenu;
-                focusView.FocusWidgetItemIndex = (int)SettingOptionType.Reinstall;
+                focusView.FocusWidgetItemIndex = (int)CommonDefines.OptionListItems.Reinstall;
 
                 if (!NetWorkWrapper.CheckNetWork(focusView, true))
                 {
@@ -1005,7 +1005,7 @@ namespace Tizen.TV.Service.CommonStore
                 AppsLogger.Log("view details");
                 FluxViewEx focusView = StoreFocusController.GetCurrentFocus();
                 focusView.FocusWidgetGroupIndex = (int)SettingOptionGroupType.GroupMenu;
-                focusView.FocusWidgetItemIndex = CommonStatusFunction.IsLFDModel() ? 4 : (int)SettingOptionType.ViewDetail;
+                focusView.FocusWidgetItemIndex = CommonStatusFunction.IsLFDModel() ? 4 : (int)CommonDefines.OptionListItems.ViewDetail;
 
                 if (!NetWorkWrapper.CheckNetWork(focusView, true))
                 {

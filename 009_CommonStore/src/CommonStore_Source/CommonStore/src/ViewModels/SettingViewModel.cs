@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Tizen.TV.Service.Flux.SAF;
 using System.Threading.Tasks;
-using Tizen.System;
 
 namespace Tizen.TV.Service.CommonStore
 {

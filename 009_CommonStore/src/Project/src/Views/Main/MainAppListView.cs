@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.Service.Flux.SAF;
 using Tizen.Uix.Tts;
 using Tizen.Uix.VoiceControl;
 namespace Tizen.TV.Service.CommonStore
@@ -29,7 +30,7 @@ namespace Tizen.TV.Service.CommonStore
             // create the datalist
             CreateDataList(collection);
             AppsLogger.Log("set bridge");
-            var bridge = new MainListBaseView.ListHBridge(dataList, CommonDefines.LinearType.eLinearMainApp, title, listIndex, ListName);
+            var bridge = new ListHBridge(dataList, CommonDefines.LinearType.eLinearMainApp, title, listIndex, ListName);
             listHView.SetBridge(bridge);
 
             if (CategoryItem.id == "EDITORSCHOICE")

@@ -201,7 +201,7 @@ namespace Tizen.TV.Service.CommonStore
                                 if ((data["device_path"]).ToString() == (usbItem["storage_mountpath"])?.ToString() + "/")
                                 {
                                     obj["device_path"] = (data["device_path"]).ToString();
-                                    long availableMemory = long.Parse(usbItem["storage_availablesize"]?.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                                    long availableMemory = long.Parse(usbItem["storage_availablesize"]?.ToString(), global::System.Globalization.CultureInfo.InvariantCulture);
                                     availableMemory = ConvertFunction.GetSize(availableMemory.ToString(),"B");
                                     AppsLogger.Log( "availableMemory : " + availableMemory +",needMemory :" + needMemory );
                                     if (availableMemory < needMemory)

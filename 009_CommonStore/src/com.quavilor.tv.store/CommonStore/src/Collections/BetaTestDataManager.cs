@@ -8,7 +8,6 @@ using Tizen.TV.Multimedia.ContentService.Defines;
 using Tizen.TV.Service.Flux.Event;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.Service.Settings;
-using Tizen.TV.System.Vconf;
 
 namespace Tizen.TV.Service.CommonStore
 {

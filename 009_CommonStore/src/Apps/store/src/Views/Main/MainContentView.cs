@@ -516,7 +516,7 @@ namespace Tizen.TV.Service.CommonStore
                     {
                         //We need refresh data after first view shown. Then refresh UI 
                         AppsLogger.Log("Refresh Main data!", AppsLogger.LogLevel.LOG_ERROR);
-                        System.Threading.Tasks.Task.Run(() =>
+                        global::System.Threading.Tasks.Task.Run(() =>
                         {
                             AppsLogger.Log("FetchLatestData", AppsLogger.LogLevel.LOG_ERROR);
                             mainViewModel.FetchLatestData();

@@ -40,7 +40,7 @@ namespace Tizen.TV.Service.CommonStore
             PopupController.NotifyPopupShow(CommonDefines.PopupType.LockAppsPinPopup);
             this.viewInfo = viewInfo;
 
-            if(viewInfo != null && viewInfo.currentViewInfo.Parameter != null && viewInfo.currentViewInfo.Parameter is PinPopupPara para && para.Param != null)
+            if(viewInfo != null && viewInfo.currentViewInfo.Parameter != null && viewInfo.currentViewInfo.Parameter is BasePopupPara para && para.Param != null)
             {
                 this.param = para.Param;
             }
@@ -62,7 +62,7 @@ namespace Tizen.TV.Service.CommonStore
         {
             if (DeviceInfo.Instance.TTSOn)
             {
-                var voiceBuilder = new System.Text.StringBuilder();
+                var voiceBuilder = new global::System.Text.StringBuilder();
                 voiceBuilder.Append(basePopup.TitleText).Append(",").Append(pinLine1.MessageText);
                 VoiceGuideMgr.Instance.VoiceGuide(voiceBuilder.ToString(), isHold: true);
             }
@@ -270,7 +270,7 @@ namespace Tizen.TV.Service.CommonStore
             if (DeviceInfo.Instance.TTSOn && setButton)
             {
                 setButton = false;
-                var voiceBuilder = new System.Text.StringBuilder();
+                var voiceBuilder = new global::System.Text.StringBuilder();
                 voiceBuilder.Append(StoreResources.GetText("COM_SID_CLOSE")).Append(", ").Append(StoreResources.GetText("TV_SID_BUTTON"));
                 VoiceGuideMgr.Instance.VoiceGuide(voiceBuilder.ToString(), isHold: true);
             }

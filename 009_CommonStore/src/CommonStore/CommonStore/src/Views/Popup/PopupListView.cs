@@ -2,7 +2,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI;
-using Tizen.System;
 using Tizen.TV.Service.Flux.SAF;
 using LitJson;
 

@@ -304,7 +304,7 @@ namespace Tizen.TV.Service.CommonStore
 					AppsLogger.Log("restPlugin is null,  SAFCommonPlugin is not ready!", AppsLogger.LogLevel.LOG_ERROR);
 				}
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				AppsLogger.Log("SendRequest Exception = " + ex.Message, AppsLogger.LogLevel.LOG_ERROR);
 			}
@@ -515,7 +515,7 @@ namespace Tizen.TV.Service.CommonStore
 					}
 				}, UITaskSchedulerService.Instance.GetUITaskScheduler());
 			}
-			catch (System.Exception e)
+			catch (global::System.Exception e)
 			{
 				AppsLogger.Log("error : " + e, AppsLogger.LogLevel.LOG_ERROR);
 			}
@@ -565,7 +565,7 @@ namespace Tizen.TV.Service.CommonStore
 					return;
 				}
 			}
-			catch (System.Exception e)
+			catch (global::System.Exception e)
 			{
 				AppsLogger.Log("error : " + e, AppsLogger.LogLevel.LOG_ERROR);
 			}

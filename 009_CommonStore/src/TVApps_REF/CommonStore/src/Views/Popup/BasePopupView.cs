@@ -265,8 +265,8 @@ namespace Tizen.TV.Service.CommonStore
             if (DeviceInfo.GetInstance().LiteMode)
             {
                 AppsLogger.Log("This is low end model,  call GC manually to release memory.", AppsLogger.LogLevel.LOG_ERROR);
-                System.GC.Collect();
-                System.GC.WaitForPendingFinalizers();
+                global::System.GC.Collect();
+                global::System.GC.WaitForPendingFinalizers();
                 AppsLogger.Log("BasePopup GC Called end!", AppsLogger.LogLevel.LOG_ERROR);
             }
         }
@@ -340,7 +340,7 @@ namespace Tizen.TV.Service.CommonStore
             if (btn == null) return;
             if (DeviceInfo.Instance.TTSOn)
             {
-                System.Text.StringBuilder voice = new System.Text.StringBuilder();
+                global::System.Text.StringBuilder voice = new global::System.Text.StringBuilder();
                 voice.Append(btn.Text).Append(",").Append(StoreResources.GetText("TV_SID_BUTTON"));
                 if (btn.Disabled)
                 {

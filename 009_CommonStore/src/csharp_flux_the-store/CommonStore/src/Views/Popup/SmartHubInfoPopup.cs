@@ -2,7 +2,6 @@ using System;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Service.Configuration;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.System.Config;
 using PopupButtonEventType = Tizen.TV.FLUX.Component.PopupBase.EventTypes;
@@ -91,7 +90,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log("", AppsLogger.LogLevel.LOG_ERROR);
             if (DeviceInfo.Instance.TTSOn)
             {
-                var voiceGuideBuilder = new System.Text.StringBuilder();
+                var voiceGuideBuilder = new global::System.Text.StringBuilder();
                 voiceGuideBuilder.Append(StoreResources.GetText("COM_SID_INFORMATION_M_INFO")).Append(", ")
                     .Append(smartHubInfoTA.Text).Append(", ")
                     .Append(StoreResources.GetText("SID_OK")).Append(", ")

@@ -1,5 +1,6 @@
 using System;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.FLUX;
 using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.Service.CommonStore

@@ -1,7 +1,6 @@
 using Tizen.TV.Service.Flux.SAF;
 using Newtonsoft.Json;
 using LitJson;
-using Tizen.TV.Service.Component;
 using Tizen.TV.Service.BaseClass;
 
 namespace Tizen.TV.Service.CommonStore

@@ -1,5 +1,4 @@
 using System;
-using Tizen.TV.Service.Component;
 using Tizen.TV.Service.BaseClass;
 using Newtonsoft.Json;
 using LitJson;

@@ -5,6 +5,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.Account.SSO;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.FLUX;
 using Tizen.TV.Service.Flux.SAF;
 
 namespace Tizen.TV.Service.CommonStore
@@ -31,7 +32,7 @@ namespace Tizen.TV.Service.CommonStore
 
             this.viewInfo = viewInfo;
             if (viewInfo is not null && viewInfo.currentViewInfo.Parameter is not null &&
-                viewInfo.currentViewInfo.Parameter is Parameter para && para.Param is not null)
+                viewInfo.currentViewInfo.Parameter is BasePopupPara para && para.Param is not null)
             {
                 param = para.Param;
                 if (param is JsonData jsonData)

@@ -9,7 +9,6 @@ namespace Tizen.TV.Service.CommonStore
   using Tizen.TV.FLUX;
   using Tizen.TV.FLUX.Component;
   using Tizen.TV.Service.Flux.SAF;
-  using Tizen.TV.System.Vconf;
   using static Tizen.NUI.BaseComponents.View;
 
   class DevModeSettingPopupView : BasePopupView

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using LitJson;
-using Tizen.TV.Service.Common;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.DownloadableApplications;
-using Tizen.TV.System.Vconf;
 
 namespace Tizen.TV.Service.CommonStore
 {
@@ -342,7 +340,7 @@ namespace Tizen.TV.Service.CommonStore
                     }
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsLogger.Log("Exception e = " + e.Message, AppsLogger.LogLevel.LOG_ERROR);
             }

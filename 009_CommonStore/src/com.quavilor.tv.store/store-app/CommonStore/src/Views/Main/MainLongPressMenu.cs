@@ -425,7 +425,7 @@ namespace Tizen.TV.Service.CommonStore
 
             var textItem = data as TextTileSingleLine;
 
-            var text = new System.Text.StringBuilder();
+            var text = new global::System.Text.StringBuilder();
             text.Append(textItem?.MainText).Append(",").Append(StoreResources.GetText("TV_SID_BUTTON"));
             if (textItem != null && textItem.Disabled)
             {
@@ -550,7 +550,7 @@ namespace Tizen.TV.Service.CommonStore
                 {
                     AppsLogger.Log("view details");
                     LitJson.JsonData json = new LitJson.JsonData();
-                    json["msgBoxType"] = (int)CommonDefines.PopupType.OnlyOneButtonGuideType;
+                    json["msgBoxType"] = (int)CommonDefines.MsgBoxType.eMsgBoxTypeDim;
                     json["title"] = StoreResources.GetText("TV_SID_VIEW_DETAILS");
                     json["contentText"] = StoreResources.GetText("COM_TV_SID_APP_HAS_NOT_DETAILS");
                     PopupController.ShowPopup(CommonDefines.PopupType.MessageBox, lastFocusWidget, json);
@@ -590,7 +590,7 @@ namespace Tizen.TV.Service.CommonStore
                     {
                         AppsLogger.Log("can't Reinstall");
                         LitJson.JsonData json = new LitJson.JsonData();
-                        json["msgBoxType"] = (int)CommonDefines.PopupType.OnlyOneButtonGuideType;
+                        json["msgBoxType"] = (int)CommonDefines.MsgBoxType.eMsgBoxTypeDim;
                         json["title"] = StoreResources.GetText("TV_SID_REINSTALL");
                         json["contentText"] = StoreResources.GetText("COM_TV_SID_APP_CANNOT_REINSTALLED");
                         PopupController.ShowPopup(CommonDefines.PopupType.MessageBox, lastFocusWidget, json);
@@ -623,7 +623,7 @@ namespace Tizen.TV.Service.CommonStore
                 {
                     AppsLogger.Log("can't Reinstall");
                     LitJson.JsonData json = new LitJson.JsonData();
-                    json["msgBoxType"] = (int)CommonDefines.PopupType.OnlyOneButtonGuideType;
+                    json["msgBoxType"] = (int)CommonDefines.MsgBoxType.eMsgBoxTypeDim;
                     json["title"] = StoreResources.GetText("TV_SID_REINSTALL");
                     json["contentText"] = StoreResources.GetText("COM_TV_SID_APP_CANNOT_REINSTALLED");
                     PopupController.ShowPopup(CommonDefines.PopupType.MessageBox, lastFocusWidget, json);
@@ -644,7 +644,7 @@ namespace Tizen.TV.Service.CommonStore
                 {
                     AppsLogger.Log("delete App?");
                     LitJson.JsonData json = new LitJson.JsonData();
-                    json["msgBoxType"] = (int)CommonDefines.PopupType.DeleteConfirmMsgBox;
+                    json["msgBoxType"] = (int)CommonDefines.MsgBoxType.eMsgBoxTypeDeleteMyApps;
                     json["app_title"] = this.ItemModel.MainText;
                     json["app_list"] = new LitJson.JsonData();
                     json["app_list"].SetJsonType(LitJson.JsonType.Array);
@@ -659,7 +659,7 @@ namespace Tizen.TV.Service.CommonStore
                 {
                     AppsLogger.Log("can't delete App");
                     LitJson.JsonData json = new LitJson.JsonData();
-                    json["msgBoxType"] = (int)CommonDefines.PopupType.OneButtonNotHideMsgBox;
+                    json["msgBoxType"] = (int)CommonDefines.MsgBoxType.eMsgBoxTypeAppCanNotDelete;
                     PopupController.ShowPopup(CommonDefines.PopupType.MessageBox, lastFocusWidget, json);
                 }
             }
@@ -839,7 +839,7 @@ namespace Tizen.TV.Service.CommonStore
             }
         }
 
-        private bool TimerTick(object source, System.EventArgs e)
+        private bool TimerTick(object source, global::System.EventArgs e)
         {
             AppsLogger.Log("");
             HideView();

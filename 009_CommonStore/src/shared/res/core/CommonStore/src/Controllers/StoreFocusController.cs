@@ -450,7 +450,7 @@ namespace Tizen.TV.Service.CommonStore
 				AppsLogger.Log("IsTerminate is true.", AppsLogger.LogLevel.LOG_ERROR);
 				return false;
 			}
-			if (PopupController.BIsBasicPopupShow)
+			if (PopupController.BIsBasicPopupShow())
 			{
 				AppsLogger.Log("Popup is shown.", AppsLogger.LogLevel.LOG_ERROR);
 				return false;

@@ -87,7 +87,7 @@ namespace Tizen.TV.Service.CommonStore
                 AppsLogger.Log($"appid = {appid}, loading status type = {type.ToString()}");
                 if (type == ImageBox.LoadingStatusTypes.FAILED)
                 {
-                    MainImageResourceURL = CommonFunctions.GetDefaultImg();
+                    MainImageResourceURL = CommonFunctions.GetDefaultImg(CommonDefines.LinearType.eLinearMainApp);
                 }
             }
             

@@ -282,7 +282,7 @@ namespace Tizen.TV.Service.CommonStore
                                 var userIconPath = (string)item["iconPath_user_custom"];
                                 if (!string.IsNullOrEmpty(userIconPath))
                                 {
-                                    bool bFileExist = System.IO.File.Exists(userIconPath);
+                                    bool bFileExist = global::System.IO.File.Exists(userIconPath);
                                     AppsLogger.Log("bFileExist = " + bFileExist, AppsLogger.LogLevel.LOG_ERROR);
                                     if (bFileExist)
                                     {

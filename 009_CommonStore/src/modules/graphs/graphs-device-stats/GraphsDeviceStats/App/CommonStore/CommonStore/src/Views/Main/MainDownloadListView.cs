@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX;
+using Tizen.TV.Service.Flux.SAF;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Constants;
 using Tizen.NUI;
