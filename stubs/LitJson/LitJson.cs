@@ -101,7 +101,7 @@ namespace LitJson
                         return kv.Value;
                     }
                 }
-                throw new KeyNotFoundException(key);
+                return null; // a missing member reads as null, as the callers test it (x["key"] != null)
             }
             set
             {

@@ -120,6 +120,10 @@ namespace Servers
             {
                 return Echo(req, body);
             }
+            if (segments.Length >= 4 && (segments[0] == "store" || segments[0] == "apps") && segments[1] != "sync" && segments[1] != "write")
+            {
+                return StoreServer.Route(req, segments, data);
+            }
             if (segments.Length >= 4 && segments[0] == "meta" && segments[1] == "v1")
             {
                 return ServiceProviderMeta(segments);
