@@ -173,6 +173,7 @@ namespace Servers
                 ["screenshot3"] = "",
                 ["screenshot4"] = "",
                 ["usbInstall"] = "N",
+                ["privileges"] = new JArray(new JObject { ["name"] = "http://tizen.org/privilege/internet" }),
                 ["relatedApps"] = new JArray(related.Select(x => new JObject { ["id"] = x["id"], ["title"] = x["title"], ["icon"] = x["icon"] })),
             };
         }

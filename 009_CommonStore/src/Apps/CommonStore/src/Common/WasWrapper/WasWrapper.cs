@@ -112,7 +112,7 @@ namespace Tizen.TV.Service.CommonStore
                     ret["is_need_uninstall"] = info.IsNeedUninstall;
                     AppsLogger.Log("ret: " + info.ToString());
                 }
-                return ret;
+                return info != null ? ret : null;
             }
             catch (Exception e)
             {
