@@ -157,11 +157,44 @@ namespace Tizen.TV.Service.Flux.SAF
         public static LocalStorage Instance => instance;
         private readonly Dictionary<string, string> items = new Dictionary<string, string>();
 
-        public void Init(string appId = null) { }
+        private string file;
+
+        /// <summary>Given a storage file path, the items are kept in that file (its name, under the setting
+        /// `local_storage_dir`, default the program's data/ folder), so they are there on the next start.</summary>
+        public void Init(string appId = null)
+        {
+            if (appId == null || !appId.StartsWith("/"))
+            {
+                return;
+            }
+            string dir = Platform.Get("local_storage_dir", global::System.IO.Path.Combine(AppContext.BaseDirectory, "data"));
+            file = global::System.IO.Path.Combine(dir, global::System.IO.Path.GetFileName(appId));
+            lock (items)
+            {
+                items.Clear();
+                if (global::System.IO.File.Exists(file))
+                {
+                    foreach (var kv in global::System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(global::System.IO.File.ReadAllText(file)))
+                    {
+                        items[kv.Key] = kv.Value;
+                    }
+                }
+            }
+        }
+
+        private void Save()
+        {
+            if (file != null)
+            {
+                global::System.IO.Directory.CreateDirectory(global::System.IO.Path.GetDirectoryName(file));
+                global::System.IO.File.WriteAllText(file, global::System.Text.Json.JsonSerializer.Serialize(items));
+            }
+        }
+
         public string GetItem(string key) { lock (items) { return items.TryGetValue(key, out var v) ? v : null; } }
-        public void SetItem(string key, string value) { lock (items) { items[key] = value; } }
-        public void RemoveItem(string key) { lock (items) { items.Remove(key); } }
-        public void Clear() { lock (items) { items.Clear(); } }
+        public void SetItem(string key, string value) { lock (items) { items[key] = value; Save(); } }
+        public void RemoveItem(string key) { lock (items) { items.Remove(key); Save(); } }
+        public void Clear() { lock (items) { items.Clear(); Save(); } }
     }
 
     public class SAFFocusMgr

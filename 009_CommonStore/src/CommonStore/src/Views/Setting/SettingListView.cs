@@ -27,7 +27,7 @@ namespace Tizen.TV.Service.CommonStore
             SettingList.LayoutParam.WidthResizePolicy = ResizePolicyTypes.FILL_TO_PARENT;
             SettingList.UnitSizeHeight = OSDDefines.MAIN_DOWNLOAD_LIST_H;
             SettingList.Name = "SettingView.SettingList";
-            SettingList.DataList = viewModel.DataList;
+            SettingList.DataList = viewModel.CreateDataList();
             SettingList.CreateBridge(null, 0, SettingList.Name);
             SettingList.BindCollection(MyAppsCollection.Instance);
             SettingList.BindProperty(ListHEx.BindPropertyType.DATA_LIST, viewModel, nameof(SettingViewModel.DataList));

@@ -672,7 +672,7 @@ namespace Tizen.TV.Service.CommonStore
         {
             try
             {
-                DriveInfo drive = new DriveInfo("/opt/usr/apps/");
+                DriveInfo drive = new DriveInfo(Directory.Exists("/opt/usr/apps/") ? "/opt/usr/apps/" : "/"); // the drive of the apps, or of this machine
                 AppsLogger.Log("drive.TotalFreeSpace : " + drive.TotalFreeSpace);
                 AppsLogger.Log("drive.TotalSize : " + drive.TotalSize);
                 long free = drive.TotalFreeSpace;
