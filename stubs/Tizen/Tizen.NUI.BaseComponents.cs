@@ -153,6 +153,12 @@ namespace Tizen.NUI.BaseComponents
         /// <summary>The view that really takes focus when this one is asked to.</summary>
         internal virtual View FocusTarget() => this;
 
+        private static long madeCount;
+        internal readonly long Seq = global::System.Threading.Interlocked.Increment(ref madeCount);
+
+        /// <summary>How the children stand: 1 left to right, 2 top to bottom, 0 not known (placed freely).</summary>
+        internal virtual int StackAxis => 0;
+
         internal virtual void OnFocusChanged(bool gained)
         {
             if (gained)

@@ -203,10 +203,67 @@ namespace Tizen.NUI
                 }
                 if (!consumed)
                 {
+                    var before = FocusManager.Instance.GetCurrentFocusView();
                     Instance.KeyEvent?.Invoke(Instance, new KeyEventArgs { Key = key });
+                    if (state == Key.StateType.Down && before != null && before == FocusManager.Instance.GetCurrentFocusView())
+                    {
+                        MoveFocusByKey(before, name);
+                    }
                 }
                 Platform.RunPosted();
             }
+        }
+
+        /// <summary>An arrow key nobody handled moves the focus: to the view set as the focused view's (or a parent's)
+        /// Up/Down/Left/RightFocusableView, else to the previous or next shown sibling that can take focus, in the
+        /// nearest parent that stacks its children that way (left-right for horizontal layouts, else up-down).</summary>
+        private static void MoveFocusByKey(View focused, string name)
+        {
+            bool horizontal = name == "Left" || name == "Right";
+            if (!horizontal && name != "Up" && name != "Down")
+            {
+                return;
+            }
+            int step = name == "Left" || name == "Up" ? -1 : 1;
+            for (View v = focused; v != null; v = v.Parent)
+            {
+                View set = name == "Left" ? v.LeftFocusableView : name == "Right" ? v.RightFocusableView : name == "Up" ? v.UpFocusableView : v.DownFocusableView;
+                if (set != null && set.Visibility && set.FocusTarget() is View t0 && t0.Focusable)
+                {
+                    FocusManager.Instance.SetCurrentFocusView(t0);
+                    return;
+                }
+            }
+            // First the parents that stack that way, then the freely placed ones.
+            int axis = horizontal ? 1 : 2;
+            if (!MoveAmongSiblings(focused, step, p => p.StackAxis == axis))
+            {
+                MoveAmongSiblings(focused, step, p => p.StackAxis == 0);
+            }
+        }
+
+        private static bool MoveAmongSiblings(View focused, int step, Func<View, bool> stacksThatWay)
+        {
+            for (View v = focused; v != null; v = v.Parent)
+            {
+                View parent = v.Parent;
+                if (parent == null || !stacksThatWay(parent))
+                {
+                    continue;
+                }
+                // Freely placed children (raised to the top and back) go in the order they were made.
+                var siblings = parent.StackAxis == 0 ? parent.Children.OrderBy(c => c.Seq).ToList() : parent.Children.ToList();
+                for (int i = siblings.IndexOf(v) + step; i >= 0 && i < siblings.Count; i += step)
+                {
+                    var s = siblings[i];
+                    if (s.Visibility && s.Opacity > 0 && s.FocusTarget() is View t && t.Focusable && t.Visibility)
+                    {
+                        FocusManager.Instance.SetCurrentFocusView(t);
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         internal static void DeliverText(string text)

@@ -37,7 +37,7 @@ namespace Tizen.TV.FLUX.Component
         FLEX = Horizontal,
         Flex = Horizontal,
         HBOX_LAYOUT = Horizontal,
-        HorizLayout = Horizontal,
+        HorizLayout = Vertical,
         HorizontalFlow = Horizontal,
         LAYOUT_LINEAR = Vertical,
         LAYOUT_LINEAR_VERTICAL = Vertical,
@@ -360,6 +360,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public LayoutTypes LayoutType { get; set; }
+        internal override int StackAxis => LayoutType == LayoutTypes.Horizontal || (LayoutType == LayoutTypes.Free && LayoutParam.ItemGap > 0) ? 1 : LayoutType == LayoutTypes.Vertical ? 2 : 0;
         public bool BackgroundImageSynchronosLoading { get; set; }
     }
 
@@ -841,6 +842,7 @@ namespace Tizen.TV.FLUX.Component
             Elements["ScrollShadowRight"] = new Component();
             Elements["ScrollBar"] = new Component();
         }
+        internal override int StackAxis => 1;
     }
 
     public class ListV : ListBase
@@ -848,6 +850,7 @@ namespace Tizen.TV.FLUX.Component
         public ListV(string preset = null, string name = null) : base(preset, name) { }
         internal override string PrevKey => "Up";
         internal override string NextKey => "Down";
+        internal override int StackAxis => 2;
     }
 
     public class PopupBase : Component
@@ -1705,6 +1708,7 @@ namespace Tizen.TV.FLUX.Component
         internal override string PrevKey => "Up";
         internal override string NextKey => "Down";
         public int SpanCount { get; set; } = 1;
+        internal override int StackAxis => 2;
     }
 
     public class ButtonDropDown : ButtonBase
