@@ -461,9 +461,7 @@ namespace Tizen.TV.DownloadableApplications
             status = (AppSyncStatus)Platform.GetInt("memory/was/appsync_status", (int)AppSyncStatus.Cached);
         }
 
-        // The Store's spellings: nested event types and delegates, and the auto-update monitor.
-        public class SyncResultEventArgs : Tizen.TV.DownloadableApplications.SyncResultEventArgs { }
-        public class MgrListEventArgs : Tizen.TV.DownloadableApplications.MgrListEventArgs { }
+        // The Store's spellings: the event delegates, and the auto-update monitor.
         public delegate void SyncEventHandler(object sender, SyncResultEventArgs e);
         public delegate void SyncListEventHandler(object sender, MgrListEventArgs e);
 

@@ -55,7 +55,7 @@ namespace Tizen.TV.Service.CommonStore
         /// It is used to get event for Auto update App list result in AutoUpdate App List.
         /// <param name="sender"></param>
         /// <param name="EventArgs"></param>
-        private static void AutoUpdateListCB(object sender, AppManager.MgrListEventArgs EventArgs)
+        private static void AutoUpdateListCB(object sender, MgrListEventArgs EventArgs)
         {
             try
             {

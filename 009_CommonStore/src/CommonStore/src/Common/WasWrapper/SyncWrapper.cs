@@ -24,7 +24,7 @@ namespace Tizen.TV.Service.CommonStore
             wasAppManager.SyncListNotify += new AppManager.SyncListEventHandler(SyncListCB);
         }
 
-        private static void SyncResultCB(object sender, AppManager.SyncResultEventArgs EventArgs)
+        private static void SyncResultCB(object sender, SyncResultEventArgs EventArgs)
         {
            Task.Factory.StartNew(() =>
                 {   }).ContinueWith((t) =>
@@ -42,7 +42,7 @@ namespace Tizen.TV.Service.CommonStore
             }, UITaskSchedulerService.Instance.GetUITaskScheduler());
         }
 
-        private static void SyncListCB(object sender, AppManager.MgrListEventArgs EventArgs)
+        private static void SyncListCB(object sender, MgrListEventArgs EventArgs)
         {
             try
             {
