@@ -47,7 +47,7 @@ namespace Servers
         private static string Title(JObject store, string id)
         {
             var c = ((JArray)store["categories"]).Concat((JArray)store["genres"]).FirstOrDefault(x => (string)x["categoryId"] == id);
-            return (string)c?["title"] ?? id;
+            return (string)c?["title"] ?? (string)store["dynamic"]?[id] ?? id;
         }
 
         public static (int, JToken) Route(HttpListenerRequest req, string[] s, JObject data)

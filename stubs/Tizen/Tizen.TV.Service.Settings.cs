@@ -5,7 +5,8 @@ namespace Tizen.TV.Service.Settings
 {
     internal static class NamespaceMarker { }
 
-    /// <summary>The TV menu: items an app locks while it is in front (kept in `memory/settings/disabled_items`).</summary>
+    /// <summary>The TV menu: items an app locks while it is in front (kept in `memory/settings/disabled_items`;
+    /// printed as `menu-lock APP ITEMS` and `menu-unlock APP`).</summary>
     public static class Settings
     {
         private static readonly global::System.Collections.Generic.Dictionary<string, string[]> disabled = new global::System.Collections.Generic.Dictionary<string, string[]>();
@@ -14,12 +15,16 @@ namespace Tizen.TV.Service.Settings
         {
             disabled[appName] = items;
             Platform.Set("memory/settings/disabled_items", string.Join(",", disabled.Values.SelectMany(v => v)));
+            Platform.Show("menu-lock " + appName + " " + string.Join(",", items.Take(count)));
             return 0;
         }
 
         public static int RemoveDisabledItemsByAppname(string appName)
         {
-            disabled.Remove(appName);
+            if (disabled.Remove(appName))
+            {
+                Platform.Show("menu-unlock " + appName);
+            }
             Platform.Set("memory/settings/disabled_items", string.Join(",", disabled.Values.SelectMany(v => v)));
             return 0;
         }
