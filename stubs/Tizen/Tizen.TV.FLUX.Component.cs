@@ -1702,11 +1702,22 @@ namespace Tizen.TV.FLUX.Component
         }
     }
 
+    /// <summary>A grid: Left/Right move by one item, Up/Down by a row of SpanCount items.</summary>
     public class GridV : ListBase
     {
         public GridV(string preset = null, string name = null) : base(preset, name) { }
-        internal override string PrevKey => "Up";
-        internal override string NextKey => "Down";
+        internal override string PrevKey => "Left";
+        internal override string NextKey => "Right";
+
+        internal override bool OnKeyInternal(Key key)
+        {
+            if (key.State == Key.StateType.Down && (key.KeyPressedName == "Up" || key.KeyPressedName == "Down"))
+            {
+                GetFocusedItemIndex(out int group, out int item);
+                return group >= 0 && SetFocusTo(group, item + (key.KeyPressedName == "Down" ? 1 : -1) * Math.Max(1, SpanCount));
+            }
+            return base.OnKeyInternal(key);
+        }
         public int SpanCount { get; set; } = 1;
         internal override int StackAxis => 2;
     }

@@ -1,0 +1,187 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+using static Tests.AppRunner;
+
+namespace Tests
+{
+    /// <summary>The Store (007 + 009), run as `dotnet run --project 009_CommonStore` against the server replacement.</summary>
+    public class StoreTests
+    {
+        /// <summary>Server replies arrive in real time: each `wait` gives the loop a little of it.</summary>
+        private static readonly string Settle = string.Concat(Enumerable.Repeat("wait 100\n", 80));
+
+        private const string Unreachable = "http://127.0.0.1:9";
+
+        private static string NewStorage() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "store-" + Path.GetRandomFileName())).FullName;
+
+        /// <summary>Runs the Store with its local storage in `storage` (a new folder if none).</summary>
+        private static string Store(string input, string args = "", Dictionary<string, object> settings = null, string storage = null)
+        {
+            Servers.ServerHost.Start();
+            settings ??= new Dictionary<string, object>();
+            settings["local_storage_dir"] = storage ?? NewStorage();
+            return Run("009_CommonStore", "CommonStore", input, args, settings);
+        }
+
+        private static Dictionary<string, object> NoServer(Dictionary<string, object> more = null)
+        {
+            var s = more ?? new Dictionary<string, object>();
+            s["rtc/db/comss/gpmurl/store"] = Unreachable;
+            s["rtc/db/comss/gpmurl/apps"] = Unreachable;
+            return s;
+        }
+
+        [Fact]
+        public void Start_ShowsTheHomeRowsFromTheServer()
+        {
+            string screen = Screens(Store(Settle + "dump\n")).Last();
+            Assert.Contains("MainView.PromotedAppsList,00", screen);
+            Assert.Contains("MainAppItemView #MainView.AppList1,00 \"Space Racer\"", screen);
+            Assert.Contains("/apps_icon/all/111299001912/icon.png", screen);
+            Assert.Contains("TextBox \"Games\"", screen);
+            Assert.Contains("MainView.GenreList4,00", screen);
+            Assert.Contains("MainDeeplinkListItemView #MainView.DeepLinkList,00 \"The Big Trip\"", screen);
+        }
+
+        [Fact]
+        public void Start_NextStartShowsTheCachedRows_SmartHubResetClearsThem()
+        {
+            string storage = NewStorage();
+            Store(Settle, storage: storage);
+            string cached = Screens(Store(Settle + "dump\n", settings: NoServer(), storage: storage)).Last();
+            Assert.Contains("\"Space Racer\"", cached);
+
+            string reset = Screens(Store(Settle + "dump\n", settings: NoServer(new Dictionary<string, object> { ["db/smarthub/reset/apps"] = 0 }), storage: storage)).Last();
+            Assert.DoesNotContain("\"Space Racer\"", reset);
+        }
+
+        [Fact]
+        public void Start_RetailModeShowsOnlyTheDownloadedApps()
+        {
+            string screen = Screens(Store(Settle + "dump\n", settings: new Dictionary<string, object> { ["system_settings/RetailMode"] = 1, ["db/menu/smart_hub/homedatacontrol/defaultdisclaimeragree"] = 0 })).Last();
+            Assert.Contains("MainView.DownloadList,00", screen);
+            Assert.DoesNotContain("Space Racer", screen);
+        }
+
+        [Fact]
+        public void LaunchRequest_SubMenuOpensItsPage()
+        {
+            Assert.Contains("TextBox #AppTitle \"Puzzle Town\"", Store(Settle + "dump\n", "--extra Sub_Menu=detail --extra widget_id=3202203026841"));
+            Assert.Contains("Header #SettingHeader \"Settings\"", Store(Settle + "dump\n", "--extra Sub_Menu=setting"));
+            string group = Store(Settle + "dump\n", "--extra Sub_Menu=group --extra category_id=GAME");
+            Assert.Contains("Header #GroupHeader \"Games\"", group);
+            Assert.Contains("GridAppItemView #MainGroupView.GridList,00 \"Space Racer\"", group);
+            Assert.Contains("title=\"Insufficient storage space.\"", Store(Settle + "dump\n", "--extra Sub_Menu=insufficient --extra widget_id=111299001912"));
+            Assert.Contains("[4] country : US", Store(Settle + "dump\n", "--extra Sub_Menu=smartHubInfo"));
+        }
+
+        [Fact]
+        public void LaunchRequest_PreviewAppLaunchesAnInstalledAppElseOpensItsDetail()
+        {
+            Assert.Contains("launch 111299001912", Store(Settle, "--extra PayLoad={'values':{'PreviewAppId':'111299001912'}}"));
+            string other = Store(Settle + "dump\n", "--extra PayLoad={'values':{'PreviewAppId':'3202203026841'}}");
+            Assert.DoesNotContain("launch 3202203026841", other);
+            Assert.Contains("TextBox #AppTitle \"Puzzle Town\"", other);
+        }
+
+        [Fact]
+        public void LaunchRequest_BackHidesToBackground_ReopenInBrazilWithTheLockOnAsksThePin()
+        {
+            var brazil = new Dictionary<string, object> { ["db/comss/countrycode"] = "BR", ["db/appstore/brazil_lock_status"] = "1" };
+            var screens = Screens(Store(Settle + "key XF86Back\nwait 300\ndump\nappcontrol --extra launcherType=home\n" + Settle + "dump\n",
+                "--extra Sub_Menu=group --extra category_id=GAME", brazil));
+            Assert.Contains("(window hidden)", screens[0]);
+            Assert.Contains("PopupBottom #PinPopupView title=\"Lock\" \"To open Apps, enter your PIN.\"", screens[1]);
+        }
+
+        [Fact]
+        public void OpenItem_AnAppNotInstalledOpensItsDetail()
+        {
+            string screen = Screens(Store(Settle + "key Down\nkey Return\n" + Settle + "dump\n")).Last();
+            Assert.Contains("TextBox #AppTitle \"Space Racer\"", screen);
+            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Install\"", screen);
+        }
+
+        [Fact]
+        public void GroupPage_CategoryTileOpensItsGrid_ATileOpensItsDetail()
+        {
+            var screens = Screens(Store(Settle + "key Down\nkey Down\nkey Down\nkey Return\n" + Settle + "dump\nkey Right\nkey Return\n" + Settle + "dump\n"));
+            Assert.Contains("Header #GroupHeader \"Games\"", screens[0]);
+            Assert.Contains("GridAppItemView #MainGroupView.GridList,02 \"Chess Master\"", screens[0]);
+            Assert.Contains("TextBox #AppTitle \"Puzzle Town\"", screens[1]);
+        }
+
+        [Fact]
+        public void Banner_ClickOpensTheGroupOfItsCampaign()
+        {
+            string screen = Screens(Store(Settle + "key Up\nkey Return\n" + Settle + "dump\n")).Last();
+            Assert.Contains("Header #GroupHeader \"Editor's Choice\"", screen);
+            Assert.Contains("GridAppItemView #MainGroupView.GridList,00 \"Space Racer\"", screen);
+        }
+
+        [Fact]
+        public void Header_SignInOpensTheAccountPanel_SettingsOpensTheSettingsPage()
+        {
+            Assert.Contains("launch com.quavilor.tv.account op=account_view caller=com.quavilor.tv.store", Store(Settle + "key Up\nkey Up\nkey Return\n"));
+            string settings = Screens(Store(Settle + "key Up\nkey Up\nkey Right\nkey Right\nkey Return\n" + Settle + "dump\n")).Last();
+            Assert.Contains("SettingListItemView #SettingView.SettingList,00", settings);
+        }
+
+        [Fact]
+        public void Keys_BackAsksToExit_ExitEndsTheApp()
+        {
+            string output = Store(Settle + "key XF86Back\nwait 300\ndump\nkey Return\nwait 300\ndump\n");
+            var screens = Screens(output);
+            Assert.Single(screens);
+            Assert.Contains("title=\"Exit\" \"Do you want to exit Apps?\"", screens[0]);
+        }
+
+        [Fact]
+        public void Keys_DigitsTypedQuicklyOpenTheHiddenVersionBox_SlowlyNot()
+        {
+            Assert.Contains("Apps: 7.23.12111", Store(Settle + "key 1\nkey 2\nkey 3\nkey 2\nkey 1\nwait 300\ndump\n"));
+            Assert.DoesNotContain("#SAFMessageBox", Store(Settle + "key 1\nkey 2\nwait 2000\nkey 3\nkey 2\nkey 1\nwait 300\ndump\n"));
+        }
+
+        [Fact]
+        public void Bixby_OpenSettingsStateAndCloseSettings()
+        {
+            string output = Store(Settle + "bixby tvSettings.OpenSettings\n" + Settle + "dump\nbixby state\nbixby tvSettings.CloseSettings\n" + Settle + "dump\n");
+            var screens = Screens(output);
+            Assert.Contains("bixby-reply tvSettings.OpenSettings [{\"result_code\":\"SUCCESS\"}]", output);
+            Assert.Contains("Header #SettingHeader \"Settings\"", screens[0]);
+            Assert.Contains("bixby-state Action OpenSettings.", output);
+            Assert.Contains("Header #MainHeader \"Apps\"", screens[1]);
+        }
+
+        [Fact]
+        public void LifeCycle_TvMenuLockedWhileInFront()
+        {
+            string output = Store(Settle);
+            Assert.Contains("menu-lock com.quavilor.tv.store picturesize,3d,pip", output);
+            Assert.EndsWith("menu-unlock com.quavilor.tv.store", output.Trim());
+        }
+
+        [Fact]
+        public void Install_SignedOutAsksToSignIn_OkOpensTheAccountPanel()
+        {
+            string output = Store(Settle + "key Return\nwait 300\ndump\nkey Return\nwait 300\n", "--extra Sub_Menu=detail --extra widget_id=3202203026841");
+            Assert.Contains("title=\"Sign In\"", Screens(output)[0]);
+            Assert.Contains("launch com.quavilor.tv.account op=account_view", output);
+        }
+
+        [Fact]
+        public void Server_GroupPagesArePagedAndSortedNewestFirst()
+        {
+            Servers.ServerHost.Start();
+            using var http = new System.Net.Http.HttpClient();
+            var page2 = Newtonsoft.Json.Linq.JObject.Parse(http.GetStringAsync(Servers.ServerHost.BackEnd + "store/marketplace/v2/categories/NEW/apps?page=2&perpage=4").Result);
+            var apps = page2["rsp"]["apps"][0];
+            Assert.Equal(3, (int)apps["lastPage"]);
+            Assert.Equal(10, (int)apps["total"]);
+            Assert.Equal(new[] { "Chess Master", "FitNow", "Kids Cartoons", "TuneIn Radio" }, apps["items"].Select(i => (string)i["title"]));
+        }
+    }
+}
