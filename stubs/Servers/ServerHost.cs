@@ -122,7 +122,7 @@ namespace Servers
             }
             if (segments.Length >= 4 && (segments[0] == "store" || segments[0] == "apps") && segments[1] != "sync" && segments[1] != "write")
             {
-                return StoreServer.Route(req, segments, data);
+                return StoreServer.Route(req, segments, data, body);
             }
             if (segments.Length >= 4 && segments[0] == "meta" && segments[1] == "v1")
             {

@@ -50,7 +50,7 @@ namespace Servers
             return (string)c?["title"] ?? (string)store["dynamic"]?[id] ?? id;
         }
 
-        public static (int, JToken) Route(HttpListenerRequest req, string[] s, JObject data)
+        public static (int, JToken) Route(HttpListenerRequest req, string[] s, JObject data, string body)
         {
             var store = (JObject)data["store"];
             var q = req.QueryString;
@@ -89,6 +89,17 @@ namespace Servers
             if (s.Length == 6 && path.StartsWith("store/marketplace/v2/detail/") && s[5] == "iap")
             {
                 return (200, Ok(new JObject { ["dpi"] = new JObject { ["iapSupport"] = "false", ["iapTotalCount"] = "0", ["iapProductDetails"] = new JArray() } }));
+            }
+            if (s.Length == 5 && s[4] == "gradepoint" && req.HttpMethod == "PUT")
+            {
+                var a = App(store, s[3]);
+                var grade = JObject.Parse(body)["gradePoint"];
+                if (a == null || grade == null)
+                {
+                    return (404, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "ERR404", ["msg"] = "no such app" } } });
+                }
+                a["userGrade"] = grade;
+                return (200, Ok(new JObject { ["id"] = s[3], ["gradePoint"] = grade }));
             }
             return (404, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "ERR404", ["msg"] = "no such path: " + path } } });
         }

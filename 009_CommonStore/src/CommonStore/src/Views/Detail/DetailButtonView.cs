@@ -9,32 +9,47 @@ using Tizen.TV.Service.Flux.SAF;
 namespace Tizen.TV.Service.CommonStore
 {
     /// <summary>
-    /// The buttons of the detail page: Install / Open / Cancel. Its text follows the app's install state.
+    /// The buttons of the detail page: Install / Open / Cancel, Update (an installed app that needs it), Add to Home and
+    /// Rate. Their texts follow the app's install state (DetailViewModel button texts).
     /// </summary>
     internal class DetailButtonView
     {
         private DetailViewModel detailViewModel;
         private Layout buttonLayout;
         private ButtonBasicText installButton;
+        private ButtonBasicText updateButton;
+        private ButtonBasicText addToHomeButton;
+        private ButtonBasicText ratingButton;
         private string appId;
 
         public ButtonBasicText InstallButton { get => installButton; }
-        public ButtonBasicText RatingButton { get; private set; }
+        public ButtonBasicText RatingButton { get => ratingButton; }
 
         public void RenderView(Layout parentLayout, string appID)
         {
             AppsLogger.Log("appID = " + appID, AppsLogger.LogLevel.LOG_ERROR);
             buttonLayout = parentLayout;
 
-            installButton = new ButtonBasicText("C_ButtonBasicText_01");
-            installButton.Name = "DetailView.InstallButton";
-            installButton.UnitSize = new UnitSize(OSDDefines.BUTTON_COMMON_WIDTH, OSDDefines.BUTTON_COMMON_HEIGHT);
-            installButton.Focusable = true;
-            installButton.KeyEvent += OnInstallButtonKey;
-            installButton.FocusGained += OnFocusGained;
-            buttonLayout?.Add(installButton);
+            installButton = CreateButton("DetailView.InstallButton");
+            updateButton = CreateButton("DetailView.UpdateButton");
+            updateButton.Text = StoreResources.GetText("COM_SID_UPDATE");
+            addToHomeButton = CreateButton("DetailView.AddToHomeButton");
+            ratingButton = CreateButton("DetailView.RatingButton");
+            ratingButton.Text = StoreResources.GetText("TV_SID_RATE");
 
             ShowView(appID);
+        }
+
+        private ButtonBasicText CreateButton(string name)
+        {
+            ButtonBasicText button = new ButtonBasicText("C_ButtonBasicText_01");
+            button.Name = name;
+            button.UnitSize = new UnitSize(OSDDefines.BUTTON_COMMON_WIDTH, OSDDefines.BUTTON_COMMON_HEIGHT);
+            button.Focusable = true;
+            button.KeyEvent += OnButtonKey;
+            button.FocusGained += OnFocusGained;
+            buttonLayout?.Add(button);
+            return button;
         }
 
         public void ShowView(string appID)
@@ -47,7 +62,11 @@ namespace Tizen.TV.Service.CommonStore
             appId = appID;
             detailViewModel = ViewModelContainer.GetViewModel("DetailView", null, appID) as DetailViewModel;
             EventMediator.On(CommonDefines.EVENT_ID + appId, OnAppEvent);
+            EventMediator.On(CommonDefines.EVENT_UPDATE_GRADE_POINT, OnAppEvent);
+            EventMediator.On(CommonDefines.EVENT_UPDATE_INSTALL_FOR_BETATEST, OnAppEvent);
+            detailViewModel?.AddGradePointListener();
             installButton?.Show();
+            ratingButton?.Show();
             UpdateAllButton(appId);
         }
 
@@ -57,19 +76,27 @@ namespace Tizen.TV.Service.CommonStore
             {
                 EventMediator.Remove(CommonDefines.EVENT_ID + appId, OnAppEvent);
             }
+            EventMediator.Remove(CommonDefines.EVENT_UPDATE_GRADE_POINT, OnAppEvent);
+            EventMediator.Remove(CommonDefines.EVENT_UPDATE_INSTALL_FOR_BETATEST, OnAppEvent);
             installButton?.Hide();
+            updateButton?.Hide();
+            addToHomeButton?.Hide();
+            ratingButton?.Hide();
         }
 
         public void DestroyView(object obj = null)
         {
             HideView(null);
-            if (installButton != null)
+            foreach (ButtonBasicText button in new[] { installButton, updateButton, addToHomeButton, ratingButton })
             {
-                installButton.KeyEvent -= OnInstallButtonKey;
-                installButton.FocusGained -= OnFocusGained;
-                CommonFunctions.ComponentDispose(installButton);
-                installButton = null;
+                if (button != null)
+                {
+                    button.KeyEvent -= OnButtonKey;
+                    button.FocusGained -= OnFocusGained;
+                    CommonFunctions.ComponentDispose(button);
+                }
             }
+            installButton = updateButton = addToHomeButton = ratingButton = null;
         }
 
         public void UpdateAllButton(string appID)
@@ -80,6 +107,28 @@ namespace Tizen.TV.Service.CommonStore
             }
             detailViewModel.UpdateInstallBtnText();
             installButton.Text = detailViewModel.InstallBtnText;
+
+            string id = detailViewModel.model?.id;
+            JsonData appInfo = WasWrapper.GetAppInfo(id);
+            bool needUpdate = appInfo != null && appInfo["is_need_update"] != null && (bool)appInfo["is_need_update"] && !WasWrapper.IsInstallingApp(id);
+            if (needUpdate)
+            {
+                updateButton.Show();
+            }
+            else
+            {
+                updateButton.Hide();
+            }
+
+            if (detailViewModel.UpdateAddToHomeBtnText())
+            {
+                addToHomeButton.Text = detailViewModel.AddToHomeBtnText;
+                addToHomeButton.Show();
+            }
+            else
+            {
+                addToHomeButton.Hide();
+            }
         }
 
         private void OnAppEvent(object obj)
@@ -92,7 +141,7 @@ namespace Tizen.TV.Service.CommonStore
             VoiceGuideMgr.Instance.VoiceGuide(installButton?.Text, false);
         }
 
-        private bool OnInstallButtonKey(object source, View.KeyEventArgs e)
+        private bool OnButtonKey(object source, View.KeyEventArgs e)
         {
             if (e.Key.State != Key.StateType.Down || (e.Key.KeyPressedName != "Return" && e.Key.KeyPressedName != "KP_Enter"))
             {
@@ -101,6 +150,31 @@ namespace Tizen.TV.Service.CommonStore
             DetailModel model = detailViewModel?.model;
             if (model == null)
             {
+                return true;
+            }
+            if (source == updateButton)
+            {
+                AppsLogger.Log("update app = " + model.id, AppsLogger.LogLevel.LOG_ERROR);
+                InstallWrapper.UpdateApp(model.id);
+                UpdateAllButton(appId);
+                return true;
+            }
+            if (source == addToHomeButton)
+            {
+                CommonOperation.AddToHome(model.id, model.title, model.icon, StoreFocusController.GetCurrentFocus());
+                AppsKPILogger.AddEventLog("DETAILPAGEADDTOHOME", new JsonData { ["appid"] = model.id });
+                return true;
+            }
+            if (source == ratingButton)
+            {
+                if (WasWrapper.IsInstalledApp(model.id))
+                {
+                    PopupController.ShowPopup(CommonDefines.PopupType.RatingPopup, StoreFocusController.GetCurrentFocus(), new JsonData { ["appId"] = model.id }, model);
+                }
+                else
+                {
+                    PopupController.ShowPopup(CommonDefines.PopupType.MessageBox, StoreFocusController.GetCurrentFocus(), new JsonData { ["msgBoxType"] = (int)CommonDefines.MsgBoxType.eMsgBoxTypeDldBeforeRate });
+                }
                 return true;
             }
             AppsLogger.Log("app = " + model.id + ", button = " + installButton.Text, AppsLogger.LogLevel.LOG_ERROR);

@@ -126,6 +126,8 @@ namespace Tizen.TV.Service.CommonStore
                     return CommonDefines.VIEW_POPUP_ACTIVATION;
                 case CommonDefines.PopupType.SmartHubInfoPopup:
                     return CommonDefines.VIEW_POPUP_SMARTHUBINFO;
+                case CommonDefines.PopupType.RatingPopup:
+                    return CommonDefines.VIEW_POPUP_RATING;
                 default:
                     return null;
             }
