@@ -183,5 +183,44 @@ namespace Tests
             Assert.Equal(10, (int)apps["total"]);
             Assert.Equal(new[] { "Chess Master", "FitNow", "Kids Cartoons", "TuneIn Radio" }, apps["items"].Select(i => (string)i["title"]));
         }
+
+        private static Dictionary<string, object> SignedIn => new Dictionary<string, object> { ["memory/sso/login_status"] = 1 };
+
+        [Fact]
+        public void Detail_ShowsTheAppFromTheServer()
+        {
+            string screen = Screens(Store(Settle + "dump\n", "--extra Sub_Menu=detail --extra widget_id=3202203026841")).Last();
+            Assert.Contains("ImageTileBasic #BigThumbnailView size=19x19 image=http://apps-cdn.example/store/icon/3202203026841.png", screen);
+            Assert.Contains("TextBox #RateBox \"Rated: 7+\"", screen);
+            Assert.Contains("Developer: Brainy Games", screen);
+            Assert.Contains("TextBox #VersionView \"Latest version: 1.4.2", screen);
+            Assert.Contains("DetailView.ScreenList,00", screen);
+            Assert.Contains("DetailView.ReleatedList,01 size=28x28 image=http://apps-cdn.example/store/icon/3202201025678.png", screen);
+        }
+
+        [Fact]
+        public void Detail_InstallShowsCancelWhileInstallingThenOpen()
+        {
+            var screens = Screens(Store(Settle + "key Return\nwait 50\ndump\n" + Settle + "dump\n", "--extra Sub_Menu=detail --extra widget_id=3202203026841", SignedIn));
+            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Cancel\"", screens[0]);
+            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Open\"", screens[1]);
+        }
+
+        [Fact]
+        public void Detail_UpdateAddToHomeAndRate()
+        {
+            string output = Store(Settle + "dump\nkey Right\nkey Return\nwait 50\ndump\n" + Settle + "dump\nkey Right\nkey Return\nkey Right\nkey Return\nwait 300\nkey Left\nkey Return\n" + Settle,
+                "--extra Sub_Menu=detail --extra widget_id=3201608010191", SignedIn);
+            var screens = Screens(output);
+            Assert.Contains("ButtonBasicText #DetailView.UpdateButton \"Update\"", screens[0]);
+            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Cancel\"", screens[1]);
+            Assert.DoesNotContain("UpdateButton", screens[2]);
+            Assert.Contains("launch com.quavilor.tv.home --root=/usr/apps/com.quavilor.tv.home/ type=web_app appId=3201608010191 title=TuneIn Radio", output);
+            lock (Servers.ServerHost.Requests)
+            {
+                Assert.Contains(Servers.ServerHost.Requests, r => r.StartsWith("PUT /store/marketplace/v2/3201608010191/gradepoint"));
+            }
+            Assert.Equal(4, (int)Servers.ServerHost.Data["store"]["apps"].First(a => (string)a["id"] == "3201608010191")["userGrade"]);
+        }
     }
 }
