@@ -920,7 +920,7 @@ namespace Tizen.TV.FLUX.Component
                 }
                 focusedButtonIndex = value;
                 var f = FocusManager.Instance.GetCurrentFocusView();
-                if (f != null && (f.IsInside(this) || IsInside(f)))
+                if ((f != null && (f.IsInside(this) || IsInside(f))) || (IsOnWindow && Visibility))
                 {
                     FocusManager.Instance.SetCurrentFocusView(buttons[value]);
                 }
