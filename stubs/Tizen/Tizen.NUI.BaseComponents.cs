@@ -154,6 +154,12 @@ namespace Tizen.NUI.BaseComponents
         /// <summary>The view that really takes focus when this one is asked to.</summary>
         internal virtual View FocusTarget() => this;
 
+        private static long madeCount;
+        internal readonly long Seq = global::System.Threading.Interlocked.Increment(ref madeCount);
+
+        /// <summary>How the children stand: 1 left to right, 2 top to bottom, 0 not known (placed freely).</summary>
+        internal virtual int StackAxis => 0;
+
         internal virtual void OnFocusChanged(bool gained)
         {
             if (gained)
@@ -239,6 +245,25 @@ namespace Tizen.NUI.BaseComponents
         /// <summary>The position on the screen: the positions of the view and its parents added up.</summary>
         public Position2D ScreenPosition => new Position2D((int)(PositionX + (Parent?.ScreenPosition.X ?? 0)), (int)(PositionY + (Parent?.ScreenPosition.Y ?? 0)));
         public Tizen.TV.FLUX.Component.VerticalAlignmentType CellVerticalAlignment { get; set; }
+        // Members the Store (009) calls.
+        public bool IsOnWindow
+        {
+            get
+            {
+                View v = this;
+                while (v.Parent != null)
+                {
+                    v = v.Parent;
+                }
+                return v.Layer != null;
+            }
+        }
+        public uint GetChildCount() => ChildCount;
+        public ResizePolicyType WidthResizePolicy { get; set; }
+        public ResizePolicyType HeightResizePolicy { get; set; }
+        public event EventHandler Relayout;
+        /// <summary>A view handle is true while it is alive.</summary>
+        public static implicit operator bool(View view) => !ReferenceEquals(view, null);
     }
 
     public class ImageView : View

@@ -45,6 +45,25 @@ namespace Tizen.TV.FLUX.Component
         HLayout = Horizontal, GridLayout = Grid,
         Auto = Free, Relative = Free, Default = Free, LAYOUT_AUTO_RESIZING = Free,
         Layout_Guidecard_01_026 = Vertical,
+        BoxLayout = Free,
+        CANVAS = Absolute,
+        FLEX = Horizontal,
+        Flex = Horizontal,
+        HBOX_LAYOUT = Horizontal,
+        HorizLayout = Vertical,
+        HorizontalFlow = Horizontal,
+        LAYOUT_LINEAR = Vertical,
+        LAYOUT_LINEAR_VERTICAL = Vertical,
+        LAYOUT_RELATIVE = Free,
+        LINEARLAYOUT = Horizontal,
+        LINEAR_LAYOUT_VERTICAL = Vertical,
+        LayoutLinear = Vertical,
+        LayoutNone = None,
+        RELATIVE_LAYOUT = Free,
+        RelativeLayout = Free,
+        TypeVLayout = Vertical,
+        VerticalFlow = Vertical,
+        eAbsolute = Absolute,
     }
     public enum ResizePolicyTypes
     {
@@ -61,6 +80,27 @@ namespace Tizen.TV.FLUX.Component
         FillToParentMinusSiblingMargin = FillToParent, UseNaturalSizeAndExpandToUpperBoundAndScrollToLowerBound = UseNaturalSize,
         RESIZE_POLICY_TYPE_FILL = FillToParent,
         FixedWithUnit = Fixed, FIT = FitToChildren, FillToParentOnlyWhenParentResizeToContent = FillToParent,
+        Absolute = Fixed,
+        FillToParentHorizontal = FillToParent,
+        FillToParentVertical = FillToParent,
+        FillToParentWithRatio = FillParentRatio,
+        FillToRemainingSpace = FillToParent,
+        FillToSiblings = FillToParent,
+        FitToFixedParent = FitToParent,
+        KeepAspectRatio = Fixed,
+        Matching = FillToParent,
+        ResizeAbsolute = Fixed,
+        ResizeChildren = FitToChildren,
+        ResizeToFitContents = FitToChildren,
+        ResizeToOpposite = Fixed,
+        SIZE_RELATIVE_TO_CHILDREN = FitToChildren,
+        SIZE_RELATIVE_TO_PARENT = FillParentRatio,
+        SameWithOther = Fixed,
+        Sharing = Fixed,
+        USE_PARENT = FillToParent,
+        USE_SIBLING_SIZE = Fixed,
+        UseNaturalSizeAlways = UseNaturalSize,
+        Weight = FillToParent,
     }
     public enum Aligns
     {
@@ -69,6 +109,17 @@ namespace Tizen.TV.FLUX.Component
         CENTER = Center, Middle = Center, BOTTOM_CENTER = BottomCenter, TOP_CENTER = TopCenter, CenterBegin = CenterLeft, START_LEFT = LEFT,
         VCENTER = VerticalCenter, CenterVertical = VerticalCenter, CENTER_VERTICAL = VerticalCenter, HCENTER = HorizontalCenter, CenterHorizontal = HorizontalCenter, CENTER_HORIZONTAL = HorizontalCenter,
         VerticalBottom = Bottom, BaseCenter = Center,
+        BOTTOM_LEFT = BottomLeft,
+        BoxCenter = Center,
+        FILL = None,
+        HORIZONTAL_END = Right,
+        Horizontal = HorizontalCenter,
+        MIDDLE_CENTER = Center,
+        MiddleCenter = Center,
+        TOP_LEFT = TopLeft,
+        VERTICAL_CENTER = VerticalCenter,
+        VThree = Center,
+        VerticalC = VerticalCenter,
     }
     public enum CapsuleTypes { None = 0, WholeRound, RoundCapsule }
 
@@ -82,11 +133,16 @@ namespace Tizen.TV.FLUX.Component
     }
 
     public enum RearrangeRules { None = 0, LeftToRight, AlongBox, ExpandItem, InsideFill, Stretch, WEIGTH_OF_ZERO, Wrap, ALL, Linear, Row_LTR_Ttb, SAME_WIDTH,
-        Auto, Exchange, Descend, REVERSE, Horizontal, Vertical, PACK_BEGIN, PACK_END, LEFT_TO_RIGHT = LeftToRight, NEVER = None }
+        Auto, Exchange, Descend, REVERSE, Horizontal, Vertical, PACK_BEGIN, PACK_END, LEFT_TO_RIGHT = LeftToRight, NEVER = None,
+        BOTTOM_UP = 1000,
+        Basic = 1001,
+        Fill = 1002,
+        IndividualRelocate = 1003,
+        ResizeWidth = 1004, }
     public enum VerticalAlignmentType { Top = 0, Center, Bottom }
     public enum AutoCapitalTypes { None = 0, Automatic }
     public enum HorizontalAlignmentType { Left = 0, Center, Right, Begin = Left, End = Right }
-    public enum UnitCornerRadiusSizeTypes { None = 0, Size8, Size12, Size16, Size20, Vertical, Custom }
+    public enum UnitCornerRadiusSizeTypes { None = 0, Size8, Size12, Size16, Size20, Vertical, Custom, SIZE_SMALL = Size8, SMALL = Size8 }
     public enum ColorMode { UseParentColor = 0, UseOwnColor }
 
     public class ColorChipTable
@@ -170,12 +226,13 @@ namespace Tizen.TV.FLUX.Component
     }
 
     /// <summary>The base of the FLUX components.</summary>
-    public class ComponentBase : FluxView
+    public class ComponentBase : UIComponent
     {
         public virtual void UpdateLayout() { }
         public View GetParent() => Parent;
         /// <summary>The component was laid out again (its size changed).</summary>
         public event EventHandler Relayout;
+        public LayoutParameter LayoutParam => (this as Component)?.LayoutParam;
     }
 
     public class Component : ComponentBase
@@ -227,7 +284,17 @@ namespace Tizen.TV.FLUX.Component
 
         /// <summary>The preset's named parts (a popup has its Title, Message and Custom parts).</summary>
         protected readonly Dictionary<string, FluxView> Elements = new Dictionary<string, FluxView>();
-        public FluxView GetElement(string name) => Elements.TryGetValue(name, out var e) ? e : null;
+        public Component GetElement(string name)
+        {
+            // A named part of the preset that is not drawn yet: an empty part of this component.
+            if (!Elements.TryGetValue(name, out var e))
+            {
+                e = new Layout { Name = name };
+                Elements[name] = e;
+                Add(e);
+            }
+            return e as Component;
+        }
         public void UpdateStateProperty(string state, string property, object value) => State.ChangeStatePropertyValue(state, property, value);
         public UnitSize MinimumUnitSize { get; set; }
         public bool Disabled { get; set; }
@@ -275,6 +342,8 @@ namespace Tizen.TV.FLUX.Component
             }
             return s;
         }
+        public int ID { get; set; }
+        public void DettachTooltip(Tooltip tooltip) { }
     }
 
     public class UIPlate : Component { }
@@ -298,6 +367,8 @@ namespace Tizen.TV.FLUX.Component
         public bool ExpandWidthToUIArea { get; set; }
         public LayoutPadding Padding { get; set; } = new LayoutPadding();
         public float Weight { get; set; }
+        public bool EnableGetHeightByWidth { get; set; }
+        public bool EnableRTL { get; set; }
     }
 
     public class LayoutItemParam : LayoutParameter { }
@@ -322,6 +393,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public LayoutTypes LayoutType { get; set; }
+        internal override int StackAxis => LayoutType == LayoutTypes.Horizontal || (LayoutType == LayoutTypes.Free && LayoutParam.ItemGap > 0) ? 1 : LayoutType == LayoutTypes.Vertical ? 2 : 0;
         public bool BackgroundImageSynchronosLoading { get; set; }
         public Layout(Styles style) { LayoutType = style == Styles.LINEARLAYOUT_HORIZONTAL ? LayoutTypes.Horizontal : LayoutTypes.Vertical; }
         public void ClearBackground() => BackgroundImage = null;
@@ -404,6 +476,7 @@ namespace Tizen.TV.FLUX.Component
             UpdateLayoutFinished?.Invoke(this, new UpdateLayoutFinishedEventArgs { Types = UpdateLayoutFinishedTypes.RULE_UPDATE_LAYOUT_FINISHED });
         }
 
+        public event EventHandler ResourcesLoaded;
     }
 
     public class ButtonBase : Component
@@ -424,8 +497,8 @@ namespace Tizen.TV.FLUX.Component
 
     public class ImageBox : Component
     {
-        public enum LoadingStatusTypes { Preparing = 0, Ready, Failed }
-        public enum ScaleTypes { Fill = 0, FitCenter, CenterCrop, ResizeFit, Fit, Center, CENTER_CROP = CenterCrop }
+        public enum LoadingStatusTypes { Preparing = 0, Ready, Failed, Error = Failed, FAILED = Failed, LoadFailed = Failed }
+        public enum ScaleTypes { Fill = 0, FitCenter, CenterCrop, ResizeFit, Fit, Center, CENTER_CROP = CenterCrop, OriginalFill = 100 }
 
         public ScaleTypes ScaleType { get; set; }
         public bool UseOverlayColor { get; set; }
@@ -464,6 +537,9 @@ namespace Tizen.TV.FLUX.Component
             string s = base.DumpText();
             return ResourceUrl != null ? "image=" + Window.ShortPath(ResourceUrl) + (s != null ? " " + s : "") : s;
         }
+        public string AlphaMaskUrl { get; set; }
+        public bool SynchronousLoading { get; set; }
+        public float UnitCornerRadius { get; set; }
     }
 
     public class FrameImageBox : Component
@@ -555,6 +631,11 @@ namespace Tizen.TV.FLUX.Component
             string s = base.DumpText();
             return Text != null ? "\"" + Text + "\"" + (s != null ? " " + s : "") : s;
         }
+        public static class OverFlowOptions
+        {
+            public const int Cutoff = 1;
+            public const int Ellipsis = 3;
+        }
     }
 
     /// <summary>Feeds a list with item views.</summary>
@@ -587,13 +668,16 @@ namespace Tizen.TV.FLUX.Component
         public virtual void GetTitleTextProperty(int groupIndex, Dictionary<string, object> propertyMap) { }
         public virtual bool IsNeedGroupDivider(int groupIndex) => false;
         public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
+        public virtual void OnItemMoved(int groupIndex, int fromIndex, int toIndex) { }
+        public void NotifyDataInserted(int group, int itemIndex, int count) => List?.Rebuild();
+        public void NotifyDataMoved(int group, int fromIndex, int toIndex) => List?.Rebuild();
     }
 
     public class ListBase : Component
     {
         public enum ListEventParamKey { BEFORE_FOCUS_GROUP_INDEX = 0, BEFORE_FOCUS_ITEM_INDEX, CURRENT_FOCUS_GROUP_INDEX, CURRENT_FOCUS_ITEM_INDEX }
 
-        public enum ListEventType { ItemFocused = 0, ItemSelected, NewFocusImge, DataFocused = ItemFocused, DataSelected = ItemSelected, DataClicked, FOCUS_CHANGED = ItemFocused, ITEM_FOCUSED = ItemFocused, MOVE_IN, MOVE_OUT }
+        public enum ListEventType { ItemFocused = 0, ItemSelected, NewFocusImge, DataFocused = ItemFocused, DataSelected = ItemSelected, DataClicked, FOCUS_CHANGED = ItemFocused, ITEM_FOCUSED = ItemFocused, MOVE_IN, MOVE_OUT, FOCUS_CHANGE = ItemFocused, FocusChanged = ItemFocused, CurrentFocusChanged = ItemFocused, EVENT_FOCUSED_ITEM_CHANGED = ItemFocused, EventFocusedItemChange = ItemFocused, Focused = ItemFocused, ControlUp = 100, ControlDown = 101, PageEnd = 102 }
 
         public class ClippingArea
         {
@@ -615,6 +699,7 @@ namespace Tizen.TV.FLUX.Component
         public class ItemClickEventArgs : EventArgs
         {
             public Component ItemView { get; set; }
+            public string Type { get; set; } = "Execute";
             public int GroupIndex { get; set; }
             public int ItemIndex { get; set; }
         }
@@ -787,17 +872,43 @@ namespace Tizen.TV.FLUX.Component
             }
             return false;
         }
+
+        // Members the Store (009) calls.
+        public enum ListEventDataKey { BEFORE_FOCUS = 0, CURRENT_FOCUS = 1 }
+
+        public class Item
+        {
+            public int GroupIndex { get; set; }
+            public int ItemIndex { get; set; }
+            public Component ItemView { get; set; }
+        }
+
+        public bool AutoEditModeEnabled { get; set; }
+        public bool AutoFocusEnabled { get; set; }
+        public int CacheSize { get; set; }
+        public bool StateSelectEnabled { get; set; }
+        public bool ScrollBarEnable { get; set; }
+
+        public bool SetFocusTo(int item) => SetFocusTo(0, item);
+
+        /// <summary>Scrolls so that the item shows: the list keeps all its items, so only the position is kept.</summary>
+        public void ScrollTo(int group, int item) => current = (group, item);
+
+        public List<Item> GetLoadedItems() => items.Select(x => new Item { GroupIndex = x.group, ItemIndex = x.item, ItemView = x.view }).ToList();
+
+        public Vector2 GetItemScreenPosition2D(int group, int item) => new Vector2(0, 0);
     }
 
     public class ListH : ListBase
     {
         public ListH(string preset = null, string name = null) : base(preset, name)
         {
-            Elements["ScrollShadowLeft"] = new FluxView();
-            Elements["ScrollShadowRight"] = new FluxView();
-            Elements["ScrollBar"] = new FluxView();
+            Elements["ScrollShadowLeft"] = new Component();
+            Elements["ScrollShadowRight"] = new Component();
+            Elements["ScrollBar"] = new Component();
         }
         public string SubtitleMotionType { get; set; }
+        internal override int StackAxis => 1;
     }
 
     public class ListV : ListBase
@@ -805,11 +916,12 @@ namespace Tizen.TV.FLUX.Component
         public ListV(string preset = null, string name = null) : base(preset, name) { }
         internal override string PrevKey => "Up";
         internal override string NextKey => "Down";
+        internal override int StackAxis => 2;
     }
 
     public class PopupBase : Component
     {
-        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent, FocusChanged = FocusEvent, ButtonFocused = FocusEvent, FocusChange = FocusEvent, ButtonClick = SelectEvent, ButtonFocusChange = FocusEvent, Focus = FocusEvent }
+        public enum EventTypes { SelectEvent = 0, FocusEvent, Click = SelectEvent, Pressed = SelectEvent, ButtonClicked = SelectEvent, ButtonFocusChanged = FocusEvent, Clicked = SelectEvent, CLICKED = SelectEvent, Focused = FocusEvent, FocusChanged = FocusEvent, ButtonFocused = FocusEvent, FocusChange = FocusEvent, ButtonClick = SelectEvent, ButtonFocusChange = FocusEvent, Focus = FocusEvent, EVENT_BUTTON_CLICKED = SelectEvent, Selected = SelectEvent }
 
         public class ButtonEventArgs : EventArgs
         {
@@ -1054,6 +1166,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         internal override string DumpText() => (base.DumpText() ?? "").Trim() + (Checked ? " [on]" : " [off]");
+
     }
 
     /// <summary>An on/off switch; OK toggles it.</summary>
@@ -1069,7 +1182,7 @@ namespace Tizen.TV.FLUX.Component
 
     public class Tooltip : Component
     {
-        public enum ArrowImagePosition { Top = 0, Bottom, Left, Right }
+        public enum ArrowImagePosition { Top = 0, Bottom, Left, Right, BELOW = Bottom, LEFT = Left, RIGHT = Right, NONE = 10, LeftBottom = 11, RightTop = 12, TXTP_ARROW_IMAGE_POSITION_LEFT = Left }
 
         public Tooltip(string preset = null, string label = null) : base(preset) { Label = label; }
         public string Label { get; set; }
@@ -1080,9 +1193,13 @@ namespace Tizen.TV.FLUX.Component
     {
         public ProgressBarStack(string preset = null, string name = null) : base(preset, name) { }
         public float Progress { get; set; }
+        public int CurrentValue { get; set; }
         public int MinValue { get; set; }
         public int MaxValue { get; set; }
-        public int CurrentValue { get; set; }
+        public string CurrentValue1Text { get; set; }
+        public string CurrentValue2Text { get; set; }
+        public string TotalValue1Text { get; set; }
+        public string TotalValue2Text { get; set; }
     }
 
     /// <summary>A focusable tile with a main image.</summary>
@@ -1125,6 +1242,8 @@ namespace Tizen.TV.FLUX.Component
             string s = base.DumpText();
             return !string.IsNullOrEmpty(mainImage) ? (s != null ? s + " " : "") + "image=" + Window.ShortPath(mainImage) : s;
         }
+        public string SubText1 { get; set; }
+        public string SubImageResourceURL { get; set; }
     }
 
     public class ImageTileBottom : ImageTileBasic
@@ -1207,6 +1326,8 @@ namespace Tizen.TV.FLUX.Component
         public bool ExpandClippingWidthToUIArea { get; set; }
         public bool ScrollBarEnabled { get; set; }
         public void RequestChildOnScreen(View child, bool animation = true) { }
+        public Extents ClippingOffset { get; set; }
+        public event EventHandler ScrollFinished;
     }
 
     /// <summary>A text input field: `text STRING` types into it when it has the focus.</summary>
@@ -1225,7 +1346,7 @@ namespace Tizen.TV.FLUX.Component
 namespace Tizen.TV.FLUX.Component
 {
 
-    public enum PointingBehaviorMode { None = 0, UsePointingBehavior }
+    public enum PointingBehaviorMode { None = 0, UsePointingBehavior, COMPONENT_EXECUTE = 10, ENTIRE_COMPONENT = 11, Enable = UsePointingBehavior, EventReceiveOnly = 12, ExecuteIsFocus = 13, NOT_EXECUTE = 14, PlayVoiceGuide = 15, PointingImmediatelyFocus = 16 }
 
     public class Padding : LayoutPadding
     {
@@ -1307,11 +1428,14 @@ namespace Tizen.TV.FLUX.Component
             }
             return mark + (s != null ? " " + s : "");
         }
+        public string ThemeBackgroundColorPreset { get; set; }
+        public string SubText1 { get; set; }
+        public string MainImageResourceURL { get; set; }
     }
 
 
     /// <summary>An input field; `text STRING` types into it while it has the focus.</summary>
-    public class InputFieldStack : ButtonBase
+    public class InputFieldStack : InputFieldBase
     {
         public InputFieldStack(string preset = null, string name = null) : base(preset, name) { }
         public string HintText { get; set; }
@@ -1476,7 +1600,7 @@ namespace Tizen.TV.FLUX.Component
         {
             Focusable = focusable;
             Elements["MainText"] = new TextBox();
-            Elements["SubTextArea"] = new FluxView();
+            Elements["SubTextArea"] = new Component();
         }
 
         public string MainText
@@ -1502,19 +1626,272 @@ namespace Tizen.TV.FLUX.Component
             string s = base.DumpText();
             return "\"" + MainText + "\"" + (SubText1 != null ? " \"" + SubText1 + "\"" : "") + (s != null ? " " + s : "");
         }
+        public bool ImageBoxVisibility { get; set; }
     }
 
-    /// <summary>A screen's title bar.</summary>
-    public class Header : TextBox
+    // Components used by the Store (009).
+    public class ListOption : ListBase
     {
-        public Header(string preset = null, string name = null) : base(preset, name) { }
+        public class ItemData
+        {
+            public string Text { get; set; }
+            public string MainText { get; set; }
+            public bool Disabled { get; set; }
+            public object Data { get; set; }
+        }
+
+        public ListOption(string preset = null, string name = null) : base(preset, name) { }
+        private readonly List<ItemData> data = new List<ItemData>();
+        private readonly HashSet<int> disabled = new HashSet<int>();
+
+        public bool ItemDividerEnabled { get; set; }
+        public int ItemHeight { get; set; }
+        public int NumOfItem => data.Count;
+
+        public void AddData(List<ItemData> items)
+        {
+            data.AddRange(items);
+            Redraw();
+        }
+
+        public void AddData(ItemData item) => AddData(new List<ItemData> { item });
+        public void RemoveData(int index) => RemoveData(index, 1);
+
+        public void ResetData(List<ItemData> items)
+        {
+            data.Clear();
+            data.AddRange(items);
+            Redraw();
+        }
+
+        public void UpdateData(int index, ItemData item)
+        {
+            if (index >= 0 && index < data.Count)
+            {
+                data[index] = item;
+                Redraw();
+            }
+        }
+
+        public void RemoveData(int index, int count)
+        {
+            if (index >= 0 && index < data.Count)
+            {
+                data.RemoveRange(index, Math.Min(count, data.Count - index));
+                Redraw();
+            }
+        }
+
+        public void DisableItem(int index, bool disable)
+        {
+            if (disable)
+            {
+                disabled.Add(index);
+            }
+            else
+            {
+                disabled.Remove(index);
+            }
+            Redraw();
+        }
+
+        /// <summary>The options as text tiles in this list.</summary>
+        private void Redraw()
+        {
+            if (GetBridge() is OptionBridge b)
+            {
+                b.NotifyDataReset(true);
+            }
+            else
+            {
+                SetBridge(new OptionBridge(this));
+            }
+        }
+
+        private class OptionBridge : Bridge
+        {
+            private readonly ListOption owner;
+            public OptionBridge(ListOption owner) { this.owner = owner; }
+            public override int GetGroupCount() => 1;
+            public override int GetItemCount(int groupIndex) => owner.data.Count;
+            public override Component OnCreateItemView(string viewType) => new TextTileSingleLine("C_TextTileSingleLine_01", true);
+            public override void OnBindItemView(Component itemView, int groupIndex, int itemIndex)
+            {
+                var tile = (TextTileSingleLine)itemView;
+                tile.Text = owner.data[itemIndex].MainText ?? owner.data[itemIndex].Text;
+                tile.Disabled = owner.disabled.Contains(itemIndex);
+            }
+            public override void OnDestroyItemView(Component itemView) { }
+        }
     }
 
-    /// <summary>A multi-line text field.</summary>
     public class TextArea : TextBox
     {
-        public TextArea(string preset = null, string name = null) : base(preset, name) { }
+        public enum ScrollTypes { EvasStandard = 0, AutoScrollContinuous, LineByLine = 2 }
+
+        public TextArea(string preset = null) : base(preset) { }
+        public ScrollTypes ScrollType { get; set; }
+        public void ScrollText(string direction) { }
     }
+
+    public class OpenView : Layout
+    {
+        public OpenView(string preset = null) : base(preset) { }
+    }
+
+    public class Header : Layout
+    {
+        public Header(string preset = null) : base(preset) { }
+        public string Text { get; set; }
+        public string MainIcon { get; set; }
+        public bool ExpandBgWidthToUIArea { get; set; }
+        public Layout ComponentArea => GetElement("ComponentArea") as Layout;
+        public Layout FunctionArea => GetElement("FunctionArea") as Layout;
+
+        internal override string DumpText()
+        {
+            string s = base.DumpText();
+            return Text != null ? "\"" + Text + "\"" + (s != null ? " " + s : "") : s;
+        }
+    }
+
+    public class TextTileBase : ButtonBase
+    {
+        public event EventHandler<ImageBox.LoadingStatusTypes> MainImageReceivedLoadingState;
+    }
+
+    public class InputFieldBase : ButtonBase
+    {
+        public InputFieldBase(string preset = null, string name = null) : base(preset, name) { }
+        public void ShowInputPanel() { }
+    }
+
+    public class UIComponent : FluxView
+    {
+    }
+
+    public class PopupRight : PopupBase
+    {
+        public PopupRight(string preset = null, string name = null) : base(preset, name) { }
+    }
+
+    /// <summary>A grid: Left/Right move by one item, Up/Down by a row of SpanCount items.</summary>
+    public class GridV : ListBase
+    {
+        public GridV(string preset = null, string name = null) : base(preset, name) { }
+        internal override string PrevKey => "Left";
+        internal override string NextKey => "Right";
+
+        internal override bool OnKeyInternal(Key key)
+        {
+            if (key.State == Key.StateType.Down && (key.KeyPressedName == "Up" || key.KeyPressedName == "Down"))
+            {
+                GetFocusedItemIndex(out int group, out int item);
+                return group >= 0 && SetFocusTo(group, item + (key.KeyPressedName == "Down" ? 1 : -1) * Math.Max(1, SpanCount));
+            }
+            return base.OnKeyInternal(key);
+        }
+        public int SpanCount { get; set; } = 1;
+        internal override int StackAxis => 2;
+    }
+
+    public class ButtonDropDown : ButtonBase
+    {
+        public enum IndicatorDirectionType { Left = 0, Right, Up, Down }
+        public enum ListOptionTypes { Popup = 0, Normal }
+
+        public ButtonDropDown(string preset = null) : base(preset) { }
+        public IndicatorDirectionType IndicatorDirection { get; set; }
+        public ListOptionTypes ListOptionType { get; set; }
+
+        private ListOption listOption;
+        public int ListOptionFocusedItemIndex { get; set; }
+        public int ListOptionItemHeight { get; set; }
+        public int ListOptionMaxWrapItemNum { get; set; }
+        public event EventHandler<ListBase.ItemClickEventArgs> ListOptionItemClickEvent;
+
+        /// <summary>The drop-down list, created with the button and shown under it.</summary>
+        public ListOption GetListOption()
+        {
+            if (listOption == null)
+            {
+                listOption = new ListOption("P_ListOption_01");
+                listOption.ItemClickEvent += (s, e) => ListOptionItemClickEvent?.Invoke(this, e);
+                listOption.Hide();
+                Add(listOption);
+            }
+            return listOption;
+        }
+
+        public void ShowListOption()
+        {
+            GetListOption().Show();
+            GetListOption().SetFocusTo(0, ListOptionFocusedItemIndex);
+        }
+
+        public void HideListOption() => listOption?.Hide();
+    }
+
+    public class Banner : Layout
+    {
+        public Banner(string preset = null) : base(preset) { }
+        public int AutoScrollTimerInterval { get; set; }
+        public bool EnableAutoScroll { get; set; }
+        public bool EnableLoopScroll { get; set; }
+        public float ItemAspectRatio { get; set; }
+        public int ItemGap { get; set; }
+        public void AddItem(View item) => Add(item);
+        public void RemoveItem(View item) => Remove(item);
+    }
+
+    /// <summary>A key held down: the repeat of a list's key. Keys here are single presses, so it never repeats.</summary>
+    public class RepeatKeyManager
+    {
+        public enum EventType { KeyPressed = 0, KeyReleased }
+
+        public class RepeatKeyEventArgs : EventArgs
+        {
+            public EventType EventType { get; set; }
+        }
+
+        public static RepeatKeyManager Instance { get; } = new RepeatKeyManager();
+        public event EventHandler<RepeatKeyEventArgs> RepeatKeyEvent;
+    }
+
+    public class WindowHeader : Layout
+    {
+        public WindowHeader(string preset = null) : base(preset) { }
+        public int UnitHeight { get => UnitSizeHeight; set => UnitSizeHeight = value; }
+        public Layout InformationArea => GetElement("InformationArea") as Layout;
+    }
+
+    /// <summary>The window of a "Flip" product with its header and footer bars.</summary>
+    public class DesktopWindow : IBorderInterface, IDisposable
+    {
+        public Layout Header { get; set; }
+        public Layout Footer { get; set; }
+        public bool KeepRatio { get; set; }
+        public UnitSize MinimumUnitSize { get; set; }
+        public void UpdateLayout() { }
+        public void Dispose() { }
+    }
+
+    public static class OverflowOptionType
+    {
+        public const int XDOTS_1_LINE = 3;
+    }
+
+    public static class TextOverflowModes
+    {
+        public const int Ellipsis = 3;
+    }
+
+    public static class EventConstant
+    {
+        public const bool KEY_EVENT_HANDLED = true;
+        public const bool KEY_EVENT_NOT_HANDLED = false;
+    }
+
 }
 
 namespace Tizen.TV.FLUX.Component
@@ -1561,7 +1938,16 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
+        public RoundedCard(string preset = null) : base(preset) { }
+
         public bool RoundCornerEnabled { get; set; }
+
+        /// <summary>A part of the card at its place in the element tree: added to the card.</summary>
+        protected void AddToElementTree(string key, View element)
+        {
+            element.Name ??= key;
+            Add(element);
+        }
     }
 
     /// <summary>The base of the image tiles: its info-tray icons show in the dump.</summary>

@@ -136,6 +136,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public static string PACKAGE_NAME => Tizen.Applications.Application.Current?.ApplicationInfo.ApplicationId;
         /// <summary>The home package's folder (this program's folder, as every package here), ending in '/'.</summary>
         public static string PATH_ROOT => AppContext.BaseDirectory;
+        public static void Initialize(string packageName, object option) { }
     }
 
     public delegate object WorkerTask(object param);
@@ -165,6 +166,7 @@ namespace Tizen.TV.Service.CoBA.Common
                 t.Wait(timeout > 0 ? timeout : -1);
             }
         }
+        public static void Initialize(int threadCount) { }
     }
 
     public static class FSLogger
@@ -172,6 +174,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public static string GetEnumName(Enum value) => value?.ToString();
         public static void Debug(string msg = "", [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Tizen.InternalLog.Debug("CoBA", msg, file, func, line);
         public static void Error(string msg = "", [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Tizen.InternalLog.Error("CoBA", msg, file, func, line);
+        public static void Initialize(string packageName, string tag, string logFile, string option) { }
     }
 
     /// <summary>Package-service definitions: how an app was installed (WAS `installed_source_type`).</summary>
@@ -183,6 +186,13 @@ namespace Tizen.TV.Service.CoBA.Common
             public const string PRELOAD = "1";
             public const string OTHER = "2";
         }
+    }
+
+    public enum FSDLResult { SUCCESS = 0, SKIP, FAIL }
+
+    public interface IFSGlobalHandler
+    {
+        void OnDownloadComponet(FSDownloadManager.FSUrl url, FSDLResult result);
     }
 }
 
@@ -227,9 +237,42 @@ namespace Tizen.TV.Service.CoBA.Common
             public string Url { get; }
             public string FilePath { get; set; }
             public string fullfilename => FilePath;
+            public string key => CaId;
         }
 
+        public class FSInit
+        {
+            public string ImagePath { get; set; }
+            public int DownloadableMax { get; set; }
+            public int MaxSize { get; set; }
+            public int MaxFileSize { get; set; }
+        }
+
+        private static FSInit settings;
+        private readonly List<IFSGlobalHandler> handlers = new List<IFSGlobalHandler>();
         private readonly Dictionary<string, string> done = new Dictionary<string, string>();
+
+        public static void Initialize(FSInit init) => settings = init;
+        public static void Finish() => settings = null;
+        public void Clear() { lock (done) { done.Clear(); } }
+        public bool RemoveImage(string url) { lock (done) { return url != null && done.Remove(url); } }
+        public void SubscribeHandler(IFSGlobalHandler handler) => handlers.Add(handler);
+        public void UnsubscribeHandler(IFSGlobalHandler handler) => handlers.Remove(handler);
+
+        /// <summary>The Store's form: the image servers of the catalogue are not reachable here, so the request is
+        /// answered as failed and the callers keep their default images.</summary>
+        public void RequestDownloadImage(FSUrl url, IFSDownloadManagerListener listener)
+        {
+            Platform.Log("I", "FSDownloadManager", "image not reachable: " + url?.Url, "", "", 0);
+            Platform.Post(() =>
+            {
+                listener?.OnDownloadComplete(false, url);
+                foreach (var h in handlers.ToArray())
+                {
+                    h.OnDownloadComponet(url, FSDLResult.FAIL);
+                }
+            });
+        }
 
         /// <summary>The local file of a downloaded URL, or null before it is downloaded.</summary>
         public string GetPath(string url, bool check = true)

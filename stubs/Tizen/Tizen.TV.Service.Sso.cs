@@ -20,6 +20,14 @@ namespace Tizen.TV.Service.Sso
         }
 
         public delegate void LoginStateCallback(global::System.IntPtr userData, int result, LoginState state, string account, string userIcon);
+        public delegate void GetUserJsonInfoCallback(global::System.IntPtr userData, int result, string responseData);
+
+        public static int GetUserJsonInfo(GetUserJsonInfoCallback callback, global::System.IntPtr userData)
+        {
+            callback?.Invoke(userData, 0, "{\"login_id\":\"" + Platform.Get("db/sso/login_id", "") + "\"}");
+            return 0;
+        }
+
         public delegate void ShowCallback(global::System.IntPtr callBackData, int result, int state);
 
         /// <summary>The signed-in account: `db/sso/login_id` and `db/sso/user_icon`; 0 when signed in, else -1.</summary>
@@ -55,4 +63,6 @@ namespace Tizen.TV.Service.Sso
             return 0;
         }
     }
+
+    public static class Log { }
 }

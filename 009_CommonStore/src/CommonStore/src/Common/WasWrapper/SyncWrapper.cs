@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Tizen.Applications.PackageManager;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Network.TVConnection;
 using Tizen.TV.Service.Flux;
@@ -25,7 +24,7 @@ namespace Tizen.TV.Service.CommonStore
             wasAppManager.SyncListNotify += new AppManager.SyncListEventHandler(SyncListCB);
         }
 
-        private static void SyncResultCB(object sender, AppManager.SyncResultEventArgs EventArgs)
+        private static void SyncResultCB(object sender, SyncResultEventArgs EventArgs)
         {
            Task.Factory.StartNew(() =>
                 {   }).ContinueWith((t) =>
@@ -43,7 +42,7 @@ namespace Tizen.TV.Service.CommonStore
             }, UITaskSchedulerService.Instance.GetUITaskScheduler());
         }
 
-        private static void SyncListCB(object sender, AppManager.MgrListEventArgs EventArgs)
+        private static void SyncListCB(object sender, MgrListEventArgs EventArgs)
         {
             try
             {
