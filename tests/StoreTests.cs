@@ -207,6 +207,13 @@ namespace Tests
         }
 
         [Fact]
+        public void Detail_OpenLaunchesTheInstalledAppThroughTheAppLaunchPlugin()
+        {
+            string output = Store(Settle + "key Return\nwait 2000\n", "--extra Sub_Menu=detail --extra widget_id=111299001912");
+            Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.store Operation=default", output);
+        }
+
+        [Fact]
         public void Detail_UpdateAddToHomeAndRate()
         {
             string output = Store(Settle + "dump\nkey Right\nkey Return\nwait 50\ndump\n" + Settle + "dump\nkey Right\nkey Return\nkey Right\nkey Return\nwait 300\nkey Left\nkey Return\n" + Settle,
