@@ -45,7 +45,7 @@ namespace Tests
             using var host = new PluginHost();
             var (tool, caller) = Open();
             string screen = Screen(host);
-            Assert.Contains("Header \"SAF Test Tool\"", screen);
+            Assert.Contains("Header #C_Header_01 \"SAF Test Tool\"", screen);
             Assert.Contains("\"[INFO] 9075 port is opened. Please use SRV or Given WebPage!\" *", screen);
             Assert.Contains("Client Test Tool", Get("/"));
 

@@ -8,8 +8,13 @@ namespace Tests
     /// <summary>SearchAll (020) hosting CommonSearch (008, 021), run as `dotnet run --project 020_SearchAll` with typed commands.</summary>
     public class SearchTests
     {
+        /// <summary>Runs SearchAll with its local storage in a new folder (what it keeps lives on between runs).</summary>
         private static string SearchAll(string input, string args = "", Dictionary<string, object> settings = null)
-            => Run("020_SearchAll", "SearchAll", input, args, settings);
+        {
+            settings ??= new Dictionary<string, object>();
+            settings.TryAdd("local_storage_dir", System.IO.Directory.CreateTempSubdirectory("search-").FullName);
+            return Run("020_SearchAll", "SearchAll", input, args, settings);
+        }
 
         /// <summary>Server replies arrive in real time: each `wait` gives the loop a little of it.</summary>
         private static readonly string Settle = string.Concat(Enumerable.Repeat("wait 100\n", 80));
