@@ -115,12 +115,19 @@ namespace Tests
         public void Open_AnInstalledAppResultLaunchesIt_AndIsKeptInTheHistory()
         {
             Servers.ServerHost.Start();
-            string output = SearchAll(Settle + "key Return\n" + Settle + "key XF86Back\nappcontrol\n" + Settle + "dump\n", "--extra keyword=news");
-            Assert.Contains("launch 3201907018807 CallerId=com.quavilor.tv.searchall Operation=default", output);
+            string output = SearchAll(Settle + "key Return\n" + Settle + "key XF86Back\nappcontrol\n" + Settle + "dump\n", "--extra keyword=youtube");
+            Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.searchall Operation=default", output);
             string landing = Screens(output).Last();
-            Assert.Contains("RecentAppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png", landing);
-            Assert.Contains("KButtonBasicText #keyword_item \"news\"", landing);
+            Assert.Contains("RecentAppsThumbView size=23x23 image=http://127.0.0.1:18080/img/111299001912.png", landing);
+            Assert.Contains("KButtonBasicText #keyword_item \"youtube\"", landing);
             Assert.Contains("hint=\"Search Movies, TV Shows, YouTube, Apps and more\"", landing);
+        }
+
+        [Fact]
+        public void Open_AnAppThatIsNotInstalledOpensItsStoreDetailPage()
+        {
+            Servers.ServerHost.Start();
+            Assert.Contains("launch com.quavilor.tv.store Sub_Menu=detail widget_id=3201601007625", SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=world"));
         }
 
         [Fact]

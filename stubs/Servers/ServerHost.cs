@@ -253,7 +253,7 @@ namespace Servers
         }
 
         /// <summary>The search back end: /searchall/service/v7/programs (the contents whose title holds the keyword),
-        /// /keywords (up to 7 titles that start with or hold it), /domains, /sentences (recorded).</summary>
+        /// /keywords (up to 7 titles that start with or hold it), /domains, /sentences (recorded). A channel's schedule is the hour around now.</summary>
         private static (int, JToken) SearchAll(string api, string keyword)
         {
             var search = data["searchall"];
@@ -261,6 +261,11 @@ namespace Servers
             {
                 var o = (JObject)c.DeepClone();
                 o["scores"]["match"] = string.Equals(Title(c), keyword, StringComparison.OrdinalIgnoreCase) ? "EXACT" : "PARTIAL";
+                foreach (var schedule in o.Descendants().OfType<JProperty>().Where(p => p.Name == "schedule").Select(p => (JObject)p.Value).ToList())
+                {
+                    schedule["start_time"] = DateTime.UtcNow.AddMinutes(-30).ToString("yyyy-MM-ddTHH:mm:ssZ");
+                    schedule["end_time"] = DateTime.UtcNow.AddMinutes(30).ToString("yyyy-MM-ddTHH:mm:ssZ");
+                }
                 return o;
             }).ToList();
             var categories = new JArray(search["domains"].Select(d => new JObject { ["domain"] = d }));

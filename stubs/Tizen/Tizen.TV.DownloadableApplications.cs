@@ -112,7 +112,7 @@ namespace Tizen.TV.DownloadableApplications
         public DownloadableApp GetDownloadableApp(string storeId)
         {
             var node = WasStore.Find("db/was/apps", storeId);
-            return node == null ? null : new DownloadableApp { Node = node };
+            return node == null ? throw new DownLoadableAppException(storeId + " is not installed") : new DownloadableApp { Node = node };
         }
 
         public string GetDownloadableAppJson(string storeId)
@@ -130,7 +130,7 @@ namespace Tizen.TV.DownloadableApplications
         public List<DownloadableApp> GetAppList() => GetAllAppList();
 
         /// <summary>The Tizen app id of a store app.</summary>
-        public string GetAppId(string storeId) => GetDownloadableApp(storeId)?.AppId;
+        public string GetAppId(string storeId) => WasStore.Find("db/was/apps", storeId) == null ? null : GetDownloadableApp(storeId).AppId;
 
         public bool GetStoreIdByRuntitle(string runTitle, out string storeId)
         {
