@@ -132,6 +132,7 @@ namespace Tizen.TV.Broadcast.Hybridcast
                     return false;
                 }
                 Platform.Set("memory/tvservice/current_service", service);
+                Platform.Show("tvplus-deeplink " + service + " " + (doc.RootElement.TryGetProperty("service_id", out var sid) ? sid.ToString() : ""));
                 return true;
             }
         }
