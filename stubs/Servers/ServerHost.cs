@@ -261,7 +261,7 @@ namespace Servers
             {
                 var o = (JObject)c.DeepClone();
                 o["scores"]["match"] = string.Equals(Title(c), keyword, StringComparison.OrdinalIgnoreCase) ? "EXACT" : "PARTIAL";
-                foreach (var schedule in o.Descendants().OfType<JProperty>().Where(p => p.Name == "schedule").Select(p => (JObject)p.Value).ToList())
+                foreach (var schedule in o.Descendants().OfType<JObject>().Where(j => j.Parent is JProperty { Name: "schedule" } || j.Parent?.Parent is JProperty { Name: "schedules" }).ToList())
                 {
                     schedule["start_time"] = DateTime.UtcNow.AddMinutes(-30).ToString("yyyy-MM-ddTHH:mm:ssZ");
                     schedule["end_time"] = DateTime.UtcNow.AddMinutes(30).ToString("yyyy-MM-ddTHH:mm:ssZ");

@@ -340,7 +340,7 @@ namespace Tizen.Applications
             {
                 throw new ArgumentNullException(nameof(launchRequest));
             }
-            Platform.RecordLaunch(launchRequest.ApplicationId ?? "", launchRequest.Operation, launchRequest.ExtraData.Pairs());
+            Platform.RecordLaunch(launchRequest.ApplicationId ?? "", launchRequest.Operation, launchRequest.Uri == null ? launchRequest.ExtraData.Pairs() : launchRequest.ExtraData.Pairs().Append(new KeyValuePair<string, string>("uri", launchRequest.Uri)));
         }
 
         public static Task<AppControlResult> SendLaunchRequestAsync(AppControl launchRequest, AppControlReplyCallback replyAfterLaunching)

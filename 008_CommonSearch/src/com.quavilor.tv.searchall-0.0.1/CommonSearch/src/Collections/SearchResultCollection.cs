@@ -369,6 +369,12 @@ namespace Tizen.TV.Service.CommonSearch
                             highPriorityModel = ParseGameModel(item);
                             break;
                         }
+                    case "web":
+                        {
+                            model = new WebModel(item);
+                            highPriorityModel = new WebModel(item);
+                            break;
+                        }
                 }
 
                 if (model == null)
