@@ -131,6 +131,43 @@ namespace Tests
         }
 
         [Fact]
+        public void Open_LiveVcAndTvodChannelResultsTuneThroughTheTuneUtilPlugin()
+        {
+            Servers.ServerHost.Start();
+            string Tuned(string keyword) => SearchAll(Settle + "key Return\nwait 300\nget memory/tvservice/current_service\n", "--extra keyword=" + keyword);
+            Assert.Contains("setting memory/tvservice/current_service 1002", Tuned("evening"));
+            Assert.Contains("setting memory/tvservice/current_service 5001", Tuned("nature"));
+            Assert.Contains("tvplus-deeplink 5001 rally7", Tuned("rally"));
+        }
+
+        [Fact]
+        public void Open_MovieOrShowResultsDeepLinkTheirOneOfferTuneTheirOneChannelOrShowTheDetailView()
+        {
+            Servers.ServerHost.Start();
+            Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.searchall Operation=DeepLink RelocateBelowApp=com.quavilor.tv.searchall PayLoad=moon9", SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=moon"));
+            Assert.Contains("setting memory/tvservice/current_service 1001", SearchAll(Settle + "key Return\nwait 300\nget memory/tvservice/current_service\n", "--extra keyword=storm"));
+            string detail = Screens(SearchAll(Settle + "key Return\nwait 300\ndump\n", "--extra keyword=ocean")).Last();
+            Assert.Contains("TextLabel #ContentsBrowserDetail \"content ocean3 {\"uuid\":", detail);
+        }
+
+        [Fact]
+        public void Open_AWebResultOpensTheBrowserWithItsAddress()
+        {
+            Servers.ServerHost.Start();
+            Assert.Contains("launch org.tizen.browser launchType=Volt AppUserType=Yes SignalUseType=No __K_RELOCATE_BELOW=com.quavilor.tv.csfs uri=www.example.com", SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=example"));
+        }
+
+        [Fact]
+        public void Lock_ALockedParentalRatingAsksForThePin_AWrongPinKeepsItClosed_TheRightOneTunes()
+        {
+            Servers.ServerHost.Start();
+            var locked = new Dictionary<string, object> { ["db/menu/security/parental-lock"] = true, ["db/menu/broadcasting/program-rating-lock"] = true, ["db/menu/broadcasting/program_rating_lock/tv_rating/tv_ma"] = 1 };
+            string output = SearchAll(Settle + "key Return\nwait 300\nkey 1\nkey 1\nkey 1\nkey 1\nwait 300\nget memory/tvservice/current_service\ndump\nkey 0\nkey 0\nkey 0\nkey 0\nwait 300\nget memory/tvservice/current_service\n", "--extra keyword=horror", locked);
+            Assert.Contains("PopupBottom #SAFPinPopup title=\"PIN\" \"The PIN you entered is incorrect. Try again.\"", Screens(output).Last());
+            Assert.True(output.IndexOf("setting memory/tvservice/current_service 0") < output.IndexOf("setting memory/tvservice/current_service 1003"));
+        }
+
+        [Fact]
         public void AutoComplete_TypedTextSendsTheServersKeywordsToTheIme()
         {
             Servers.ServerHost.Start();
