@@ -168,6 +168,39 @@ namespace Tests
         }
 
         [Fact]
+        public void ServerError_ShowsItsPopup_ItsOkEndsTheSearch()
+        {
+            Servers.ServerHost.Start();
+            string output = SearchAll(Settle + "dump\nkey Return\nwait 300\ndump\n", "--extra keyword=news", new Dictionary<string, object> { ["rtc/db/comss/gpmurl/searchall"] = "http://127.0.0.1:18080/down" });
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Error\" \"The server is under maintenance (404).\"", Screens(output)[0]);
+            Assert.Single(Screens(output));
+        }
+
+        [Fact]
+        public void Popups_NetworkErrorTroubleshootLaunchesTheConnectionTest_CancelEndsTheSearch()
+        {
+            var noNetwork = new Dictionary<string, object> { ["memory/dnet/gateway"] = 0 };
+            Assert.Contains("launch org.tizen.smarthub-connection-test", SearchAll("wait 500\ntext ne\nwait 300\nkey Return\nwait 300\n", settings: noNetwork));
+            Assert.Empty(Screens(SearchAll("wait 500\ntext ne\nwait 300\nkey Right\nkey Return\nwait 300\ndump\n", settings: noNetwork)));
+        }
+
+        [Fact]
+        public void Ime_HistoryWordsWhenEmpty_ClearEntryEmptiesTheField_ClearHistoryForgetsThem()
+        {
+            Servers.ServerHost.Start();
+            string kept = Newtonsoft.Json.JsonConvert.ToString("{\"state\":true,\"keywords\":\"[{\\\"Name\\\":\\\"news\\\",\\\"isVoice\\\":false,\\\"timestamp\\\":\\\"1\\\"}]\"}").Trim('"');
+            string output = SearchAll("wait 1000\nkey Up\nkey Return\nwait 300\ntext ne\n" + Settle + "ime Clear_current_str\nwait 300\ndump\nime IME_F34\nwait 500\ndump\n",
+                settings: new Dictionary<string, object> { ["local_storage/recent_keywords"] = kept });
+            var lines = output.Split('\n').Where(l => l.StartsWith("ime-data ignorecaller")).ToList();
+            Assert.Equal(new[] { "news", "News Now", "news" }, lines.Take(3).Select(l => l.Substring(l.IndexOf("autoword=") + 9).Split('\u0007')[0]));
+            var screens = Screens(output);
+            Assert.Contains("InputFieldWide #InputFieldW hint=", screens[0]);
+            Assert.Contains("keyword_item \"news\"", screens[0]);
+            Assert.DoesNotContain("keyword_item", screens[1]);
+            Assert.EndsWith("ime-data ignorecaller=1&autoword=", lines.Last());
+        }
+
+        [Fact]
         public void AutoComplete_TypedTextSendsTheServersKeywordsToTheIme()
         {
             Servers.ServerHost.Start();

@@ -224,6 +224,9 @@ namespace Tizen.Applications
                 case "text":
                     Tizen.NUI.Window.DeliverText(rest);
                     break;
+                case "ime":
+                    Tizen.TV.FLUX.Component.InputFieldStack.DeliverImeCommand(rest);
+                    break;
                 case "appcontrol":
                     var ac = ParseRequest(SplitArgs(rest), ApplicationInfo.ApplicationId);
                     DeliverAppControl(ac);

@@ -1399,6 +1399,13 @@ namespace Tizen.TV.FLUX.Component
             string t = !string.IsNullOrEmpty(InputText) ? "input=\"" + InputText + "\"" : (HintText != null ? "hint=\"" + HintText + "\"" : null);
             return t == null ? s : (s == null ? t : t + " " + s);
         }
+
+        /// <summary>`ime COMMAND`: the IME sends a private command (IME_F34, Clear_current_str, IME_CLEAR_ENTRY...) to the focused field.</summary>
+        internal static void DeliverImeCommand(string command)
+        {
+            var field = Tizen.NUI.FocusManager.Instance.GetCurrentFocusView() as InputFieldStack;
+            field?.InputPanelSpecificCommandReceived?.Invoke(field, command);
+        }
     }
 
     public class InputFieldWide : InputFieldStack

@@ -167,6 +167,7 @@ namespace Tizen.TV.Service.CommonSearch
                 MsgBoxEvent option = new MsgBoxEvent();
                 option.buttonIndex = buttonIndex;
                 option.msgBoxType = msgBoxType;
+                option.param = jsonObject;
 
                 HideMsgBox();
                 EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_MSG_POPUP_BUTTON_CLICKED, option);
