@@ -200,6 +200,37 @@ namespace Tests
             Assert.EndsWith("ime-data ignorecaller=1&autoword=", lines.Last());
         }
 
+        /// <summary>A voice request as the voice framework delivers it: the raw query with its search terms.</summary>
+        private static string Voice(string keyword, string more = "")
+            => "message voice kind=search raw={\\\"assistant_id\\\":\\\"org.tizen.voice-client\\\",\\\"search_terms\\\":[{\\\"field\\\":\\\"utterance\\\",\\\"keyword\\\":\\\"" + keyword
+                + "\\\"},{\\\"field\\\":\\\"title\\\",\\\"keyword\\\":\\\"" + keyword + "\\\"}" + more + "]}\n" + Settle;
+
+        [Fact]
+        public void Voice_WhileHiddenShowsThePartialView_UpOrMoreGoesToTheFullView()
+        {
+            Servers.ServerHost.Start();
+            var screens = Screens(SearchAll("wait 1000\n" + Voice("news") + "dump\nkey Up\nkey Up\nwait 500\ndump\n", "--extra preloading=true"));
+            Assert.Contains("Layout #best_match_partial", screens[0]);
+            Assert.Contains("UpArrow #upArrowLayout", screens[0]);
+            Assert.DoesNotContain("#app_Layout", screens[0]);
+            Assert.DoesNotContain("InputFieldW", screens[0]);
+            Assert.Contains("ResultListLayout #app_Layout", screens[1]);
+            Assert.Contains("InputFieldWide #InputFieldW input=\"news\"", screens[1]);
+            string more = Screens(SearchAll("wait 1000\n" + Voice("news") + "message voice kind=navigation value=MORE\nwait 500\ndump\n", "--extra preloading=true")).Last();
+            Assert.Contains("ResultListLayout #app_Layout", more);
+        }
+
+        [Fact]
+        public void Voice_AnOrdinalSelectionOpensTheNthItem_ASingleExactMatchOpensAtOnce_ThePartialViewTimesOut()
+        {
+            Servers.ServerHost.Start();
+            Assert.Contains("launch com.quavilor.tv.store Sub_Menu=detail widget_id=3201601007625", SearchAll("wait 1000\n" + Voice("news") + "message voice kind=selection value=2\nwait 500\n", "--extra preloading=true"));
+            string exact = SearchAll("wait 1000\n" + Voice("sunflowers", ",{\\\"field\\\":\\\"is_play_utterance\\\",\\\"keyword\\\":\\\"True\\\"}"), "--extra preloading=true");
+            Assert.Contains("launch org.tizen.art-app PayLoad=art://artwork/sun1", exact);
+            var timedOut = Screens(SearchAll("wait 1000\n" + Voice("news") + "dump\nwait 61000\ndump\n", "--extra preloading=true"));
+            Assert.Single(timedOut);
+        }
+
         [Fact]
         public void AutoComplete_TypedTextSendsTheServersKeywordsToTheIme()
         {

@@ -142,9 +142,11 @@ namespace Tizen.Applications
             var list = new List<string>();
             var cur = new System.Text.StringBuilder();
             bool quoted = false, any = false;
-            foreach (char c in line)
+            for (int i = 0; i < line.Length; i++)
             {
-                if (c == '"') { quoted = !quoted; any = true; }
+                char c = line[i];
+                if (c == '\\' && i + 1 < line.Length && line[i + 1] == '"') { cur.Append('"'); any = true; i++; }
+                else if (c == '"') { quoted = !quoted; any = true; }
                 else if (c == ' ' && !quoted) { if (any) { list.Add(cur.ToString()); cur.Clear(); any = false; } }
                 else { cur.Append(c); any = true; }
             }

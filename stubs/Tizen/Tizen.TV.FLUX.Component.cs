@@ -404,6 +404,8 @@ namespace Tizen.TV.FLUX.Component
             UpdateLayoutFinished?.Invoke(this, new UpdateLayoutFinishedEventArgs { Types = UpdateLayoutFinishedTypes.RULE_UPDATE_LAYOUT_FINISHED });
         }
 
+        /// <summary>The opacity of the root's own background (the full-screen dim); its views keep theirs.</summary>
+        public new float Opacity { get; set; } = 1.0f;
     }
 
     public class ButtonBase : Component
@@ -1178,7 +1180,7 @@ namespace Tizen.TV.FLUX.Component
     /// <summary>An item of a scroll view.</summary>
     public class ScrollItemLayout : Layout
     {
-        public enum ScrollTypes { Normal = 0, Single, Item, SCROLL_BOUND, PAGE_SCROLL, LIST_HORIZONTAL_GROUPING, LIST_HORIZONTAL_GROUPING_TOP, HorizontalScroll, ScrollView }
+        public enum ScrollTypes { Normal = 0, Single, Item, SCROLL_BOUND, PAGE_SCROLL, LIST_HORIZONTAL_GROUPING, HorizontalScroll, ScrollView, LIST_HORIZONTAL_GROUPING_TOP = PAGE_SCROLL }
 
         public ScrollItemLayout() { }
         public ScrollItemLayout(LayoutTypes type) : base(type) { }
