@@ -232,6 +232,19 @@ namespace Tests
         }
 
         [Fact]
+        public void InfoStrip_TheFocusedItemShowsTitleLogoPriceOrChannel_AChannelShowsItsLiveProgress()
+        {
+            Servers.ServerHost.Start();
+            string movie = Screens(SearchAll(Settle + "dump\n", "--extra keyword=moon")).Last();
+            Assert.Contains("TextBox #titleText \"Moon Voyage\"", movie);
+            Assert.Contains("ImageBox #cpLogos_0 image=http://127.0.0.1:18080/img/videobox.png", movie);
+            Assert.Contains("TextBox #priceText \"Free\"", movie);
+            string channel = Screens(SearchAll(Settle + "dump\n", "--extra keyword=evening")).Last();
+            Assert.Contains("TextBox #channelNumText \"Channel 4-1\"", channel);
+            Assert.Contains("ProgressBarStack value=30/60", channel);
+        }
+
+        [Fact]
         public void AutoComplete_TypedTextSendsTheServersKeywordsToTheIme()
         {
             Servers.ServerHost.Start();

@@ -42,7 +42,7 @@ namespace Tizen.TV.FLUX.Component.Extension
             public int ItemIndex { get; set; }
         }
 
-        public NList(string preset = null, string name = null) : base(preset, name) { }
+        public NList(string preset = null, string name = null) : base(preset, name) { FocusManager.Instance.FocusChanged += OnFocusMoved; }
         public void GetFirstCompleteVisibleItemIndex(out int groupIndex, out int itemIndex) => GetFocusedItemIndex(out groupIndex, out itemIndex);
 
         public new event EventHandler<ListEventArgs> ListEvent;
@@ -60,6 +60,24 @@ namespace Tizen.TV.FLUX.Component.Extension
         internal override void RaiseItemClick(Component view, int group, int item)
         {
             ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = view, GroupIndex = group, ItemIndex = item });
+        }
+
+        private bool hasFocus;
+
+        /// <summary>FOCUSED when the focus moves into the list (onto one of its items), UNFOCUSED when it leaves it.</summary>
+        private void OnFocusMoved(object sender, FocusManager.FocusChangedEventArgs e)
+        {
+            bool inside = false;
+            for (var v = e.Current; v != null && !inside; v = v.GetParent() as Tizen.NUI.BaseComponents.View)
+            {
+                inside = v == this;
+            }
+            if (inside != hasFocus)
+            {
+                hasFocus = inside;
+                GetFocusedItemIndex(out int group, out int item);
+                ListEvent?.Invoke(this, new ListEventArgs { EventType = inside ? ListEventType.FOCUSED : ListEventType.UNFOCUSED, GroupIndex = group, ItemIndex = item });
+            }
         }
     }
 }

@@ -1085,6 +1085,7 @@ namespace Tizen.TV.FLUX.Component
         public int MinValue { get; set; }
         public int MaxValue { get; set; }
         public int CurrentValue { get; set; }
+        internal override string DumpText() => MaxValue > 0 ? "value=" + CurrentValue + "/" + MaxValue : base.DumpText();
     }
 
     /// <summary>A focusable tile with a main image.</summary>

@@ -522,9 +522,9 @@ namespace Tizen.TV.Service.CommonSearch
 
         public enum ViewType
         {
-            VIEW_TYPE_VERTICAL = 0,
-            VIEW_TYPE_HORIZON,
-            VIEW_TYPE_GRIDVIEW,
+            VIEW_TYPE_VERTICAL = ItemViewType.THUMB_PROGRAM_VIEW,
+            VIEW_TYPE_HORIZON = ItemViewType.THUMB_PROGRAM_VIEW,
+            VIEW_TYPE_GRIDVIEW = ItemViewType.THUMB_PROGRAM_MORE_ICON_VIEW,
             VIEW_TYPE_RECENT_APP = ItemViewType.RECENT_THUMB_APPS_VIEW,
             VIEW_TYPE_RECENT_LIFESTYLE = ItemViewType.RECENT_THUMB_ART_VIEW,
             VIEW_TYPE_RECENT_GAME = ItemViewType.RECENT_THUMB_GAME_VIEW,
