@@ -245,6 +245,15 @@ namespace Tests
         }
 
         [Fact]
+        public void Back_InTheFullResultViewClearsTheKeyword()
+        {
+            Servers.ServerHost.Start();
+            var screens = Screens(SearchAll(Settle + "key XF86Back\nwait 300\nappcontrol\nwait 1000\ndump\n", "--extra keyword=news"));
+            Assert.Contains("LandingPageView", screens.Last());
+            Assert.StartsWith("InputFieldWide #InputFieldW hint=", Focused(screens.Last()));
+        }
+
+        [Fact]
         public void AutoComplete_TypedTextSendsTheServersKeywordsToTheIme()
         {
             Servers.ServerHost.Start();
