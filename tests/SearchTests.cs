@@ -120,12 +120,142 @@ namespace Tests
         public void Open_AnInstalledAppResultLaunchesIt_AndIsKeptInTheHistory()
         {
             Servers.ServerHost.Start();
-            string output = SearchAll(Settle + "key Return\n" + Settle + "key XF86Back\nappcontrol\n" + Settle + "dump\n", "--extra keyword=news");
-            Assert.Contains("launch 3201907018807 CallerId=com.quavilor.tv.searchall Operation=default", output);
+            string output = SearchAll(Settle + "key Return\n" + Settle + "key XF86Back\nappcontrol\n" + Settle + "dump\n", "--extra keyword=youtube");
+            Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.searchall Operation=default", output);
             string landing = Screens(output).Last();
-            Assert.Contains("RecentAppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png", landing);
-            Assert.Contains("KButtonBasicText #keyword_item \"news\"", landing);
+            Assert.Contains("RecentAppsThumbView size=23x23 image=http://127.0.0.1:18080/img/111299001912.png", landing);
+            Assert.Contains("KButtonBasicText #keyword_item \"youtube\"", landing);
             Assert.Contains("hint=\"Search Movies, TV Shows, YouTube, Apps and more\"", landing);
+        }
+
+        [Fact]
+        public void Open_AnAppThatIsNotInstalledOpensItsStoreDetailPage()
+        {
+            Servers.ServerHost.Start();
+            Assert.Contains("launch com.quavilor.tv.store Sub_Menu=detail widget_id=3201601007625", SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=world"));
+        }
+
+        [Fact]
+        public void Open_LiveVcAndTvodChannelResultsTuneThroughTheTuneUtilPlugin()
+        {
+            Servers.ServerHost.Start();
+            string Tuned(string keyword) => SearchAll(Settle + "key Return\nwait 300\nget memory/tvservice/current_service\n", "--extra keyword=" + keyword);
+            Assert.Contains("setting memory/tvservice/current_service 1002", Tuned("evening"));
+            Assert.Contains("setting memory/tvservice/current_service 5001", Tuned("nature"));
+            Assert.Contains("tvplus-deeplink 5001 rally7", Tuned("rally"));
+        }
+
+        [Fact]
+        public void Open_MovieOrShowResultsDeepLinkTheirOneOfferTuneTheirOneChannelOrShowTheDetailView()
+        {
+            Servers.ServerHost.Start();
+            Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.searchall Operation=DeepLink RelocateBelowApp=com.quavilor.tv.searchall PayLoad=moon9", SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=moon"));
+            Assert.Contains("setting memory/tvservice/current_service 1001", SearchAll(Settle + "key Return\nwait 300\nget memory/tvservice/current_service\n", "--extra keyword=storm"));
+            string detail = Screens(SearchAll(Settle + "key Return\nwait 300\ndump\n", "--extra keyword=ocean")).Last();
+            Assert.Contains("TextLabel #ContentsBrowserDetail \"content ocean3 {\"uuid\":", detail);
+        }
+
+        [Fact]
+        public void Open_AWebResultOpensTheBrowserWithItsAddress()
+        {
+            Servers.ServerHost.Start();
+            Assert.Contains("launch org.tizen.browser launchType=Volt AppUserType=Yes SignalUseType=No __K_RELOCATE_BELOW=com.quavilor.tv.csfs uri=www.example.com", SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=example"));
+        }
+
+        [Fact]
+        public void Lock_ALockedParentalRatingAsksForThePin_AWrongPinKeepsItClosed_TheRightOneTunes()
+        {
+            Servers.ServerHost.Start();
+            var locked = new Dictionary<string, object> { ["db/menu/security/parental-lock"] = true, ["db/menu/broadcasting/program-rating-lock"] = true, ["db/menu/broadcasting/program_rating_lock/tv_rating/tv_ma"] = 1 };
+            string output = SearchAll(Settle + "key Return\nwait 300\nkey 1\nkey 1\nkey 1\nkey 1\nwait 300\nget memory/tvservice/current_service\ndump\nkey 0\nkey 0\nkey 0\nkey 0\nwait 300\nget memory/tvservice/current_service\n", "--extra keyword=horror", locked);
+            Assert.Contains("PopupBottom #SAFPinPopup title=\"PIN\" \"The PIN you entered is incorrect. Try again.\"", Screens(output).Last());
+            Assert.True(output.IndexOf("setting memory/tvservice/current_service 0") < output.IndexOf("setting memory/tvservice/current_service 1003"));
+        }
+
+        [Fact]
+        public void ServerError_ShowsItsPopup_ItsOkEndsTheSearch()
+        {
+            Servers.ServerHost.Start();
+            string output = SearchAll(Settle + "dump\nkey Return\nwait 300\ndump\n", "--extra keyword=news", new Dictionary<string, object> { ["rtc/db/comss/gpmurl/searchall"] = "http://127.0.0.1:18080/down" });
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Error\" \"The server is under maintenance (404).\"", Screens(output)[0]);
+            Assert.Single(Screens(output));
+        }
+
+        [Fact]
+        public void Popups_NetworkErrorTroubleshootLaunchesTheConnectionTest_CancelEndsTheSearch()
+        {
+            var noNetwork = new Dictionary<string, object> { ["memory/dnet/gateway"] = 0 };
+            Assert.Contains("launch org.tizen.smarthub-connection-test", SearchAll("wait 500\ntext ne\nwait 300\nkey Return\nwait 300\n", settings: noNetwork));
+            Assert.Empty(Screens(SearchAll("wait 500\ntext ne\nwait 300\nkey Right\nkey Return\nwait 300\ndump\n", settings: noNetwork)));
+        }
+
+        [Fact]
+        public void Ime_HistoryWordsWhenEmpty_ClearEntryEmptiesTheField_ClearHistoryForgetsThem()
+        {
+            Servers.ServerHost.Start();
+            string kept = Newtonsoft.Json.JsonConvert.ToString("{\"state\":true,\"keywords\":\"[{\\\"Name\\\":\\\"news\\\",\\\"isVoice\\\":false,\\\"timestamp\\\":\\\"1\\\"}]\"}").Trim('"');
+            string output = SearchAll("wait 1000\nkey Up\nkey Return\nwait 300\ntext ne\n" + Settle + "ime Clear_current_str\nwait 300\ndump\nime IME_F34\nwait 500\ndump\n",
+                settings: new Dictionary<string, object> { ["local_storage/recent_keywords"] = kept });
+            var lines = output.Split('\n').Where(l => l.StartsWith("ime-data ignorecaller")).ToList();
+            Assert.Equal(new[] { "news", "News Now", "news" }, lines.Take(3).Select(l => l.Substring(l.IndexOf("autoword=") + 9).Split('\u0007')[0]));
+            var screens = Screens(output);
+            Assert.Contains("InputFieldWide #InputFieldW hint=", screens[0]);
+            Assert.Contains("keyword_item \"news\"", screens[0]);
+            Assert.DoesNotContain("keyword_item", screens[1]);
+            Assert.EndsWith("ime-data ignorecaller=1&autoword=", lines.Last());
+        }
+
+        /// <summary>A voice request as the voice framework delivers it: the raw query with its search terms.</summary>
+        private static string Voice(string keyword, string more = "")
+            => "message voice kind=search raw={\\\"assistant_id\\\":\\\"org.tizen.voice-client\\\",\\\"search_terms\\\":[{\\\"field\\\":\\\"utterance\\\",\\\"keyword\\\":\\\"" + keyword
+                + "\\\"},{\\\"field\\\":\\\"title\\\",\\\"keyword\\\":\\\"" + keyword + "\\\"}" + more + "]}\n" + Settle;
+
+        [Fact]
+        public void Voice_WhileHiddenShowsThePartialView_UpOrMoreGoesToTheFullView()
+        {
+            Servers.ServerHost.Start();
+            var screens = Screens(SearchAll("wait 1000\n" + Voice("news") + "dump\nkey Up\nkey Up\nwait 500\ndump\n", "--extra preloading=true"));
+            Assert.Contains("Layout #best_match_partial", screens[0]);
+            Assert.Contains("UpArrow #upArrowLayout", screens[0]);
+            Assert.DoesNotContain("#app_Layout", screens[0]);
+            Assert.DoesNotContain("InputFieldW", screens[0]);
+            Assert.Contains("ResultListLayout #app_Layout", screens[1]);
+            Assert.Contains("InputFieldWide #InputFieldW input=\"news\"", screens[1]);
+            string more = Screens(SearchAll("wait 1000\n" + Voice("news") + "message voice kind=navigation value=MORE\nwait 500\ndump\n", "--extra preloading=true")).Last();
+            Assert.Contains("ResultListLayout #app_Layout", more);
+        }
+
+        [Fact]
+        public void Voice_AnOrdinalSelectionOpensTheNthItem_ASingleExactMatchOpensAtOnce_ThePartialViewTimesOut()
+        {
+            Servers.ServerHost.Start();
+            Assert.Contains("launch com.quavilor.tv.store Sub_Menu=detail widget_id=3201601007625", SearchAll("wait 1000\n" + Voice("news") + "message voice kind=selection value=2\nwait 500\n", "--extra preloading=true"));
+            string exact = SearchAll("wait 1000\n" + Voice("sunflowers", ",{\\\"field\\\":\\\"is_play_utterance\\\",\\\"keyword\\\":\\\"True\\\"}"), "--extra preloading=true");
+            Assert.Contains("launch org.tizen.art-app PayLoad=art://artwork/sun1", exact);
+            var timedOut = Screens(SearchAll("wait 1000\n" + Voice("news") + "dump\nwait 61000\ndump\n", "--extra preloading=true"));
+            Assert.Single(timedOut);
+        }
+
+        [Fact]
+        public void InfoStrip_TheFocusedItemShowsTitleLogoPriceOrChannel_AChannelShowsItsLiveProgress()
+        {
+            Servers.ServerHost.Start();
+            string movie = Screens(SearchAll(Settle + "dump\n", "--extra keyword=moon")).Last();
+            Assert.Contains("TextBox #titleText \"Moon Voyage\"", movie);
+            Assert.Contains("ImageBox #cpLogos_0 image=http://127.0.0.1:18080/img/videobox.png", movie);
+            Assert.Contains("TextBox #priceText \"Free\"", movie);
+            string channel = Screens(SearchAll(Settle + "dump\n", "--extra keyword=evening")).Last();
+            Assert.Contains("TextBox #channelNumText \"Channel 4-1\"", channel);
+            Assert.Contains("ProgressBarStack value=30/60", channel);
+        }
+
+        [Fact]
+        public void Back_InTheFullResultViewClearsTheKeyword()
+        {
+            Servers.ServerHost.Start();
+            var screens = Screens(SearchAll(Settle + "key XF86Back\nwait 300\nappcontrol\nwait 1000\ndump\n", "--extra keyword=news"));
+            Assert.Contains("LandingPageView", screens.Last());
+            Assert.StartsWith("InputFieldWide #InputFieldW hint=", Focused(screens.Last()));
         }
 
         [Fact]

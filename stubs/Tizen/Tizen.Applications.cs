@@ -142,9 +142,11 @@ namespace Tizen.Applications
             var list = new List<string>();
             var cur = new System.Text.StringBuilder();
             bool quoted = false, any = false;
-            foreach (char c in line)
+            for (int i = 0; i < line.Length; i++)
             {
-                if (c == '"') { quoted = !quoted; any = true; }
+                char c = line[i];
+                if (c == '\\' && i + 1 < line.Length && line[i + 1] == '"') { cur.Append('"'); any = true; i++; }
+                else if (c == '"') { quoted = !quoted; any = true; }
                 else if (c == ' ' && !quoted) { if (any) { list.Add(cur.ToString()); cur.Clear(); any = false; } }
                 else { cur.Append(c); any = true; }
             }
@@ -223,6 +225,9 @@ namespace Tizen.Applications
                     break;
                 case "text":
                     Tizen.NUI.Window.DeliverText(rest);
+                    break;
+                case "ime":
+                    Tizen.TV.FLUX.Component.InputFieldStack.DeliverImeCommand(rest);
                     break;
                 case "appcontrol":
                     var ac = ParseRequest(SplitArgs(rest), ApplicationInfo.ApplicationId);
@@ -346,7 +351,7 @@ namespace Tizen.Applications
             {
                 throw new ArgumentNullException(nameof(launchRequest));
             }
-            Platform.RecordLaunch(launchRequest.ApplicationId ?? "", launchRequest.Operation, launchRequest.ExtraData.Pairs());
+            Platform.RecordLaunch(launchRequest.ApplicationId ?? "", launchRequest.Operation, launchRequest.Uri == null ? launchRequest.ExtraData.Pairs() : launchRequest.ExtraData.Pairs().Append(new KeyValuePair<string, string>("uri", launchRequest.Uri)));
         }
 
         public static Task<AppControlResult> SendLaunchRequestAsync(AppControl launchRequest, AppControlReplyCallback replyAfterLaunching)

@@ -477,6 +477,8 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public event EventHandler ResourcesLoaded;
+        /// <summary>The opacity of the root's own background (the full-screen dim); its views keep theirs.</summary>
+        public new float Opacity { get; set; } = 1.0f;
     }
 
     public class ButtonBase : Component
@@ -1200,6 +1202,7 @@ namespace Tizen.TV.FLUX.Component
         public string CurrentValue2Text { get; set; }
         public string TotalValue1Text { get; set; }
         public string TotalValue2Text { get; set; }
+        internal override string DumpText() => MaxValue > 0 ? "value=" + CurrentValue + "/" + MaxValue : base.DumpText();
     }
 
     /// <summary>A focusable tile with a main image.</summary>
@@ -1297,7 +1300,7 @@ namespace Tizen.TV.FLUX.Component
     /// <summary>An item of a scroll view.</summary>
     public class ScrollItemLayout : Layout
     {
-        public enum ScrollTypes { Normal = 0, Single, Item, SCROLL_BOUND, PAGE_SCROLL, LIST_HORIZONTAL_GROUPING, LIST_HORIZONTAL_GROUPING_TOP, HorizontalScroll, ScrollView }
+        public enum ScrollTypes { Normal = 0, Single, Item, SCROLL_BOUND, PAGE_SCROLL, LIST_HORIZONTAL_GROUPING, HorizontalScroll, ScrollView, LIST_HORIZONTAL_GROUPING_TOP = PAGE_SCROLL }
 
         public ScrollItemLayout() { }
         public ScrollItemLayout(LayoutTypes type) : base(type) { }
@@ -1522,6 +1525,13 @@ namespace Tizen.TV.FLUX.Component
             string s = base.DumpText();
             string t = !string.IsNullOrEmpty(InputText) ? "input=\"" + InputText + "\"" : (HintText != null ? "hint=\"" + HintText + "\"" : null);
             return t == null ? s : (s == null ? t : t + " " + s);
+        }
+
+        /// <summary>`ime COMMAND`: the IME sends a private command (IME_F34, Clear_current_str, IME_CLEAR_ENTRY...) to the focused field.</summary>
+        internal static void DeliverImeCommand(string command)
+        {
+            var field = Tizen.NUI.FocusManager.Instance.GetCurrentFocusView() as InputFieldStack;
+            field?.InputPanelSpecificCommandReceived?.Invoke(field, command);
         }
     }
 
