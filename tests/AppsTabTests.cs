@@ -28,7 +28,7 @@ namespace Tests
         public void HomeData_RowsFromTheServer_EditorsChoiceUntil20_RetailOnlyDownloaded()
         {
             string screen = Screens(Home(AppsTab + "dump\n"))[0];
-            string[] rows = { "Recommended", "Provided by Quavilor", "Popular This Week", "Editor's Choice", "Downloaded", "Collections", "Genres", "New Apps", "Settings" };
+            string[] rows = { "Recommended", "Provided by Quavilor", "Popular This Week", "New Apps", "Downloaded Apps", "Categories", "Genres", "Editor's Choice", "Settings" };
             Assert.Equal(rows, screen.Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
             Assert.Equal(20, Row(screen, "EDITORSCHOICE-0").Split('\n').Count(l => l.Contains("FluxView")));
             Assert.DoesNotContain("111299001912", Row(screen, "EDITORSCHOICE-0"));
@@ -42,11 +42,11 @@ namespace Tests
         public void Rows_TilesDrawnByTheirViewPlugins()
         {
             string screen = Screens(Home(AppsTab + "dump\n"))[0];
-            Assert.Contains("ImageTileBottom #AppsTab_AppContent_ImageTile \"Puzzle Town\" size=40x35 image=https://media.example/shot/3202203026841_352x198.jpg", screen);
+            Assert.Contains("ImageTileBottom #AppsTab_AppContent_ImageTile \"Puzzle Town\" size=40x35 image=http://apps-cdn.example/store/screenshot/3202203026841_352x198.png", screen);
             Assert.Contains("ImageTileBasic #AppsTab_Downloaded_ImageTile size=14x14 icons=i_icon_thumbnailinfo_update image=/opt/share/webappservice/apps_icon/all/3201608010191/icon.png", screen);
-            Assert.Contains("ImageBox image=https://content-cdn.example/group/best2026.png", Row(screen, "GROUPCONTENT-0"));
-            Assert.Contains("TextBox #subTitle \"12 apps\"", Row(screen, "GROUPCONTENT-0"));
-            Assert.Contains("TextBox \"Video\"", Row(screen, "GENRE-0"));
+            Assert.Contains("ImageBox image=http://apps-cdn.example/store/category/GAME.png", Row(screen, "GROUPCONTENT-0"));
+            Assert.Contains("TextBox #subTitle \"6 apps\"", Row(screen, "GROUPCONTENT-0"));
+            Assert.Contains("TextBox \"Puzzle\"", Row(screen, "GENRE-0"));
             Assert.Contains("ImageTileBottom #AppsTab_SettingOption_imageTile \"App Settings\"", Row(screen, "SETTING-0"));
         }
 
@@ -78,9 +78,9 @@ namespace Tests
             var launches = output.Split('\n').Where(l => l.StartsWith("launch")).ToList();
             Assert.Equal(new[]
             {
-                "launch com.quavilor.tv.store Sub_Menu=detail widget_id=3202100000014",
-                "launch com.quavilor.tv.store Sub_Menu=group category_id=1000000101",
-                "launch com.quavilor.tv.store Sub_Menu=group category_id=1000000019",
+                "launch com.quavilor.tv.store Sub_Menu=detail widget_id=111299001912",
+                "launch com.quavilor.tv.store Sub_Menu=group category_id=GAME",
+                "launch com.quavilor.tv.store Sub_Menu=group category_id=PUZZLE",
                 "launch com.quavilor.tv.store Sub_Menu=setting",
             }, launches);
             Assert.Contains("kpi 24_apps GROUPCONTENTSCLICK", output);
@@ -108,7 +108,8 @@ namespace Tests
         [Fact]
         public void FailedInstall_RemovesTheTile()
         {
-            var screens = Screens(Home(AppsTab + ToDownloaded + "key Return\nwait 300\nkey Return\nwait 1000\ndump\n"));
+            var notInCatalog = Set(("db/was/catalog", new Newtonsoft.Json.Linq.JRaw("[]")));
+            var screens = Screens(Home(AppsTab + ToDownloaded + "key Return\nwait 300\nkey Return\nwait 1000\ndump\n", notInCatalog));
             Assert.DoesNotContain("DOWNLOADED-0-3201608010191", screens[0]);
             Assert.Contains("FluxView #DOWNLOADED-0-111299001912", screens[0]);
         }

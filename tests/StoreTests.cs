@@ -179,8 +179,8 @@ namespace Tests
             using var http = new System.Net.Http.HttpClient();
             var page2 = Newtonsoft.Json.Linq.JObject.Parse(http.GetStringAsync(Servers.ServerHost.BackEnd + "store/marketplace/v2/categories/NEW/apps?page=2&perpage=4").Result);
             var apps = page2["rsp"]["apps"][0];
-            Assert.Equal(3, (int)apps["lastPage"]);
-            Assert.Equal(10, (int)apps["total"]);
+            Assert.Equal(7, (int)apps["lastPage"]);
+            Assert.Equal(28, (int)apps["total"]);
             Assert.Equal(new[] { "Chess Master", "FitNow", "Kids Cartoons", "TuneIn Radio" }, apps["items"].Select(i => (string)i["title"]));
         }
 

@@ -138,10 +138,6 @@ namespace Servers
             {
                 return Weather(req.QueryString["location_name"] ?? "");
             }
-            if (segments.Length >= 4 && (segments[0] == "store" || segments[0] == "apps") && (segments[1] == "marketplace" || segments[1] == "firstscreen"))
-            {
-                return AppsTab(path, req.QueryString);
-            }
             if (segments.Length == 4 && segments[0] == "searchall" && segments[1] == "service" && segments[2] == "v7")
             {
                 return SearchAll(segments[3], req.QueryString["sentence"] ?? "");
@@ -194,66 +190,6 @@ namespace Servers
                         : (400, Error("1015400", "invalid zipcode"));
             }
             return (404, Error("ERR404", "no such path"));
-        }
-
-        /// <summary>The store's Apps-tab paths, from the "apps" part of data.json; a country not served gets 503.
-        /// store/marketplace/v2/categories/home (rows, numapps), apps/marketplace/v2/dynamic/{ID}/apps (page, perpage),
-        /// apps/marketplace/v1/categories/apps (applimit, most popular first), store/firstscreen/v2/accelerator/APPS.</summary>
-        private static (int, JToken) AppsTab(string path, global::System.Collections.Specialized.NameValueCollection q)
-        {
-            var apps = data["apps"];
-            if (!((JArray)apps["countries"]).Any(c => (string)c == q["countrycode"]))
-            {
-                return (503, Error("ERR503", "service unavailable in country " + q["countrycode"]));
-            }
-            var catalog = ((JArray)apps["catalog"]).ToDictionary(a => (string)a["id"]);
-            Func<string, JToken> app = id => catalog.TryGetValue(id, out var a) ? new JObject { ["id"] = a["id"], ["app_id"] = a["id"], ["title"] = a["title"], ["icon"] = a["icon"], ["screenshot"] = a["screenshot"] } : null;
-            int Num(string key, int fallback) => int.TryParse(q[key], out int n) && n > 0 ? n : fallback;
-            JObject Ok(JObject rsp)
-            {
-                rsp["stat"] = "ok";
-                return new JObject { ["rsp"] = rsp };
-            }
-
-            if (path.EndsWith("/categories/home"))
-            {
-                var rows = new JArray(((JArray)apps["home"]).Take(Num("rows", 10)).Select(c => new JObject
-                {
-                    ["id"] = c["id"],
-                    ["title"] = c["title"],
-                    ["items"] = c["groups"] != null ? (JArray)c["groups"].DeepClone()
-                        : new JArray((c["apps"] ?? new JArray()).Select(i => app((string)i)).Where(i => i != null).Take(Num("numapps", 100))),
-                }));
-                return (200, Ok(new JObject { ["categories"] = rows }));
-            }
-            var dyn = global::System.Text.RegularExpressions.Regex.Match(path, "/dynamic/([^/]+)/apps$");
-            if (dyn.Success)
-            {
-                var list = apps["dynamic"]?[dyn.Groups[1].Value] as JArray;
-                if (list == null)
-                {
-                    return (404, Error("ERR404", "no category " + dyn.Groups[1].Value));
-                }
-                int page = Num("page", 1), per = Num("perpage", 30);
-                var items = new JArray(list.Skip((page - 1) * per).Take(per).Select(i => app((string)i)).Where(i => i != null));
-                return (200, Ok(new JObject { ["apps"] = new JArray(new JObject { ["page"] = page, ["total"] = list.Count, ["items"] = items }) }));
-            }
-            if (path.EndsWith("/categories/apps"))
-            {
-                var byCategory = catalog.Values.GroupBy(a => (string)a["category"]).Select(g => new JObject
-                {
-                    ["id"] = g.Key,
-                    ["title"] = (string)apps["categoryTitles"]?[g.Key] ?? g.Key,
-                    ["apps"] = new JArray(g.OrderByDescending(a => (int)a["popularity"]).Take(Num("applimit", 14)).Select(a => app((string)a["id"]))),
-                });
-                return (200, Ok(new JObject { ["categories"] = new JArray(byCategory) }));
-            }
-            if (path.EndsWith("/accelerator/APPS"))
-            {
-                var acc = ((JArray)apps["accelerator"]).Select(i => catalog.TryGetValue((string)i, out var a) ? new JObject { ["appId"] = a["id"], ["title"] = a["title"], ["icon"] = a["icon"] } : null).Where(a => a != null);
-                return (200, Ok(new JObject { ["accelerator"] = new JArray(acc) }));
-            }
-            return (404, Error("ERR404", "no such path: " + path));
         }
 
         /// <summary>The search back end: /searchall/service/v7/programs (the contents whose title holds the keyword),

@@ -1,5 +1,5 @@
-// The app store back end (the Store app, 009): home rows, recommended apps, group pages with paging, detail, computed
-// from the "store" part of data.json (a catalogue of apps with their category, genre, release date and popularity).
+// The app store back end (the Store app 009 and the Apps tab 002/010): home rows, recommended apps, group pages with
+// paging, detail, computed from the "store" part of data.json (a catalogue of apps with their category, genre, release date and popularity).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -117,7 +117,7 @@ namespace Servers
                     o["items"] = new JArray(((JArray)row["apps"]).Select(id => App(store, (string)id)).Where(a => a != null).Select(Item));
                     break;
                 case "APPLIST":
-                    o["items"] = new JArray(Group(store, (string)row["sort"] == "releasedate" ? "NEW" : "BESTAPPS").Take((int?)row["rows"] ?? 10).Select(Item));
+                    o["items"] = new JArray(Group(store, (string)row["sort"] == "releasedate" ? "NEW" : (string)row["sort"] == "gradeAvg" ? "EDITORSCHOICE" : "BESTAPPS").Take((int?)row["rows"] ?? 10).Select(Item));
                     break;
                 case "CATEGORY":
                     o["items"] = store["categories"].DeepClone();
