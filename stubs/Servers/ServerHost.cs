@@ -138,6 +138,10 @@ namespace Servers
             {
                 return AppsTab(path, req.QueryString);
             }
+            if (path == "/terra/service/v3/rec4search")
+            {
+                return Rec4Search(req.QueryString["countrycode"] ?? "");
+            }
             if (segments.Length == 4 && segments[0] == "searchall" && segments[1] == "service" && segments[2] == "v7")
             {
                 return SearchAll(segments[3], req.QueryString["sentence"] ?? "");
@@ -277,6 +281,14 @@ namespace Servers
                     return (200, new JObject { ["rsp"] = new JObject { ["stat"] = "ok" } });
             }
             return (404, Error("ERR404", "no such path"));
+        }
+
+        /// <summary>/terra/service/v3/rec4search: the landing page's recommendation rows (groups) for the country asked, and its banner.</summary>
+        private static (int, JToken) Rec4Search(string country)
+        {
+            var rec = data["searchall"]["rec4search"];
+            var groups = rec["groups"].Where(g => g["countries"].Any(c => (string)c == country)).Select(g => new JObject { ["group_title"] = g["group_title"], ["items"] = g["items"] });
+            return (200, new JObject { ["rsp"] = new JObject { ["stat"] = "ok", ["payload"] = new JObject { ["banner_image"] = rec["banner_image"], ["banners"] = rec["banners"], ["groups"] = new JArray(groups) } } });
         }
 
         private static string Title(JToken c) => (string)(c["app_info"]?["title"] ?? c["content_info"]?["title"] ?? c["title"]) ?? "";

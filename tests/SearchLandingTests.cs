@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using static Tests.AppRunner;
+
+namespace Tests
+{
+    /// <summary>SearchAll (020) with CommonSearch (008): landing page, history, USB, Bixby, voice, AOV, KPI, debug tools and SAFTest.</summary>
+    public class SearchLandingTests
+    {
+        private const string UgConfig = "system_settings/SYSTEM_SETTINGS_KEY_UNIVERSALGUIDE_CONFIG";
+
+        private static string SearchAll(string input, string args = "", Dictionary<string, object> settings = null)
+            => Run("020_SearchAll", "SearchAll", input, args, settings);
+
+        /// <summary>Server replies arrive in real time: each `wait` gives the loop a little of it.</summary>
+        private static readonly string Settle = string.Concat(Enumerable.Repeat("wait 100\n", 30));
+
+        private static Dictionary<string, object> Ug(Dictionary<string, object> more = null)
+        {
+            var s = new Dictionary<string, object> { [UgConfig] = "{\\\"SupportUGCountry\\\":\\\"true\\\"}" };
+            foreach (var kv in more ?? new Dictionary<string, object>())
+            {
+                s[kv.Key] = kv.Value;
+            }
+            return s;
+        }
+
+        private static int Rec4Search() => Servers.ServerHost.Requests.Count(r => r.StartsWith("GET /terra/service/v3/rec4search?countrycode=US"));
+
+        [Fact]
+        public void LandingPage_RowsFromTheServerForTheCountry_CachedForAnHour_ARowItemOpensItsDeepLink()
+        {
+            Servers.ServerHost.Start();
+            int before = Rec4Search();
+            string output = SearchAll(Settle + "dump\nkey Return\nwait 500\n", settings: Ug());
+            string screen = Screens(output).Last();
+            Assert.Contains("UGThumbView size=40x23 image=http://127.0.0.1:18080/img/m101.png *", screen);
+            Assert.Contains("image=http://127.0.0.1:18080/img/m103.png", screen);
+            Assert.DoesNotContain("m201", screen);
+            Assert.Contains("launch 3201907018807 CallerId=com.quavilor.tv.searchall Operation=DeepLink RelocateBelowApp=com.quavilor.tv.searchall PayLoad={\n  \"values\": \"m101\"\n}", output);
+            Assert.True(Rec4Search() > before);
+
+            // the rows the device kept: within the hour they show without asking the server; older, they are asked again
+            var rsp = Servers.ServerHost.Data["searchall"]["rec4search"];
+            var cached = new JObject { ["id"] = "1", ["data"] = new JObject { ["rsp"] = new JObject { ["stat"] = "ok", ["payload"] = new JObject { ["groups"] = new JArray(rsp["groups"].Take(1).Select(g => new JObject { ["group_title"] = g["group_title"], ["items"] = new JArray(g["items"].Take(1)) })) } } } };
+            string Kept(long ageMs) => JsonConvert.ToString(new JObject { ["timestamp"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - ageMs, ["countrycode"] = "US", ["vdlangcode"] = "en_US", ["cache_data"] = cached.ToString(Formatting.None) }.ToString(Formatting.None)).Trim('"');
+            before = Rec4Search();
+            screen = Screens(SearchAll(Settle + "dump\n", settings: Ug(new Dictionary<string, object> { ["local_storage/ug_data"] = Kept(600000) }))).Last();
+            Assert.Single(screen.Split('\n'), l => l.Contains("UGThumbView "));
+            Assert.Equal(before, Rec4Search());
+            SearchAll(Settle, settings: Ug(new Dictionary<string, object> { ["local_storage/ug_data"] = Kept(7200000) }));
+            Assert.Equal(before + 1, Rec4Search());
+        }
+    }
+}
