@@ -55,5 +55,20 @@ namespace Tests
             SearchAll(Settle, settings: Ug(new Dictionary<string, object> { ["local_storage/ug_data"] = Kept(7200000) }));
             Assert.Equal(before + 1, Rec4Search());
         }
+            [Fact]
+        public void VoiceHints_TheCountrysHints_AfterTheCustomisedOnesFromTheCache()
+        {
+            string now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
+            string screen = Screens(SearchAll("wait 1000\ndump\n", settings: Ug(new Dictionary<string, object>
+            {
+                ["system_settings/ISO3166_COUNTRY_CODE"] = "GB", ["db/voice/language"] = "en_GB",
+                ["local_storage/voicehint_cache_data"] = "Play jazz,Show cartoons", ["local_storage/voicehint_cache_time"] = now, ["local_storage/voicehint_cache_lang"] = "en_GB",
+            }))).Last();
+            Assert.Contains("TrySayingTextBox #trySayingText \"Try saying\"", screen);
+            Assert.Contains("HintTextBox #hintText1 \"\"Play jazz\"\"", screen);
+            Assert.Contains("HintTextBox #hintText2 \"\"Show cartoons\"\"", screen);
+            string third = screen.Split('\n').Single(l => l.Contains("#hintText3")).Split('"')[2];
+            Assert.Contains(third, new[] { "Show me Peppa Pig", "Play Frozen", "Find films", "Watch Bollywood movies", "Show me TV shows", "Search for La la land", "Play The Grinch", "Show me something to watch that's free", "Search for a horror", "Find animes", "Show me something for children", "Search for TV show dramas" });
+        }
     }
 }
