@@ -70,5 +70,24 @@ namespace Tests
             string third = screen.Split('\n').Single(l => l.Contains("#hintText3")).Split('"')[2];
             Assert.Contains(third, new[] { "Show me Peppa Pig", "Play Frozen", "Find films", "Watch Bollywood movies", "Show me TV shows", "Search for La la land", "Play The Grinch", "Show me something to watch that's free", "Search for a horror", "Find animes", "Show me something for children", "Search for TV show dramas" });
         }
+            private static Dictionary<string, object> Kept(string key, string json) => new Dictionary<string, object> { ["local_storage/" + key] = JsonConvert.ToString(json).Trim('"') };
+
+        private static readonly string Keywords = JsonConvert.SerializeObject(new { state = true, keywords = JsonConvert.SerializeObject(new[] { new { Name = "news", isVoice = false, timestamp = "1" }, new { Name = "weather", isVoice = false, timestamp = "2" } }), imekeywords = "" });
+
+        [Fact]
+        public void RecentKeywords_TheListShowsThem_OkSearchesOne_ClearAllAfterItsPopup()
+        {
+            Servers.ServerHost.Start();
+            var screens = Screens(SearchAll("wait 1000\nkey Down\ndump\nkey Return\n" + Settle + "dump\n", settings: Kept("recent_keywords", Keywords)));
+            Assert.Contains("KButtonBasicText #keyword_item \"news\" size=35x8 *", screens[0]);
+            Assert.Contains("KButtonBasicText #keyword_item \"weather\"", screens[0]);
+            Assert.Contains("InputFieldWide #InputFieldW input=\"news\"", screens[1]);
+            Assert.Contains("AppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png *", screens[1]);
+
+            screens = Screens(SearchAll("wait 1000\nkey Down\nkey Right\nkey Right\nkey Return\nwait 300\ndump\nkey Return\nwait 300\ndump\n", settings: Kept("recent_keywords", Keywords)));
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Clear All\"", screens[0]);
+            Assert.DoesNotContain("keyword_item", screens[1]);
+            Assert.StartsWith("SearchOptionView #Settings \"Privacy Settings\"", Focused(screens[1]));
+        }
     }
 }

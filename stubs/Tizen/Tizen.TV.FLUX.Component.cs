@@ -1276,9 +1276,9 @@ namespace Tizen.TV.FLUX.Component
     /// <summary>A one-line text tile (a list row or a check-box row).</summary>
     public class TextTileSingleLine : ButtonBase
     {
-        public TextTileSingleLine() : base("C_TextTileSingleLine_01") { }
-        public TextTileSingleLine(string preset, string name = null) : base(preset, name) { }
-        public TextTileSingleLine(string preset, bool focusable) : base(preset) { Focusable = focusable; }
+        public TextTileSingleLine() : base("C_TextTileSingleLine_01") { AddParts(); }
+        public TextTileSingleLine(string preset, string name = null) : base(preset, name) { AddParts(); }
+        public TextTileSingleLine(string preset, bool focusable) : base(preset) { Focusable = focusable; AddParts(); }
         public bool IsSelected { get; set; }
         public bool Selected { get => IsSelected; set => IsSelected = value; }
         public bool Checked { get; set; }
@@ -1291,6 +1291,14 @@ namespace Tizen.TV.FLUX.Component
         public UnitSize ComponentAreaUnitSize { get; set; }
         public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
         public VerticalAlignmentType CellVerticalAlignment { get; set; }
+
+        /// <summary>Its parts: the component area at its end (a switch goes there) and a second text line.</summary>
+        private void AddParts()
+        {
+            Elements["ComponentArea"] = new Layout();
+            Elements["SubText1"] = new TextBox();
+            Add(Elements["ComponentArea"]);
+        }
 
         internal override string DumpText()
         {
