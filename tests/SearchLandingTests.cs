@@ -89,5 +89,31 @@ namespace Tests
             Assert.DoesNotContain("keyword_item", screens[1]);
             Assert.StartsWith("SearchOptionView #Settings \"Privacy Settings\"", Focused(screens[1]));
         }
+            private static Dictionary<string, object> KeptGame()
+        {
+            var game = Servers.ServerHost.Data["searchall"]["tvcontent"].First(c => (string)c["type"] == "game_hub");
+            string items = JsonConvert.SerializeObject(new[] { new { search_id = (string)game["search_id"], title = "Quiz Night", thumbnail = "http://127.0.0.1:18080/img/quiz1.png", rawData = game.ToString(Formatting.None) } });
+            var s = Kept("recent_search_selection", JsonConvert.SerializeObject(new { state = true, items }));
+            s["db/gaminghub/rating/locked"] = "E";
+            s["db/gaminghub/rating/full"] = "E,T,M";
+            return s;
+        }
+
+        [Fact]
+        public void RecentSelections_TheListOpensThemPinFirstWhenLocked_TheDeleteTileClearsThem_SavingOff()
+        {
+            Servers.ServerHost.Start();
+            string output = SearchAll("wait 1000\ndump\nkey Return\nwait 300\ndump\nkey 0\nkey 0\nkey 0\nkey 0\nwait 500\n", settings: KeptGame());
+            var screens = Screens(output);
+            Assert.Contains("RecentGameThumbView size=23x23 icons=r_icon_thumbnailinfo_lock image=http://127.0.0.1:18080/img/quiz1_sq.png?w=1&h=184 *", screens[0]);
+            Assert.Contains("PopupBottom #GHRatingLockPinPopup title=\"PIN\" \"Enter your PIN.\"", screens[1]);
+            Assert.True(output.IndexOf("launch com.quavilor.tv.gaminghub __K_SPLASH_SCREEN=LA_UI_DEFAULT DeeplinkType=detail DeeplinkId=quiz1") > output.IndexOf("Enter your PIN."));
+
+            screens = Screens(SearchAll("wait 1000\nkey Right\nkey Return\nwait 300\ndump\nkey Return\nwait 300\ndump\nkey Return\nwait 300\nkey Return\nwait 100\ndump\n", settings: KeptGame()));
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Clear All\" \"Clear recently viewed items from your screen.\"", screens[0]);
+            Assert.DoesNotContain("RecentGameThumbView", screens[1]);
+            Assert.StartsWith("SearchOptionView #Settings \"Privacy Settings\"", Focused(screens[1]));
+            Assert.Contains("TextTileSingleLine \"Show Recently Viewed\" size=99x10\n        Layout\n          Switch size=8x5 [off] *", screens[2]);
+        }
     }
 }
