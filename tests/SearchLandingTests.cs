@@ -78,13 +78,13 @@ namespace Tests
         public void RecentKeywords_TheListShowsThem_OkSearchesOne_ClearAllAfterItsPopup()
         {
             Servers.ServerHost.Start();
-            var screens = Screens(SearchAll("wait 1000\nkey Down\ndump\nkey Return\n" + Settle + "dump\n", settings: Kept("recent_keywords", Keywords)));
+            var screens = Screens(SearchAll("wait 1000\ndump\nkey Return\n" + Settle + "dump\n", settings: Kept("recent_keywords", Keywords)));
             Assert.Contains("KButtonBasicText #keyword_item \"news\" size=35x8 *", screens[0]);
             Assert.Contains("KButtonBasicText #keyword_item \"weather\"", screens[0]);
             Assert.Contains("InputFieldWide #InputFieldW input=\"news\"", screens[1]);
             Assert.Contains("AppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png *", screens[1]);
 
-            screens = Screens(SearchAll("wait 1000\nkey Down\nkey Right\nkey Right\nkey Return\nwait 300\ndump\nkey Return\nwait 300\ndump\n", settings: Kept("recent_keywords", Keywords)));
+            screens = Screens(SearchAll("wait 1000\nkey Right\nkey Right\nkey Return\nwait 300\ndump\nkey Return\nwait 300\ndump\n", settings: Kept("recent_keywords", Keywords)));
             Assert.Contains("PopupBottom #SAFMessageBox title=\"Clear All\"", screens[0]);
             Assert.DoesNotContain("keyword_item", screens[1]);
             Assert.StartsWith("SearchOptionView #Settings \"Privacy Settings\"", Focused(screens[1]));

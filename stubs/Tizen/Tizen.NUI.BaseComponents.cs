@@ -215,6 +215,9 @@ namespace Tizen.NUI.BaseComponents
 
         protected virtual void Dispose(DisposeTypes type) { }
 
+        /// <summary>A list: the focus moves into it as one stop (to its focused item).</summary>
+        internal virtual bool IsFocusGroup => false;
+
         internal bool IsInside(View ancestor)
         {
             for (View v = this; v != null; v = v.Parent)

@@ -204,7 +204,12 @@ namespace Tizen.NUI
                 }
                 if (!consumed)
                 {
+                    var before = FocusManager.Instance.GetCurrentFocusView();
                     Instance.KeyEvent?.Invoke(Instance, new KeyEventArgs { Key = key });
+                    if (state == Key.StateType.Down && (name == "Up" || name == "Down") && FocusManager.Instance.GetCurrentFocusView() == before)
+                    {
+                        FocusManager.Instance.MoveFocus(name == "Up" ? View.FocusDirection.Up : View.FocusDirection.Down);
+                    }
                 }
                 Platform.RunPosted();
             }
@@ -331,7 +336,57 @@ namespace Tizen.NUI
         public bool FocusIndicatorEnabled { get; set; }
 
         /// <summary>Moves the focus to the next focusable view in that direction among the shown views.</summary>
-        public bool MoveFocus(View.FocusDirection direction) => false;
+        public bool MoveFocus(View.FocusDirection direction)
+        {
+            if (direction != View.FocusDirection.Up && direction != View.FocusDirection.Down)
+            {
+                return false;
+            }
+            View set = direction == View.FocusDirection.Down ? current?.DownFocusableView : current?.UpFocusableView;
+            if (set != null && set.IsShown())
+            {
+                return SetCurrentFocusView(set);
+            }
+            // the next focus stop that way among the shown views of the current one's top view, in screen (tree) order; a list is one stop
+            View top = current;
+            while (top?.Parent != null)
+            {
+                top = top.Parent;
+            }
+            if (top == null || !current.IsShown())
+            {
+                return false;
+            }
+            var stops = new List<View>();
+            CollectStops(top, stops);
+            int at = stops.FindLastIndex(v => current.IsInside(v));
+            int next = at + (direction == View.FocusDirection.Down ? 1 : -1);
+            return at >= 0 && next >= 0 && next < stops.Count && SetCurrentFocusView(stops[next]);
+        }
+
+        private static void CollectStops(View v, List<View> stops)
+        {
+            if (!v.Visibility || v.Opacity <= 0 || v.Disposed)
+            {
+                return;
+            }
+            if (v.IsFocusGroup)
+            {
+                if (v.FocusTarget() != null)
+                {
+                    stops.Add(v);
+                }
+                return;
+            }
+            if (v.Focusable)
+            {
+                stops.Add(v);
+            }
+            foreach (var c in v.DumpChildren().ToList())
+            {
+                CollectStops(c, stops);
+            }
+        }
     }
 
     public class Timer : IDisposable

@@ -758,6 +758,8 @@ namespace Tizen.TV.FLUX.Component
         public void BindBridge(Bridge b) => SetBridge(b);
         public void UnbindBridge() { }
 
+        internal override bool IsFocusGroup => true;
+
         internal override View FocusTarget()
         {
             var v = ViewAt(current.group, current.item) ?? items.FirstOrDefault().view;

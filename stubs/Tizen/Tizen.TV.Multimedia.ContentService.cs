@@ -76,6 +76,18 @@ namespace Tizen.TV.Multimedia.ContentService
                 default: return ItemMediaType.Other;
             }
         }
+
+        /// <summary>The number MEDIA_TYPE gives, read as a CONTENT_MEDIA_FORMAT and switched on by players: 2 photo, 3 video, 5 music.</summary>
+        internal static int MediaTypeOf(string file)
+        {
+            switch (TypeOf(file))
+            {
+                case ItemMediaType.Image: return (int)CONTENT_MEDIA_FORMAT.CSF_CONTENT_MEDIA_JPEG_360VR;
+                case ItemMediaType.Video: return (int)CONTENT_MEDIA_FORMAT.CSF_CONTENT_MEDIA_MPEG;
+                case ItemMediaType.Audio: return (int)CONTENT_MEDIA_FORMAT.CSF_CONTENT_MEDIA_MP3;
+                default: return 0;
+            }
+        }
     }
 
     /// <summary>Scans a storage folder for files whose names contain the keyword.</summary>
@@ -113,7 +125,7 @@ namespace Tizen.TV.Multimedia.ContentService
         public void GetItemValue(string key, ref int value)
         {
             if (Current == null) return;
-            value = key == "MEDIA_TYPE" ? (int)Usb.TypeOf(Current) : 0;
+            value = key == "MEDIA_TYPE" ? Usb.MediaTypeOf(Current) : 0;
         }
 
         public void GetItemValue(string key, ref string value)
