@@ -115,5 +115,27 @@ namespace Tests
             Assert.StartsWith("SearchOptionView #Settings \"Privacy Settings\"", Focused(screens[1]));
             Assert.Contains("TextTileSingleLine \"Show Recently Viewed\" size=99x10\n        Layout\n          Switch size=8x5 [off] *", screens[2]);
         }
+            [Fact]
+        public void UsbSearch_MatchesInTheUsbRows_OkPlaysTheFile_RemovingTheStorageTakesThemAway()
+        {
+            Servers.ServerHost.Start();
+            string usb = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "usb-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(usb);
+            foreach (var f in new[] { "news_song.mp3", "news_photo.jpg", "news_clip.mp4", "other.mp4" })
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(usb, f), "");
+            }
+            string output = SearchAll("wait 1000\ntext news\n" + Settle + "dump\nkey Down\nkey Down\nkey Down\nkey Return\nwait 300\nset memory/usb/connected 0\nwait 300\nappcontrol\nwait 300\ndump\n",
+                settings: new Dictionary<string, object> { ["memory/usb/mount_paths"] = usb, ["memory/usb/connected"] = 1 });
+            System.IO.Directory.Delete(usb, true);
+            var screens = Screens(output);
+            Assert.Contains("NList #USB_MUSIC size=0x39\n                USBThumbView size=23x23 icons=i_icon_thumbnailinfo_music", screens[0]);
+            Assert.Contains("TextBox #defaultTitleText \"news_photo.jpg\"", screens[0]);
+            Assert.Contains("TextBox #defaultTitleText \"news_clip.mp4\"", screens[0]);
+            Assert.DoesNotContain("other.mp4", screens[0]);
+            Assert.Contains("launch com.quavilor.tv.mycontents caller_id=com.quavilor.tv.searchall deeplink_type=music_player music_info={\"title\":\"news_song\",\"filePath\":\"" + usb + "/news_song.mp3\"", output);
+            Assert.DoesNotContain("USB_", screens[1]);
+            Assert.Contains("NList #app", screens[1]);
+        }
     }
 }
