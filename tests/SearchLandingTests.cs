@@ -137,5 +137,35 @@ namespace Tests
             Assert.DoesNotContain("USB_", screens[1]);
             Assert.Contains("NList #app", screens[1]);
         }
+            [Fact]
+        public void Bixby_DeepLinksLaunchTuneSearchTvInfoLauncherAndState()
+        {
+            Servers.ServerHost.Start();
+            string output = SearchAll("wait 500\nbixby state\n"
+                + "bixby TVSearchAll.CPSearchDeeplink type=webapp appid=3201907018807 param=news%20today caller=bixby\n"
+                + "bixby TVSearchAll.Deeplink type=youtube appid=111299001912 contentid=cook1\n"
+                + "bixby TVSearchAll.Launch appid=3201601007625\n"
+                + "bixby TVSearchAll.Tune type=umd_channel channelnumber=7\n"
+                + "bixby TVSearchAll.Search action=getTVStatus\nbixby TVSearchAll.Search action=getTVChannel\n"
+                + "bixby TVSearchAll.Search action=getTVInfo\nbixby TVSearchAll.Search action=GetTVInfoWithTVPlus\n"
+                + "bixby TVSearchAll.Search action=search keyword=news caller=bixby\n" + Settle + "dump\n"
+                + "bixby tvLauncher.Open\nwait 300\nbixby tvLauncher.Close\nwait 300\n",
+                "--extra preloading=true",
+                new Dictionary<string, object> { ["system_settings/TV_INFO_COUNTRY_IP_CONTROL"] = "IP", ["db/mvpd_list/is_ipcontrol"] = "IP", ["db/mw/mso_config"] = JsonConvert.ToString(JsonConvert.SerializeObject(new { config = new { source = "1", eTvSourceType = "1", strDeviceType = "", strHeadendId = "", strLineUpID = "", strTvSource = "TV" } })).Trim('"') });
+            var lines = output.Split('\n').ToList();
+            Assert.Contains("bixby-state SUCCESS", lines);
+            Assert.Contains("launch 3201907018807 CallerId=bixby Operation=DeepLink RelocateBelowApp=bixby PayLoad={\n  \"values\": \"news today\"\n}", output);
+            Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.searchall Operation=DeepLink RelocateBelowApp=com.quavilor.tv.searchall PayLoad=cook1", lines);
+            Assert.Contains("launch 3201601007625 CallerId=com.quavilor.tv.searchall Operation=default RelocateBelowApp=com.quavilor.tv.searchall", lines);
+            Assert.Contains("launch org.tizen.tv-viewer", lines);
+            Assert.Contains(lines, l => l.StartsWith("bixby-reply TVSearchAll.Search {\"gpmurl_eden\"") && l.Contains("\"is_ipcontrol\":\"IP\""));
+            Assert.Contains(lines, l => l.StartsWith("bixby-reply TVSearchAll.Search [{\"ch_type\":\"IP\",\"ch_name\":\"KCBS\""));
+            Assert.Equal(2, lines.Count(l => l.StartsWith("bixby-reply TVSearchAll.Search {\"tv_status\":{") && l.Contains("\"channel_array\":[{")));
+            string screen = Screens(output).Last();
+            Assert.Contains("InputFieldWide #InputFieldW input=\"news\"", screen);
+            Assert.Contains("AppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png *", screen);
+            Assert.DoesNotContain("LandingPageView", screen);
+            Assert.Equal(7, lines.Count(l => l.StartsWith("bixby-reply ") && l.EndsWith("{\"result_code\":\"SUCCESS\"}")));
+        }
     }
 }

@@ -372,7 +372,7 @@ namespace Tizen.TV.Service.CommonSearch
         {
             SearchLogger.Log("-----");
 
-            if (StateMachine.EnterPointState.launchFromVIF)
+            if (StateMachine.EnterPointState.launchFromVIF || StateMachine.EnterPointState.launchFromBixby)
             {
                 SearchLogger.Log("launchFromVIF");
                 // if landing page is visible, need call show result view .
