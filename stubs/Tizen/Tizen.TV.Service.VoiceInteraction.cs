@@ -1,8 +1,9 @@
 // Stand-in for the platform API `Tizen.TV.Service.VoiceInteraction` (the voice interaction framework). The
 // program loop delivers a voice request typed as `message voice kind=search|navigation|selection|title|fit ...`
-// to the app's handler.
+// to the app's handler. A search typed without `raw=` gives its FIELD=KEYWORD pairs as the raw search terms.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Tizen.Applications;
 
 namespace Tizen.TV.Service.VoiceInteraction
@@ -39,13 +40,19 @@ namespace Tizen.TV.Service.VoiceInteraction
         protected virtual bool OnTitleSelection(string title) => false;
         protected virtual bool OnChangeScreenFitMode(MediaFunctionMode mode) => false;
 
-        public void StartListeningVoiceInteractionAction() { lock (listening) { listening.Add(this); } }
+        public void StartListeningVoiceInteractionAction() { lock (listening) { if (!listening.Contains(this)) { listening.Add(this); } } }
         public void StopListeningVoiceInteractionAction() { lock (listening) { listening.Remove(this); } }
 
         /// <summary>Delivers a voice request (from the `message voice ...` command).</summary>
         internal static bool Deliver(Dictionary<string, string> data)
         {
             data.TryGetValue("kind", out var kind);
+            if ((kind == "search" || kind == "defaultsearch") && !data.ContainsKey("raw") && !data.ContainsKey("search_term"))
+            {
+                // the framework's analysis of the utterance, typed as FIELD=KEYWORD (utterance=..., title=..., genre=...): the raw JSON the app reads
+                var terms = data.Where(kv => kv.Key != "kind" && kv.Key != "assistant_id").Select(kv => new Dictionary<string, string> { ["field"] = kv.Key, ["keyword"] = kv.Value }).ToList();
+                data["raw"] = global::System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, object> { ["assistant_id"] = data.GetValueOrDefault("assistant_id") ?? "org.tizen.voice-client", ["search_terms"] = terms });
+            }
             var bundle = new Bundle();
             foreach (var kv in data)
             {
