@@ -181,5 +181,21 @@ namespace Tests
             Assert.Single(output.Split('\n'), l => l.StartsWith("launch 3201601007625 CallerId=com.quavilor.tv.searchall Operation=default"));
             Assert.True(Servers.ServerHost.Requests.Count(r => r.StartsWith("POST /searchall/service/v7/programs?") && r.Contains("&sentence=news&") && r.Contains("&method=voice&")) > before);
         }
+            [Fact]
+        public void Aov_VoiceWhileOffRaisesToTheNotificationLevel_OpeningNotifiesTheAovService_PowerOnHides_AmbientWithoutAovExits()
+        {
+            Servers.ServerHost.Start();
+            var aov = new Dictionary<string, object> { ["db/multi-assistant/aov_normal_off"] = true, ["db/multi-assistant/aov_mode"] = 1 };
+            var lines = SearchAll("wait 500\nset memory/pm/power_state Ambient\nwait 100\nmessage voice kind=search utterance=news title=news\n" + Settle
+                + "message voice kind=selection value=1\nwait 300\nset memory/pm/power_state Normal\nwait 300\ndump\n", "--extra preloading=true", aov).Split('\n').ToList();
+            int top = lines.IndexOf("window-level Top"), none = lines.IndexOf("window-level None");
+            int open = lines.IndexOf("launch 3201907018807 CallerId=com.quavilor.tv.searchall Operation=default RelocateBelowApp=com.quavilor.tv.searchall");
+            Assert.True(top >= 0 && none > top && open > none);
+            Assert.True(lines.IndexOf("launch com.quavilor.tv.aov-service setstate=normal-open-launch-app") > open);
+            Assert.Equal("(window hidden)", Screens(string.Join("\n", lines)).Last());
+
+            string exited = SearchAll("wait 500\nset memory/pm/power_state Ambient\nwait 300\ndump\n");
+            Assert.Empty(Screens(exited));
+        }
     }
 }

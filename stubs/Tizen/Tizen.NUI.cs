@@ -125,7 +125,17 @@ namespace Tizen.NUI
 
         public uint AddAuxiliaryHint(string hint, string value) => 0;
         public void SetTransparency(bool transparent) { }
-        public bool SetNotificationLevel(NotificationLevel level) => true;
+        public bool SetNotificationLevel(NotificationLevel level)
+        {
+            if (level != notificationLevel)
+            {
+                notificationLevel = level;
+                Platform.Show("window-level " + level);
+            }
+            return true;
+        }
+        public NotificationLevel GetNotificationLevel() => notificationLevel;
+        private NotificationLevel notificationLevel = NotificationLevel.None;
         public void SetAcceptFocus(bool accept) { acceptFocus = accept; }
         private bool acceptFocus = true;
         public bool IsFocusAcceptable() => acceptFocus;
