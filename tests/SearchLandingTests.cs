@@ -197,5 +197,29 @@ namespace Tests
             string exited = SearchAll("wait 500\nset memory/pm/power_state Ambient\nwait 300\ndump\n");
             Assert.Empty(Screens(exited));
         }
+            private const string DebugKeys = "key 2\nkey 0\nkey 2\nkey 0\nkey 0\nkey 7\nkey 0\nkey 6\nwait 300\n";
+
+        [Fact]
+        public void DebugTools_HiddenKeysOpenTheVersionPopupTheBixbyDebugPopupAndTvInfo_TogglesExportAndTheSafTestTool()
+        {
+            var screens = Screens(SearchAll("wait 500\nkey 1\nkey 2\nkey 3\nkey 2\nkey 1\nwait 300\ndump\nkey Return\nwait 300\nkey 5\nkey 4\nkey 3\nkey 2\nkey 1\nwait 300\ndump\n"));
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Search Version\" \"7.23.12040\"", screens[0]);
+            Assert.Contains("FluxView #TvInfoBgView *", screens[1]);
+
+            string usb = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "usb-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(usb);
+            string output = SearchAll("wait 500\n" + DebugKeys + "key Down\nkey Return\nkey Down\nkey Down\nkey Down\nkey Return\nwait 300\ndump\nkey Down\nkey Down\nkey Down\nkey Return\nwait 500\ndump\nkey XF86Back\nwait 300\ndump\n",
+                settings: new Dictionary<string, object> { ["memory/usb/mount_paths"] = usb, ["memory/usb/connected"] = 1 });
+            string exported = System.IO.File.ReadAllText(System.IO.Path.Combine(usb, "searchdebug", "dummy_tvinfo.txt"));
+            System.IO.Directory.Delete(usb, true);
+            screens = Screens(output);
+            Assert.Contains("ButtonBasicText #Menu 1 \"1.Tunable check logic: OFF\"", screens[0]);
+            Assert.Contains("ButtonBasicText #Menu 4 \"4. Export TV info data to USB\" size=80x7 *", screens[0]);
+            Assert.Contains("\\\"tv_status\\\":{", exported);
+            Assert.Contains("Header \"SAF Test Tool\"", screens[1]);
+            Assert.Contains("TextTileSingleLine #CheckBoxSingle \"[INFO] 9075 port is opened. Please use SRV or Given WebPage!\" *", screens[1]);
+            Assert.DoesNotContain("SAF Test Tool", screens[2]);
+            Assert.StartsWith("InputFieldWide #InputFieldW", Focused(screens[2]));
+        }
     }
 }

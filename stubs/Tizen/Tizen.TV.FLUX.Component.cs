@@ -906,6 +906,10 @@ namespace Tizen.TV.FLUX.Component
             {
                 return false;
             }
+            if (FocusManager.Instance.GetCurrentFocusView() is View focused && focused != this && !buttons.Any(b => b == focused))
+            {
+                return false;
+            }
             switch (key.KeyPressedName)
             {
                 case "Left":

@@ -98,10 +98,25 @@ namespace Tizen.TV.Service.Flux.SAF
         public static LocalStorage Instance => instance;
         private readonly Dictionary<string, string> items = new Dictionary<string, string>();
 
-        public void Init(string appId = null) { }
+        /// <summary>A storage file in a folder of this machine (a USB storage) is read and written as JSON; others stay in memory.</summary>
+        public void Init(string appId = null)
+        {
+            if (appId != null && global::System.IO.Path.IsPathRooted(appId) && global::System.IO.Directory.Exists(global::System.IO.Path.GetDirectoryName(appId)))
+            {
+                file = appId;
+                if (global::System.IO.File.Exists(file))
+                {
+                    foreach (var kv in Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(global::System.IO.File.ReadAllText(file)) ?? new Dictionary<string, string>())
+                    {
+                        items[kv.Key] = kv.Value;
+                    }
+                }
+            }
+        }
+        private string file;
         /// <summary>An item not set in this run is the one the device kept: the setting local_storage/KEY.</summary>
         public string GetItem(string key) { lock (items) { return items.TryGetValue(key, out var v) ? v : Platform.Get("local_storage/" + key); } }
-        public void SetItem(string key, string value) { lock (items) { items[key] = value; } }
+        public void SetItem(string key, string value) { lock (items) { items[key] = value; if (file != null) { global::System.IO.File.WriteAllText(file, Newtonsoft.Json.JsonConvert.SerializeObject(items)); } } }
         public void RemoveItem(string key) { lock (items) { items.Remove(key); } }
         public void Clear() { lock (items) { items.Clear(); } }
     }

@@ -35,6 +35,13 @@ namespace Tizen.TV.Service.SourceList
         {
             items = (Platform.Get("memory/tvservice/sources") ?? "").Split(',', global::System.StringSplitOptions.RemoveEmptyEntries)
                 .Select((n, i) => new SourceItem { connectionState = 1, detectedName = n, editName = n, sourceType = i, uniqueKey = n }).ToList();
+            // each plugged USB storage is a source of its own, of the USB type (53), named by its folder
+            if (Platform.Get("memory/usb/connected") == "1")
+            {
+                items.AddRange((Platform.Get("memory/usb/mount_paths") ?? "").Split(',', global::System.StringSplitOptions.RemoveEmptyEntries)
+                    .Select(p => global::System.IO.Path.GetFileName(p.Trim().TrimEnd('/')))
+                    .Select(n => new SourceItem { connectionState = 1, detectedName = n, editName = n, sourceType = 53, uniqueKey = n }));
+            }
             return 0;
         }
     }
