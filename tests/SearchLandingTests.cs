@@ -221,5 +221,17 @@ namespace Tests
             Assert.DoesNotContain("SAF Test Tool", screens[2]);
             Assert.StartsWith("InputFieldWide #InputFieldW", Focused(screens[2]));
         }
+            [Fact]
+        public void Kpi_PageInOutSearchSelectionAndRowImpressions_ThroughThePlatformLogger()
+        {
+            Servers.ServerHost.Start();
+            var lines = SearchAll("wait 500\ntext news\n" + Settle + "key Down\nkey Down\nkey Return\nwait 500\n").Split('\n').Where(l => l.StartsWith("kpi 23_search ")).ToList();
+            Assert.StartsWith("kpi 23_search FULL_FIRSTSCREEN PG002 {appver=7.23.12040;", lines[0]);
+            Assert.StartsWith("kpi 23_search IME_SEARCH EV002 {appver=7.23.12040;target_group=;keyword=news;keyword_length=4;result_n=2;", lines[1]);
+            Assert.Contains(lines, l => l.StartsWith("kpi 23_search GROUP_IMPRESSION EV903 ") && l.Contains("group_tag=search_result_best_match|search_result_app;group_title=best_match|app;group_pos=1/2|2/2}"));
+            Assert.Contains(lines, l => l.StartsWith("kpi 23_search VW_SELECT EV003_VW ") && l.Contains("title=News Now;"));
+            Assert.Contains(lines, l => l.StartsWith("kpi 23_search CONTENT_CLICK EV901 ") && l.Contains("group_title=app;group_pos=2/2;"));
+            Assert.EndsWith("kpi 23_search FULL_RESULT PG003 {appver=7.23.12040;target_group=;du=2;enter_method=na;exit_method=select;dms=n}", lines.Last());
+        }
     }
 }

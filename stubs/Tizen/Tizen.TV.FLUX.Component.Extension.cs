@@ -42,7 +42,17 @@ namespace Tizen.TV.FLUX.Component.Extension
             public int ItemIndex { get; set; }
         }
 
-        public NList(string preset = null, string name = null) : base(preset, name) { }
+        public NList(string preset = null, string name = null) : base(preset, name) { FocusManager.Instance.FocusChanged += OnAnyFocusChanged; }
+
+        /// <summary>The focus coming into the list or leaving it: FOCUSED / UNFOCUSED.</summary>
+        private void OnAnyFocusChanged(object sender, FocusManager.FocusChangedEventArgs e)
+        {
+            bool was = e.Previous != null && e.Previous.IsInside(this), now = e.Current != null && e.Current.IsInside(this);
+            if (!Disposed && was != now)
+            {
+                ListEvent?.Invoke(this, new ListEventArgs { EventType = now ? ListEventType.FOCUSED : ListEventType.UNFOCUSED });
+            }
+        }
         public void GetFirstCompleteVisibleItemIndex(out int groupIndex, out int itemIndex) => GetFocusedItemIndex(out groupIndex, out itemIndex);
 
         public new event EventHandler<ListEventArgs> ListEvent;
