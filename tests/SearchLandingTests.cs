@@ -233,5 +233,13 @@ namespace Tests
             Assert.Contains(lines, l => l.StartsWith("kpi 23_search CONTENT_CLICK EV901 ") && l.Contains("group_title=app;group_pos=2/2;"));
             Assert.EndsWith("kpi 23_search FULL_RESULT PG003 {appver=7.23.12040;target_group=;du=2;enter_method=na;exit_method=select;dms=n}", lines.Last());
         }
+            [Fact]
+        public void History_OpeningAResultAddsItsKeywordAndTheItemWithItsThumbnail()
+        {
+            Servers.ServerHost.Start();
+            string screen = Screens(SearchAll("wait 500\ntext news\n" + Settle + "key Down\nkey Return\nwait 500\nappcontrol\nwait 300\nkey XF86Back\nwait 300\nappcontrol\nwait 500\ndump\n")).Last();
+            Assert.Contains("NList #RecentSearchSelection size=0x42\n              RecentAppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png *", screen);
+            Assert.Contains("KButtonBasicText #keyword_item \"news\"", screen);
+        }
     }
 }
