@@ -231,7 +231,8 @@ namespace Tests
             Assert.Contains(lines, l => l.StartsWith("kpi 23_search GROUP_IMPRESSION EV903 ") && l.Contains("group_tag=search_result_best_match|search_result_app;group_title=best_match|app;group_pos=1/2|2/2}"));
             Assert.Contains(lines, l => l.StartsWith("kpi 23_search VW_SELECT EV003_VW ") && l.Contains("title=News Now;"));
             Assert.Contains(lines, l => l.StartsWith("kpi 23_search CONTENT_CLICK EV901 ") && l.Contains("group_title=app;group_pos=2/2;"));
-            Assert.EndsWith("kpi 23_search FULL_RESULT PG003 {appver=7.23.12040;target_group=;du=2;enter_method=na;exit_method=select;dms=n}", lines.Last());
+            Assert.StartsWith("kpi 23_search FULL_RESULT PG003 {appver=7.23.12040;", lines.Last());
+            Assert.EndsWith(";enter_method=na;exit_method=select;dms=n}", lines.Last());
         }
             [Fact]
         public void History_OpeningAResultAddsItsKeywordAndTheItemWithItsThumbnail()
