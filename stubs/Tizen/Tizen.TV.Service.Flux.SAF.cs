@@ -168,8 +168,9 @@ namespace Tizen.TV.Service.Flux.SAF
             {
                 return;
             }
-            string dir = Platform.Get("local_storage_dir", global::System.IO.Path.Combine(AppContext.BaseDirectory, "data"));
-            file = global::System.IO.Path.Combine(dir, global::System.IO.Path.GetFileName(appId));
+            // A file in a folder of this machine (a USB storage) is kept where it is; a device path goes under the folder.
+            string dir = global::System.IO.Directory.Exists(global::System.IO.Path.GetDirectoryName(appId)) ? null : Platform.Get("local_storage_dir", global::System.IO.Path.Combine(AppContext.BaseDirectory, "data"));
+            file = dir == null ? appId : global::System.IO.Path.Combine(dir, global::System.IO.Path.GetFileName(appId));
             lock (items)
             {
                 items.Clear();
