@@ -229,5 +229,15 @@ namespace Tests
             }
             Assert.Equal(4, (int)Servers.ServerHost.Data["store"]["apps"].First(a => (string)a["id"] == "3201608010191")["userGrade"]);
         }
+
+        [Fact]
+        public void Detail_ScreenshotOpensThePhotoPlayer_RelatedAppOpensItsDetail()
+        {
+            const string page = "--extra Sub_Menu=detail --extra widget_id=3202203026841";
+            Assert.Contains("launch org.tizen.photo-player-tv __K_RELOCATE_BELOW=com.quavilor.tv.store play_list_data={\"app_id\":\"com.quavilor.tv.store\",\"play_index\":0",
+                Store(Settle + "key Down\nkey Down\nkey Return\nwait 300\n", page));
+            string related = Screens(Store(Settle + "key Down\nkey Down\nkey Down\nkey Right\nkey Return\n" + Settle + "dump\n", page)).Last();
+            Assert.Contains("TextBox #AppTitle \"Chess Master\"", related);
+        }
     }
 }

@@ -122,7 +122,7 @@ namespace Tizen.NUI.BaseComponents
         }
         public void LowerToBottom()
         {
-            if (Parent != null)
+            if (Parent != null && Parent.StackAxis == 0)
             {
                 Parent.children.Remove(this);
                 Parent.children.Insert(0, this);

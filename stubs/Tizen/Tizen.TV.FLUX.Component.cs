@@ -833,7 +833,7 @@ namespace Tizen.TV.FLUX.Component
 
         internal virtual void RaiseItemClick(Component view, int group, int item)
         {
-            ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = view, GroupIndex = group, ItemIndex = item });
+            ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = view, GroupIndex = group, ItemIndex = item, Type = "KeyExecute" });
         }
 
         internal int ItemCount => items.Count;

@@ -341,7 +341,7 @@ namespace Tizen.TV.Service.Flux.SAF
             {
                 var top = history[history.Count - 1];
                 history[history.Count - 1] = new KeyValuePair<string, ViewInfo>(top.Key, viewInfo);
-                if (top.Key != name && !IsPopup(name))
+                if (!IsPopup(name))
                 {
                     views[top.Key].HideView(viewInfo);
                 }
