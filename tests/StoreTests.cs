@@ -238,6 +238,17 @@ namespace Tests
                 Store(Settle + "key Down\nkey Down\nkey Return\nwait 300\n", page));
             string related = Screens(Store(Settle + "key Down\nkey Down\nkey Down\nkey Right\nkey Return\n" + Settle + "dump\n", page)).Last();
             Assert.Contains("TextBox #AppTitle \"Chess Master\"", related);
+            string more = Screens(Store(Settle + "key Down\nkey Return\nwait 300\ndump\n", page)).Last();
+            Assert.Contains("PopupBottom #DetailMorePopupView title=\"More Information\"", more);
+        }
+
+        [Fact]
+        public void Detail_OpenAnAppThatNeedsUninstallingShowsAMessageBoxInsteadOfLaunching()
+        {
+            var apps = Newtonsoft.Json.Linq.JArray.Parse("[{'app_id':'111299001912','title':'VideoBox','app_category':'VIDEO','is_removable':1,'is_need_uninstall':1}]");
+            string output = Store(Settle + "key Return\nwait 1000\ndump\n", "--extra Sub_Menu=detail --extra widget_id=111299001912", new Dictionary<string, object> { ["db/was/apps"] = apps });
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Error\" \"App not support ur device\"", output);
+            Assert.DoesNotContain("launch 111299001912", output);
         }
     }
 }
