@@ -165,11 +165,12 @@ namespace Tests
         }
 
         [Fact]
-        public void Install_SignedOutAsksToSignIn_OkOpensTheAccountPanel()
+        public void Install_SignedOutAsksToSignIn_OkOpensTheAccountPanel_AfterSignInTheInstallGoesOn()
         {
-            string output = Store(Settle + "key Return\nwait 300\ndump\nkey Return\nwait 300\n", "--extra Sub_Menu=detail --extra widget_id=3202203026841");
+            string output = Store(Settle + "key Return\nwait 300\ndump\nkey Return\nwait 300\nset memory/sso/login_status 1\n" + Settle + "dump\n", "--extra Sub_Menu=detail --extra widget_id=3202203026841");
             Assert.Contains("title=\"Sign In\"", Screens(output)[0]);
             Assert.Contains("launch com.quavilor.tv.account op=show_account_view", output);
+            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Open\"", Screens(output)[1]);
         }
 
         [Fact]
@@ -249,6 +250,15 @@ namespace Tests
             string output = Store(Settle + "key Return\nwait 1000\ndump\n", "--extra Sub_Menu=detail --extra widget_id=111299001912", new Dictionary<string, object> { ["db/was/apps"] = apps });
             Assert.Contains("PopupBottom #SAFMessageBox title=\"Error\" \"App not support ur device\"", output);
             Assert.DoesNotContain("launch 111299001912", output);
+        }
+
+        [Fact]
+        public void Detail_HotelModeOffersNoAddToHome()
+        {
+            string screen = Screens(Store(Settle + "key Down\nkey Return\n" + Settle + "dump\n", "--extra Sub_Menu=hotel",
+                new Dictionary<string, object> { ["memory/ephotel/hotelmenu/hotelfactorymode"] = 1 })).Last();
+            Assert.Contains("TextBox #AppTitle \"Space Racer\"", screen);
+            Assert.DoesNotContain("AddToHomeButton", screen);
         }
     }
 }
