@@ -165,11 +165,12 @@ namespace Tests
         }
 
         [Fact]
-        public void Install_SignedOutAsksToSignIn_OkOpensTheAccountPanel()
+        public void Install_SignedOutAsksToSignIn_OkOpensTheAccountPanel_AfterSignInTheInstallGoesOn()
         {
-            string output = Store(Settle + "key Return\nwait 300\ndump\nkey Return\nwait 300\n", "--extra Sub_Menu=detail --extra widget_id=3202203026841");
+            string output = Store(Settle + "key Return\nwait 300\ndump\nkey Return\nwait 300\nset memory/sso/login_status 1\n" + Settle + "dump\n", "--extra Sub_Menu=detail --extra widget_id=3202203026841");
             Assert.Contains("title=\"Sign In\"", Screens(output)[0]);
             Assert.Contains("launch com.quavilor.tv.account op=show_account_view", output);
+            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Open\"", Screens(output)[1]);
         }
 
         [Fact]
@@ -228,6 +229,36 @@ namespace Tests
                 Assert.Contains(Servers.ServerHost.Requests, r => r.StartsWith("PUT /store/marketplace/v2/3201608010191/gradepoint"));
             }
             Assert.Equal(4, (int)Servers.ServerHost.Data["store"]["apps"].First(a => (string)a["id"] == "3201608010191")["userGrade"]);
+        }
+
+        [Fact]
+        public void Detail_ScreenshotOpensThePhotoPlayer_RelatedAppOpensItsDetail()
+        {
+            const string page = "--extra Sub_Menu=detail --extra widget_id=3202203026841";
+            Assert.Contains("launch org.tizen.photo-player-tv __K_RELOCATE_BELOW=com.quavilor.tv.store play_list_data={\"app_id\":\"com.quavilor.tv.store\",\"play_index\":0",
+                Store(Settle + "key Down\nkey Down\nkey Return\nwait 300\n", page));
+            string related = Screens(Store(Settle + "key Down\nkey Down\nkey Down\nkey Right\nkey Return\n" + Settle + "dump\n", page)).Last();
+            Assert.Contains("TextBox #AppTitle \"Chess Master\"", related);
+            string more = Screens(Store(Settle + "key Down\nkey Return\nwait 300\ndump\n", page)).Last();
+            Assert.Contains("PopupBottom #DetailMorePopupView title=\"More Information\"", more);
+        }
+
+        [Fact]
+        public void Detail_OpenAnAppThatNeedsUninstallingShowsAMessageBoxInsteadOfLaunching()
+        {
+            var apps = Newtonsoft.Json.Linq.JArray.Parse("[{'app_id':'111299001912','title':'VideoBox','app_category':'VIDEO','is_removable':1,'is_need_uninstall':1}]");
+            string output = Store(Settle + "key Return\nwait 1000\ndump\n", "--extra Sub_Menu=detail --extra widget_id=111299001912", new Dictionary<string, object> { ["db/was/apps"] = apps });
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Error\" \"App not support ur device\"", output);
+            Assert.DoesNotContain("launch 111299001912", output);
+        }
+
+        [Fact]
+        public void Detail_HotelModeOffersNoAddToHome()
+        {
+            string screen = Screens(Store(Settle + "key Down\nkey Return\n" + Settle + "dump\n", "--extra Sub_Menu=hotel",
+                new Dictionary<string, object> { ["memory/ephotel/hotelmenu/hotelfactorymode"] = 1 })).Last();
+            Assert.Contains("TextBox #AppTitle \"Space Racer\"", screen);
+            Assert.DoesNotContain("AddToHomeButton", screen);
         }
     }
 }
