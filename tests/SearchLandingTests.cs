@@ -14,7 +14,11 @@ namespace Tests
         private const string UgConfig = "system_settings/SYSTEM_SETTINGS_KEY_UNIVERSALGUIDE_CONFIG";
 
         private static string SearchAll(string input, string args = "", Dictionary<string, object> settings = null)
-            => Run("020_SearchAll", "SearchAll", input, args, settings);
+        {
+            settings ??= new Dictionary<string, object>();
+            settings.TryAdd("local_storage_dir", System.IO.Directory.CreateTempSubdirectory("search-").FullName);
+            return Run("020_SearchAll", "SearchAll", input, args, settings);
+        }
 
         /// <summary>Server replies arrive in real time: each `wait` gives the loop a little of it.</summary>
         private static readonly string Settle = string.Concat(Enumerable.Repeat("wait 100\n", 30));

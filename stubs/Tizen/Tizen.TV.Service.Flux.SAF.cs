@@ -189,7 +189,7 @@ namespace Tizen.TV.Service.Flux.SAF
             if (file != null)
             {
                 global::System.IO.Directory.CreateDirectory(global::System.IO.Path.GetDirectoryName(file));
-                global::System.IO.File.WriteAllText(file, global::System.Text.Json.JsonSerializer.Serialize(items));
+                global::System.IO.File.WriteAllText(file, Newtonsoft.Json.JsonConvert.SerializeObject(items));
             }
         }
 
