@@ -17,6 +17,8 @@ namespace Tests
         {
             settings ??= new Dictionary<string, object>();
             settings.TryAdd("local_storage_dir", System.IO.Directory.CreateTempSubdirectory("search-").FullName);
+            // The apps these results open are installed (an app that is not opens its Store detail page instead).
+            settings.TryAdd("db/was/apps", Newtonsoft.Json.Linq.JArray.Parse("[{'app_id':'3201907018807','title':'News Now'},{'app_id':'3201601007625','title':'World Radio'}]"));
             return Run("020_SearchAll", "SearchAll", input, args, settings);
         }
 
