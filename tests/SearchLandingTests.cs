@@ -18,7 +18,7 @@ namespace Tests
             settings ??= new Dictionary<string, object>();
             settings.TryAdd("local_storage_dir", System.IO.Directory.CreateTempSubdirectory("search-").FullName);
             // The apps these results open are installed (an app that is not opens its Store detail page instead).
-            settings.TryAdd("db/was/apps", Newtonsoft.Json.Linq.JArray.Parse("[{'app_id':'3201907018807','title':'News Now'},{'app_id':'3201601007625','title':'World Radio'}]"));
+            settings.TryAdd("db/was/apps", Newtonsoft.Json.Linq.JArray.Parse("[{'app_id':'111299001912','title':'VideoBox'},{'app_id':'3201907018807','title':'News Now'},{'app_id':'3201601007625','title':'World Radio'}]"));
             return Run("020_SearchAll", "SearchAll", input, args, settings);
         }
 
@@ -222,7 +222,7 @@ namespace Tests
             Assert.Contains("ButtonBasicText #Menu 1 \"1.Tunable check logic: OFF\"", screens[0]);
             Assert.Contains("ButtonBasicText #Menu 4 \"4. Export TV info data to USB\" size=80x7 *", screens[0]);
             Assert.Contains("\\\"tv_status\\\":{", exported);
-            Assert.Contains("Header \"SAF Test Tool\"", screens[1]);
+            Assert.Contains("Header #C_Header_01 \"SAF Test Tool\"", screens[1]);
             Assert.Contains("TextTileSingleLine #CheckBoxSingle \"[INFO] 9075 port is opened. Please use SRV or Given WebPage!\" *", screens[1]);
             Assert.DoesNotContain("SAF Test Tool", screens[2]);
             Assert.StartsWith("InputFieldWide #InputFieldW", Focused(screens[2]));
