@@ -229,5 +229,31 @@ namespace Tests
             }
             Assert.Equal(4, (int)Servers.ServerHost.Data["store"]["apps"].First(a => (string)a["id"] == "3201608010191")["userGrade"]);
         }
+
+        private const string OpenSettings = "key Up\nkey Up\nkey Right\nkey Right\nkey Return\n";
+
+        /// <summary>Settings page: OK on the first app opens its options; `down` steps to the option.</summary>
+        private static string Option(int down) => "key Down\nkey Return\nwait 500\n" + string.Concat(Enumerable.Repeat("key Down\n", down)) + "key Return\nwait 500\n";
+
+        [Fact]
+        public void Settings_OptionsOfAnApp_DeleteLockAddToHomeMove()
+        {
+            string deleted = Store(Settle + OpenSettings + Settle + Option(0) + "dump\nkey Left\nkey Return\nwait 300\ndump\n");
+            var screens = Screens(deleted);
+            Assert.Contains("title=\"Delete\" \"Do you want to delete TuneIn Radio?\"", screens[0]);
+            Assert.Contains("PopupToast \"Deleted successfully.\"", screens[1]);
+            Assert.DoesNotContain("apps_icon/all/3201608010191", screens[1]);
+
+            var parental = new Dictionary<string, object> { ["db/menu/security/parental-lock"] = true };
+            var locked = Screens(Store(Settle + OpenSettings + Settle + Option(2) + "dump\nkey 0\nkey 0\nkey 0\nkey 0\nwait 300\ndump\n", settings: parental));
+            Assert.Contains("#SAFPinPopup", locked[0]);
+            Assert.Contains("icons=i_icon_thumbnailinfo_update,i_icon_thumbnailinfo_lock", locked[1]);
+            Assert.Contains("TextTileSingleLine \"Unlock\"", locked[1]);
+
+            Assert.Contains("launch com.quavilor.tv.home --root=/usr/apps/com.quavilor.tv.home/ type=web_app appId=3201608010191", Store(Settle + OpenSettings + Settle + Option(1)));
+
+            string moved = Screens(Store(Settle + OpenSettings + Settle + Option(3) + "key Right\nkey Return\nwait 300\nkey XF86Back\n" + Settle + "dump\n")).Last();
+            Assert.Contains("DownloadList,00 size=18x18 image=/opt/share/webappservice/apps_icon/all/111299001912", moved);
+        }
     }
 }

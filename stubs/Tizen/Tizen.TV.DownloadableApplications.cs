@@ -393,6 +393,7 @@ namespace Tizen.TV.DownloadableApplications
             }
             apps.Remove(app);
             WasStore.Write(apps);
+            Notify(id, CallBackEventType.WAS_EVENT_UNINSTALL_PROGRESS, 100, ErrorCodeEnum.WAS_SUCCESS, handler);
             Notify(id, CallBackEventType.WAS_EVENT_UNINSTALL_SUCCESS, 100, ErrorCodeEnum.WAS_SUCCESS, handler);
             Platform.Set("memory/was/app_uninstall", id);
             Platform.Set("memory/was/app_change", id + ":" + Platform.Now);

@@ -77,7 +77,7 @@ namespace Tizen.TV.Service.Flux.SAF
         {
             if (index >= 0 && index < DataList.Count)
             {
-                DataList.RemoveAt(index);
+                RemoveModel(index, true, 1);
             }
         }
         public object GetModel(int index) => index >= 0 && index < ModelSize ? DataList[index] : null;

@@ -239,6 +239,16 @@ namespace Tizen.TV.Service.CommonStore
                     }
                     SSOWrapper.ShowSSOPopup();
                     break;
+                case CommonDefines.MsgBoxType.eMsgBoxTypeDeleteMyApps:
+                    if (eve.param?["app_list"] != null && eve.param["app_list"].Count == 1)
+                    {
+                        UninstallMgr.UninstallApp(eve.param["app_list"][0]["app_id"].ToString());
+                    }
+                    else if (eve.param?["app_list"] != null)
+                    {
+                        UninstallMgr.MultiUninstallApps(eve.param["app_list"]);
+                    }
+                    break;
                 default:
                     break;
             }

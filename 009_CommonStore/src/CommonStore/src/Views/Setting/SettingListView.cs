@@ -74,9 +74,17 @@ namespace Tizen.TV.Service.CommonStore
             {
                 return;
             }
-            OptionView.LinearItemIndex = itemIndex;
-            OptionView.RenderView(parentLayout, model);
-            OptionView.ShowView();
+            bool first = OptionView.OptionList == null;
+            OptionView.UpdateInfo(model, 0, itemIndex, SettingList);
+            if (first)
+            {
+                OptionView.RenderView(parentLayout, model);
+            }
+            else
+            {
+                OptionView.ShowView();
+            }
+            StoreFocusController.SetOptionListFocus(OptionView.OptionList, 0);
             AppsKPILogger.AddEventLog("SETTINGSAPPCLICK", null);
         }
 
@@ -90,7 +98,10 @@ namespace Tizen.TV.Service.CommonStore
             SettingList.AutoEditModeEnabled = false;
             if (bSave && moveFromIndex >= 0)
             {
-                settingViewModel?.SaveListData(moveFromIndex, SettingList.GetFocusedItemIndex());
+                int moveToIndex = SettingList.GetFocusedItemIndex();
+                settingViewModel?.SaveListData(moveFromIndex, moveToIndex);
+                (SettingList.GetBridge() as ListHBridge)?.MoveData(0, moveFromIndex, moveToIndex);
+                SettingList.SetFocusTo(0, moveToIndex);
                 AppsKPILogger.AddEventLog("SETTINGSMOVE", null);
             }
             moveFromIndex = -1;
