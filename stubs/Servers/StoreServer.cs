@@ -101,6 +101,10 @@ namespace Servers
                 a["userGrade"] = grade;
                 return (200, Ok(new JObject { ["id"] = s[3], ["gradePoint"] = grade }));
             }
+            if (path == "store/marketplace/v1/digitalcopyright")
+            {
+                return (200, Ok(new JObject { ["content"] = store["copyright"] }));
+            }
             return (404, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "ERR404", ["msg"] = "no such path: " + path } } });
         }
 
