@@ -66,6 +66,9 @@ namespace Servers
             }
             if (path == "apps/marketplace/v1/categories/apps")
             {
+                // The most-popular query answers after the home data: the Store asks for both at once on start and
+                // shows the row only when it comes first, so a fixed order keeps its home rows the same on each run.
+                global::System.Threading.Thread.Sleep(1500);
                 int limit = int.TryParse(q["applimit"], out int l) ? l : 14;
                 return (200, Ok(new JObject
                 {
@@ -100,6 +103,10 @@ namespace Servers
                 }
                 a["userGrade"] = grade;
                 return (200, Ok(new JObject { ["id"] = s[3], ["gradePoint"] = grade }));
+            }
+            if (path == "store/marketplace/v1/digitalcopyright")
+            {
+                return (200, Ok(new JObject { ["content"] = store["copyright"] }));
             }
             return (404, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "ERR404", ["msg"] = "no such path: " + path } } });
         }
