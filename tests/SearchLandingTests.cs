@@ -180,7 +180,7 @@ namespace Tests
             int before = Servers.ServerHost.Requests.Count(r => r.StartsWith("POST /searchall/service/v7/programs?") && r.Contains("&sentence=news&") && r.Contains("&method=voice&"));
             string output = SearchAll("wait 500\nmessage voice kind=search utterance=news title=news\n" + Settle + "dump\nmessage voice kind=fit value=FULL_SCREEN\nwait 800\ndump\nmessage voice kind=selection value=2\nwait 300\n", "--extra preloading=true");
             var screens = Screens(output);
-            Assert.Equal("", screens[0]);
+            Assert.Contains("Layout #best_match_partial", screens[0]);
             Assert.Contains("launch com.quavilor.tv.utterance-recommender-core context_hint={\"app_id\":\"com.quavilor.tv.searchall\",\"state_id\":\"partialResultState\",\"hint_list\":[\"news\"]}", output);
             Assert.Contains("InputFieldWide #InputFieldW input=\"news\"", screens[1]);
             Assert.Contains("NList #best_match size=0x39\n                AppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png *", screens[1]);
