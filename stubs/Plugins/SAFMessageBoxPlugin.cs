@@ -16,28 +16,15 @@ namespace Stubs.Plugins
     /// event_msgbox_shown / _button_focus_changed / _button_clicked / _hidden to the Init callback;
     /// the caller hides it after a click, Back or the timer hides it by itself.
     /// </summary>
-    public class SAFMessageBoxPlugin : UIPlugIn
+    public class SAFMessageBoxPlugin : PopupPlugIn
     {
         public const string EVENT_MSGBOX_HIDDEN = "event_msgbox_hidden";
         public const string EVENT_MSGBOX_SHOWN = "event_msgbox_shown";
         public const string EVENT_MSGBOX_BUTTON_FOCUS_CHANGED = "event_msgbox_button_focus_changed";
         public const string EVENT_MSGBOX_BUTTON_CLICKED = "event_msgbox_button_clicked";
 
-        private FluxView parent;
-        private UIPlugInEventHandler callback;
-        private PopupBottom popup;
-        private Timer timer;
-        private JObject info = new JObject();
         private List<string> buttonList = new List<string>();
-        private uint mSeconds = 60 * 1000;
         private int focusTimes = -1;
-
-        public override void Init(FluxView parentView, string callerID, UIPlugInEventHandler callback = null)
-        {
-            PluginLogger.I("callerID = " + callerID);
-            parent = parentView;
-            this.callback = callback;
-        }
 
         public override void Show(object viewinfo = null)
         {
@@ -164,29 +151,6 @@ namespace Stubs.Plugins
                 Hide();
                 return true;
             }
-            return false;
-        }
-
-        private void StartTimer()
-        {
-            if (timer == null)
-            {
-                timer = new Timer(mSeconds);
-                timer.Tick += TimerTick;
-            }
-            timer.Interval = mSeconds;
-            timer.Start();
-        }
-
-        private void StopTimer()
-        {
-            timer?.Stop();
-        }
-
-        private bool TimerTick(object source, EventArgs e)
-        {
-            PluginLogger.I("timeout");
-            Hide();
             return false;
         }
     }

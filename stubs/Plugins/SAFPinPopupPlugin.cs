@@ -17,7 +17,7 @@ namespace Stubs.Plugins
     /// event_pin_popup_shown / _pins_correct / _pins_incorrect_try_again / _button_clicked (the Cancel
     /// button, index 0) / _hidden to the Init callback.
     /// </summary>
-    public class SAFPinPopupPlugin : UIPlugIn
+    public class SAFPinPopupPlugin : PopupPlugIn
     {
         public const string EVENT_PIN_POPUP_HIDDEN = "event_pin_popup_hidden";
         public const string EVENT_PIN_POPUP_SHOWN = "event_pin_popup_shown";
@@ -28,21 +28,8 @@ namespace Stubs.Plugins
         private const int PIN_LENGTH = 4;
 
         protected string popupName = "SAFPinPopup";
-        private FluxView parent;
-        private UIPlugInEventHandler callback;
-        private PopupBottom popup;
         private TextBox pinText;
-        private Timer timer;
-        private JObject info = new JObject();
         private string digits = "";
-        private uint mSeconds = 60 * 1000;
-
-        public override void Init(FluxView parentView, string callerID, UIPlugInEventHandler callback = null)
-        {
-            PluginLogger.I("callerID = " + callerID);
-            parent = parentView;
-            this.callback = callback;
-        }
 
         public override void Show(object viewinfo = null)
         {
@@ -184,29 +171,6 @@ namespace Stubs.Plugins
                 }
                 return true;
             }
-            return false;
-        }
-
-        private void StartTimer()
-        {
-            if (timer == null)
-            {
-                timer = new Timer(mSeconds);
-                timer.Tick += TimerTick;
-            }
-            timer.Interval = mSeconds;
-            timer.Start();
-        }
-
-        private void StopTimer()
-        {
-            timer?.Stop();
-        }
-
-        private bool TimerTick(object source, EventArgs e)
-        {
-            PluginLogger.I("timeout");
-            Hide();
             return false;
         }
     }

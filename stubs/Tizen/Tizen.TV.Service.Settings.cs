@@ -1,5 +1,4 @@
 // Stand-in for the platform API `Tizen.TV.Service.Settings`, written from its callers in this repo.
-using System.Linq;
 
 namespace Tizen.TV.Service.Settings
 {
