@@ -64,6 +64,15 @@ namespace Tests
         }
 
         [Fact]
+        public void Zip_KoreaPicksRegionThenCityFromTheLocationPopup()
+        {
+            string output = Cssp(Show("ZipCodePage") + "key Return\n" + Settle + "key Right\n" + Settle + "dump\nkey Return\n" + Settle + "get db/provider_setup/entered_zipcode\n", country: "KR");
+            Assert.Contains("LocationPopupListTile \"Jongno-gu\"", Screens(output)[0]);
+            Assert.Contains("kpi 21_tvpnp INPUTZIP EV082 {fnlzip=11010;input=manual}", output);
+            Assert.Contains("setting db/provider_setup/entered_zipcode 11010", output);
+        }
+
+        [Fact]
         public void Provider_ListsLineupsWithTwoTrailingRowsAndWritesTheChoice()
         {
             string output = Cssp(Show("ZipCodePage") + NumPad("10001") + Show("ProviderSelPage") + "dump\nkey Down\nkey Return\n" + Settle + "get db/mw/mso_config\n");

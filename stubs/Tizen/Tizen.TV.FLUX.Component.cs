@@ -831,6 +831,11 @@ namespace Tizen.TV.FLUX.Component
             e.param[3] = item;
             e.data = new object[] { ViewAt(beforeGroup, beforeItem), ViewAt(group, item) };
             ListEvent?.Invoke(this, e);
+            if (this is ListV)
+            {
+                // a vertical list also reports its focus image moving, with the same indexes
+                ListEvent?.Invoke(this, new ListEventArgs { EventType = ListEventType.NewFocusImge, param = e.param, data = e.data });
+            }
         }
 
         internal virtual void RaiseItemClick(Component view, int group, int item)
