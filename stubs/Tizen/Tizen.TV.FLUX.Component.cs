@@ -233,6 +233,21 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>The component was laid out again (its size changed).</summary>
         public event EventHandler Relayout;
         public LayoutParameter LayoutParam => (this as Component)?.LayoutParam;
+        private bool laidOut;
+
+        /// <summary>The first layout pass of its window gives the component its size: Relayout fires once, then itself and its children.</summary>
+        internal static void LayOut(View view)
+        {
+            if (view is ComponentBase c && !c.laidOut && c.Relayout != null)
+            {
+                c.laidOut = true;
+                c.Relayout(c, EventArgs.Empty);
+            }
+            foreach (View child in view.Children.ToList())
+            {
+                LayOut(child);
+            }
+        }
     }
 
     public class Component : ComponentBase
@@ -474,6 +489,7 @@ namespace Tizen.TV.FLUX.Component
                 UnitSizeHeight = portrait ? 240 : 135;
             }
             UpdateLayoutFinished?.Invoke(this, new UpdateLayoutFinishedEventArgs { Types = UpdateLayoutFinishedTypes.RULE_UPDATE_LAYOUT_FINISHED });
+            ComponentBase.LayOut(this);
         }
 
         public event EventHandler ResourcesLoaded;
@@ -1011,6 +1027,7 @@ namespace Tizen.TV.FLUX.Component
                 custom = new Layout();
                 Elements["Custom"] = custom;
                 Add(custom);
+                buttons.ForEach(b => b.RaiseToTop()); // the buttons stand below the custom area
             }
             custom.Add(view);
         }
