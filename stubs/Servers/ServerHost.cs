@@ -126,7 +126,7 @@ namespace Servers
             {
                 return Echo(req, body);
             }
-            if (segments.Length >= 4 && (segments[0] == "store" || segments[0] == "apps") && segments[1] != "sync" && segments[1] != "write")
+            if (segments.Length >= 4 && (segments[0] == "store" || segments[0] == "apps"))
             {
                 return StoreServer.Route(req, segments, data, body);
             }

@@ -108,6 +108,36 @@ namespace Servers
             {
                 return (200, Ok(new JObject { ["content"] = store["copyright"] }));
             }
+            var beta = (JObject)store["beta"];
+            if (path == "apps/marketplace/v1/closed/beta/detail")
+            {
+                // The closed-beta app of an activation code; an unknown code is refused.
+                var b = ((JArray)beta["apps"]).FirstOrDefault(x => (string)x["activationcode"] == q["activationcode"]);
+                if (b == null)
+                {
+                    return (400, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "AE0001", ["msg"] = "invalid activation code" } } });
+                }
+                return (200, Ok(new JObject { ["app"] = new JObject { ["id"] = b["id"], ["betaTargetGroupTag"] = b["betaTargetGroupTag"], ["betaAppGuide"] = b["betaAppGuide"], ["builtinApp"] = b["builtinApp"], ["version"] = b["version"] } }));
+            }
+            if (path == "apps/marketplace/v1/beta/terms")
+            {
+                return (200, Ok(new JObject { ["betaTerms"] = new JObject { ["contents"] = beta["terms"] } }));
+            }
+            if (path == "apps/sync/v1/supported/apps")
+            {
+                // Whether the normal version of each app is in the store, and its version.
+                return (200, Ok(new JObject { ["apps"] = new JArray((q["appids"] ?? "").Split(',').Select(id => new JObject { ["id"] = id, ["support"] = App(store, id) != null ? "true" : "false", ["version"] = App(store, id)?["version"] ?? "" })) }));
+            }
+            if (path == "apps/write/v1/activation" && req.HttpMethod == "PUT")
+            {
+                var b = ((JArray)beta["apps"]).FirstOrDefault(x => (string)x["activationcode"] == (string)JObject.Parse(body)["activationcode"]);
+                if (b == null)
+                {
+                    return (404, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "AE0001", ["msg"] = "invalid activation code" } } });
+                }
+                b["activated"] = true;
+                return (200, Ok(new JObject()));
+            }
             return (404, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "ERR404", ["msg"] = "no such path: " + path } } });
         }
 

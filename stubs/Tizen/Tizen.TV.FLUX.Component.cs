@@ -1809,7 +1809,25 @@ namespace Tizen.TV.FLUX.Component
     public class InputFieldBase : ButtonBase
     {
         public InputFieldBase(string preset = null, string name = null) : base(preset, name) { }
-        public void ShowInputPanel() { }
+        public void ShowInputPanel() { (this as InputFieldStack)?.ShowInputPanel(); }
+        public void HideInputPanel() { (this as InputFieldStack)?.HideInputPanel(); }
+
+        /// <summary>An input field's typed text, whichever type it is reached through.</summary>
+        public new string Text
+        {
+            get => this is InputFieldStack s ? s.Text : base.Text;
+            set
+            {
+                if (this is InputFieldStack s)
+                {
+                    s.Text = value;
+                }
+                else
+                {
+                    base.Text = value;
+                }
+            }
+        }
     }
 
     public class UIComponent : FluxView

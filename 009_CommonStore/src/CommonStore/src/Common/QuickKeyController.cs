@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Collections.Generic;
 using LitJson;
+using Tizen.TV.Service.Flux.SAF;
 
 namespace Tizen.TV.Service.CommonStore
 {
@@ -29,6 +30,7 @@ namespace Tizen.TV.Service.CommonStore
             quickKeyList.Add("12321");    // version of the Store
             quickKeyList.Add("20200706"); // developer mode settings
             quickKeyList.Add("54321");    // Smart Hub information
+            quickKeyList.Add("XF86InfoXF86AudioRewindXF86AudioNext"); // beta-test activation code (heard on the Settings page)
             foreach (string key in quickKeyList)
             {
                 nMinLen = global::System.Math.Min(nMinLen, key.Length);
@@ -84,6 +86,9 @@ namespace Tizen.TV.Service.CommonStore
                 case 2:
                     data["msgBoxType"] = (int)CommonDefines.MsgBoxType.eMsgBoxTypeSmarthubInfoView;
                     PopupController.ShowPopup(CommonDefines.PopupType.MessageBox, StoreFocusController.GetCurrentFocus(), data);
+                    break;
+                case 3:
+                    EventMediator.Trigger(CommonDefines.EVENT_DISPLAY_ACTIVATION_POPUP, null);
                     break;
             }
         }

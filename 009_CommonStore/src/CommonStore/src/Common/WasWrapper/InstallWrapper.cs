@@ -309,6 +309,7 @@ namespace Tizen.TV.Service.CommonStore
             if (BetaTestDataManager.Instance.IsBetaTestApp(appID))
             {
                 AppsLogger.Log("Install Beta Test app, appID = " + appID, AppsLogger.LogLevel.LOG_ERROR);
+                BetaTestDataManager.Instance.SaveBTGIDToVconf(appID);
 
                 AppControl control = new AppControl();
                 control.ExtraData?.Add("id", appID);
