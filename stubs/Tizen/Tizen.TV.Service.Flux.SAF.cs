@@ -306,14 +306,15 @@ namespace Tizen.TV.Service.Flux.SAF
 
         public static Router GetInstance() => instance;
 
-        private IBaseView GetView(string name)
+        private IBaseView GetView(string name, global::System.Reflection.Assembly caller = null)
         {
             if (views.TryGetValue(name, out var view))
             {
                 return view;
             }
             var assembly = global::System.Reflection.Assembly.GetEntryAssembly();
-            var type = assembly?.GetTypes().FirstOrDefault(t => t.Name == name && typeof(IBaseView).IsAssignableFrom(t) && !t.IsAbstract);
+            var type = assembly?.GetTypes().FirstOrDefault(t => t.Name == name && typeof(IBaseView).IsAssignableFrom(t) && !t.IsAbstract)
+                ?? caller?.GetTypes().FirstOrDefault(t => t.Name == name && typeof(IBaseView).IsAssignableFrom(t) && !t.IsAbstract); // a plug-in's own views
             if (type == null)
             {
                 Platform.Log("E", "SAF", "no view named " + name, "", "", 0);
@@ -329,11 +330,12 @@ namespace Tizen.TV.Service.Flux.SAF
             return view;
         }
 
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Navigate(string name, ViewInfo viewInfo = null, object from = null, object to = null)
         {
             viewInfo ??= new ViewInfo();
             bool fresh = !views.ContainsKey(name);
-            var view = GetView(name);
+            var view = GetView(name, global::System.Reflection.Assembly.GetCallingAssembly());
             if (view == null)
             {
                 return;
