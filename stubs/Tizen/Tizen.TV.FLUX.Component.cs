@@ -235,7 +235,7 @@ namespace Tizen.TV.FLUX.Component
         public LayoutParameter LayoutParam => (this as Component)?.LayoutParam;
         private bool laidOut;
 
-        /// <summary>The first layout pass of its window gives the component its size: Relayout fires once, then itself and its children.</summary>
+        /// <summary>The first layout pass of its root gives each component in it its size: the Relayout of each that listens fires once.</summary>
         internal static void LayOut(View view)
         {
             if (view is ComponentBase c && !c.laidOut && c.Relayout != null)
