@@ -233,6 +233,21 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>The component was laid out again (its size changed).</summary>
         public event EventHandler Relayout;
         public LayoutParameter LayoutParam => (this as Component)?.LayoutParam;
+        private bool laidOut;
+
+        /// <summary>The first layout pass of its root gives each component in it its size: the Relayout of each that listens fires once.</summary>
+        internal static void LayOut(View view)
+        {
+            if (view is ComponentBase c && !c.laidOut && c.Relayout != null)
+            {
+                c.laidOut = true;
+                c.Relayout(c, EventArgs.Empty);
+            }
+            foreach (View child in view.Children.ToList())
+            {
+                LayOut(child);
+            }
+        }
     }
 
     public class Component : ComponentBase
@@ -474,6 +489,7 @@ namespace Tizen.TV.FLUX.Component
                 UnitSizeHeight = portrait ? 240 : 135;
             }
             UpdateLayoutFinished?.Invoke(this, new UpdateLayoutFinishedEventArgs { Types = UpdateLayoutFinishedTypes.RULE_UPDATE_LAYOUT_FINISHED });
+            ComponentBase.LayOut(this);
         }
 
         public event EventHandler ResourcesLoaded;
@@ -1011,6 +1027,7 @@ namespace Tizen.TV.FLUX.Component
                 custom = new Layout();
                 Elements["Custom"] = custom;
                 Add(custom);
+                buttons.ForEach(b => b.RaiseToTop()); // the buttons stand below the custom area
             }
             custom.Add(view);
         }
@@ -1792,7 +1809,25 @@ namespace Tizen.TV.FLUX.Component
     public class InputFieldBase : ButtonBase
     {
         public InputFieldBase(string preset = null, string name = null) : base(preset, name) { }
-        public void ShowInputPanel() { }
+        public void ShowInputPanel() { (this as InputFieldStack)?.ShowInputPanel(); }
+        public void HideInputPanel() { (this as InputFieldStack)?.HideInputPanel(); }
+
+        /// <summary>An input field's typed text, whichever type it is reached through.</summary>
+        public new string Text
+        {
+            get => this is InputFieldStack s ? s.Text : base.Text;
+            set
+            {
+                if (this is InputFieldStack s)
+                {
+                    s.Text = value;
+                }
+                else
+                {
+                    base.Text = value;
+                }
+            }
+        }
     }
 
     public class UIComponent : FluxView
