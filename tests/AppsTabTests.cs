@@ -144,6 +144,27 @@ namespace Tests
             Assert.DoesNotContain("DOWNLOADED-0-111299001912", screens[1]);
         }
 
+        [Fact]
+        public void LongPressMenu_Reinstall_ShowsProgressOnTheTile()
+        {
+            var catalog = Set(("db/was/catalog", new Newtonsoft.Json.Linq.JRaw("[{\"app_id\": \"111299001912\", \"title\": \"VideoBox\", \"size\": 20}]")));
+            var screens = Screens(Home(AppsTab + ToDownloaded + "key Right\nkey LongReturn\nkey Down\nkey Down\nkey Down\nkey Return\nwait 150\ndump\nwait 1000\ndump\n", catalog));
+            Assert.Contains("ProgressCircle progress=50", Row(screens[0], "DOWNLOADED-0"));
+            Assert.DoesNotContain("ProgressCircle", Row(screens[1], "DOWNLOADED-0"));
+            Assert.Contains("FluxView #DOWNLOADED-0-111299001912", screens[1]);
+        }
+
+        [Fact]
+        public void UsbPlugAndUnplug_RefreshTheDownloadedRow()
+        {
+            var apps = Set(("db/was/apps", new Newtonsoft.Json.Linq.JRaw("[{\"app_id\": \"111299001912\", \"title\": \"VideoBox\"}, "
+                + "{\"app_id\": \"3202104023432\", \"title\": \"Space Racer\", \"installed_path\": \"/opt/media/USBDriveA1/apps/3202104023432\"}]")));
+            var screens = Screens(Home(AppsTab + "dump\nset memory/usb/connected 1\nwait 300\ndump\nset memory/usb/connected 0\nwait 300\ndump\n", apps));
+            Assert.DoesNotContain("3202104023432", Row(screens[0], "DOWNLOADED-0"));
+            Assert.Contains("ImageTileBasic #AppsTab_Downloaded_ImageTile size=14x14 icons=i_icon_thumbnailinfo_usb image=/opt/share/webappservice/apps_icon/all/3202104023432/icon.png", Row(screens[1], "DOWNLOADED-0"));
+            Assert.DoesNotContain("3202104023432", Row(screens[2], "DOWNLOADED-0"));
+        }
+
         private const string DeleteConfirm = "message AppsTabMessageBoxPopupInfo type=12 extraParams={'app_title':'VideoBox','app_id':'111299001912'}\nwait 500\ndump\n";
 
         [Fact]

@@ -3,6 +3,8 @@
 // install are `db/was/catalog`, the apps of the signed-in account are `db/was/account_apps`. Install, uninstall and
 // app sync change those lists on the main loop's clock, call the caller's event handler, and set the vconf keys
 // that WAS sets (`memory/was/app_install`, `app_uninstall`, `app_change`, `appsync`).
+// Apps installed on a USB drive (`installed_path` under /opt/media) are listed while one is plugged
+// (`memory/usb/connected` 1); plugging or unplugging it sets `memory/was/app_change`.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -89,7 +91,7 @@ namespace Tizen.TV.DownloadableApplications
             }
         }
 
-        internal static JsonObject Find(string key, string id) => Read(key).OfType<JsonObject>().FirstOrDefault(a => a["app_id"]?.ToString() == id);
+        internal static JsonObject Find(string key, string id) => Read(key).OfType<JsonObject>().FirstOrDefault(a => a["app_id"]?.ToString() == id && Listed(a));
 
         internal static void Write(JsonArray apps) => Platform.Set("db/was/apps", apps.ToJsonString());
 
@@ -105,6 +107,14 @@ namespace Tizen.TV.DownloadableApplications
                 Platform.AddTimer(ms, () => { action(); return false; });
             }
         }
+
+        static WasStore()
+        {
+            Platform.Watch("memory/usb/connected", value => Platform.Set("memory/was/app_change", "usb" + value + ":" + Platform.Now));
+        }
+
+        /// <summary>An app is listed unless it is installed on a USB drive that is not plugged.</summary>
+        internal static bool Listed(JsonObject app) => !(app["installed_path"]?.ToString() ?? "").StartsWith("/opt/media") || Platform.GetBool("memory/usb/connected");
     }
 
     public enum NeedMemoryType { Install = 0, Update }
@@ -131,7 +141,7 @@ namespace Tizen.TV.DownloadableApplications
 
         public List<DownloadableApp> GetAppList(APPFeature feature, APPViewMode viewMode)
         {
-            return WasStore.Read("db/was/apps").OfType<JsonObject>().Select(n => new DownloadableApp { Node = n }).Where(a => viewMode == APPViewMode.All || !a.IsHidden).ToList();
+            return WasStore.Read("db/was/apps").OfType<JsonObject>().Where(WasStore.Listed).Select(n => new DownloadableApp { Node = n }).Where(a => viewMode == APPViewMode.All || !a.IsHidden).ToList();
         }
 
         public List<DownloadableApp> GetAllAppList() => GetAppList(APPFeature.ALL, APPViewMode.All);
@@ -158,7 +168,7 @@ namespace Tizen.TV.DownloadableApplications
         {
             bool builtIn = request.ExtraData.TryGet("built_in_app", out string b) && b == "true";
             var list = new JsonArray(WasStore.Read("db/was/apps").OfType<JsonObject>()
-                .Where(a => (a["built_in_app"]?.ToString() == "true") == builtIn && (builtIn || a["is_hidden"]?.ToString() != "true"))
+                .Where(a => WasStore.Listed(a) && (a["built_in_app"]?.ToString() == "true") == builtIn && (builtIn || a["is_hidden"]?.ToString() != "true"))
                 .Select(a => a.DeepClone()).ToArray());
             return new JsonObject { ["app_list"] = list }.ToJsonString();
         }
