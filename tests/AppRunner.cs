@@ -26,7 +26,8 @@ namespace Tests
 
         /// <param name="folder">the program's project folder, e.g. 014_QuickLaunch</param>
         /// <param name="settings">settings that the device starts with, over stubs/Tizen/settings.json</param>
-        public static string Run(string folder, string program, string input, string args = "", IDictionary<string, object> settings = null)
+        /// <param name="afterPause">commands typed after `pauseMs` of real time (for the code's real-time timers)</param>
+        public static string Run(string folder, string program, string input, string args = "", IDictionary<string, object> settings = null, string afterPause = null, int pauseMs = 0)
         {
             string dll = Path.Combine(RepoRoot, folder, "bin", Configuration, "net10.0", program + ".dll");
             var psi = new ProcessStartInfo("dotnet", $"\"{dll}\" {args}")
@@ -47,6 +48,12 @@ namespace Tests
             using var p = Process.Start(psi);
             var stderr = p.StandardError.ReadToEndAsync();
             p.StandardInput.Write(input.Replace("\r", ""));
+            if (afterPause != null)
+            {
+                p.StandardInput.Flush();
+                System.Threading.Thread.Sleep(pauseMs);
+                p.StandardInput.Write(afterPause.Replace("\r", ""));
+            }
             p.StandardInput.Close();
             string output = p.StandardOutput.ReadToEnd();
             if (!p.WaitForExit(60000))

@@ -39,6 +39,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ServerError_RetriesTheHomeDataAfter30Seconds()
+        {
+            var closed = Set(("rtc/db/comss/gpmurl/store", "http://127.0.0.1:1"));
+            var screens = Screens(Run("stubs/Home", "Home", AppsTab + "dump\nset rtc/db/comss/gpmurl/store http://127.0.0.1:18080\n", settings: closed,
+                afterPause: "wait 3000\ndump\n", pauseMs: 32000));
+            Assert.DoesNotContain("TextBox #row", screens[0]);
+            Assert.Contains("TextBox #row \"Editor's Choice\"", screens[1]);
+        }
+
+        [Fact]
         public void Rows_TilesDrawnByTheirViewPlugins()
         {
             string screen = Screens(Home(AppsTab + "dump\n"))[0];
