@@ -64,10 +64,14 @@ namespace Tests
         public void Start_BrazilLocked_OnlySettings_UnlockAsksThePinThenShowsAll()
         {
             var brazil = Set(("db/comss/countrycode", "BR"), ("db/appstore/brazil_lock_status", "1"));
-            var screens = Screens(Home(AppsTab + "dump\nkey Down\nkey Right\nkey Return\nwait 300\nkey 0\nkey 0\nkey 0\nkey 0\nwait 500\ndump\n", brazil));
+            string pin = "wait 300\nkey 0\nkey 0\nkey 0\nkey 0\nwait 500\n";
+            string output = Home(AppsTab + "dump\nkey Down\nkey Return\nwait 300\ndump\n" + pin + "key Right\nkey Return\n" + pin + "dump\n", brazil);
+            var screens = Screens(output);
             Assert.Equal(new[] { "Settings" }, screens[0].Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
+            Assert.Contains("Pin1Line", screens[1]);
+            Assert.Contains("launch com.quavilor.tv.store Sub_Menu=setting", output);
             Assert.Contains("\"Unlock\"", screens[0]);
-            Assert.Contains("TextBox #row \"Editor's Choice\"", screens[1]);
+            Assert.Contains("TextBox #row \"Editor's Choice\"", screens[2]);
         }
 
         [Fact]
@@ -173,6 +177,36 @@ namespace Tests
             Assert.DoesNotContain("3202104023432", Row(screens[0], "DOWNLOADED-0"));
             Assert.Contains("ImageTileBasic #AppsTab_Downloaded_ImageTile size=14x14 icons=i_icon_thumbnailinfo_usb image=/opt/share/webappservice/apps_icon/all/3202104023432/icon.png", Row(screens[1], "DOWNLOADED-0"));
             Assert.DoesNotContain("3202104023432", Row(screens[2], "DOWNLOADED-0"));
+        }
+
+        [Fact]
+        public void LongPressMenu_DeleteALockedApp_AsksThePinFirst()
+        {
+            var locked = Set(("db/menu/security/parental-lock", 1), ("db/was/apps", new Newtonsoft.Json.Linq.JRaw("[{\"app_id\": \"111299001912\", \"title\": \"VideoBox\", \"is_lock\": 1}]")));
+            var screens = Screens(Home(AppsTab + ToDownloaded + "key LongReturn\nkey Down\nkey Return\nwait 300\ndump\nkey 0\nkey 0\nkey 0\nkey 0\nwait 500\ndump\nkey Left\nkey Return\nwait 1000\ndump\n", locked));
+            Assert.Contains("Pin1Line \"Enter your PIN.\" pin=---- *", screens[0]);
+            Assert.Contains("title=\"Delete\" \"Do you want to delete VideoBox?\"", screens[1]);
+            Assert.DoesNotContain("DOWNLOADED-0-111299001912", screens[2]);
+        }
+
+        [Fact]
+        public void LongPressMenu_AddToHome_AppAlreadyOnHome_SaysSoInAMessageBox()
+        {
+            var onHome = Set(("db/eden/launcher/list", new Newtonsoft.Json.Linq.JRaw("{\"app_layer\": {\"list\": [{\"id\": \"111299001912\"}]}}")));
+            string output = Home(AppsTab + ToDownloaded + "key Right\nkey LongReturn\nkey Return\nwait 500\ndump\n", onHome);
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Add to Home\" \"This app is already on the Home Screen.\"", Screens(output)[0]);
+            Assert.DoesNotContain("launch com.quavilor.tv.home", output);
+        }
+
+        [Fact]
+        public void DownloadedRow_FollowsTheStoresAppOrder_InstallStartedByTheStore_OpensItsDetail()
+        {
+            string output = Home(AppsTab + "set db/appstore/apps_cache {\"appList\":[{\"app_id\":\"3201608010191\"},{\"app_id\":\"111299001912\"}]}\nwait 300\ndump\n"
+                + "set memory/appstore/apps_icon {\"InstallAppIcon\":[{\"appId\":\"3202203026841\",\"appIcon\":\"\"}]}\nwait 300\ndump\n" + ToDownloaded + "key Return\nwait 300\n");
+            var screens = Screens(output);
+            Assert.Equal(new[] { "DOWNLOADED-0-111299001912", "DOWNLOADED-0-3201608010191" }, Row(screens[0], "DOWNLOADED-0").Split('\n').Where(l => l.Contains("FluxView")).Select(l => l.Split('#')[1]));
+            Assert.StartsWith("View #DOWNLOADED-0\n    FluxView #DOWNLOADED-0-3202203026841\n      ImageTileBasic #AppsTab_Downloaded_ImageTile size=14x14 image=/opt/share/webappservice/apps_icon/all/3202203026841/icon.png\n        ProgressCircle progress=0", Row(screens[1], "DOWNLOADED-0"));
+            Assert.Contains("launch com.quavilor.tv.store Sub_Menu=detail widget_id=3202203026841", output);
         }
 
         private const string DeleteConfirm = "message AppsTabMessageBoxPopupInfo type=12 extraParams={'app_title':'VideoBox','app_id':'111299001912'}\nwait 500\ndump\n";

@@ -450,12 +450,11 @@ namespace Tizen.TV.DownloadableApplications
         }
 
         /// <summary>App sync: the apps of the signed-in account (`db/was/account_apps`) that this TV lacks are listed
-        /// and installed. Not signed in: the sync fails.</summary>
+        /// and installed. Not signed in: the sync fails (it does not start: the sync state stays as it was).</summary>
         public void AppSync(IntPtr userData)
         {
             if (Platform.GetInt("memory/sso/login_status") == 0)
             {
-                Platform.Set("memory/was/appsync_status", (int)AppSyncStatus.Fail);
                 SyncResultNotify?.Invoke(this, new SyncResultEventArgs { Result = SyncResult.Fail });
                 return;
             }
