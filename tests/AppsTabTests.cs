@@ -17,7 +17,7 @@ namespace Tests
             => Run("stubs/Home", "Home", input, settings: settings);
 
         /// <summary>Switches to the Apps tab and lets its data arrive from the server replacement.</summary>
-        private const string AppsTab = "set memory/eden/current_tab d/apps.tab\nwait 3000\n";
+        private const string AppsTab = "set memory/eden/current_tab d/apps.tab\nwait 3000\nwait 3000\n";
         private const string ToDownloaded = "key Down\nkey Down\nkey Down\nkey Down\nkey Down\n";
 
         private static string Row(string screen, string id) => screen.Substring(screen.IndexOf("View #" + id)).Split("\n  T")[0];
@@ -43,7 +43,7 @@ namespace Tests
         {
             var closed = Set(("rtc/db/comss/gpmurl/store", "http://127.0.0.1:1"));
             var screens = Screens(Run("stubs/Home", "Home", AppsTab + "dump\nset rtc/db/comss/gpmurl/store http://127.0.0.1:18080\n", settings: closed,
-                afterPause: "wait 3000\ndump\n", pauseMs: 32000));
+                afterPause: "wait 3000\nwait 3000\ndump\n", pauseMs: 32000));
             Assert.DoesNotContain("TextBox #row", screens[0]);
             Assert.Contains("TextBox #row \"Editor's Choice\"", screens[1]);
         }

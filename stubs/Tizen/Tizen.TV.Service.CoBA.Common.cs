@@ -150,6 +150,7 @@ namespace Tizen.TV.Service.CoBA.Common
             {
                 return;
             }
+            global::System.Threading.Interlocked.Increment(ref Platform.Working);
             var t = global::System.Threading.Tasks.Task.Run(() =>
             {
                 try
@@ -159,6 +160,10 @@ namespace Tizen.TV.Service.CoBA.Common
                 catch (Exception e)
                 {
                     Platform.Log("E", "CoBA", "worker task failed: " + e, "", "", 0);
+                }
+                finally
+                {
+                    global::System.Threading.Interlocked.Decrement(ref Platform.Working);
                 }
             });
             if (waitResult)

@@ -287,7 +287,7 @@ namespace Tizen
                 if (!FireNextTimer(until))
                 {
                     RunPosted();
-                    if (DateTime.UtcNow < realEnd && ms > 0 && (!posted.IsEmpty || HttpWatch.Busy))
+                    if (DateTime.UtcNow < realEnd && ms > 0 && (!posted.IsEmpty || HttpWatch.Busy || Volatile.Read(ref Working) > 0))
                     {
                         continue;
                     }
@@ -361,5 +361,8 @@ namespace Tizen
             Show(string.Join(" ", parts));
         }
         #endregion
+
+        /// <summary>Worker-thread tasks under way (CoBA's FSParallelThread): background work that `wait` lets finish.</summary>
+        internal static int Working;
     }
 }
