@@ -17,7 +17,7 @@ namespace Tests
             => Run("stubs/Home", "Home", input, settings: settings);
 
         /// <summary>Switches to the Apps tab and lets its data arrive from the server replacement.</summary>
-        private const string AppsTab = "set memory/eden/current_tab d/apps.tab\nwait 3000\n";
+        private const string AppsTab = "set memory/eden/current_tab d/apps.tab\nwait 3000\nwait 3000\n";
         private const string ToDownloaded = "key Down\nkey Down\nkey Down\nkey Down\nkey Down\n";
 
         private static string Row(string screen, string id) => screen.Substring(screen.IndexOf("View #" + id)).Split("\n  T")[0];
@@ -39,6 +39,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ServerError_RetriesTheHomeDataAfter30Seconds()
+        {
+            var closed = Set(("rtc/db/comss/gpmurl/store", "http://127.0.0.1:1"));
+            var screens = Screens(Run("stubs/Home", "Home", AppsTab + "dump\nset rtc/db/comss/gpmurl/store http://127.0.0.1:18080\n", settings: closed,
+                afterPause: "wait 3000\nwait 3000\ndump\n", pauseMs: 32000));
+            Assert.DoesNotContain("TextBox #row", screens[0]);
+            Assert.Contains("TextBox #row \"Editor's Choice\"", screens[1]);
+        }
+
+        [Fact]
         public void Rows_TilesDrawnByTheirViewPlugins()
         {
             string screen = Screens(Home(AppsTab + "dump\n"))[0];
@@ -54,10 +64,14 @@ namespace Tests
         public void Start_BrazilLocked_OnlySettings_UnlockAsksThePinThenShowsAll()
         {
             var brazil = Set(("db/comss/countrycode", "BR"), ("db/appstore/brazil_lock_status", "1"));
-            var screens = Screens(Home(AppsTab + "dump\nkey Down\nkey Right\nkey Return\nwait 300\nkey 0\nkey 0\nkey 0\nkey 0\nwait 500\ndump\n", brazil));
+            string pin = "wait 300\nkey 0\nkey 0\nkey 0\nkey 0\nwait 500\n";
+            string output = Home(AppsTab + "dump\nkey Down\nkey Return\nwait 300\ndump\n" + pin + "key Right\nkey Return\n" + pin + "dump\n", brazil);
+            var screens = Screens(output);
             Assert.Equal(new[] { "Settings" }, screens[0].Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
+            Assert.Contains("Pin1Line", screens[1]);
+            Assert.Contains("launch com.quavilor.tv.store Sub_Menu=setting", output);
             Assert.Contains("\"Unlock\"", screens[0]);
-            Assert.Contains("TextBox #row \"Editor's Choice\"", screens[1]);
+            Assert.Contains("TextBox #row \"Editor's Choice\"", screens[2]);
         }
 
         [Fact]
@@ -142,6 +156,57 @@ namespace Tests
             Assert.Equal("View #menu\n  TextBox \"Add to Home\" *\n  TextBox \"Delete\"\n  TextBox \"Lock (disabled)\"\n  TextBox \"Reinstall\"\n  TextBox \"View Details\"",
                 screens[0].Substring(screens[0].IndexOf("View #menu")));
             Assert.DoesNotContain("DOWNLOADED-0-111299001912", screens[1]);
+        }
+
+        [Fact]
+        public void LongPressMenu_Reinstall_ShowsProgressOnTheTile()
+        {
+            var catalog = Set(("db/was/catalog", new Newtonsoft.Json.Linq.JRaw("[{\"app_id\": \"111299001912\", \"title\": \"VideoBox\", \"size\": 20}]")));
+            var screens = Screens(Home(AppsTab + ToDownloaded + "key Right\nkey LongReturn\nkey Down\nkey Down\nkey Down\nkey Return\nwait 150\ndump\nwait 1000\ndump\n", catalog));
+            Assert.Contains("ProgressCircle progress=50", Row(screens[0], "DOWNLOADED-0"));
+            Assert.DoesNotContain("ProgressCircle", Row(screens[1], "DOWNLOADED-0"));
+            Assert.Contains("FluxView #DOWNLOADED-0-111299001912", screens[1]);
+        }
+
+        [Fact]
+        public void UsbPlugAndUnplug_RefreshTheDownloadedRow()
+        {
+            var apps = Set(("db/was/apps", new Newtonsoft.Json.Linq.JRaw("[{\"app_id\": \"111299001912\", \"title\": \"VideoBox\"}, "
+                + "{\"app_id\": \"3202104023432\", \"title\": \"Space Racer\", \"installed_path\": \"/opt/media/USBDriveA1/apps/3202104023432\"}]")));
+            var screens = Screens(Home(AppsTab + "dump\nset memory/usb/connected 1\nwait 300\ndump\nset memory/usb/connected 0\nwait 300\ndump\n", apps));
+            Assert.DoesNotContain("3202104023432", Row(screens[0], "DOWNLOADED-0"));
+            Assert.Contains("ImageTileBasic #AppsTab_Downloaded_ImageTile size=14x14 icons=i_icon_thumbnailinfo_usb image=/opt/share/webappservice/apps_icon/all/3202104023432/icon.png", Row(screens[1], "DOWNLOADED-0"));
+            Assert.DoesNotContain("3202104023432", Row(screens[2], "DOWNLOADED-0"));
+        }
+
+        [Fact]
+        public void LongPressMenu_DeleteALockedApp_AsksThePinFirst()
+        {
+            var locked = Set(("db/menu/security/parental-lock", 1), ("db/was/apps", new Newtonsoft.Json.Linq.JRaw("[{\"app_id\": \"111299001912\", \"title\": \"VideoBox\", \"is_lock\": 1}]")));
+            var screens = Screens(Home(AppsTab + ToDownloaded + "key LongReturn\nkey Down\nkey Return\nwait 300\ndump\nkey 0\nkey 0\nkey 0\nkey 0\nwait 500\ndump\nkey Left\nkey Return\nwait 1000\ndump\n", locked));
+            Assert.Contains("Pin1Line \"Enter your PIN.\" pin=---- *", screens[0]);
+            Assert.Contains("title=\"Delete\" \"Do you want to delete VideoBox?\"", screens[1]);
+            Assert.DoesNotContain("DOWNLOADED-0-111299001912", screens[2]);
+        }
+
+        [Fact]
+        public void LongPressMenu_AddToHome_AppAlreadyOnHome_SaysSoInAMessageBox()
+        {
+            var onHome = Set(("db/eden/launcher/list", new Newtonsoft.Json.Linq.JRaw("{\"app_layer\": {\"list\": [{\"id\": \"111299001912\"}]}}")));
+            string output = Home(AppsTab + ToDownloaded + "key Right\nkey LongReturn\nkey Return\nwait 500\ndump\n", onHome);
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Add to Home\" \"This app is already on the Home Screen.\"", Screens(output)[0]);
+            Assert.DoesNotContain("launch com.quavilor.tv.home", output);
+        }
+
+        [Fact]
+        public void DownloadedRow_FollowsTheStoresAppOrder_InstallStartedByTheStore_OpensItsDetail()
+        {
+            string output = Home(AppsTab + "set db/appstore/apps_cache {\"appList\":[{\"app_id\":\"3201608010191\"},{\"app_id\":\"111299001912\"}]}\nwait 300\ndump\n"
+                + "set memory/appstore/apps_icon {\"InstallAppIcon\":[{\"appId\":\"3202203026841\",\"appIcon\":\"\"}]}\nwait 300\ndump\n" + ToDownloaded + "key Return\nwait 300\n");
+            var screens = Screens(output);
+            Assert.Equal(new[] { "DOWNLOADED-0-111299001912", "DOWNLOADED-0-3201608010191" }, Row(screens[0], "DOWNLOADED-0").Split('\n').Where(l => l.Contains("FluxView")).Select(l => l.Split('#')[1]));
+            Assert.StartsWith("View #DOWNLOADED-0\n    FluxView #DOWNLOADED-0-3202203026841\n      ImageTileBasic #AppsTab_Downloaded_ImageTile size=14x14 image=/opt/share/webappservice/apps_icon/all/3202203026841/icon.png\n        ProgressCircle progress=0", Row(screens[1], "DOWNLOADED-0"));
+            Assert.Contains("launch com.quavilor.tv.store Sub_Menu=detail widget_id=3202203026841", output);
         }
 
         private const string DeleteConfirm = "message AppsTabMessageBoxPopupInfo type=12 extraParams={'app_title':'VideoBox','app_id':'111299001912'}\nwait 500\ndump\n";
