@@ -95,6 +95,17 @@ namespace Tests
             Assert.DoesNotContain("keyword_item", screens[1]);
             Assert.StartsWith("SearchOptionView #Settings \"Privacy Settings\"", Focused(screens[1]));
         }
+            [Fact]
+        public void RecentKeywords_SavingOffInTheSettingsPopupClearsThem_ASearchThenAddsNone()
+        {
+            Servers.ServerHost.Start();
+            var screens = Screens(SearchAll("wait 1000\nkey Down\nkey Return\nwait 300\nkey Down\nkey Return\nwait 300\ndump\nkey XF86Back\nwait 300\nkey Up\ntext news\n" + Settle
+                + "key Down\nkey Return\nwait 500\nappcontrol\nwait 300\nkey XF86Back\nwait 300\nappcontrol\nwait 500\ndump\n", settings: Kept("recent_keywords", Keywords)));
+            Assert.Contains("TextTileSingleLine \"Show Recent Searches\" size=99x10\n        Layout\n          Switch size=8x5 [off] *", screens[0]);
+            Assert.DoesNotContain("keyword_item", screens[0]);
+            Assert.Contains("RecentAppsThumbView", screens[1]);
+            Assert.DoesNotContain("keyword_item", screens[1]);
+        }
             private static Dictionary<string, object> KeptGame()
         {
             var game = Servers.ServerHost.Data["searchall"]["tvcontent"].First(c => (string)c["type"] == "game_hub");

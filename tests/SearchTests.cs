@@ -190,6 +190,35 @@ namespace Tests
         }
 
         [Fact]
+        public void Popups_TermsCancelEndsTheSearch_WiFiConnectTurnsWiFiOnAndLaunchesTheConnectionTest()
+        {
+            string terms = SearchAll("wait 500\ntext ne\nwait 300\ndump\nkey Right\nkey Return\nwait 300\ndump\n",
+                settings: new Dictionary<string, object> { ["system_settings/TermsAgreedForDataCollectionForImprovingProduct"] = 0 });
+            Assert.Single(Screens(terms));
+            Assert.DoesNotContain("launch org.tizen.wizard", terms);
+
+            var wifiOff = new Dictionary<string, object> { ["memory/dnet/gateway"] = 0, ["db/menu/network/network_type"] = "Wireless", ["db/wifi/enabled"] = 0, ["db/wifi/saved_networks"] = "home" };
+            string wifi = SearchAll("wait 500\ntext ne\nwait 300\ndump\nkey Return\nwait 300\nget db/wifi/enabled\n", settings: wifiOff);
+            Assert.Contains("PopupBottom #NetErrorPopup title=\"No Wi-Fi Connection\"", Screens(wifi)[0]);
+            Assert.Contains("launch org.tizen.smarthub-connection-test\nsetting db/wifi/enabled 1", wifi);
+        }
+
+        [Fact]
+        public void Popups_AppsStillSyncingShowsItsNotice_AnExpiredTokenShowsTheRecoverableErrorAndItsOkEndsTheSearch()
+        {
+            Servers.ServerHost.Start();
+            string sync = SearchAll(Settle + "key Return\nwait 300\ndump\nkey Return\nwait 300\ndump\n", "--extra keyword=youtube", new Dictionary<string, object> { ["memory/was/appsync_status"] = "syncing" });
+            var screens = Screens(sync);
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Information\" \"Smart Hub is being updated. Try again later.\"", screens[0]);
+            Assert.DoesNotContain("SAFMessageBox", screens[1]);
+            Assert.DoesNotContain("launch 111299001912", sync);
+
+            string token = SearchAll(Settle + "dump\nkey Return\nwait 300\ndump\n", "--extra keyword=news", new Dictionary<string, object> { ["db/comss/atoken"] = "expired" });
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Error\" \"Unable to connect to the server. Unplug the TV's power cord, then plug it in again.\"", Screens(token)[0]);
+            Assert.Single(Screens(token));
+        }
+
+        [Fact]
         public void Ime_HistoryWordsWhenEmpty_ClearEntryEmptiesTheField_ClearHistoryForgetsThem()
         {
             Servers.ServerHost.Start();
@@ -250,10 +279,11 @@ namespace Tests
         }
 
         [Fact]
-        public void Back_InTheFullResultViewClearsTheKeyword()
+        public void Back_InTheFullResultViewHidesTheSearch_TheNextShowStartsWithoutTheKeyword()
         {
             Servers.ServerHost.Start();
-            var screens = Screens(SearchAll(Settle + "key XF86Back\nwait 300\nappcontrol\nwait 1000\ndump\n", "--extra keyword=news"));
+            var screens = Screens(SearchAll(Settle + "key XF86Back\nwait 300\ndump\nappcontrol\nwait 1000\ndump\n", "--extra keyword=news"));
+            Assert.Equal("(window hidden)", screens[0]);
             Assert.Contains("LandingPageView", screens.Last());
             Assert.StartsWith("InputFieldWide #InputFieldW hint=", Focused(screens.Last()));
         }

@@ -144,6 +144,10 @@ namespace Servers
             }
             if (segments.Length == 4 && segments[0] == "searchall" && segments[1] == "service" && segments[2] == "v7")
             {
+                if (req.Headers["AToken"] != (string)data["atoken"])
+                {
+                    return (401, Error("1024103", "invalid access token"));
+                }
                 return SearchAll(segments[3], req.QueryString["sentence"] ?? "");
             }
             return (404, Error("ERR404", "no such path: " + path));
@@ -197,7 +201,8 @@ namespace Servers
         }
 
         /// <summary>The search back end: /searchall/service/v7/programs (the contents whose title holds the keyword),
-        /// /keywords (up to 7 titles that start with or hold it), /domains, /sentences (recorded). A channel's schedule is the hour around now.</summary>
+        /// /keywords (up to 7 titles that start with or hold it), /domains, /sentences (recorded). A channel's schedule is the hour around now.
+        /// A request without the valid AToken gets 401 with the search server's code 1024103.</summary>
         private static (int, JToken) SearchAll(string api, string keyword)
         {
             var search = data["searchall"];

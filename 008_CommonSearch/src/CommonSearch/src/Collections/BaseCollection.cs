@@ -108,9 +108,10 @@ namespace Tizen.TV.Service.CommonSearch
 
         protected Boolean HasSearchServerError(SafeJsonElement restValue)
         {
-            if(restValue["data"]["rsp"]["err"]["code"] != null && FunctionProvider.Instance.IsRecoverableError((String)restValue["data"]["rsp"]["err"]["code"]))
+            SafeJsonElement data = SafeJsonElement.Parse(restValue.GetValue("data").ToString());
+            if(data["rsp"]["err"]["code"] != null && FunctionProvider.Instance.IsRecoverableError((String)data["rsp"]["err"]["code"]))
             {
-                SendRecoverableServerErrorEvent((String)restValue["data"]["rsp"]["err"]["code"]);
+                SendRecoverableServerErrorEvent((String)data["rsp"]["err"]["code"]);
                 return true;
             }
 
