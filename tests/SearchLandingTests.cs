@@ -49,6 +49,8 @@ namespace Tests
             Assert.DoesNotContain("m201", screen);
             Assert.Contains("launch 3201907018807 CallerId=com.quavilor.tv.searchall Operation=DeepLink RelocateBelowApp=com.quavilor.tv.searchall PayLoad={\n  \"values\": \"m101\"\n}", output);
             Assert.True(Rec4Search() > before);
+            // an item with several providers opens the detail view
+            Assert.Contains("TextLabel #ContentsBrowserDetail \"content m102 ", Screens(SearchAll(Settle + "key Right\nkey Return\nwait 500\ndump\n", settings: Ug())).Last());
 
             // the rows the device kept: within the hour they show without asking the server; older, they are asked again
             var rsp = Servers.ServerHost.Data["searchall"]["rec4search"];

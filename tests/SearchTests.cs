@@ -129,6 +129,14 @@ namespace Tests
         }
 
         [Fact]
+        public void Hint_TheSearchDomainsKeptFromTheLastWeekNameTheInputFieldsHint()
+        {
+            var kept = new Dictionary<string, object> { ["local_storage/domain_cache_data"] = "umd_show", ["local_storage/domain_cache_time"] = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString(), ["local_storage/domain_cache_country"] = "US" };
+            // the kept domains are read 3 s (real time) after the start: each idle `wait` lasts at least 30 ms
+            Assert.Contains("InputFieldWide #InputFieldW hint=\"TV Shows, Apps\"", Screens(SearchAll(string.Concat(Enumerable.Repeat("wait 100\n", 150)) + "dump\n", settings: kept)).Last());
+        }
+
+        [Fact]
         public void Open_AnAppThatIsNotInstalledOpensItsStoreDetailPage()
         {
             Servers.ServerHost.Start();
