@@ -144,6 +144,7 @@ namespace Servers
             }
             if (segments.Length == 4 && segments[0] == "searchall" && segments[1] == "service" && segments[2] == "v7")
             {
+                // the search server refuses a request without the valid AToken with its code 1024103
                 if (req.Headers["AToken"] != (string)data["atoken"])
                 {
                     return (401, Error("1024103", "invalid access token"));
@@ -201,8 +202,7 @@ namespace Servers
         }
 
         /// <summary>The search back end: /searchall/service/v7/programs (the contents whose title holds the keyword),
-        /// /keywords (up to 7 titles that start with or hold it), /domains, /sentences (recorded). A channel's schedule is the hour around now.
-        /// A request without the valid AToken gets 401 with the search server's code 1024103.</summary>
+        /// /keywords (up to 7 titles that start with or hold it), /domains, /sentences (recorded). A channel's schedule is the hour around now.</summary>
         private static (int, JToken) SearchAll(string api, string keyword)
         {
             var search = data["searchall"];
