@@ -49,6 +49,8 @@ namespace Tests
             Assert.DoesNotContain("m201", screen);
             Assert.Contains("launch 3201907018807 CallerId=com.quavilor.tv.searchall Operation=DeepLink RelocateBelowApp=com.quavilor.tv.searchall PayLoad={\n  \"values\": \"m101\"\n}", output);
             Assert.True(Rec4Search() > before);
+            // an item with several providers opens the detail view
+            Assert.Contains("TextLabel #ContentsBrowserDetail \"content m102 ", Screens(SearchAll(Settle + "key Right\nkey Return\nwait 500\ndump\n", settings: Ug())).Last());
 
             // the rows the device kept: within the hour they show without asking the server; older, they are asked again
             var rsp = Servers.ServerHost.Data["searchall"]["rec4search"];
@@ -94,6 +96,17 @@ namespace Tests
             Assert.Contains("PopupBottom #SAFMessageBox title=\"Clear All\"", screens[0]);
             Assert.DoesNotContain("keyword_item", screens[1]);
             Assert.StartsWith("SearchOptionView #Settings \"Privacy Settings\"", Focused(screens[1]));
+        }
+            [Fact]
+        public void RecentKeywords_SavingOffInTheSettingsPopupClearsThem_ASearchThenAddsNone()
+        {
+            Servers.ServerHost.Start();
+            var screens = Screens(SearchAll("wait 1000\nkey Down\nkey Return\nwait 300\nkey Down\nkey Return\nwait 300\ndump\nkey XF86Back\nwait 300\nkey Up\ntext news\n" + Settle
+                + "key Down\nkey Return\nwait 500\nappcontrol\nwait 300\nkey XF86Back\nwait 300\nappcontrol\nwait 500\ndump\n", settings: Kept("recent_keywords", Keywords)));
+            Assert.Contains("TextTileSingleLine \"Show Recent Searches\" size=99x10\n        Layout\n          Switch size=8x5 [off] *", screens[0]);
+            Assert.DoesNotContain("keyword_item", screens[0]);
+            Assert.Contains("RecentAppsThumbView", screens[1]);
+            Assert.DoesNotContain("keyword_item", screens[1]);
         }
             private static Dictionary<string, object> KeptGame()
         {

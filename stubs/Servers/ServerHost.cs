@@ -144,6 +144,11 @@ namespace Servers
             }
             if (segments.Length == 4 && segments[0] == "searchall" && segments[1] == "service" && segments[2] == "v7")
             {
+                // the search server refuses a request without the valid AToken with its code 1024103
+                if (req.Headers["AToken"] != (string)data["atoken"])
+                {
+                    return (401, Error("1024103", "invalid access token"));
+                }
                 return SearchAll(segments[3], req.QueryString["sentence"] ?? "");
             }
             return (404, Error("ERR404", "no such path: " + path));
