@@ -265,6 +265,10 @@ namespace Tizen.NUI.BaseComponents
         public ResizePolicyType WidthResizePolicy { get; set; }
         public ResizePolicyType HeightResizePolicy { get; set; }
         public event EventHandler Relayout;
+        /// <summary>What the view was last laid out under (its parent or layer): a view added elsewhere is laid out again.</summary>
+        internal object LaidOutUnder;
+        /// <summary>The platform laid the view out: its Relayout handlers run.</summary>
+        internal virtual void RaiseRelayout() => Relayout?.Invoke(this, EventArgs.Empty);
         /// <summary>A view handle is true while it is alive.</summary>
         public static implicit operator bool(View view) => !ReferenceEquals(view, null);
     }

@@ -287,6 +287,40 @@ namespace Tizen.NUI
             return false;
         }
 
+        /// <summary>The platform's layout pass between events: each shown view newly placed on the window (or moved to another
+        /// parent) is laid out and its Relayout handlers run, parents before children.</summary>
+        internal static void LayoutPass()
+        {
+            if (instance == null || !instance.Visible)
+            {
+                return;
+            }
+            foreach (var layer in instance.layers.ToList())
+            {
+                foreach (var v in layer.Views.ToList())
+                {
+                    LayOut(v, layer);
+                }
+            }
+        }
+
+        private static void LayOut(View v, object under)
+        {
+            if (!v.Visibility || v.Disposed)
+            {
+                return;
+            }
+            if (v.LaidOutUnder != under)
+            {
+                v.LaidOutUnder = under;
+                v.RaiseRelayout();
+            }
+            foreach (var c in v.Children.ToList())
+            {
+                LayOut(c, v);
+            }
+        }
+
         internal static void DeliverText(string text)
         {
             var v = FocusManager.Instance.GetCurrentFocusView();

@@ -233,6 +233,11 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>The component was laid out again (its size changed).</summary>
         public event EventHandler Relayout;
         public LayoutParameter LayoutParam => (this as Component)?.LayoutParam;
+        internal override void RaiseRelayout()
+        {
+            base.RaiseRelayout();
+            Relayout?.Invoke(this, EventArgs.Empty);
+        }
     }
 
     public class Component : ComponentBase
@@ -627,6 +632,11 @@ namespace Tizen.TV.FLUX.Component
         public bool EnableMarkup { get; set; }
         public string ThemeTextColorPreset { get; set; }
         public event EventHandler Relayout;
+        internal override void RaiseRelayout()
+        {
+            base.RaiseRelayout();
+            Relayout?.Invoke(this, EventArgs.Empty);
+        }
 
         internal override string DumpText()
         {
@@ -1213,7 +1223,7 @@ namespace Tizen.TV.FLUX.Component
         public string CurrentValue2Text { get; set; }
         public string TotalValue1Text { get; set; }
         public string TotalValue2Text { get; set; }
-        internal override string DumpText() => MaxValue > 0 ? "value=" + CurrentValue + "/" + MaxValue : base.DumpText();
+        internal override string DumpText() => (MaxValue > 0 ? "value=" + CurrentValue + "/" + MaxValue : base.DumpText()) + string.Concat(new[] { CurrentValue1Text, CurrentValue2Text, TotalValue1Text, TotalValue2Text }.Where(t => t != null).Select(t => " \"" + t + "\""));
     }
 
     /// <summary>A focusable tile with a main image.</summary>

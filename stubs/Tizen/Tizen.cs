@@ -279,6 +279,7 @@ namespace Tizen
             while (true)
             {
                 RunPosted();
+                Tizen.NUI.Window.LayoutPass();
                 int grace = (int)Math.Max(0, Math.Min(30, (realEnd - DateTime.UtcNow).TotalMilliseconds));
                 if (wake.WaitOne(grace))
                 {
