@@ -108,6 +108,16 @@ namespace Servers
             {
                 return (200, Ok(new JObject { ["content"] = store["copyright"] }));
             }
+            if (path == "apps/marketplace/v1/digitalserviceact")
+            {
+                // The EU user count (Digital Services Act): only for the countries that have one.
+                var rsp = new JObject();
+                if (store["euUserCount"]?[q["countrycode"] ?? ""] is JToken count)
+                {
+                    rsp["content"] = count;
+                }
+                return (200, Ok(rsp));
+            }
             return (404, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "ERR404", ["msg"] = "no such path: " + path } } });
         }
 
