@@ -223,6 +223,12 @@ namespace Tizen.Applications
                 case "key":
                     Tizen.NUI.Window.DeliverKey(rest);
                     break;
+                case "keydown":
+                    Tizen.NUI.Window.DeliverKey(rest, Tizen.NUI.Key.StateType.Down);
+                    break;
+                case "keyup":
+                    Tizen.NUI.Window.DeliverKey(rest, Tizen.NUI.Key.StateType.Up);
+                    break;
                 case "text":
                     Tizen.NUI.Window.DeliverText(rest);
                     break;

@@ -63,7 +63,7 @@ namespace Tizen.NUI.BaseComponents
         public float PositionY { get; set; }
         public float SizeWidth { get; set; }
         public float SizeHeight { get; set; }
-        public Vector3 Scale { get; set; }
+        public Vector3 Scale { get; set; } = new Vector3(1.0f, 1.0f, 1.0f);
         public View LeftFocusableView { get; set; }
         public View RightFocusableView { get; set; }
         public View UpFocusableView { get; set; }

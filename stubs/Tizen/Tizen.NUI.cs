@@ -207,10 +207,11 @@ namespace Tizen.NUI
             return path != null && path.StartsWith(b) ? path.Substring(b.Length) : path;
         }
 
-        /// <summary>The `key NAME` command: down and up, to the focused view and its parents, then to the window.</summary>
-        internal static void DeliverKey(string name)
+        /// <summary>The `key NAME` command: down and up, to the focused view and its parents, then to the window;
+        /// `keydown NAME` / `keyup NAME` give one of them (a key held between them).</summary>
+        internal static void DeliverKey(string name, params Key.StateType[] states)
         {
-            foreach (var state in new[] { Key.StateType.Down, Key.StateType.Up })
+            foreach (var state in states.Length > 0 ? states : new[] { Key.StateType.Down, Key.StateType.Up })
             {
                 var key = new Key { KeyPressedName = name, State = state, KeyCode = name.Length == 1 ? name[0] : 0, Time = (uint)Platform.Now };
                 bool consumed = false;

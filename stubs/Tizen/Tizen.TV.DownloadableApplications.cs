@@ -327,7 +327,7 @@ namespace Tizen.TV.DownloadableApplications
         }
 
         /// <summary>Installs a store app of the catalogue: start, download progress, then success (or a failure: not in
-        /// the catalogue, or larger than `db/was/free_space` MB).</summary>
+        /// the catalogue, or larger than `db/was/free_space` MB), after `db/was/install_time` ms (200).</summary>
         public void Install(InstallControl control, InstallEventHandler handler)
         {
             string id = control.Id;
@@ -338,7 +338,7 @@ namespace Tizen.TV.DownloadableApplications
             var entry = WasStore.Find("db/was/catalog", id);
             Notify(id, CallBackEventType.WAS_EVENT_INSTALL_START, 0, ErrorCodeEnum.WAS_SUCCESS, handler);
             WasStore.Later(100, () => Notify(id, CallBackEventType.WAS_EVENT_DOWNLOAD_PROGRESS, 50, ErrorCodeEnum.WAS_SUCCESS, handler));
-            WasStore.Later(200, () =>
+            WasStore.Later((uint)Platform.GetInt("db/was/install_time", 200), () =>
             {
                 lock (installing)
                 {

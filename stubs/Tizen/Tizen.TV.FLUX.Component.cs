@@ -1680,6 +1680,9 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public ListOption(string preset = null, string name = null) : base(preset, name) { }
+        /// <summary>The options stand one under another.</summary>
+        internal override string PrevKey => "Up";
+        internal override string NextKey => "Down";
         private readonly List<ItemData> data = new List<ItemData>();
         private readonly HashSet<int> disabled = new HashSet<int>();
 
@@ -1753,7 +1756,13 @@ namespace Tizen.TV.FLUX.Component
             public OptionBridge(ListOption owner) { this.owner = owner; }
             public override int GetGroupCount() => 1;
             public override int GetItemCount(int groupIndex) => owner.data.Count;
-            public override Component OnCreateItemView(string viewType) => new TextTileSingleLine("C_TextTileSingleLine_01", true);
+            public override Component OnCreateItemView(string viewType)
+            {
+                var tile = new TextTileSingleLine("C_TextTileSingleLine_01", true);
+                // The options move (Up/Down) and run (OK) from the focused option, before the list's own KeyEvent handlers.
+                tile.KeyEvent += (s, e) => owner.OnKeyInternal(e.Key);
+                return tile;
+            }
             public override void OnBindItemView(Component itemView, int groupIndex, int itemIndex)
             {
                 var tile = (TextTileSingleLine)itemView;
