@@ -10,14 +10,14 @@ namespace Tests
     public class StoreTests
     {
         /// <summary>Server replies arrive in real time: each `wait` gives the loop a little of it.</summary>
-        private static readonly string Settle = string.Concat(Enumerable.Repeat("wait 100\n", 80));
+        internal static readonly string Settle = string.Concat(Enumerable.Repeat("wait 100\n", 80));
 
         private const string Unreachable = "http://127.0.0.1:9";
 
         private static string NewStorage() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "store-" + Path.GetRandomFileName())).FullName;
 
         /// <summary>Runs the Store with its local storage in `storage` (a new folder if none).</summary>
-        private static string Store(string input, string args = "", Dictionary<string, object> settings = null, string storage = null)
+        internal static string Store(string input, string args = "", Dictionary<string, object> settings = null, string storage = null)
         {
             Servers.ServerHost.Start();
             settings ??= new Dictionary<string, object>();
@@ -185,7 +185,7 @@ namespace Tests
             Assert.Equal(new[] { "Chess Master", "FitNow", "Kids Cartoons", "TuneIn Radio" }, apps["items"].Select(i => (string)i["title"]));
         }
 
-        private static Dictionary<string, object> SignedIn => new Dictionary<string, object> { ["memory/sso/login_status"] = 1 };
+        internal static Dictionary<string, object> SignedIn => new Dictionary<string, object> { ["memory/sso/login_status"] = 1 };
 
         [Fact]
         public void Detail_ShowsTheAppFromTheServer()
