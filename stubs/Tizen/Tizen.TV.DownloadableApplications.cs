@@ -363,7 +363,7 @@ namespace Tizen.TV.DownloadableApplications
                 }
                 var app = (JsonObject)entry.DeepClone();
                 app["is_need_update"] = 0;
-                app["installed_path"] = control.InstallPath ?? "";
+                app["installed_path"] = string.IsNullOrEmpty(control.InstallPath) ? "/opt/usr/home/owner/apps_rw/" + id : control.InstallPath;
                 apps.Add(app);
                 WasStore.Write(apps);
                 Notify(id, CallBackEventType.WAS_EVENT_INSTALL_SUCCESS, 100, ErrorCodeEnum.WAS_SUCCESS, handler);
@@ -482,7 +482,7 @@ namespace Tizen.TV.DownloadableApplications
         public delegate void SyncListEventHandler(object sender, MgrListEventArgs e);
 
         public enum AutoUpdateResult { SuccessGetMarket = 0, SuccessNoCandidate, Fail }
-        public enum AutoUpdateStatus { SUCCESS = 0, IN_PROGRESS, FAIL_NOT_READY }
+        public enum AutoUpdateStatus { SUCCESS = 0, IN_PROGRESS, FAIL_NOT_READY, Init = 0, Start = 1, Complete = 2, FailOther = 3, FailMemoryFull = 4 }
 
         public class AutoUpdateResultEventArgs : EventArgs
         {
@@ -492,7 +492,13 @@ namespace Tizen.TV.DownloadableApplications
         public event EventHandler<AutoUpdateResultEventArgs> AutoUpdateResultNotify;
         public event EventHandler<MgrListEventArgs> AutoUpdateListNotify;
 
-        /// <summary>Checks the installed apps for updates (`is_need_update`): lists them, then reports the result.</summary>
+        private static AutoUpdateStatus autoUpdateStatus = AutoUpdateStatus.Init;
+        /// <summary>Bytes the last auto update lacked on the TV.</summary>
+        private static long autoUpdateNeed;
+
+        /// <summary>Checks the installed apps for updates (`is_need_update`): lists them, then reports the result. With
+        /// auto update on (`db/apps/auto_update`) the apps are updated; one larger than `db/was/free_space` MB fails the
+        /// auto update for lack of memory.</summary>
         public void MonitorAppAutoUpdate(IntPtr userData)
         {
             var args = new MgrListEventArgs();
@@ -500,19 +506,41 @@ namespace Tizen.TV.DownloadableApplications
             {
                 args.AppsList.Add(new SyncApp { StoreId = app["app_id"]?.ToString(), Title = app["title"]?.ToString() });
             }
+            bool on = Platform.GetBool("db/apps/auto_update");
             Platform.Post(() =>
             {
                 if (args.Count > 0)
                 {
                     AutoUpdateListNotify?.Invoke(this, args);
                 }
-                AutoUpdateResultNotify?.Invoke(this, new AutoUpdateResultEventArgs { Result = args.Count > 0 ? AutoUpdateResult.SuccessGetMarket : AutoUpdateResult.SuccessNoCandidate });
+                if (!on || args.Count == 0)
+                {
+                    autoUpdateStatus = AutoUpdateStatus.Complete;
+                    AutoUpdateResultNotify?.Invoke(this, new AutoUpdateResultEventArgs { Result = args.Count > 0 ? AutoUpdateResult.SuccessGetMarket : AutoUpdateResult.SuccessNoCandidate });
+                    return;
+                }
+                autoUpdateStatus = AutoUpdateStatus.Start;
+                autoUpdateNeed = 0;
+                foreach (var app in args.AppsList)
+                {
+                    long mb = long.TryParse(WasStore.Find("db/was/catalog", app.StoreId)?["size"]?.ToString(), out long m) ? m : 0;
+                    if (mb > Platform.GetInt("db/was/free_space", int.MaxValue))
+                    {
+                        autoUpdateNeed += mb * 1024 * 1024;
+                    }
+                    Install(new InstallControl(app.StoreId), null);
+                }
+                WasStore.Later((uint)Platform.GetInt("db/was/install_time", 200) + 1, () =>
+                {
+                    autoUpdateStatus = autoUpdateNeed > 0 ? AutoUpdateStatus.FailMemoryFull : AutoUpdateStatus.Complete;
+                    AutoUpdateResultNotify?.Invoke(this, new AutoUpdateResultEventArgs { Result = AutoUpdateResult.SuccessGetMarket });
+                });
             });
         }
 
         public void GetAppAutoUpdateStatus(ref AutoUpdateStatus status)
         {
-            status = AutoUpdateStatus.SUCCESS;
+            status = autoUpdateStatus;
         }
 
         public class DebugInfo
@@ -561,11 +589,16 @@ namespace Tizen.TV.DownloadableApplications
 
         public void CancelMultiUninstall(InstallEventHandler handler, IntPtr userData) { }
 
-        /// <summary>Memory an install needs on each device: the USB drives of `memory/usb/mount_paths`.</summary>
+        /// <summary>Memory an install needs on each device: the USB drives of `memory/usb/mount_paths`, and the TV ("tv")
+        /// when the last auto update lacked memory.</summary>
         public void GetDeviceNeedMemoryForOperation(NeedMemoryType type, ref List<DeviceNeedMemory> list, ref int count)
         {
             list = (Platform.Get("memory/usb/mount_paths") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries)
                 .Select(p => new DeviceNeedMemory { DevicePath = p.Trim(), NeedMemory = 0 }).ToList();
+            if (type == NeedMemoryType.Update && autoUpdateNeed > 0)
+            {
+                list.Insert(0, new DeviceNeedMemory { DevicePath = "tv", NeedMemory = autoUpdateNeed });
+            }
             count = list.Count;
         }
     }

@@ -1821,6 +1821,32 @@ namespace Tizen.TV.FLUX.Component
     public class PopupRight : PopupBase
     {
         public PopupRight(string preset = null, string name = null) : base(preset, name) { }
+
+        /// <summary>The buttons stand in a column right of the content: Right from the content goes to them, Up/Down move
+        /// among them, Left leaves them (to the popup's owner).</summary>
+        internal override bool OnKeyInternal(Key key)
+        {
+            var focused = FocusManager.Instance.GetCurrentFocusView();
+            if (key.State != Key.StateType.Down || focused == null || ButtonCount == 0)
+            {
+                return false;
+            }
+            if (focused == GetElement("Button" + (FocusedButtonIndex + 1)))
+            {
+                if (key.KeyPressedName == "Up" || key.KeyPressedName == "Down")
+                {
+                    FocusedButtonIndex += key.KeyPressedName == "Down" ? 1 : -1;
+                    return true;
+                }
+                return key.KeyPressedName != "Left" && key.KeyPressedName != "Right" && base.OnKeyInternal(key);
+            }
+            if (key.KeyPressedName == "Right" && GetElement("Custom") is View custom && focused.IsInside(custom))
+            {
+                FocusedButtonIndex = FocusedButtonIndex;
+                return true;
+            }
+            return false;
+        }
     }
 
     /// <summary>A grid: Left/Right move by one item, Up/Down by a row of SpanCount items.</summary>

@@ -700,7 +700,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log("CheckAppSyncAndAutoUpdate");
 
             // need check was start ready or not,  otherwise,  it's can't call WAS service
-            bool wasReady = File.Exists("/run/was_ready");
+            bool wasReady = File.Exists("/run/was_ready") || File.Exists(Path.Combine(AppContext.BaseDirectory, "was_ready")); // the device marker, or the one beside the program
             AppsLogger.Log("wasReady = " + wasReady);
 
             if ( !wasReady )

@@ -43,7 +43,7 @@ namespace Tizen.TV.Service.CommonStore
         public void CreateBridge(string listName = "", int listIndex = 0)
         {
             AppsLogger.Log("listType = " + listType);
-            bridge = new ListVBridge(dataList, listType);
+            bridge = new ListVBridge(dataList, listType, listName);
             SetBridge(bridge);
         }
 
@@ -109,11 +109,13 @@ namespace Tizen.TV.Service.CommonStore
     {
         private List<object> mDatas;
         private CommonDefines.ListType mListType;
+        private string mListName;
 
-        public ListVBridge(List<object> datas, CommonDefines.ListType listType)
+        public ListVBridge(List<object> datas, CommonDefines.ListType listType, string listName = "")
         {
             mDatas = datas ?? new List<object>();
             mListType = listType;
+            mListName = listName;
         }
 
         public override int GetGroupCount()
@@ -149,6 +151,7 @@ namespace Tizen.TV.Service.CommonStore
         public override void OnBindItemView(Component itemView, int groupIndex, int itemIndex)
         {
             object data = GetData(groupIndex, itemIndex);
+            itemView.Name = mListName + "," + groupIndex.ToString() + itemIndex.ToString();
             switch (itemView)
             {
                 case DeleteAppsItemView deleteItem:
