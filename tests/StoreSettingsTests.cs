@@ -17,7 +17,7 @@ namespace Tests
         [Fact]
         public void Header_UpdateAllAutoUpdateMemoryCopyright_EuUserCount_BrazilLockSwitch()
         {
-            string output = Store(Settle + "dump\nkey Up\nkey Return\nwait 500\nkey Up\nkey Return\nget db/apps/auto_update\nkey Up\nkey Return\nwait 300\ndump\n", SettingsPage);
+            string output = Store(Settle + "dump\nkey Up\nkey Return\nwait 500\nkey Down\nkey Down\nkey Return\nget db/apps/auto_update\nkey Up\nkey Return\nwait 300\ndump\n", SettingsPage);
             var screens = Screens(output);
             Assert.Contains("ProgressBarStack #SettingProgressBar value=", screens[0]);
             Assert.Contains("\"Used\"", screens[0]);
@@ -29,13 +29,13 @@ namespace Tests
             Assert.Contains("TextArea \"Report a copyright infringement", screens[1]);
 
             var germany = new Dictionary<string, object> { ["db/comss/countrycode"] = "DE" };
-            string eu = Screens(Store(Settle + "key Up\nkey Up\nkey Right\nkey Right\nkey Return\n" + Settle + "key Up\nkey Up\nkey Up\nkey Return\nwait 500\ndump\n", settings: germany)).Last();
+            string eu = Screens(Store(Settle + "key Up\nkey Up\nkey Right\nkey Right\nkey Return\n" + Settle + "key Up\nkey Return\nwait 500\ndump\n", settings: germany)).Last();
             Assert.DoesNotContain("SettingView.CopyRight", eu);
             Assert.Contains("PopupBottom #SettingUserCountPopupView title=\"Information\"", eu);
             Assert.Contains("TextArea \"Average monthly active users of Apps in the EU", eu);
 
             var brazil = new Dictionary<string, object> { ["db/comss/countrycode"] = "BR" };
-            string locked = Store(Settle + "key Up\nkey Up\nkey Up\nkey Return\nwait 300\ndump\nget db/appstore/brazil_lock_status\n", SettingsPage, brazil);
+            string locked = Store(Settle + "key Up\nkey Return\nwait 300\ndump\nget db/appstore/brazil_lock_status\n", SettingsPage, brazil);
             Assert.Contains("Switch #LockSwitcher size=8x5 [on]", locked);
             Assert.Contains("setting db/appstore/brazil_lock_status 1", locked);
         }

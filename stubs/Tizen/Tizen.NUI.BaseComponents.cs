@@ -114,7 +114,7 @@ namespace Tizen.NUI.BaseComponents
         public virtual void Hide() { visible = false; }
         public void RaiseToTop()
         {
-            if (Parent != null)
+            if (Parent != null && Parent.StackAxis == 0)
             {
                 Parent.children.Remove(this);
                 Parent.children.Add(this);
