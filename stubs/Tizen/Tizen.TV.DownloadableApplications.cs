@@ -577,14 +577,14 @@ namespace Tizen.TV.DownloadableApplications
             ServerType = Platform.Get("db/was/server_type", "operating"),
         };
 
-        /// <summary>Uninstalls the apps one after the other, then reports the whole batch complete.</summary>
+        /// <summary>Uninstalls the apps one after the other, then reports the whole batch complete (with the last app).</summary>
         public void MultiUninstall(string[] storeIds, int count, InstallEventHandler handler, IntPtr userData)
         {
             for (int i = 0; i < Math.Min(count, storeIds.Length); i++)
             {
                 Uninstall(new InstallControl(storeIds[i]), handler);
             }
-            WasStore.Later(300, () => Notify("", CallBackEventType.WAS_EVENT_MULTI_UNINSTALL_COMPLETE, 100, ErrorCodeEnum.WAS_SUCCESS, handler));
+            WasStore.Later(300, () => Notify(storeIds.LastOrDefault() ?? "", CallBackEventType.WAS_EVENT_MULTI_UNINSTALL_COMPLETE, 100, ErrorCodeEnum.WAS_SUCCESS, handler));
         }
 
         public void CancelMultiUninstall(InstallEventHandler handler, IntPtr userData) { }
