@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static Tests.AppRunner;
 using static Tests.StoreTests;
@@ -57,6 +58,69 @@ namespace Tests
             Assert.Contains("title=\"Delete\" \"Do you want to delete TuneIn Radio?\"", screens[3]);
             Assert.Contains("PopupToast \"Deleted successfully.\"", screens[4]);
             Assert.Contains("TextBox #AppTitle \"VideoBox\"", screens[5]);
+        }
+
+        /// <summary>TuneIn's update (catalogue size 100 TB) cannot fit: the auto update fails for lack of memory.</summary>
+        private static Dictionary<string, object> UpdateTooBig(string apps = null)
+        {
+            var s = new Dictionary<string, object> { ["db/apps/auto_update"] = 1, ["db/was/catalog"] = JArray.Parse("[{'app_id':'3201608010191','title':'TuneIn Radio','size':100000000}]") };
+            if (apps != null)
+            {
+                s["db/was/apps"] = JArray.Parse(apps);
+            }
+            return s;
+        }
+
+        private static string App(string id, string title, string path, int mb, string more = "") =>
+            "{'app_id':'" + id + "','title':'" + title + "','installed_path':'" + path + id + "','size':" + (mb * 1048576) + ",'is_removable':1" + more + "}";
+
+        [Fact]
+        public void Background_AppSyncAndAutoUpdate_MemoryFailureOpensItsPopupWhoseDeleteOpensTheDeletePopup_YouTubeFailure()
+        {
+            var synced = new Dictionary<string, object> { ["memory/sso/login_status"] = 1, ["db/apps/auto_update"] = 1,
+                ["db/was/account_apps"] = JArray.Parse("[{'app_id':'3202203026841','title':'Puzzle Town'}]") };
+            string home = Screens(Store(Settle + "dump\n", settings: synced)).Last();
+            Assert.Contains("DownloadList,00 size=18x18 image=/opt/share/webappservice/apps_icon/all/3202203026841/icon.png", home);
+            Assert.DoesNotContain("i_icon_thumbnailinfo_update", home);
+
+            var failed = Screens(Store(Settle + "dump\nkey Return\nwait 500\ndump\n", settings: UpdateTooBig()));
+            Assert.Contains("PopupBottom #AutoUpdatePopupView title=\"Auto Update\" \"Automatic update could not be completed: not enough memory.", failed[0]);
+            Assert.Contains("ListItemView #AutoUpdatePopupView.DeviceList,00 \"Internal memory :", failed[0]);
+            Assert.Contains("PopupRight #DeleteAppPopupView title=\"Delete App\"", failed[1]);
+
+            string youTube = Store(Settle + "dump\nget db/cobalt/evergreen/update\n", settings: new Dictionary<string, object> { ["db/apps/auto_update"] = 1, ["db/cobalt/evergreen/update"] = 0 });
+            Assert.Contains("PopupBottom #AutoUpdatePopupView title=\"Auto Update\"", youTube);
+            Assert.Contains("setting db/cobalt/evergreen/update 2", youTube);
+        }
+
+        [Fact]
+        public void DeleteApps_MultiSelectStorageDropDownMemoryInfo_DeleteRemovesThem()
+        {
+            const string home = "/opt/usr/home/owner/apps_rw/";
+            string apps = "[" + string.Join(",", App("111299001912", "VideoBox", home, 45), App("3201608010191", "TuneIn Radio", home, 30, ",'is_need_update':1"),
+                App("3201710015037", "Cook Along", home, 25), App("3202203026841", "Puzzle Town", "/opt/media/USBDriveA1/apps/", 40)) + "]";
+            var settings = UpdateTooBig(apps);
+            settings["memory/usb/mount_paths"] = "/opt/media/USBDriveA1";
+            settings["memory/usb/free_kb"] = 2000000;
+            const string open = "key Return\nwait 500\n";
+            string output = Store(Settle + open + "dump\nkey Right\nkey Return\ndump\nkey Down\nkey Return\nwait 1000\ndump\nget db/was/apps\n", settings: settings);
+            var screens = Screens(output);
+            Assert.Contains("ButtonDropDown #DeleteAppPopupView.DropDown \"Internal memory\"", screens[0]);
+            Assert.Contains("TextBox \"Available space", screens[0]);
+            Assert.Contains("DeleteAppsItemView #DeleteAppPopupView.List,01 \"Cook Along\" [ ]", screens[0]);
+            Assert.Contains("TextBox \"2 App Selected\"", screens[1]);
+            Assert.Contains("DeleteAppsItemView #DeleteAppPopupView.List,01 \"Cook Along\" [x]", screens[1]);
+            Assert.Contains("DeleteAppsItemView #DeleteAppPopupView.List,02 \"TuneIn Radio\" [ ]", screens[1]);
+            Assert.Contains("PopupToast \"Deleted successfully.\"", screens[2]);
+            string left = output.Split('\n').First(l => l.StartsWith("setting db/was/apps"));
+            Assert.DoesNotContain("Cook Along", left);
+            Assert.DoesNotContain("VideoBox", left);
+            Assert.Contains("TuneIn Radio", left);
+
+            string usb = Screens(Store(Settle + open + "key Up\nkey Return\nwait 300\nkey Down\nkey Return\nwait 500\ndump\n", settings: settings)).Last();
+            Assert.Contains("ButtonDropDown #DeleteAppPopupView.DropDown \"USBDriveA1\"", usb);
+            Assert.Contains("DeleteAppsItemView #DeleteAppPopupView.List,00 \"Puzzle Town\"", usb);
+            Assert.DoesNotContain("\"VideoBox\"", usb.Substring(usb.IndexOf("DeleteAppPopupView")));
         }
 
         private static string[] Options(string screen) => screen.Split('\n').Where(l => l.StartsWith("      TextTileSingleLine \"")).Select(l => l.Split('"')[1]).ToArray();
