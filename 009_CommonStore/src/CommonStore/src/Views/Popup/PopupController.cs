@@ -249,6 +249,11 @@ namespace Tizen.TV.Service.CommonStore
                         UninstallMgr.MultiUninstallApps(eve.param["app_list"]);
                     }
                     break;
+                case CommonDefines.MsgBoxType.eMsgBoxTypeInsufficientToDownloadInternal:
+                case CommonDefines.MsgBoxType.eMsgBoxTypeInsufficientToDownload:
+                    // "Delete App": free space for the app that did not fit (its id and size go to the delete popup).
+                    ShowPopup(CommonDefines.PopupType.DeletePopup, null, eve.param);
+                    break;
                 default:
                     break;
             }
