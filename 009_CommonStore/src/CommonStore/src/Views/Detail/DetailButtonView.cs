@@ -64,6 +64,7 @@ namespace Tizen.TV.Service.CommonStore
             EventMediator.On(CommonDefines.EVENT_ID + appId, OnAppEvent);
             EventMediator.On(CommonDefines.EVENT_UPDATE_GRADE_POINT, OnAppEvent);
             EventMediator.On(CommonDefines.EVENT_UPDATE_INSTALL_FOR_BETATEST, OnAppEvent);
+            EventMediator.On(CommonDefines.EVENT_SHOW_USB_INSTALL_POPUP, OnShowUsbInstallPopup);
             detailViewModel?.AddGradePointListener();
             installButton?.Show();
             ratingButton?.Show();
@@ -78,6 +79,7 @@ namespace Tizen.TV.Service.CommonStore
             }
             EventMediator.Remove(CommonDefines.EVENT_UPDATE_GRADE_POINT, OnAppEvent);
             EventMediator.Remove(CommonDefines.EVENT_UPDATE_INSTALL_FOR_BETATEST, OnAppEvent);
+            EventMediator.Remove(CommonDefines.EVENT_SHOW_USB_INSTALL_POPUP, OnShowUsbInstallPopup);
             installButton?.Hide();
             updateButton?.Hide();
             addToHomeButton?.Hide();
@@ -136,6 +138,15 @@ namespace Tizen.TV.Service.CommonStore
             UpdateAllButton(appId);
         }
 
+        /// <summary>
+        /// The TV lacks the space and a USB storage has it: the USB-install popup for this page's app.
+        /// </summary>
+        private void OnShowUsbInstallPopup(object obj)
+        {
+            AppsLogger.Log("appId = " + appId, AppsLogger.LogLevel.LOG_ERROR);
+            PopupController.ShowPopup(CommonDefines.PopupType.UsbInstallPopup, StoreFocusController.GetCurrentFocus(), null, detailViewModel?.model);
+        }
+
         private void OnFocusGained(object sender, EventArgs e)
         {
             VoiceGuideMgr.Instance.VoiceGuide(installButton?.Text, false);
@@ -190,7 +201,7 @@ namespace Tizen.TV.Service.CommonStore
             }
             else
             {
-                InstallMgr.InstallApp(model.id, model.title, model.size, false, model.icon, StoreFocusController.GetCurrentFocus());
+                InstallMgr.InstallApp(model.id, model.title, model.size, StorageWrapper.GetStorages() != null, model.icon, StoreFocusController.GetCurrentFocus());
                 AppsKPILogger.AddEventLog("DETAILPAGEINSTALL", new JsonData { ["appid"] = model.id });
             }
             UpdateAllButton(appId);

@@ -44,7 +44,6 @@ namespace Tizen.TV.Service.CommonStore
             }
             bInit = true;
             EventMediator.On(CommonDefines.MSG_POPUP_BUTTON_CLICKED, OnMsgPopupButtonClicked);
-            EventMediator.On(CommonDefines.EVENT_SHOW_USB_INSTALL_POPUP, OnShowUsbInstallPopup);
             EventMediator.On(CommonDefines.EVENT_ON_DEACTIVE, OnDeactive);
         }
 
@@ -257,11 +256,6 @@ namespace Tizen.TV.Service.CommonStore
                 default:
                     break;
             }
-        }
-
-        private static void OnShowUsbInstallPopup(object obj)
-        {
-            ShowPopup(CommonDefines.PopupType.UsbInstallPopup, StoreFocusController.GetCurrentFocus(), obj as JsonData);
         }
 
         private static void OnDeactive(object obj)
