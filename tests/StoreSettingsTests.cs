@@ -123,6 +123,35 @@ namespace Tests
             Assert.DoesNotContain("\"VideoBox\"", usb.Substring(usb.IndexOf("DeleteAppPopupView")));
         }
 
+        [Fact]
+        public void UsbInstall_TheTvLacksTheSpace_ThePopupInstallsToTheChosenUsbDevice()
+        {
+            // Kids Cartoons (1 TB in the server data) cannot fit on the TV; the USB drive has 2 TB free.
+            var settings = new Dictionary<string, object> { ["memory/sso/login_status"] = 1, ["memory/usb/mount_paths"] = "/opt/media/USBDriveA1",
+                ["memory/usb/free_kb"] = 2100000000, ["db/was/catalog"] = JArray.Parse("[{'app_id':'3201807016597','title':'Kids Cartoons','size':35}]") };
+            string output = Store(Settle + "key Return\nwait 500\ndump\nkey Return\nwait 2000\ndump\nget db/was/apps\n", "--extra Sub_Menu=detail --extra widget_id=3201807016597", settings);
+            var screens = Screens(output);
+            Assert.Contains("PopupRight #UsbInstallPopupView title=\"Install\" \"Choose the storage to install to.\"", screens[0]);
+            Assert.Contains("TextBox \"Kids Cartoons\"", screens[0]);
+            Assert.Contains("UsbListItemView #UsbInstallPopupView.UsbList,00 \"USBDriveA1\"", screens[0]);
+            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Open\"", screens[1]);
+            Assert.Contains("\"app_id\":\"3201807016597\",\"title\":\"Kids Cartoons\",\"size\":35,\"is_need_update\":0,\"installed_path\":\"/opt/media/USBDriveA1\"", output);
+        }
+
+        [Fact]
+        public void MessageBoxes_InsufficientStorageDeleteAppOpensTheDeletePopup_ReinstallSignedOutAsksToSignIn()
+        {
+            var screens = Screens(Store(Settle + "dump\nkey Return\nwait 500\ndump\n", "--extra Sub_Menu=insufficient --extra widget_id=111299001912"));
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Insufficient storage space.\" \"Not enough storage space on the TV. Delete apps to free up space.", screens[0]);
+            Assert.Contains("Space required : 45", screens[0]);
+            Assert.Contains("ButtonBasicText \"Delete App\" *", screens[0]);
+            Assert.Contains("PopupRight #DeleteAppPopupView title=\"Delete App\"", screens[1]);
+            Assert.Contains("DeleteAppsItemView #DeleteAppPopupView.List,00 \"VideoBox\"", screens[1]);
+
+            string signIn = Screens(Store(Settle + "key Down\nkey Down\n" + LongPress + "key Down\nkey Down\nkey Return\nwait 300\ndump\n")).Last();
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Sign In\" \"You need to sign in to your Quavilor account to use this app. Sign in now?\"", signIn);
+        }
+
         private static string[] Options(string screen) => screen.Split('\n').Where(l => l.StartsWith("      TextTileSingleLine \"")).Select(l => l.Split('"')[1]).ToArray();
     }
 }
