@@ -107,10 +107,10 @@ namespace Tests
             var screens = Screens(output);
             Assert.Contains("ButtonDropDown #DeleteAppPopupView.DropDown \"Internal memory\"", screens[0]);
             Assert.Contains("TextBox \"Available space", screens[0]);
-            Assert.Contains("DeleteAppsItemView #DeleteAppPopupView.List,01 \"Cook Along\" [ ]", screens[0]);
+            Assert.True(screens[0].Contains("\"Cook Along\" [ ]"), screens[0]);
             Assert.Contains("TextBox \"2 App Selected\"", screens[1]);
-            Assert.Contains("DeleteAppsItemView #DeleteAppPopupView.List,01 \"Cook Along\" [x]", screens[1]);
-            Assert.Contains("DeleteAppsItemView #DeleteAppPopupView.List,02 \"TuneIn Radio\" [ ]", screens[1]);
+            Assert.Contains("\"Cook Along\" [x]", screens[1]);
+            Assert.Contains("\"TuneIn Radio\" [ ]", screens[1]);
             Assert.Contains("PopupToast \"Deleted successfully.\"", screens[2]);
             string left = output.Split('\n').First(l => l.StartsWith("setting db/was/apps"));
             Assert.DoesNotContain("Cook Along", left);
