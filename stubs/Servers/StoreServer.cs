@@ -138,6 +138,16 @@ namespace Servers
                 b["activated"] = true;
                 return (200, Ok(new JObject()));
             }
+            if (path == "apps/marketplace/v1/digitalserviceact")
+            {
+                // The EU user count (Digital Services Act): only for the countries that have one.
+                var rsp = new JObject();
+                if (store["euUserCount"]?[q["countrycode"] ?? ""] is JToken count)
+                {
+                    rsp["content"] = count;
+                }
+                return (200, Ok(rsp));
+            }
             return (404, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "ERR404", ["msg"] = "no such path: " + path } } });
         }
 
@@ -212,8 +222,8 @@ namespace Servers
                 ["updated"] = a["releasedate"],
                 ["rated"] = a["rated"],
                 ["gradeAvg"] = a["gradeAvg"].ToString(),
-                ["fileSize"] = ((int)a["size"] * 1024).ToString(),
-                ["fileDecompSize"] = ((int)a["size"] * 1024).ToString(),
+                ["fileSize"] = ((long)a["size"] * 1048576).ToString(),
+                ["fileDecompSize"] = ((long)a["size"] * 1048576).ToString(),
                 ["fileExtension"] = "wgt",
                 ["size"] = a["size"] + "MB",
                 ["screenshot1"] = a["screenshot"],

@@ -63,7 +63,7 @@ namespace Tizen.NUI.BaseComponents
         public float PositionY { get; set; }
         public float SizeWidth { get; set; }
         public float SizeHeight { get; set; }
-        public Vector3 Scale { get; set; }
+        public Vector3 Scale { get; set; } = new Vector3(1.0f, 1.0f, 1.0f);
         public View LeftFocusableView { get; set; }
         public View RightFocusableView { get; set; }
         public View UpFocusableView { get; set; }
@@ -114,7 +114,7 @@ namespace Tizen.NUI.BaseComponents
         public virtual void Hide() { visible = false; }
         public void RaiseToTop()
         {
-            if (Parent != null)
+            if (Parent != null && Parent.StackAxis == 0)
             {
                 Parent.children.Remove(this);
                 Parent.children.Add(this);
@@ -265,6 +265,10 @@ namespace Tizen.NUI.BaseComponents
         public ResizePolicyType WidthResizePolicy { get; set; }
         public ResizePolicyType HeightResizePolicy { get; set; }
         public event EventHandler Relayout;
+        /// <summary>What the view was last laid out under (its parent or layer): a view added elsewhere is laid out again.</summary>
+        internal object LaidOutUnder;
+        /// <summary>The platform laid the view out: its Relayout handlers run.</summary>
+        internal virtual void RaiseRelayout() => Relayout?.Invoke(this, EventArgs.Empty);
         /// <summary>A view handle is true while it is alive.</summary>
         public static implicit operator bool(View view) => !ReferenceEquals(view, null);
     }

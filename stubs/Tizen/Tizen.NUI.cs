@@ -207,10 +207,11 @@ namespace Tizen.NUI
             return path != null && path.StartsWith(b) ? path.Substring(b.Length) : path;
         }
 
-        /// <summary>The `key NAME` command: down and up, to the focused view and its parents, then to the window.</summary>
-        internal static void DeliverKey(string name)
+        /// <summary>The `key NAME` command: down and up, to the focused view and its parents, then to the window;
+        /// `keydown NAME` / `keyup NAME` give one of them (a key held between them).</summary>
+        internal static void DeliverKey(string name, params Key.StateType[] states)
         {
-            foreach (var state in new[] { Key.StateType.Down, Key.StateType.Up })
+            foreach (var state in states.Length > 0 ? states : new[] { Key.StateType.Down, Key.StateType.Up })
             {
                 var key = new Key { KeyPressedName = name, State = state, KeyCode = name.Length == 1 ? name[0] : 0, Time = (uint)Platform.Now };
                 bool consumed = false;
@@ -285,6 +286,40 @@ namespace Tizen.NUI
                 }
             }
             return false;
+        }
+
+        /// <summary>The platform's layout pass between events: each shown view newly placed on the window (or moved to another
+        /// parent) is laid out and its Relayout handlers run, parents before children.</summary>
+        internal static void LayoutPass()
+        {
+            if (instance == null || !instance.Visible)
+            {
+                return;
+            }
+            foreach (var layer in instance.layers.ToList())
+            {
+                foreach (var v in layer.Views.ToList())
+                {
+                    LayOut(v, layer);
+                }
+            }
+        }
+
+        private static void LayOut(View v, object under)
+        {
+            if (!v.Visibility || v.Disposed)
+            {
+                return;
+            }
+            if (v.LaidOutUnder != under)
+            {
+                v.LaidOutUnder = under;
+                v.RaiseRelayout();
+            }
+            foreach (var c in v.Children.ToList())
+            {
+                LayOut(c, v);
+            }
         }
 
         internal static void DeliverText(string text)

@@ -233,20 +233,10 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>The component was laid out again (its size changed).</summary>
         public event EventHandler Relayout;
         public LayoutParameter LayoutParam => (this as Component)?.LayoutParam;
-        private bool laidOut;
-
-        /// <summary>The first layout pass of its root gives each component in it its size: the Relayout of each that listens fires once.</summary>
-        internal static void LayOut(View view)
+        internal override void RaiseRelayout()
         {
-            if (view is ComponentBase c && !c.laidOut && c.Relayout != null)
-            {
-                c.laidOut = true;
-                c.Relayout(c, EventArgs.Empty);
-            }
-            foreach (View child in view.Children.ToList())
-            {
-                LayOut(child);
-            }
+            base.RaiseRelayout();
+            Relayout?.Invoke(this, EventArgs.Empty);
         }
     }
 
@@ -489,7 +479,6 @@ namespace Tizen.TV.FLUX.Component
                 UnitSizeHeight = portrait ? 240 : 135;
             }
             UpdateLayoutFinished?.Invoke(this, new UpdateLayoutFinishedEventArgs { Types = UpdateLayoutFinishedTypes.RULE_UPDATE_LAYOUT_FINISHED });
-            ComponentBase.LayOut(this);
         }
 
         public event EventHandler ResourcesLoaded;
@@ -643,6 +632,11 @@ namespace Tizen.TV.FLUX.Component
         public bool EnableMarkup { get; set; }
         public string ThemeTextColorPreset { get; set; }
         public event EventHandler Relayout;
+        internal override void RaiseRelayout()
+        {
+            base.RaiseRelayout();
+            Relayout?.Invoke(this, EventArgs.Empty);
+        }
 
         internal override string DumpText()
         {
@@ -1230,7 +1224,7 @@ namespace Tizen.TV.FLUX.Component
         public string CurrentValue2Text { get; set; }
         public string TotalValue1Text { get; set; }
         public string TotalValue2Text { get; set; }
-        internal override string DumpText() => MaxValue > 0 ? "value=" + CurrentValue + "/" + MaxValue : base.DumpText();
+        internal override string DumpText() => (MaxValue > 0 ? "value=" + CurrentValue + "/" + MaxValue : base.DumpText()) + string.Concat(new[] { CurrentValue1Text, CurrentValue2Text, TotalValue1Text, TotalValue2Text }.Where(t => t != null).Select(t => " \"" + t + "\""));
     }
 
     /// <summary>A focusable tile with a main image.</summary>
@@ -1687,6 +1681,9 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public ListOption(string preset = null, string name = null) : base(preset, name) { }
+        /// <summary>The options stand one under another.</summary>
+        internal override string PrevKey => "Up";
+        internal override string NextKey => "Down";
         private readonly List<ItemData> data = new List<ItemData>();
         private readonly HashSet<int> disabled = new HashSet<int>();
 
@@ -1760,7 +1757,13 @@ namespace Tizen.TV.FLUX.Component
             public OptionBridge(ListOption owner) { this.owner = owner; }
             public override int GetGroupCount() => 1;
             public override int GetItemCount(int groupIndex) => owner.data.Count;
-            public override Component OnCreateItemView(string viewType) => new TextTileSingleLine("C_TextTileSingleLine_01", true);
+            public override Component OnCreateItemView(string viewType)
+            {
+                var tile = new TextTileSingleLine("C_TextTileSingleLine_01", true);
+                // The options move (Up/Down) and run (OK) from the focused option, before the list's own KeyEvent handlers.
+                tile.KeyEvent += (s, e) => owner.OnKeyInternal(e.Key);
+                return tile;
+            }
             public override void OnBindItemView(Component itemView, int groupIndex, int itemIndex)
             {
                 var tile = (TextTileSingleLine)itemView;
@@ -1837,6 +1840,32 @@ namespace Tizen.TV.FLUX.Component
     public class PopupRight : PopupBase
     {
         public PopupRight(string preset = null, string name = null) : base(preset, name) { }
+
+        /// <summary>The buttons stand in a column right of the content: Right from the content goes to them, Up/Down move
+        /// among them, Left leaves them (to the popup's owner).</summary>
+        internal override bool OnKeyInternal(Key key)
+        {
+            var focused = FocusManager.Instance.GetCurrentFocusView();
+            if (key.State != Key.StateType.Down || focused == null || ButtonCount == 0)
+            {
+                return false;
+            }
+            if (focused == GetElement("Button" + (FocusedButtonIndex + 1)))
+            {
+                if (key.KeyPressedName == "Up" || key.KeyPressedName == "Down")
+                {
+                    FocusedButtonIndex += key.KeyPressedName == "Down" ? 1 : -1;
+                    return true;
+                }
+                return key.KeyPressedName != "Left" && key.KeyPressedName != "Right" && base.OnKeyInternal(key);
+            }
+            if (key.KeyPressedName == "Right" && GetElement("Custom") is View custom && focused.IsInside(custom))
+            {
+                FocusedButtonIndex = FocusedButtonIndex;
+                return true;
+            }
+            return false;
+        }
     }
 
     /// <summary>A grid: Left/Right move by one item, Up/Down by a row of SpanCount items.</summary>

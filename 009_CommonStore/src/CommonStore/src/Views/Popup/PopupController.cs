@@ -44,7 +44,6 @@ namespace Tizen.TV.Service.CommonStore
             }
             bInit = true;
             EventMediator.On(CommonDefines.MSG_POPUP_BUTTON_CLICKED, OnMsgPopupButtonClicked);
-            EventMediator.On(CommonDefines.EVENT_SHOW_USB_INSTALL_POPUP, OnShowUsbInstallPopup);
             EventMediator.On(CommonDefines.EVENT_ON_DEACTIVE, OnDeactive);
         }
 
@@ -249,14 +248,14 @@ namespace Tizen.TV.Service.CommonStore
                         UninstallMgr.MultiUninstallApps(eve.param["app_list"]);
                     }
                     break;
+                case CommonDefines.MsgBoxType.eMsgBoxTypeInsufficientToDownloadInternal:
+                case CommonDefines.MsgBoxType.eMsgBoxTypeInsufficientToDownload:
+                    // "Delete App": free space for the app that did not fit (its id and size go to the delete popup).
+                    ShowPopup(CommonDefines.PopupType.DeletePopup, null, eve.param);
+                    break;
                 default:
                     break;
             }
-        }
-
-        private static void OnShowUsbInstallPopup(object obj)
-        {
-            ShowPopup(CommonDefines.PopupType.UsbInstallPopup, StoreFocusController.GetCurrentFocus(), obj as JsonData);
         }
 
         private static void OnDeactive(object obj)
