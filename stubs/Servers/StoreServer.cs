@@ -28,7 +28,7 @@ namespace Servers
             ["screenshot"] = a["screenshot"],
         };
 
-        /// <summary>Apps of a category, genre or dynamic list (EDITORSCHOICE: best rated, BESTAPPS: most popular, NEW: newest).</summary>
+        /// <summary>Apps of a category, genre or dynamic list (EDITORSCHOICE: best rated, BESTAPPS: most popular, NEW: newest, ALLAPPS: all and more).</summary>
         private static List<JObject> Group(JObject store, string id)
         {
             var apps = Apps(store);
@@ -40,6 +40,10 @@ namespace Servers
                     return apps.OrderByDescending(a => (int)a["popularity"]).ToList();
                 case "NEW":
                     return apps.OrderByDescending(a => (string)a["releasedate"]).ToList();
+                case "ALLAPPS":
+                    // a long group for paging past one page of 99: the catalogue, then 250 generated apps
+                    return apps.Concat(Enumerable.Range(1, 250).Select(i => new JObject { ["id"] = (9000000000 + i).ToString(), ["title"] = "App " + i,
+                        ["icon"] = "http://apps-cdn.example/store/icon/" + (9000000000 + i) + ".png" })).ToList();
             }
             return apps.Where(a => (string)a["category"] == id || (string)a["genre"] == id).OrderByDescending(a => (string)a["releasedate"]).ToList();
         }

@@ -210,9 +210,12 @@ namespace Tizen.NUI
         /// <summary>The `key NAME` command: down and up, to the focused view and its parents, then to the window.</summary>
         internal static void DeliverKey(string name)
         {
+            // `key NAME DEVICE`: the key from an input device (e.g. the wheel, `detent_key_device`)
+            string device = name.Contains(' ') ? name.Substring(name.IndexOf(' ') + 1) : "";
+            name = name.Contains(' ') ? name.Substring(0, name.IndexOf(' ')) : name;
             foreach (var state in new[] { Key.StateType.Down, Key.StateType.Up })
             {
-                var key = new Key { KeyPressedName = name, State = state, KeyCode = name.Length == 1 ? name[0] : 0, Time = (uint)Platform.Now };
+                var key = new Key { KeyPressedName = name, State = state, KeyCode = name.Length == 1 ? name[0] : 0, Time = (uint)Platform.Now, DeviceName = device };
                 bool consumed = false;
                 for (View v = FocusManager.Instance.GetCurrentFocusView(); v != null && !consumed; v = v.Parent)
                 {

@@ -611,6 +611,9 @@ namespace Tizen.TV.Service.CommonStore
                                 case "category_id":
                                     aulEventArgs.CategoryId = value;
                                     break;
+                                case "keyword":
+                                    aulEventArgs.Keyword = value;
+                                    break;
                                 case "PayLoad":
                                     JsonData data = JsonMapper.ToObject(value);
                                     if (data != null && data["values"] != null)

@@ -203,6 +203,12 @@ namespace Tizen.TV.Service.CommonStore
             mainHeader.Name = "MainHeader";
             headerBg.Add(mainHeader);
 
+            if (CommonStatusFunction.IsTouchSupport())
+            {
+                RenderPreLayout();
+                RenderPreButton(preBtnLayout);
+            }
+
             RenderButtonArea();
 
             AppsLogger.Log("render header end", AppsLogger.LogLevel.LOG_ERROR);

@@ -35,6 +35,7 @@ namespace Tizen.TV.Service.CommonStore
                     commonSearch.CreateSearch(bgView, "com.quavilor.tv.store", HideSearchHandler);
                     isFirstEnter = false;
                 }
+                commonSearch.CookData((viewInfo.navigateViewInfo.Parameter as AppsViewInfo)?.AppID);
 
                 bContentExist = true;
             }
