@@ -110,6 +110,7 @@ namespace Tizen.NUI
         private Window()
         {
             layers.Add(defaultLayer);
+            Platform.Watch("memory/appfw/current_fullscreen_appid", id => SetFocused(id == Application.Current?.ApplicationInfo.ApplicationId));
         }
 
         public static Window Instance => instance ??= new Window();
@@ -168,7 +169,7 @@ namespace Tizen.NUI
         }
 
         /// <summary>A new launch request brings the app's window to the front.</summary>
-        internal void ShowByPlatform() => Show();
+        internal void ShowByPlatform() { Show(); SetFocused(true); }
 
         public enum WindowOrientation { NoOrientationPreference = -1, Portrait = 0, Landscape = 90, PortraitInverse = 180, LandscapeInverse = 270 }
 
@@ -347,6 +348,19 @@ namespace Tizen.NUI
             foreach (var c in v.DumpChildren().ToList())
             {
                 DumpView(sb, c, depth + 1, focused);
+            }
+        }
+
+        private bool windowFocused = true;
+
+        /// <summary>The window's focus: lost when another app comes to the front (`memory/appfw/current_fullscreen_appid`),
+        /// back when this app does or a launch request brings it to the front.</summary>
+        private void SetFocused(bool focused)
+        {
+            if (focused != windowFocused)
+            {
+                windowFocused = focused;
+                FocusChanged?.Invoke(this, new FocusChangedEventArgs { FocusGained = focused });
             }
         }
     }
