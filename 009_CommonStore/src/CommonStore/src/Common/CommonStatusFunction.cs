@@ -58,6 +58,10 @@ namespace Tizen.TV.Service.CommonStore
                     AppsLogger.Log("This is LFD model,  not support Apps Tab.", AppsLogger.LogLevel.LOG_ERROR, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/CommonStore/src/Common/CommonStatusFunction.cs", "IsAppsTabSupport", 39);
                     return false;
                 }
+                if (!VconfWrapper.GetBool(CommonDefines.DB_APPSTORE_IS_APPSTAB_SUPPORT))
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {
