@@ -185,6 +185,85 @@ namespace Tests
             Assert.Equal(new[] { "Chess Master", "FitNow", "Kids Cartoons", "TuneIn Radio" }, apps["items"].Select(i => (string)i["title"]));
         }
 
+        [Fact]
+        public void LaunchRequest_SearchTakesTheKeywordIntoTheSearchField()
+        {
+            string screen = Screens(Store(Settle + "dump\n", "--extra Sub_Menu=search --extra keyword=news")).Last();
+            Assert.Contains("InputFieldWide #InputFieldW input=\"news\"", screen);
+        }
+
+        [Fact]
+        public void GroupPage_MovingDownLoadsTheNextPagesOf99()
+        {
+            string down = string.Concat(Enumerable.Repeat("key Down\n", 95));
+            var screens = Screens(Store(Settle + "dump\n" + down + Settle + "dump\n" + down + Settle + "dump\n", "--extra Sub_Menu=group --extra category_id=ALLAPPS"));
+            Assert.Equal(99, screens[0].Split('\n').Count(l => l.Contains("GridAppItemView")));
+            Assert.Equal(198, screens[1].Split('\n').Count(l => l.Contains("GridAppItemView")));
+            Assert.Contains("GridAppItemView #MainGroupView.GridList,0277 \"App 250\"", screens[2]);
+            Assert.Contains("GridList,0190 \"App 163\"", Focused(screens[2]));
+        }
+
+        [Fact]
+        public void Keys_TheWheelMovesBetweenRows()
+        {
+            var wheel = new Dictionary<string, object> { ["com.quavilor/featureconf/product.is_game_screen_monitor"] = true };
+            var screens = Screens(Store(Settle + "key Down\ndump\nkey Right detent_key_device\ndump\nkey Left detent_key_device\ndump\n", settings: wheel));
+            Assert.Contains("#MainView.AppList1,00", Focused(screens[0]));
+            Assert.Contains("#MainView.DownloadList,00", Focused(screens[1]));
+            Assert.Contains("#MainView.AppList1,05", Focused(screens[2]));
+        }
+
+        [Fact]
+        public void Header_CloseAndPreviousOnTouchModelsAskToExit()
+        {
+            var touch = new Dictionary<string, object>
+            {
+                ["com.quavilor/featureconf/product.product_type"] = 4,
+                ["com.quavilor/featureconf/lfd_touch_support"] = true,
+                ["db/menu/system/touch_control/touch_enable"] = true,
+            };
+            var screens = Screens(Store(Settle + "key Up\nkey Right\nkey Right\ndump\nkey Return\nwait 300\ndump\nkey Right\nkey Return\nwait 300\n"
+                + "key Up\nkey Right\nkey Right\nkey Right\ndump\nkey Return\nwait 300\ndump\n", settings: touch));
+            Assert.StartsWith("ButtonBasicIcon #MainView.Close", Focused(screens[0]));
+            Assert.Contains("title=\"Exit\" \"Do you want to exit Apps?\"", screens[1]);
+            Assert.StartsWith("ButtonBasicIcon #MainView.Previous", Focused(screens[2]));
+            Assert.Contains("title=\"Exit\" \"Do you want to exit Apps?\"", screens[3]);
+        }
+
+        [Fact]
+        public void LifeCycle_FocusSavedWhenAnotherAppComesInFront_GivenBackWhenTheStoreDoes()
+        {
+            var screens = Screens(Store(Settle + "key Down\nkey Right\ndump\nset memory/appfw/current_fullscreen_appid org.tizen.browser\nwait 300\ndump\n"
+                + "set memory/appfw/current_fullscreen_appid CommonStore\nwait 300\ndump\n"));
+            Assert.Contains("MainView.AppList1,01", Focused(screens[0]));
+            Assert.Null(Focused(screens[1]));
+            Assert.Equal(Focused(screens[0]), Focused(screens[2]));
+        }
+
+        [Fact]
+        public void Bixby_SearchAppAndLauncherOpenClose_OnlyWithoutTheAppsTab()
+        {
+            var noTab = new Dictionary<string, object> { ["db/appstore/is_appstab_support"] = false };
+            string output = Store(Settle + "bixby tvApps.SearchApp name=news\n" + Settle + "dump\nbixby tvLauncher.Open item=settings\n" + Settle + "dump\nbixby tvLauncher.Close\nwait 300\ndump\n", settings: noTab);
+            var screens = Screens(output);
+            Assert.Contains("InputFieldWide #InputFieldW input=\"news\"", screens[0]);
+            Assert.Contains("Header #SettingHeader \"Settings\"", screens[1]);
+            Assert.Equal(2, screens.Count);
+            Assert.Contains("bixby-reply tvLauncher.Close [{\"result_code\":\"SUCCESS\"}]", output);
+
+            string withTab = Store(Settle + "bixby tvApps.SearchApp name=news\n" + Settle + "dump\n");
+            Assert.DoesNotContain("bixby-reply tvApps.SearchApp", withTab);
+            Assert.DoesNotContain("InputFieldW", withTab);
+        }
+
+        [Fact]
+        public void OpenItem_ADeepLinkRowItemLaunchesWithItsContentId()
+        {
+            string output = Store(Settle + "key Down\nkey Down\nkey Down\nkey Down\nkey Down\ndump\nkey Return\nwait 2000\n");
+            Assert.Contains("MainView.DeepLinkList,00 \"The Big Trip\"", Focused(Screens(output)[0]));
+            Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.store Operation=DeepLink PayLoad=movie-1001", output);
+        }
+
         private static Dictionary<string, object> SignedIn => new Dictionary<string, object> { ["memory/sso/login_status"] = 1 };
 
         [Fact]
