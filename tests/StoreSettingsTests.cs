@@ -137,6 +137,10 @@ namespace Tests
             Assert.Contains("UsbListItemView #UsbInstallPopupView.UsbList,00 \"USBDriveA1\"", screens[0]);
             Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Open\"", screens[1]);
             Assert.Contains("\"app_id\":\"3201807016597\",\"title\":\"Kids Cartoons\",\"size\":35,\"is_need_update\":0,\"installed_path\":\"/opt/media/USBDriveA1\"", output);
+
+            // without a USB drive the install gives the insufficient-storage box instead
+            string noUsb = Store(Settle + "key Return\nwait 500\ndump\n", "--extra Sub_Menu=detail --extra widget_id=3201807016597", SignedIn);
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Insufficient storage space.\"", Screens(noUsb).Last());
         }
 
         [Fact]
