@@ -75,6 +75,17 @@ namespace Tests
             "{'app_id':'" + id + "','title':'" + title + "','installed_path':'" + path + id + "','size':" + (mb * 1048576) + ",'is_removable':1" + more + "}";
 
         [Fact]
+        public void LongPress_InDeveloperModeOnADevelopmentServer_OpenWithInspector()
+        {
+            var apps = JArray.Parse("[{'app_id':'3201608010191','title':'TuneIn Radio','tizen_id':'tunein.Main'},{'app_id':'111299001912','title':'VideoBox','tizen_id':'videobox.Main'}]");
+            var developer = new Dictionary<string, object> { ["system_settings/DeveloperModeEnable"] = 1, ["db/was/server_type"] = "development", ["db/was/apps"] = apps };
+            string output = Store(Settle + "key Down\nkey Down\n" + LongPress + "dump\nkey Down\nkey Down\nkey Down\nkey Down\nkey Return\nwait 500\nget db/rwi/inspected_appid\n", settings: developer);
+            Assert.Equal("Open With Inspector", Options(Screens(output)[0]).Last());
+            Assert.Contains("setting db/rwi/inspected_appid videobox.Main", output);
+            Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.store Operation=default", output);
+        }
+
+        [Fact]
         public void Background_AppSyncAndAutoUpdate_MemoryFailureOpensItsPopupWhoseDeleteOpensTheDeletePopup_YouTubeFailure()
         {
             var synced = new Dictionary<string, object> { ["memory/sso/login_status"] = 1, ["db/apps/auto_update"] = 1,
