@@ -55,6 +55,14 @@ namespace Tests
 
             string reset = Screens(Store(Settle + "dump\n", settings: NoServer(new Dictionary<string, object> { ["db/smarthub/reset/apps"] = 0 }), storage: storage)).Last();
             Assert.DoesNotContain("\"Space Racer\"", reset);
+
+            // a language change clears the server data kept, a country change all that is kept
+            foreach (var change in new[] { ("db/menu_widget/language", "de"), ("db/comss/countrycode", "GB") })
+            {
+                Store(Settle, storage: storage);
+                string changed = Screens(Store(Settle + "dump\n", settings: NoServer(new Dictionary<string, object> { [change.Item1] = change.Item2 }), storage: storage)).Last();
+                Assert.DoesNotContain("\"Space Racer\"", changed);
+            }
         }
 
         [Fact]
