@@ -216,7 +216,8 @@ namespace Tests
             string exited = SearchAll("wait 500\nset memory/pm/power_state Ambient\nwait 300\ndump\n");
             Assert.Empty(Screens(exited));
         }
-            private const string DebugKeys = "key 2\nkey 0\nkey 2\nkey 0\nkey 0\nkey 7\nkey 0\nkey 6\nwait 300\n";
+
+        private const string DebugKeys = "key 2\nkey 0\nkey 2\nkey 0\nkey 0\nkey 7\nkey 0\nkey 6\nwait 300\n";
 
         [Fact]
         public void DebugTools_HiddenKeysOpenTheVersionPopupTheBixbyDebugPopupAndTvInfo_TogglesExportAndTheSafTestTool()
@@ -224,6 +225,8 @@ namespace Tests
             var screens = Screens(SearchAll("wait 500\nkey 1\nkey 2\nkey 3\nkey 2\nkey 1\nwait 300\ndump\nkey Return\nwait 300\nkey 5\nkey 4\nkey 3\nkey 2\nkey 1\nwait 300\ndump\n"));
             Assert.Contains("PopupBottom #SAFMessageBox title=\"Search Version\" \"7.23.12040\"", screens[0]);
             Assert.Contains("FluxView #TvInfoBgView *", screens[1]);
+            string media = Screens(SearchAll("wait 500\nkey XF86Info\nkey XF86AudioRewind\nkey XF86AudioNext\nwait 300\ndump\n")).Last();
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Search Version\"", media);
 
             string usb = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "usb-" + Guid.NewGuid().ToString("N"));
             System.IO.Directory.CreateDirectory(usb);
@@ -240,7 +243,8 @@ namespace Tests
             Assert.DoesNotContain("SAF Test Tool", screens[2]);
             Assert.StartsWith("InputFieldWide #InputFieldW", Focused(screens[2]));
         }
-            [Fact]
+
+        [Fact]
         public void Kpi_PageInOutSearchSelectionAndRowImpressions_ThroughThePlatformLogger()
         {
             Servers.ServerHost.Start();
