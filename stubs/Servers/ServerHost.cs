@@ -109,7 +109,7 @@ namespace Servers
             ctx.Response.Close();
         }
 
-        private static JObject Error(string code, string msg) => new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = code, ["msg"] = msg } } };
+        internal static JObject Error(string code, string msg) => new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = code, ["msg"] = msg } } };
 
         private static (int, JToken) Route(HttpListenerRequest req, string body)
         {

@@ -103,7 +103,7 @@ namespace Servers
                 var grade = JObject.Parse(body)["gradePoint"];
                 if (a == null || grade == null)
                 {
-                    return (404, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "ERR404", ["msg"] = "no such app" } } });
+                    return (404, ServerHost.Error("ERR404", "no such app"));
                 }
                 a["userGrade"] = grade;
                 return (200, Ok(new JObject { ["id"] = s[3], ["gradePoint"] = grade }));
@@ -113,13 +113,14 @@ namespace Servers
                 return (200, Ok(new JObject { ["content"] = store["copyright"] }));
             }
             var beta = (JObject)store["beta"];
+            // The closed-beta app of an activation code; an unknown code is refused.
+            JToken BetaApp(string code) => ((JArray)beta["apps"]).FirstOrDefault(x => (string)x["activationcode"] == code);
             if (path == "apps/marketplace/v1/closed/beta/detail")
             {
-                // The closed-beta app of an activation code; an unknown code is refused.
-                var b = ((JArray)beta["apps"]).FirstOrDefault(x => (string)x["activationcode"] == q["activationcode"]);
+                var b = BetaApp(q["activationcode"]);
                 if (b == null)
                 {
-                    return (400, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "AE0001", ["msg"] = "invalid activation code" } } });
+                    return (400, ServerHost.Error("AE0001", "invalid activation code"));
                 }
                 return (200, Ok(new JObject { ["app"] = new JObject { ["id"] = b["id"], ["betaTargetGroupTag"] = b["betaTargetGroupTag"], ["betaAppGuide"] = b["betaAppGuide"], ["builtinApp"] = b["builtinApp"], ["version"] = b["version"] } }));
             }
@@ -130,14 +131,14 @@ namespace Servers
             if (path == "apps/sync/v1/supported/apps")
             {
                 // Whether the normal version of each app is in the store, and its version.
-                return (200, Ok(new JObject { ["apps"] = new JArray((q["appids"] ?? "").Split(',').Select(id => new JObject { ["id"] = id, ["support"] = App(store, id) != null ? "true" : "false", ["version"] = App(store, id)?["version"] ?? "" })) }));
+                return (200, Ok(new JObject { ["apps"] = new JArray((q["appids"] ?? "").Split(',').Select(id => (id, a: App(store, id))).Select(x => new JObject { ["id"] = x.id, ["support"] = x.a != null ? "true" : "false", ["version"] = x.a?["version"] ?? "" })) }));
             }
             if (path == "apps/write/v1/activation" && req.HttpMethod == "PUT")
             {
-                var b = ((JArray)beta["apps"]).FirstOrDefault(x => (string)x["activationcode"] == (string)JObject.Parse(body)["activationcode"]);
+                var b = BetaApp((string)JObject.Parse(body)["activationcode"]);
                 if (b == null)
                 {
-                    return (404, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "AE0001", ["msg"] = "invalid activation code" } } });
+                    return (404, ServerHost.Error("AE0001", "invalid activation code"));
                 }
                 b["activated"] = true;
                 return (200, Ok(new JObject()));
@@ -152,7 +153,7 @@ namespace Servers
                 }
                 return (200, Ok(rsp));
             }
-            return (404, new JObject { ["rsp"] = new JObject { ["stat"] = "fail", ["err"] = new JObject { ["code"] = "ERR404", ["msg"] = "no such path: " + path } } });
+            return (404, ServerHost.Error("ERR404", "no such path: " + path));
         }
 
         private static JObject HomeRow(JObject store, JObject row)

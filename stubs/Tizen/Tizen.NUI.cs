@@ -213,8 +213,9 @@ namespace Tizen.NUI
         internal static void DeliverKey(string name, params Key.StateType[] states)
         {
             // `key NAME DEVICE`: the key from an input device (e.g. the wheel, `detent_key_device`)
-            string device = name.Contains(' ') ? name.Substring(name.IndexOf(' ') + 1) : "";
-            name = name.Contains(' ') ? name.Substring(0, name.IndexOf(' ')) : name;
+            string[] words = name.Split(' ', 2);
+            name = words[0];
+            string device = words.Length > 1 ? words[1] : "";
             foreach (var state in states.Length > 0 ? states : new[] { Key.StateType.Down, Key.StateType.Up })
             {
                 var key = new Key { KeyPressedName = name, State = state, KeyCode = name.Length == 1 ? name[0] : 0, Time = (uint)Platform.Now, DeviceName = device };

@@ -113,6 +113,9 @@ namespace Tizen.TV.DownloadableApplications
             Platform.Watch("memory/usb/connected", value => Platform.Set("memory/was/app_change", "usb" + value + ":" + Platform.Now));
         }
 
+        /// <summary>How long an install takes: `db/was/install_time` ms (200).</summary>
+        internal static uint InstallTime => (uint)Platform.GetInt("db/was/install_time", 200);
+
         /// <summary>An app is listed unless it is installed on a USB drive that is not plugged.</summary>
         internal static bool Listed(JsonObject app) => !(app["installed_path"]?.ToString() ?? "").StartsWith("/opt/media") || Platform.GetBool("memory/usb/connected");
     }
@@ -348,7 +351,7 @@ namespace Tizen.TV.DownloadableApplications
             var entry = WasStore.Find("db/was/catalog", id);
             Notify(id, CallBackEventType.WAS_EVENT_INSTALL_START, 0, ErrorCodeEnum.WAS_SUCCESS, handler);
             WasStore.Later(100, () => Notify(id, CallBackEventType.WAS_EVENT_DOWNLOAD_PROGRESS, 50, ErrorCodeEnum.WAS_SUCCESS, handler));
-            WasStore.Later((uint)Platform.GetInt("db/was/install_time", 200), () =>
+            WasStore.Later(WasStore.InstallTime, () =>
             {
                 lock (installing)
                 {
@@ -539,7 +542,7 @@ namespace Tizen.TV.DownloadableApplications
                     }
                     Install(new InstallControl(app.StoreId), null);
                 }
-                WasStore.Later((uint)Platform.GetInt("db/was/install_time", 200) + 1, () =>
+                WasStore.Later(WasStore.InstallTime + 1, () =>
                 {
                     autoUpdateStatus = autoUpdateNeed > 0 ? AutoUpdateStatus.FailMemoryFull : AutoUpdateStatus.Complete;
                     AutoUpdateResultNotify?.Invoke(this, new AutoUpdateResultEventArgs { Result = AutoUpdateResult.SuccessGetMarket });

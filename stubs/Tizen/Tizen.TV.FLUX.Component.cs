@@ -1494,13 +1494,13 @@ namespace Tizen.TV.FLUX.Component
         public event EventHandler<string> InputPanelKey;
         public event EventHandler<bool> FocusChanged;
 
-        public void ShowInputPanel()
+        public override void ShowInputPanel()
         {
             InputPanelShown = true;
             InputPanelVisibilityChanged?.Invoke(this, true);
         }
 
-        public void HideInputPanel()
+        public override void HideInputPanel()
         {
             InputPanelShown = false;
             InputPanelVisibilityChanged?.Invoke(this, false);
@@ -1511,7 +1511,7 @@ namespace Tizen.TV.FLUX.Component
         public void EnableMetaKeyAtInputPanel(bool enable, InputBox.InputPanelMetaKey key) { }
 
         /// <summary>The typed text; setting another text fires TextChanged.</summary>
-        public new string Text
+        public override string Text
         {
             get => InputText ?? "";
             set
@@ -1812,25 +1812,11 @@ namespace Tizen.TV.FLUX.Component
     public class InputFieldBase : ButtonBase
     {
         public InputFieldBase(string preset = null, string name = null) : base(preset, name) { }
-        public void ShowInputPanel() { (this as InputFieldStack)?.ShowInputPanel(); }
-        public void HideInputPanel() { (this as InputFieldStack)?.HideInputPanel(); }
+        public virtual void ShowInputPanel() { }
+        public virtual void HideInputPanel() { }
 
         /// <summary>An input field's typed text, whichever type it is reached through.</summary>
-        public new string Text
-        {
-            get => this is InputFieldStack s ? s.Text : base.Text;
-            set
-            {
-                if (this is InputFieldStack s)
-                {
-                    s.Text = value;
-                }
-                else
-                {
-                    base.Text = value;
-                }
-            }
-        }
+        public new virtual string Text { get => base.Text; set => base.Text = value; }
     }
 
     public class UIComponent : FluxView
@@ -1861,7 +1847,7 @@ namespace Tizen.TV.FLUX.Component
             }
             if (key.KeyPressedName == "Right" && GetElement("Custom") is View custom && focused.IsInside(custom))
             {
-                FocusedButtonIndex = FocusedButtonIndex;
+                FocusedButtonIndex = FocusedButtonIndex; // the setter focuses the button
                 return true;
             }
             return false;

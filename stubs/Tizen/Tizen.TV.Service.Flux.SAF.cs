@@ -312,9 +312,9 @@ namespace Tizen.TV.Service.Flux.SAF
             {
                 return view;
             }
-            var assembly = global::System.Reflection.Assembly.GetEntryAssembly();
-            var type = assembly?.GetTypes().FirstOrDefault(t => t.Name == name && typeof(IBaseView).IsAssignableFrom(t) && !t.IsAbstract)
-                ?? caller?.GetTypes().FirstOrDefault(t => t.Name == name && typeof(IBaseView).IsAssignableFrom(t) && !t.IsAbstract); // a plug-in's own views
+            // the program's views, then a plug-in's own
+            var type = new[] { global::System.Reflection.Assembly.GetEntryAssembly(), caller }.Where(a => a != null)
+                .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == name && typeof(IBaseView).IsAssignableFrom(t) && !t.IsAbstract);
             if (type == null)
             {
                 Platform.Log("E", "SAF", "no view named " + name, "", "", 0);
