@@ -200,7 +200,8 @@ namespace Tests
             Assert.Single(output.Split('\n'), l => l.StartsWith("launch 3201601007625 CallerId=com.quavilor.tv.searchall Operation=default"));
             Assert.True(Servers.ServerHost.Requests.Count(r => r.StartsWith("POST /searchall/service/v7/programs?") && r.Contains("&sentence=news&") && r.Contains("&method=voice&")) > before);
         }
-            [Fact]
+
+        [Fact]
         public void Aov_VoiceWhileOffRaisesToTheNotificationLevel_OpeningNotifiesTheAovService_PowerOnHides_AmbientWithoutAovExits()
         {
             Servers.ServerHost.Start();
@@ -209,7 +210,7 @@ namespace Tests
                 + "message voice kind=selection value=1\nwait 300\nset memory/pm/power_state Normal\nwait 300\ndump\n", "--extra preloading=true", aov).Split('\n').ToList();
             int top = lines.IndexOf("window-level Top"), none = lines.IndexOf("window-level None");
             int open = lines.IndexOf("launch 3201907018807 CallerId=com.quavilor.tv.searchall Operation=default RelocateBelowApp=com.quavilor.tv.searchall");
-            Assert.True(top >= 0 && none > top && open > none);
+            Assert.True(top >= 0 && none > top && open > none, string.Join("\n", lines.Where(l => l.StartsWith("window-level") || l.StartsWith("launch"))));
             Assert.True(lines.IndexOf("launch com.quavilor.tv.aov-service setstate=normal-open-launch-app") > open);
             Assert.Equal("(window hidden)", Screens(string.Join("\n", lines)).Last());
 
