@@ -27,7 +27,8 @@ namespace Tests
         /// <param name="folder">the program's project folder, e.g. 014_QuickLaunch</param>
         /// <param name="settings">settings that the device starts with, over stubs/Tizen/settings.json</param>
         /// <param name="afterPause">commands typed after `pauseMs` of real time (for the code's real-time timers)</param>
-        public static string Run(string folder, string program, string input, string args = "", IDictionary<string, object> settings = null, string afterPause = null, int pauseMs = 0)
+        /// <param name="startupHook">an assembly with a `StartupHook` class that the program loads before its Main</param>
+        public static string Run(string folder, string program, string input, string args = "", IDictionary<string, object> settings = null, string afterPause = null, int pauseMs = 0, string startupHook = null)
         {
             string dll = Path.Combine(RepoRoot, folder, "bin", Configuration, "net10.0", program + ".dll");
             var psi = new ProcessStartInfo("dotnet", $"\"{dll}\" {args}")
@@ -44,6 +45,10 @@ namespace Tests
                 var pairs = settings.Select(kv => "\"" + kv.Key + "\": " + (kv.Value is string s ? "\"" + s + "\"" : kv.Value is bool b ? (b ? "true" : "false") : kv.Value.ToString()));
                 File.WriteAllText(overlay, "{ \"settings\": { " + string.Join(", ", pairs) + " } }");
                 psi.Environment["TIZEN_SETTINGS"] = overlay;
+            }
+            if (startupHook != null)
+            {
+                psi.Environment["DOTNET_STARTUP_HOOKS"] = startupHook;
             }
             using var p = Process.Start(psi);
             var stderr = p.StandardError.ReadToEndAsync();

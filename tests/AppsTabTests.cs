@@ -39,6 +39,19 @@ namespace Tests
         }
 
         [Fact]
+        public void Start_RefreshesTheHomeDataWhenTwoHoursHavePassed()
+        {
+            // Retail mode without the terms shows only the Downloaded row once the data is fetched again; a resume
+            // before the timer has fired keeps the rows. `test/apps_tab_hours_passed` is StartupHook's (below).
+            string retail = "set system_settings/StoreDemomode 1\nset db/menu/smart_hub/homedatacontrol/defaultdisclaimeragree 0\nkey XF86Home\nkey XF86Home\nwait 3000\ndump\n";
+            string output = Run("stubs/Home", "Home", AppsTab + retail + "set test/apps_tab_hours_passed 2\n" + retail, startupHook: typeof(StartupHook).Assembly.Location);
+            var screens = Screens(output);
+            Assert.Contains("refresh timer 7200000 ms", output);
+            Assert.Contains("TextBox #row \"Editor's Choice\"", screens[0]);
+            Assert.Equal(new[] { "Downloaded Apps", "Settings" }, screens[1].Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
+        }
+
+        [Fact]
         public void ServerError_RetriesTheHomeDataAfter30Seconds()
         {
             var closed = Set(("rtc/db/comss/gpmurl/store", "http://127.0.0.1:1"));
@@ -268,4 +281,23 @@ namespace Tests
             Assert.DoesNotContain("reply", output);
         }
     }
+}
+
+/// <summary>
+/// Loaded into the home stand-in before its Main by the 2-hour refresh test: on `set test/apps_tab_hours_passed N`
+/// it prints the interval of the Apps tab's refresh timer and lets the timer fire.
+/// </summary>
+internal static class StartupHook
+{
+    public static void Initialize() => Tizen.TV.System.Vconf.NotifyKeyChanged("test/apps_tab_hours_passed", (node, data) =>
+    {
+        var type = System.AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("Tizen.TV.Service.AppsTab.AppsTabDataManager")).First(t => t != null);
+        var instance = type.BaseType.GetProperty("Instance").GetValue(null);
+        var timer = (System.Timers.Timer)type.GetField("timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(instance);
+        System.Console.WriteLine("refresh timer " + timer.Interval + " ms");
+        using var elapsed = new System.Threading.ManualResetEventSlim();
+        timer.Elapsed += (s, e) => elapsed.Set();
+        timer.Interval = 1;
+        elapsed.Wait(10000);
+    });
 }
