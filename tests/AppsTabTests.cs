@@ -22,6 +22,8 @@ namespace Tests
 
         private static string Row(string screen, string id) => screen.Substring(screen.IndexOf("View #" + id)).Split("\n  T")[0];
 
+        private static IEnumerable<string> RowTitles(string screen) => screen.Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]);
+
         private static Dictionary<string, object> Set(params (string Key, object Value)[] values) => values.ToDictionary(v => v.Key, v => v.Value);
 
         [Fact]
@@ -29,13 +31,13 @@ namespace Tests
         {
             string screen = Screens(Home(AppsTab + "dump\n"))[0];
             string[] rows = { "Recommended", "Provided by Quavilor", "Popular This Week", "New Apps", "Downloaded Apps", "Categories", "Genres", "Editor's Choice", "Settings" };
-            Assert.Equal(rows, screen.Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
+            Assert.Equal(rows, RowTitles(screen));
             Assert.Equal(20, Row(screen, "EDITORSCHOICE-0").Split('\n').Count(l => l.Contains("FluxView")));
             Assert.DoesNotContain("111299001912", Row(screen, "EDITORSCHOICE-0"));
             Assert.Contains("GET /apps/marketplace/v2/dynamic/EDITORSCHOICE/apps?", string.Join("\n", Servers.ServerHost.Requests));
 
             screen = Screens(Home(AppsTab + "dump\n", Set(("system_settings/StoreDemomode", 1), ("db/menu/smart_hub/homedatacontrol/defaultdisclaimeragree", 0))))[0];
-            Assert.Equal(new[] { "Downloaded App", "Settings" }, screen.Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
+            Assert.Equal(new[] { "Downloaded App", "Settings" }, RowTitles(screen));
         }
 
         [Fact]
@@ -48,7 +50,7 @@ namespace Tests
             var screens = Screens(output);
             Assert.Contains("refresh timer 7200000 ms", output);
             Assert.Contains("TextBox #row \"Editor's Choice\"", screens[0]);
-            Assert.Equal(new[] { "Downloaded Apps", "Settings" }, screens[1].Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
+            Assert.Equal(new[] { "Downloaded Apps", "Settings" }, RowTitles(screens[1]));
         }
 
         [Fact]
@@ -80,7 +82,7 @@ namespace Tests
             string pin = "wait 300\nkey 0\nkey 0\nkey 0\nkey 0\nwait 500\n";
             string output = Home(AppsTab + "dump\nkey Down\nkey Return\nwait 300\ndump\n" + pin + "key Right\nkey Return\n" + pin + "dump\n", brazil);
             var screens = Screens(output);
-            Assert.Equal(new[] { "Settings" }, screens[0].Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
+            Assert.Equal(new[] { "Settings" }, RowTitles(screens[0]));
             Assert.Contains("Pin1Line", screens[1]);
             Assert.Contains("launch com.quavilor.tv.store Sub_Menu=setting", output);
             Assert.Contains("\"Unlock\"", screens[0]);
@@ -95,7 +97,7 @@ namespace Tests
             var screens = Screens(Home(AppsTab + "wait 1000\ndump\nset db/appstore/brazil_lock_status 1\nkey XF86Home\ndump\nkey XF86Home\nwait 300\ndump\n", settings));
             Assert.Contains("FluxView #DOWNLOADED-0-3202203026841", screens[0]);
             Assert.Equal("View #home\n  TextBox #tab \"Apps\" *", screens[1]);
-            Assert.Equal(new[] { "Settings" }, screens[2].Split('\n').Where(l => l.StartsWith("  TextBox #row")).Select(l => l.Split('"')[1]));
+            Assert.Equal(new[] { "Settings" }, RowTitles(screens[2]));
         }
 
         [Fact]
