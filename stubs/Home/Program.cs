@@ -159,7 +159,7 @@ namespace Home
             row = Math.Min(row, rows.Count - 1);
             col = row < 0 ? 0 : Math.Min(col, rows[row].Count - 1);
             var current = FocusManager.Instance.GetCurrentFocusView();
-            if (menu == null && (current == null || current.Parent == null || IsOurs(current)))
+            if (menu == null && (current == null || !current.IsOnWindow || IsOurs(current)))
             {
                 Focus(false);
             }
@@ -185,7 +185,7 @@ namespace Home
         private void OnKey(string key)
         {
             var current = FocusManager.Instance.GetCurrentFocusView();
-            if (current != null && current.Parent != null && !IsOurs(current))
+            if (current != null && current.IsOnWindow && !IsOurs(current))
             {
                 return;
             }

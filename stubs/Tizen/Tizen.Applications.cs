@@ -294,6 +294,9 @@ namespace Tizen.Applications
             exitRequested = true;
         }
 
+        /// <summary>The app asked to exit: no more keys reach it.</summary>
+        internal bool ExitRequested => exitRequested;
+
         private class LoopContext : SynchronizationContext
         {
             public override void Post(SendOrPostCallback d, object state) => Platform.Post(() => d(state));

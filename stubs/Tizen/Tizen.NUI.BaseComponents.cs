@@ -38,7 +38,9 @@ namespace Tizen.NUI.BaseComponents
         public event EventHandler FocusGained;
         public event EventHandler FocusLost;
 
-        public string Name { get; set; }
+        private string name = "";
+        /// <summary>"" until set, as on the platform.</summary>
+        public string Name { get => name; set => name = value ?? ""; }
         public View Parent { get; private set; }
         internal Layer Layer { get; set; }
         public IList<View> Children => children;
@@ -70,7 +72,7 @@ namespace Tizen.NUI.BaseComponents
         public View DownFocusableView { get; set; }
         public bool InheritScale { get; set; }
         public static bool operator !(View view) => view == null || view.disposed;
-        public bool HasFocus() => FocusManager.Instance.GetCurrentFocusView() == this;
+        public bool HasFocus() => FocusManager.Instance.Current == this;
 
         public virtual void Add(View child)
         {
@@ -172,22 +174,24 @@ namespace Tizen.NUI.BaseComponents
             }
         }
 
+        /// <summary>Every KeyEvent handler runs and their results are ORed (true: the key goes no further).</summary>
         internal bool RaiseKeyEvent(Key key)
         {
+            bool consumed = OnKeyBeforeHandlers(key);
             var handlers = KeyEvent;
             if (handlers != null)
             {
                 var args = new KeyEventArgs { Key = key };
                 foreach (EventHandlerWithReturnType<object, KeyEventArgs, bool> h in handlers.GetInvocationList())
                 {
-                    if (h(this, args))
-                    {
-                        return true;
-                    }
+                    consumed |= h(this, args);
                 }
             }
-            return OnKeyInternal(key);
+            return consumed || OnKeyInternal(key);
         }
+
+        /// <summary>A control's own key handling before its KeyEvent handlers (a list moves its focus).</summary>
+        internal virtual bool OnKeyBeforeHandlers(Key key) => false;
 
         /// <summary>A control's own key handling, after its KeyEvent handlers.</summary>
         internal virtual bool OnKeyInternal(Key key) => false;
@@ -212,7 +216,7 @@ namespace Tizen.NUI.BaseComponents
             }
             disposed = true;
             Dispose(disposing ? DisposeTypes.Explicit : DisposeTypes.Implicit);
-            if (FocusManager.Instance.GetCurrentFocusView() is View f && f.IsInside(this))
+            if (FocusManager.Instance.Current is View f && f.IsInside(this))
             {
                 FocusManager.Instance.ClearFocus();
             }

@@ -218,21 +218,25 @@ namespace Tizen.NUI
             string device = words.Length > 1 ? words[1] : "";
             foreach (var state in states.Length > 0 ? states : new[] { Key.StateType.Down, Key.StateType.Up })
             {
+                if ((Application.Current as CoreApplication)?.ExitRequested == true)
+                {
+                    break;
+                }
                 var key = new Key { KeyPressedName = name, State = state, KeyCode = name.Length == 1 ? name[0] : 0, Time = (uint)Platform.Now, DeviceName = device };
                 bool consumed = false;
-                for (View v = FocusManager.Instance.GetCurrentFocusView(); v != null && !consumed; v = v.Parent)
+                for (View v = FocusManager.Instance.Current; v != null && !consumed; v = v.Parent)
                 {
                     consumed = v.RaiseKeyEvent(key);
                 }
                 if (!consumed)
                 {
-                    var before = FocusManager.Instance.GetCurrentFocusView();
+                    var before = FocusManager.Instance.Current;
                     Instance.KeyEvent?.Invoke(Instance, new KeyEventArgs { Key = key });
-                    if (state == Key.StateType.Down && before != null && before == FocusManager.Instance.GetCurrentFocusView())
+                    if (state == Key.StateType.Down && before != null && before == FocusManager.Instance.Current)
                     {
                         MoveFocusByKey(before, name);
                     }
-                    if (state == Key.StateType.Down && (name == "Up" || name == "Down") && FocusManager.Instance.GetCurrentFocusView() == before)
+                    if (state == Key.StateType.Down && (name == "Up" || name == "Down") && FocusManager.Instance.Current == before)
                     {
                         FocusManager.Instance.MoveFocus(name == "Up" ? View.FocusDirection.Up : View.FocusDirection.Down);
                     }
@@ -329,7 +333,7 @@ namespace Tizen.NUI
 
         internal static void DeliverText(string text)
         {
-            var v = FocusManager.Instance.GetCurrentFocusView();
+            var v = FocusManager.Instance.Current;
             if (v == null || !v.OnTextInput(text))
             {
                 Platform.Log("W", "Platform", "no input field has the focus", "", "", 0);
@@ -347,7 +351,7 @@ namespace Tizen.NUI
             }
             else
             {
-                var focused = FocusManager.Instance.GetCurrentFocusView();
+                var focused = FocusManager.Instance.Current;
                 foreach (var layer in w.layers)
                 {
                     foreach (var v in layer.Views)
@@ -451,7 +455,21 @@ namespace Tizen.NUI
             return true;
         }
 
-        public View GetCurrentFocusView() => current;
+        /// <summary>The focused view; while an item of a list has the focus, the list (it keeps the focus and moves it among its items).</summary>
+        public View GetCurrentFocusView()
+        {
+            for (View v = current?.Parent; v != null; v = v.Parent)
+            {
+                if (v.IsFocusGroup)
+                {
+                    return v;
+                }
+            }
+            return current;
+        }
+
+        /// <summary>The view that really has the focus (a list's item).</summary>
+        internal View Current => current;
 
         public void ClearFocus()
         {

@@ -256,7 +256,7 @@ namespace Tizen.TV.FLUX.Component
 
         internal override bool OnKeyInternal(Key key)
         {
-            if (key.State == Key.StateType.Down && (key.KeyPressedName == "Return" || key.KeyPressedName == "KP_Enter") && FocusManager.Instance.GetCurrentFocusView() == this && RaiseExecute())
+            if (key.State == Key.StateType.Down && (key.KeyPressedName == "Return" || key.KeyPressedName == "KP_Enter") && FocusManager.Instance.Current == this && RaiseExecute())
             {
                 return true;
             }
@@ -312,7 +312,7 @@ namespace Tizen.TV.FLUX.Component
 
         public void KillFocus()
         {
-            if (FocusManager.Instance.GetCurrentFocusView() == this)
+            if (FocusManager.Instance.Current == this)
             {
                 FocusManager.Instance.ClearFocus();
             }
@@ -689,7 +689,9 @@ namespace Tizen.TV.FLUX.Component
     {
         public enum ListEventParamKey { BEFORE_FOCUS_GROUP_INDEX = 0, BEFORE_FOCUS_ITEM_INDEX, CURRENT_FOCUS_GROUP_INDEX, CURRENT_FOCUS_ITEM_INDEX }
 
-        public enum ListEventType { ItemFocused = 0, ItemSelected, NewFocusImge, DataFocused = ItemFocused, DataSelected = ItemSelected, DataClicked, FOCUS_CHANGED = ItemFocused, ITEM_FOCUSED = ItemFocused, MOVE_IN, MOVE_OUT, FOCUS_CHANGE = ItemFocused, FocusChanged = ItemFocused, CurrentFocusChanged = ItemFocused, EVENT_FOCUSED_ITEM_CHANGED = ItemFocused, EventFocusedItemChange = ItemFocused, Focused = ItemFocused, ControlUp = 100, ControlDown = 101, PageEnd = 102 }
+        /// <summary>On a focus move: ItemFocused (param[0..1] the new item), ItemSelected and its focus-change spellings
+        /// (param[0..1] the previous item, param[2..3] the new one) and, in a vertical list, NewFocusImge (the same).</summary>
+        public enum ListEventType { ItemFocused = 0, ItemSelected, NewFocusImge, DataFocused = NewFocusImge, DataSelected = ItemSelected, DataClicked, FOCUS_CHANGED = ItemSelected, ITEM_FOCUSED = ItemSelected, MOVE_IN, MOVE_OUT, FOCUS_CHANGE = ItemSelected, FocusChanged = ItemSelected, CurrentFocusChanged = ItemSelected, EVENT_FOCUSED_ITEM_CHANGED = ItemSelected, EventFocusedItemChange = ItemSelected, Focused = ItemSelected, ControlUp = 100, ControlDown = 101, PageEnd = 102 }
 
         public class ClippingArea
         {
@@ -801,7 +803,7 @@ namespace Tizen.TV.FLUX.Component
 
         private (int group, int item) FocusedItem()
         {
-            var f = FocusManager.Instance.GetCurrentFocusView();
+            var f = FocusManager.Instance.Current;
             foreach (var (g, i, view) in items)
             {
                 if (f != null && f.IsInside(view))
@@ -834,17 +836,13 @@ namespace Tizen.TV.FLUX.Component
 
         internal virtual void RaiseFocusChanged(int beforeGroup, int beforeItem, int group, int item)
         {
-            var e = new ListEventArgs { EventType = ListEventType.ItemFocused };
-            e.param[0] = beforeGroup;
-            e.param[1] = beforeItem;
-            e.param[2] = group;
-            e.param[3] = item;
-            e.data = new object[] { ViewAt(beforeGroup, beforeItem), ViewAt(group, item) };
-            ListEvent?.Invoke(this, e);
+            var data = new object[] { ViewAt(beforeGroup, beforeItem), ViewAt(group, item) };
+            ListEvent?.Invoke(this, new ListEventArgs { EventType = ListEventType.ItemFocused, param = new[] { group, item, -1, -1 }, data = data });
+            ListEvent?.Invoke(this, new ListEventArgs { EventType = ListEventType.ItemSelected, param = new[] { beforeGroup, beforeItem, group, item }, data = data });
             if (this is ListV)
             {
                 // a vertical list also reports its focus image moving, with the same indexes
-                ListEvent?.Invoke(this, new ListEventArgs { EventType = ListEventType.NewFocusImge, param = e.param, data = e.data });
+                ListEvent?.Invoke(this, new ListEventArgs { EventType = ListEventType.NewFocusImge, param = new[] { beforeGroup, beforeItem, group, item }, data = data });
             }
         }
 
@@ -868,6 +866,14 @@ namespace Tizen.TV.FLUX.Component
             return v?.FocusTarget() ?? v;
         }
 
+        /// <summary>The list moves its focus (and raises its list events) before its KeyEvent handlers run.</summary>
+        internal override bool OnKeyBeforeHandlers(Key key)
+        {
+            var (g, i) = FocusedItem();
+            string name = key.KeyPressedName;
+            return key.State == Key.StateType.Down && g >= 0 && (name == PrevKey || name == NextKey) && SetFocusTo(g, name == NextKey ? i + 1 : i - 1);
+        }
+
         internal override bool OnKeyInternal(Key key)
         {
             if (key.State != Key.StateType.Down)
@@ -880,10 +886,6 @@ namespace Tizen.TV.FLUX.Component
                 return false;
             }
             string name = key.KeyPressedName;
-            if (name == PrevKey || name == NextKey)
-            {
-                return SetFocusTo(g, name == NextKey ? i + 1 : i - 1);
-            }
             if (name == "Return" || name == "KP_Enter" || name == "Select")
             {
                 RaiseItemClick(ViewAt(g, i), g, i);
@@ -1005,7 +1007,7 @@ namespace Tizen.TV.FLUX.Component
                     return;
                 }
                 focusedButtonIndex = value;
-                var f = FocusManager.Instance.GetCurrentFocusView();
+                var f = FocusManager.Instance.Current;
                 if (f == null || Parent != null || f.IsInside(this) || IsInside(f))
                 {
                     FocusManager.Instance.SetCurrentFocusView(buttons[value]);
@@ -1030,16 +1032,32 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>A popup shown on a root layout of its own (a layer's view holding only popups) takes the focus.</summary>
         internal override View FocusTarget() => focusedButtonIndex < buttons.Count ? buttons[focusedButtonIndex] : (Focusable ? this : null);
 
+        private bool okDown;
+
+        /// <summary>Left/Right move among the buttons on key down; OK clicks the focused button on key up, as the code's buttons act.</summary>
         internal override bool OnKeyInternal(Key key)
         {
-            if (key.State != Key.StateType.Down || buttons.Count == 0)
+            if (buttons.Count == 0)
             {
                 return false;
             }
-            if (FocusManager.Instance.GetCurrentFocusView() is View focused && focused != this && !buttons.Any(b => b == focused))
+            if (FocusManager.Instance.Current is View focused && focused != this && !buttons.Any(b => b == focused))
             {
                 return false;
             }
+            bool ok = key.KeyPressedName == "Return" || key.KeyPressedName == "KP_Enter";
+            if (key.State != Key.StateType.Down)
+            {
+                // the up of a press whose down this popup took
+                bool press = ok && okDown;
+                okDown = false;
+                if (press)
+                {
+                    ButtonEvent?.Invoke(this, new ButtonEventArgs { ButtonIndex = focusedButtonIndex, EventType = EventTypes.SelectEvent });
+                }
+                return press;
+            }
+            okDown = ok;
             switch (key.KeyPressedName)
             {
                 case "Left":
@@ -1052,7 +1070,6 @@ namespace Tizen.TV.FLUX.Component
                     return true;
                 case "Return":
                 case "KP_Enter":
-                    ButtonEvent?.Invoke(this, new ButtonEventArgs { ButtonIndex = focusedButtonIndex, EventType = EventTypes.SelectEvent });
                     return true;
             }
             return false;
@@ -1560,7 +1577,7 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>`ime COMMAND`: the IME sends a private command (IME_F34, Clear_current_str, IME_CLEAR_ENTRY...) to the focused field.</summary>
         internal static void DeliverImeCommand(string command)
         {
-            var field = Tizen.NUI.FocusManager.Instance.GetCurrentFocusView() as InputFieldStack;
+            var field = Tizen.NUI.FocusManager.Instance.Current as InputFieldStack;
             field?.InputPanelSpecificCommandReceived?.Invoke(field, command);
         }
     }
@@ -1712,7 +1729,8 @@ namespace Tizen.TV.FLUX.Component
             if (index >= 0 && index < data.Count)
             {
                 data[index] = item;
-                Redraw();
+                // the changed option is bound again in place: the focused tile stays
+                GetBridge()?.NotifyDataChanged(0, index, 1);
             }
         }
 
@@ -1761,7 +1779,7 @@ namespace Tizen.TV.FLUX.Component
             {
                 var tile = new TextTileSingleLine("C_TextTileSingleLine_01", true);
                 // The options move (Up/Down) and run (OK) from the focused option, before the list's own KeyEvent handlers.
-                tile.KeyEvent += (s, e) => owner.OnKeyInternal(e.Key);
+                tile.KeyEvent += (s, e) => owner.OnKeyBeforeHandlers(e.Key) || owner.OnKeyInternal(e.Key);
                 return tile;
             }
             public override void OnBindItemView(Component itemView, int groupIndex, int itemIndex)
@@ -1831,7 +1849,7 @@ namespace Tizen.TV.FLUX.Component
         /// among them, Left leaves them (to the popup's owner).</summary>
         internal override bool OnKeyInternal(Key key)
         {
-            var focused = FocusManager.Instance.GetCurrentFocusView();
+            var focused = FocusManager.Instance.Current;
             if (key.State != Key.StateType.Down || focused == null || ButtonCount == 0)
             {
                 return false;
@@ -1861,14 +1879,14 @@ namespace Tizen.TV.FLUX.Component
         internal override string PrevKey => "Left";
         internal override string NextKey => "Right";
 
-        internal override bool OnKeyInternal(Key key)
+        internal override bool OnKeyBeforeHandlers(Key key)
         {
             if (key.State == Key.StateType.Down && (key.KeyPressedName == "Up" || key.KeyPressedName == "Down"))
             {
                 GetFocusedItemIndex(out int group, out int item);
                 return group >= 0 && SetFocusTo(group, item + (key.KeyPressedName == "Down" ? 1 : -1) * Math.Max(1, SpanCount));
             }
-            return base.OnKeyInternal(key);
+            return base.OnKeyBeforeHandlers(key);
         }
         public int SpanCount { get; set; } = 1;
         internal override int StackAxis => 2;

@@ -32,19 +32,8 @@ namespace Tizen.TV.Service.CNCapsule
 
         public void GetFocusedItemIndex(out int pageIndex, out int itemIndex)
         {
-            itemIndex = 0;
-            var focused = Tizen.NUI.FocusManager.Instance.GetCurrentFocusView();
-            for (int i = 0; data != null && i < data.Count; i++)
-            {
-                View item = GetItemView(0, i);
-                for (View v = focused; v != null; v = v.GetParent())
-                {
-                    if (v == item)
-                    {
-                        itemIndex = i;
-                    }
-                }
-            }
+            base.GetFocusedItemIndex(out _, out itemIndex);
+            itemIndex = itemIndex < 0 ? 0 : itemIndex;
             pageIndex = itemIndex / ItemsPerPage;
         }
 
