@@ -140,17 +140,24 @@ namespace Tests
             Servers.ServerHost.Start();
             string usb = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "usb-" + Guid.NewGuid().ToString("N"));
             System.IO.Directory.CreateDirectory(usb);
-            foreach (var f in new[] { "news_song.mp3", "news_photo.jpg", "news_clip.mp4", "other.mp4" })
+            System.IO.Directory.CreateDirectory(usb + "-2");
+            foreach (var f in new[] { "/news_song.mp3", "/news_photo.jpg", "/other.mp4", "-2/news_clip.mp4" })
             {
-                System.IO.File.WriteAllText(System.IO.Path.Combine(usb, f), "");
+                System.IO.File.WriteAllText(usb + f, "");
             }
             string output = SearchAll("wait 1000\ntext news\n" + Settle + "dump\nkey Down\nkey Down\nkey Down\nkey Return\nwait 300\nset memory/usb/connected 0\nwait 300\nappcontrol\nwait 300\ndump\n",
-                settings: new Dictionary<string, object> { ["memory/usb/mount_paths"] = usb, ["memory/usb/connected"] = 1 });
+                settings: new Dictionary<string, object> { ["memory/usb/mount_paths"] = usb + "," + usb + "-2", ["memory/usb/connected"] = 1 });
+            // A drive that is not plugged from the start gives no USB rows.
+            string unplugged = SearchAll("wait 1000\ntext news\n" + Settle + "dump\n", settings: new Dictionary<string, object> { ["memory/usb/mount_paths"] = usb, ["memory/usb/connected"] = 0 });
             System.IO.Directory.Delete(usb, true);
+            System.IO.Directory.Delete(usb + "-2", true);
             var screens = Screens(output);
+            Assert.DoesNotContain("USB_", Screens(unplugged)[0]);
+            Assert.Contains("NList #app", Screens(unplugged)[0]);
             Assert.Contains("NList #USB_MUSIC size=0x39\n                USBThumbView size=23x23 icons=i_icon_thumbnailinfo_music", screens[0]);
-            Assert.Contains("TextBox #defaultTitleText \"news_photo.jpg\"", screens[0]);
-            Assert.Contains("TextBox #defaultTitleText \"news_clip.mp4\"", screens[0]);
+            Assert.Contains("USBThumbView size=23x23 icons=i_icon_thumbnailinfo_gallery image=" + usb + "/news_photo.jpg", screens[0]);
+            Assert.Contains("NList #USB_VIDEO size=0x39\n                USBThumbView size=23x23 icons=i_icon_thumbnailinfo_play", screens[0]);
+            Assert.Contains("news_clip.mp4", screens[0]);
             Assert.DoesNotContain("other.mp4", screens[0]);
             Assert.Contains("launch com.quavilor.tv.mycontents caller_id=com.quavilor.tv.searchall deeplink_type=music_player music_info={\"title\":\"news_song\",\"filePath\":\"" + usb + "/news_song.mp3\"", output);
             Assert.DoesNotContain("USB_", screens[1]);
@@ -253,6 +260,7 @@ namespace Tests
             Assert.StartsWith("kpi 23_search FULL_FIRSTSCREEN PG002 {appver=7.23.12040;", lines[0]);
             Assert.StartsWith("kpi 23_search IME_SEARCH EV002 {appver=7.23.12040;target_group=;keyword=news;keyword_length=4;result_n=2;", lines[1]);
             Assert.Contains(lines, l => l.StartsWith("kpi 23_search GROUP_IMPRESSION EV903 ") && l.Contains("group_tag=search_result_best_match|search_result_app;group_title=best_match|app;group_pos=1/2|2/2}"));
+            Assert.Contains(lines, l => l.StartsWith("kpi 23_search CONTENT_IMPRESSION EV900 ") && l.Contains("group_title=app|app;group_pos=2/2|2/2;entity_pos=1/2|2/2}"));
             Assert.Contains(lines, l => l.StartsWith("kpi 23_search VW_SELECT EV003_VW ") && l.Contains("title=News Now;"));
             Assert.Contains(lines, l => l.StartsWith("kpi 23_search CONTENT_CLICK EV901 ") && l.Contains("group_title=app;group_pos=2/2;"));
             Assert.StartsWith("kpi 23_search FULL_RESULT PG003 {appver=7.23.12040;", lines.Last());

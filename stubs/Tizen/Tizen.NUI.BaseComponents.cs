@@ -57,7 +57,11 @@ namespace Tizen.NUI.BaseComponents
         public Extents Margin { get; set; }
         public Size2D Size2D { get; set; }
         public Position2D Position2D { get; set; }
-        public Size Size { get; set; }
+        public Size Size
+        {
+            get => new Size(SizeWidth, SizeHeight);
+            set { SizeWidth = value?.Width ?? 0; SizeHeight = value?.Height ?? 0; }
+        }
         public Position Position { get; set; }
         public float PositionX { get; set; }
         public float PositionY { get; set; }

@@ -350,12 +350,26 @@ namespace Tizen.TV.DownloadableApplications
             }
             var entry = WasStore.Find("db/was/catalog", id);
             Notify(id, CallBackEventType.WAS_EVENT_INSTALL_START, 0, ErrorCodeEnum.WAS_SUCCESS, handler);
-            WasStore.Later(100, () => Notify(id, CallBackEventType.WAS_EVENT_DOWNLOAD_PROGRESS, 50, ErrorCodeEnum.WAS_SUCCESS, handler));
+            WasStore.Later(100, () =>
+            {
+                lock (installing)
+                {
+                    if (!installing.Contains(id))
+                    {
+                        return;
+                    }
+                }
+                Notify(id, CallBackEventType.WAS_EVENT_DOWNLOAD_PROGRESS, 50, ErrorCodeEnum.WAS_SUCCESS, handler);
+            });
             WasStore.Later(WasStore.InstallTime, () =>
             {
                 lock (installing)
                 {
-                    installing.Remove(id);
+                    // Cancelled (CancelDownload): the install does not happen.
+                    if (!installing.Remove(id))
+                    {
+                        return;
+                    }
                 }
                 int size = int.TryParse(entry?["size"]?.ToString(), out int s) ? s : 0;
                 if (entry == null)
@@ -441,7 +455,7 @@ namespace Tizen.TV.DownloadableApplications
             }
         }
 
-        /// <summary>Cancels an install in progress: the app leaves the installing list and the handler hears the cancel.</summary>
+        /// <summary>Cancels an install in progress: the app leaves the installing list, the handler hears the cancel, and the install does not happen.</summary>
         public void CancelDownload(InstallControl control, InstallEventHandler handler)
         {
             bool was;

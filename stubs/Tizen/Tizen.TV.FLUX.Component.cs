@@ -2017,7 +2017,7 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
-        public RoundedCard(string preset = null) : base(preset) { }
+        public RoundedCard(string preset = null) : this(preset, 0) { }
 
         public bool RoundCornerEnabled { get; set; }
 

@@ -108,10 +108,15 @@ namespace Tizen.TV.Multimedia.ContentService
             found = Directory.EnumerateFiles(param.ScanPath, "*", SearchOption.AllDirectories)
                 .Where(f => Usb.TypeOf(f) != ItemMediaType.Other && Path.GetFileNameWithoutExtension(f).IndexOf(keyword, StringComparison.OrdinalIgnoreCase) >= 0)
                 .OrderBy(f => f, StringComparer.Ordinal).ToList();
+            // Each storage's scan reports its content; the extraction is complete after the last storage's.
+            bool last = param.ScanPath == Usb.Paths().LastOrDefault();
             Platform.Post(() =>
             {
                 callback(userData, new AgentHandle(), EventType.CSF_EVENT_TYPE_DISCOVER_CONTENT, 0, "");
-                callback(userData, new AgentHandle(), EventType.CSF_EVENT_TYPE_EXTRACT_COMPLETE, 0, "");
+                if (last)
+                {
+                    callback(userData, new AgentHandle(), EventType.CSF_EVENT_TYPE_EXTRACT_COMPLETE, 0, "");
+                }
             });
             return ErrorCode.CSF_ERROR_NONE;
         }
@@ -152,7 +157,7 @@ namespace Tizen.TV.Multimedia.ContentService
     public class StorageList : IDisposable
     {
         internal readonly List<string> Paths;
-        public StorageList(StorageDeviceType type) { Paths = Usb.Paths(); }
+        public StorageList(StorageDeviceType type) { Paths = Platform.GetBool("memory/usb/connected") ? Usb.Paths() : new List<string>(); }
         public int Count => Paths.Count;
         public int GetListCount() => Count;
         public void Dispose() { }

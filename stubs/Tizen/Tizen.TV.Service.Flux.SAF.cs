@@ -71,8 +71,16 @@ namespace Tizen.TV.Service.Flux.SAF
     {
         public List<object> DataList { get; set; } = new List<object>();
         public int ModelSize => DataList?.Count ?? 0;
-        public virtual void AddModel(object model) => DataList.Add(model);
-        public virtual void InsertModel(int index, object model, bool notify = false) => DataList.Insert(Math.Min(Math.Max(index, 0), DataList.Count), model);
+        public virtual void AddModel(object model) => InsertModel(DataList.Count, model);
+        public virtual void InsertModel(int index, object model, bool notify = true)
+        {
+            index = Math.Min(Math.Max(index, 0), DataList.Count);
+            DataList.Insert(index, model);
+            if (notify)
+            {
+                OnCollectionChanged(new global::System.Collections.Specialized.NotifyCollectionChangedEventArgs(global::System.Collections.Specialized.NotifyCollectionChangedAction.Add, model, index));
+            }
+        }
         public virtual void RemoveModel(int index)
         {
             if (index >= 0 && index < DataList.Count)
