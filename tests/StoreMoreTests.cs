@@ -37,14 +37,17 @@ namespace Tests
         public void Beta_TheActivationCodeOpensTheBetaDetail_TermsInstall_LeaveGoesBackToTheNormalVersion()
         {
             string output = Store(Settle + ActivationKeys + "dump\ntext TUNEBETA\nkey Select\nkey Down\nkey Return\n" + Settle + "dump\n"
-                + "key Down\nkey Return\nwait 500\ndump\nkey XF86Back\nwait 300\nkey Up\nkey Return\n" + Settle + "get db/was/btgid\n"
+                + "key Return\nwait 500\ndump\nkey XF86Back\nwait 300\nkey Return\n" + Settle + "get db/was/btgid\n"
                 + "key XF86Back\n" + Settle + Option(6) + Settle + "get db/was/btgid\nkey Return\n" + Settle + "dump\n", "--extra Sub_Menu=setting", SignedIn);
             var screens = Screens(output);
             Assert.Contains("PopupBottom #ActivationPopupView title=\"Enter Activation code\"", screens[0]);
             Assert.Contains("TextBox #BetaView \"App: Beta\"", screens[1]);
             Assert.Contains("TextBox #VersionView \"Latest version: 4.0.0b", screens[1]);
             Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Install\"", screens[1]);
+            // Install shows the terms first (More); after them it installs the beta
+            Assert.Contains("PopupBottom #DetailMorePopupView title=\"More Information\"", screens[2]);
             Assert.Contains("Beta test terms: a beta version may be unstable", screens[2]);
+            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Install\"", screens[2]);
             Assert.Contains("setting db/was/btgid 3201608010191_CB01\n", output);
             Assert.True((bool)Servers.ServerHost.Data["store"]["beta"]["apps"][0]["activated"]);
             Assert.Contains("setting db/was/btgid \n", output);

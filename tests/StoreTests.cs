@@ -277,13 +277,22 @@ namespace Tests
         [Fact]
         public void Detail_ShowsTheAppFromTheServer()
         {
-            string screen = Screens(Store(Settle + "dump\n", "--extra Sub_Menu=detail --extra widget_id=3202203026841")).Last();
+            var screens = Screens(Store(Settle + "dump\nkey Down\nkey Return\nwait 300\ndump\nkey XF86Back\nwait 300\nkey Down\nkey Down\nkey Right\nkey Return\n" + Settle + "dump\n",
+                "--extra Sub_Menu=detail --extra widget_id=3202203026841"));
+            string screen = screens[0];
             Assert.Contains("ImageTileBasic #BigThumbnailView size=19x19 image=http://apps-cdn.example/store/icon/3202203026841.png", screen);
             Assert.Contains("TextBox #RateBox \"Rated: 7+\"", screen);
             Assert.Contains("Developer: Brainy Games", screen);
             Assert.Contains("TextBox #VersionView \"Latest version: 1.4.2", screen);
             Assert.Contains("DetailView.ScreenList,00", screen);
             Assert.Contains("DetailView.ReleatedList,01 size=28x28 image=http://apps-cdn.example/store/icon/3202201025678.png", screen);
+            // languages and in-app items from the server's data, for the apps that have them
+            Assert.Contains("TextBox #LanguageView \"Languages: English, Korean, Spanish\"", screen);
+            Assert.Contains("TextBox #PriceBox \"|  Price: In app purchases", screen);
+            Assert.Contains("Hint pack: USD 0.99\nAll towns: USD 4.99", screens[1]);
+            Assert.Contains("TextBox #AppTitle \"Chess Master\"", screens[2]);
+            Assert.Contains("TextBox #LanguageView \"Languages: \"", screens[2]);
+            Assert.DoesNotContain("PriceBox", screens[2]);
         }
 
         [Fact]
@@ -304,18 +313,27 @@ namespace Tests
         [Fact]
         public void Detail_UpdateAddToHomeAndRate()
         {
-            string output = Store(Settle + "dump\nkey Right\nkey Return\nwait 50\ndump\n" + Settle + "dump\nkey Right\nkey Return\nkey Right\nkey Return\nwait 300\nkey Left\nkey Return\n" + Settle,
-                "--extra Sub_Menu=detail --extra widget_id=3201608010191", SignedIn);
+            // once on Home (the launcher list), Add to Home reads "Added to Home"; the rating popup opens again on the user's rating
+            const string onHome = "set db/eden/launcher/list {\"app_layer\":{\"list\":[{\"id\":\"3201608010191\"}]}}\n";
+            string output = Store(Settle + "dump\nkey Right\nkey Return\nwait 50\ndump\n" + Settle + "dump\nkey Right\nkey Return\n" + onHome + "key Right\nkey Return\nwait 300\nkey Left\nkey Return\n"
+                + Settle + "key Return\nwait 300\ndump\nkey XF86Back\nwait 300\n", "--extra Sub_Menu=detail --extra widget_id=3201608010191", SignedIn);
             var screens = Screens(output);
             Assert.Contains("ButtonBasicText #DetailView.UpdateButton \"Update\"", screens[0]);
-            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Cancel\"", screens[1]);
+            Assert.Contains("speak Update\n", output);
+            Assert.Contains("speak Add to Home\n", output);
+            Assert.Contains("speak Rate\n", output);
+            Assert.StartsWith("ButtonBasicText #DetailView.InstallButton \"Cancel\"", Focused(screens[1]));
             Assert.DoesNotContain("UpdateButton", screens[2]);
             Assert.Contains("launch com.quavilor.tv.home --root=/usr/apps/com.quavilor.tv.home/ type=web_app appId=3201608010191 title=TuneIn Radio", output);
             lock (Servers.ServerHost.Requests)
             {
                 Assert.Contains(Servers.ServerHost.Requests, r => r.StartsWith("PUT /store/marketplace/v2/3201608010191/gradepoint"));
             }
-            Assert.Equal(4, (int)Servers.ServerHost.Data["store"]["apps"].First(a => (string)a["id"] == "3201608010191")["userGrade"]);
+            Assert.Contains("ButtonBasicText #DetailView.AddToHomeButton \"Added to Home\"", screens[3]);
+            Assert.StartsWith("ButtonBasicText \"4 stars\"", Focused(screens[3]));
+            using var http = new System.Net.Http.HttpClient();
+            var detail = Newtonsoft.Json.Linq.JObject.Parse(http.GetStringAsync(Servers.ServerHost.BackEnd + "store/marketplace/v2/detail/3201608010191").Result);
+            Assert.Equal("4", (string)detail["rsp"]["apps"][0]["userRating"]);
         }
 
         [Fact]

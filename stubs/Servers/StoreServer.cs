@@ -70,9 +70,6 @@ namespace Servers
             }
             if (path == "apps/marketplace/v1/categories/apps")
             {
-                // The most-popular query answers after the home data: the Store asks for both at once on start and
-                // shows the row only when it comes first, so a fixed order keeps its home rows the same on each run.
-                global::System.Threading.Thread.Sleep(1500);
                 int limit = int.TryParse(q["applimit"], out int l) ? l : 14;
                 return (200, Ok(new JObject
                 {
@@ -95,7 +92,9 @@ namespace Servers
             }
             if (s.Length == 6 && path.StartsWith("store/marketplace/v2/detail/") && s[5] == "iap")
             {
-                return (200, Ok(new JObject { ["dpi"] = new JObject { ["iapSupport"] = "false", ["iapTotalCount"] = "0", ["iapProductDetails"] = new JArray() } }));
+                // the app's in-app items (`iap` in data.json)
+                var items = (JArray)App(store, s[4])?["iap"] ?? new JArray();
+                return (200, Ok(new JObject { ["dpi"] = new JObject { ["iapSupport"] = items.Count > 0 ? "true" : "false", ["iapTotalCount"] = items.Count.ToString(), ["iapProductDetails"] = items } }));
             }
             if (s.Length == 5 && s[4] == "gradepoint" && req.HttpMethod == "PUT")
             {
@@ -218,6 +217,7 @@ namespace Servers
                 ["id"] = a["id"],
                 ["title"] = a["title"],
                 ["titleLang"] = a["title"],
+                ["titleLangDesc"] = a["languages"] ?? "",
                 ["icon"] = a["icon"],
                 ["icon_r"] = a["icon"],
                 ["category"] = Title(store, (string)a["category"]),
@@ -227,6 +227,7 @@ namespace Servers
                 ["updated"] = a["releasedate"],
                 ["rated"] = a["rated"],
                 ["gradeAvg"] = a["gradeAvg"].ToString(),
+                ["userRating"] = (a["userGrade"] ?? 0).ToString(),
                 ["fileSize"] = ((long)a["size"] * 1048576).ToString(),
                 ["fileDecompSize"] = ((long)a["size"] * 1048576).ToString(),
                 ["fileExtension"] = "wgt",

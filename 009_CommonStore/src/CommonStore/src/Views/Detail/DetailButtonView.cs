@@ -119,12 +119,19 @@ namespace Tizen.TV.Service.CommonStore
             }
             else
             {
+                // the update started: its button goes, the focus to the page's default (Install)
+                if (updateButton.HasFocus())
+                {
+                    EventMediator.Trigger(CommonDefines.EVENT_SET_DETAIL_DEFAULT_FOCUS);
+                }
                 updateButton.Hide();
             }
 
-            if (detailViewModel.UpdateAddToHomeBtnText())
+            // the view model's text: "Add to Home", or "Added to Home" for an app on Home; none in hotel mode or for a built-in app
+            detailViewModel.UpdateAddToHomeBtnText();
+            addToHomeButton.Text = detailViewModel.AddToHomeBtnText;
+            if (id != null && !DeviceInfo.Instance.IsHotelMode && !BetaTestDataManager.Instance.BuiltInAppDictionary.ContainsKey(id))
             {
-                addToHomeButton.Text = detailViewModel.AddToHomeBtnText;
                 addToHomeButton.Show();
             }
             else
@@ -149,7 +156,7 @@ namespace Tizen.TV.Service.CommonStore
 
         private void OnFocusGained(object sender, EventArgs e)
         {
-            VoiceGuideMgr.Instance.VoiceGuide(installButton?.Text, false);
+            VoiceGuideMgr.Instance.VoiceGuide((sender as ButtonBasicText)?.Text, false);
         }
 
         private bool OnButtonKey(object source, View.KeyEventArgs e)
@@ -180,6 +187,7 @@ namespace Tizen.TV.Service.CommonStore
             {
                 if (WasWrapper.IsInstalledApp(model.id))
                 {
+                    detailViewModel.UpdateRating();
                     PopupController.ShowPopup(CommonDefines.PopupType.RatingPopup, StoreFocusController.GetCurrentFocus(), new JsonData { ["appId"] = model.id }, model);
                 }
                 else
@@ -198,6 +206,11 @@ namespace Tizen.TV.Service.CommonStore
             {
                 LaunchWrapper.LaunchApp(model.id);
                 AppsKPILogger.AddEventLog("DETAILPAGEAPPOPEN", new JsonData { ["appid"] = model.id });
+            }
+            else if (BetaTestDataManager.Instance.IsBetaTestApp(model.id) && !model.IsTermsChecked)
+            {
+                // a beta installs once its terms (More) are agreed: they show first
+                PopupController.ShowPopup(CommonDefines.PopupType.DetailMorePopup, StoreFocusController.GetCurrentFocus(), null, model);
             }
             else
             {

@@ -27,7 +27,9 @@ namespace Tizen.TV.Service.CommonStore
         protected override void SetFocusRule()
         {
             StoreFocusController.SetFocus(basePopup);
-            basePopup.FocusedButtonIndex = StarCount - 1;
+            // on the user's rating (DetailViewModel.UpdateRating), else on five stars
+            int rating = int.TryParse((para?.Model as DetailModel)?.userRating, out int r) && r > 0 ? r : StarCount;
+            basePopup.FocusedButtonIndex = rating - 1;
         }
 
         public override void HideView(ViewInfo viewInfo = null)
