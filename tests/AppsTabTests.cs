@@ -30,11 +30,18 @@ namespace Tests
         public void HomeData_RowsFromTheServer_EditorsChoiceUntil20_RetailOnlyDownloaded()
         {
             string screen = Screens(Home(AppsTab + "dump\n"))[0];
-            string[] rows = { "Recommended", "Provided by Quavilor", "Popular This Week", "New Apps", "Downloaded Apps", "Categories", "Genres", "Editor's Choice", "Settings" };
+            string[] rows = { "Recommended", "Provided by Quavilor", "Popular This Week", "New Apps", "Downloaded Apps", "Categories", "Genres", "Continue Watching", "Editor's Choice", "Settings" };
             Assert.Equal(rows, RowTitles(screen));
             Assert.Equal(20, Row(screen, "EDITORSCHOICE-0").Split('\n').Count(l => l.Contains("FluxView")));
             Assert.DoesNotContain("111299001912", Row(screen, "EDITORSCHOICE-0"));
             Assert.Contains("GET /apps/marketplace/v2/dynamic/EDITORSCHOICE/apps?", string.Join("\n", Servers.ServerHost.Requests));
+
+            // The nine best-rated apps installed: page 1 leaves 19 to show, page 2 fills the row.
+            string nine = string.Join(", ", new[] { "3202104023432", "111299001912", "3202201025678", "3202203026841", "3201807016597", "3201608010191", "3201710015037", "3201909019271", "3202012022345" }
+                .Select(id => "{\"app_id\": \"" + id + "\", \"title\": \"" + id + "\"}"));
+            screen = Screens(Home(AppsTab + "dump\n", Set(("db/was/apps", new Newtonsoft.Json.Linq.JRaw("[" + nine + "]")))))[0];
+            Assert.Equal(20, Row(screen, "EDITORSCHOICE-0").Split('\n').Count(l => l.Contains("FluxView")));
+            Assert.Contains("ImageTileBottom #AppsTab_AppContent_ImageTile \"App 1\"", Row(screen, "EDITORSCHOICE-0"));
 
             screen = Screens(Home(AppsTab + "dump\n", Set(("system_settings/StoreDemomode", 1), ("db/menu/smart_hub/homedatacontrol/defaultdisclaimeragree", 0))))[0];
             Assert.Equal(new[] { "Downloaded App", "Settings" }, RowTitles(screen));
@@ -73,6 +80,7 @@ namespace Tests
             Assert.Contains("TextBox #subTitle \"6 apps\"", Row(screen, "GROUPCONTENT-0"));
             Assert.Contains("TextBox \"Puzzle\"", Row(screen, "GENRE-0"));
             Assert.Contains("ImageTileBottom #AppsTab_SettingOption_imageTile \"App Settings\"", Row(screen, "SETTING-0"));
+            Assert.Contains("ImageTileBottom #AppsTab_AppContent_ImageTile \"Kids Cartoons\" size=40x35 image=http://apps-cdn.example/store/screenshot/3201807016597_352x198.png", Row(screen, "CONTINUE-0"));
         }
 
         [Fact]
@@ -103,7 +111,7 @@ namespace Tests
         [Fact]
         public void SelectTiles_OpenStorePages_SettingsAndLogKpi()
         {
-            string output = Home(AppsTab + "set memory/data-service/ready 1\nkey Down\nkey Return\n" + "key Down\nkey Down\nkey Down\nkey Down\nkey Down\nkey Return\nkey Down\nkey Return\nkey Down\nkey Down\nkey Return\nwait 300\n");
+            string output = Home(AppsTab + "set memory/data-service/ready 1\nkey Down\nkey Return\n" + "key Down\nkey Down\nkey Down\nkey Down\nkey Down\nkey Return\nkey Down\nkey Return\nkey Down\nkey Down\nkey Down\nkey Return\nwait 300\n");
             var launches = output.Split('\n').Where(l => l.StartsWith("launch")).ToList();
             Assert.Equal(new[]
             {
@@ -141,6 +149,13 @@ namespace Tests
             var screens = Screens(Home(AppsTab + ToDownloaded + "key Return\nwait 300\nkey Return\nwait 1000\ndump\n", notInCatalog));
             Assert.DoesNotContain("DOWNLOADED-0-3201608010191", screens[0]);
             Assert.Contains("FluxView #DOWNLOADED-0-111299001912", screens[0]);
+
+            // An update that does not fit (3 MB free): the app stays, its progress goes.
+            var full = Set(("db/was/catalog", new Newtonsoft.Json.Linq.JRaw("[{\"app_id\": \"3201608010191\", \"title\": \"TuneIn Radio\", \"size\": 20}]")), ("db/was/free_space", 3));
+            screens = Screens(Home(AppsTab + ToDownloaded + "key Return\nwait 300\nkey Return\nwait 150\ndump\nwait 1000\ndump\n", full));
+            Assert.Contains("ProgressCircle progress=50", Row(screens[0], "DOWNLOADED-0"));
+            Assert.Contains("FluxView #DOWNLOADED-0-3201608010191", screens[1]);
+            Assert.DoesNotContain("ProgressCircle", screens[1]);
         }
 
         [Fact]

@@ -77,6 +77,15 @@ namespace Home
             Vconf.SetString("memory/eden/current_page", "d/media.category");
             tab = ComponentVersionManager.Create("d/apps.tab/0", null);
             Component.Updated += c => Draw();
+            // A reloaded row gets new tile views (a failed update's progress goes with the old one).
+            Component.Reloaded += c =>
+            {
+                foreach (var t in tiles.Keys.Where(t => t.Parent == c || t.Parent?.Parent == c).ToList())
+                {
+                    tiles[t].Plugin.Destroy();
+                    tiles.Remove(t);
+                }
+            };
             Vconf.NotifyKeyChanged("memory/eden/current_tab", (n, d) =>
             {
                 BPIFactory.GetInstance().SendEvent(AppsTabShown ? BPIEvent.Show : BPIEvent.Hide);

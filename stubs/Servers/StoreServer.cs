@@ -35,7 +35,8 @@ namespace Servers
             switch (id)
             {
                 case "EDITORSCHOICE":
-                    return apps.OrderByDescending(a => (double)a["gradeAvg"]).ToList();
+                    // the same apps as ALLAPPS (more than a TV installs), best rated first
+                    return Group(store, "ALLAPPS").OrderByDescending(a => (double?)a["gradeAvg"] ?? 0).ToList();
                 case "BESTAPPS":
                     return apps.OrderByDescending(a => (int)a["popularity"]).ToList();
                 case "NEW":
@@ -178,9 +179,9 @@ namespace Servers
                     o["items"] = store["genres"].DeepClone();
                     break;
                 case "DEEPLINK":
-                    o["items"] = new JArray(((JArray)store["deeplinks"]).Select(d => new JObject
+                    // the app's members (as an app list's item), then the content to continue
+                    o["items"] = new JArray(((JArray)store["deeplinks"]).Select(d => new JObject(Item(App(store, (string)d["id"])))
                     {
-                        ["id"] = d["id"],
                         ["content_id"] = d["content_id"],
                         ["content_title"] = d["content_title"],
                         ["content_thumbnail"] = App(store, (string)d["id"])?["screenshot"],

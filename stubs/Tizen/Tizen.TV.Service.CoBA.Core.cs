@@ -161,6 +161,9 @@ namespace Tizen.TV.Service.CoBA.Core
         /// <summary>A component asked the home to redraw it (UpdateItem / UpdateAll): the home's view layer listens.</summary>
         public static event Action<Component> Updated;
 
+        /// <summary>A component re-read its children (UpdateAll): the home creates the views below it anew.</summary>
+        public static event Action<Component> Reloaded;
+
         public Component(Component parent, string classId, string instanceId)
         {
             Parent = parent;
@@ -263,6 +266,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 c.ReloadChild();
                 c.UpdateAllQuiet();
             }
+            Reloaded?.Invoke(this);
             UpdateItem();
         }
 
