@@ -82,6 +82,11 @@ namespace Tests
             Assert.Contains("\"Red Pot\"", screen);
             Assert.Contains("\"1 Main St | 123\"", screen);
             Assert.Contains("\"2 Main St\"", screen);
+
+            string one = Last(CNCapsule(Voice("'uitype':'qna','message':'ok','vivdata':{'x':1},'params':{'iflytek':{'domain':'LifeService_Restaurant','text':'hotpot','answer':{'result':["
+                + "{'name':'Red Pot','address':'1 Main St','phone':'123','img':'a.png'}]}}}") + "dump\n"));
+            Assert.Contains("\"Red Pot\"", one);
+            Assert.DoesNotContain("icon_arrow_fullque.png", one);
         }
 
         [Fact]
@@ -89,17 +94,21 @@ namespace Tests
         {
             string row = "{'title':{'text':'0{0}:00'},'sub_title':{'text':'G{0} Beijing-Shanghai'},'text_tag':[{'text':'55{0} yuan'}]}";
             string rows = string.Join(",", new[] { 1, 2, 3 }.Select(i => row.Replace("{0}", i.ToString())));
-            string screen = Last(CNCapsule(Voice("'uitype':'textandimage','message':'ok','vivdata':{'head':{'match_from':'dingdang','req_context':'Beijing to Shanghai'},'intent':{'operation':'TRAIN_TICKET'},'content_info':{'template_rsp':{'result':[" + rows + "]}}},'params':{'iflytek':{'domain':'Ticket','text':'q'}}") + "key Up\nwait 500\ndump\n"));
+            var screens = Screens(CNCapsule(Voice("'uitype':'textandimage','message':'ok','vivdata':{'head':{'match_from':'dingdang','req_context':'Beijing to Shanghai'},'intent':{'operation':'TRAIN_TICKET'},'content_info':{'template_rsp':{'result':[" + rows + "]}}},'params':{'iflytek':{'domain':'Ticket','text':'q'}}") + "key Up\nwait 500\ndump\nset memory/display_rotator/orientation Portrait\ndump\n"));
+            string screen = screens[0];
             Assert.Contains("\"Beijing to Shanghai\"", screen);
             Assert.Contains("\"Train\"", screen);
             Assert.Contains("TrainTicketItemView", screen);
             Assert.Contains("\"G3 Beijing-Shanghai\"", screen);
             Assert.Contains("\"553 yuan\"", screen);
+            Assert.Contains("\"G3 Beijing-Shanghai\"", screens[1]);
 
-            string flight = Last(CNCapsule(Voice("'uitype':'textandimage','message':'ok','vivdata':{'head':{'match_from':'dingdang','req_context':'To Chengdu'},'intent':{'operation':'FLIGHT_TICKET'},'content_info':{'template_rsp':{'result':[" + rows.Replace("G", "MU") + "]}}},'params':{'iflytek':{'domain':'Ticket','text':'q'}}") + "key Up\nwait 500\ndump\n"));
+            string twoRows = rows.Substring(0, rows.LastIndexOf(",{")).Replace("G", "MU");
+            string flight = Last(CNCapsule(Voice("'uitype':'textandimage','message':'ok','vivdata':{'head':{'match_from':'dingdang','req_context':'To Chengdu'},'intent':{'operation':'FLIGHT_TICKET'},'content_info':{'template_rsp':{'result':[" + twoRows + "]}}},'params':{'iflytek':{'domain':'Ticket','text':'q'}}") + "key Up\nwait 500\ndump\n"));
             Assert.Contains("\"Flight\"", flight);
             Assert.Contains("FlightTicketItemView", flight);
             Assert.Contains("\"MU2 Beijing-Shanghai\"", flight);
+            Assert.DoesNotContain("icon_arrow_fullque.png", flight);
         }
 
         /// <summary>A weather question (iFlytek action Weather_N) about a city on a day counted from today; the weather comes from the server replacement.</summary>

@@ -272,10 +272,7 @@ namespace Tizen.TV.Service.CNCapsule
             {
                 DisableExpand();
             }
-            else
-            {
-                AddFullListDataAsync();
-            }
+            AddFullListDataAsync();
             base.ShowView();
         }
         public override void Dispose()

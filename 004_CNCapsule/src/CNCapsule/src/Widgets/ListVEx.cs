@@ -28,7 +28,6 @@ namespace Tizen.TV.Service.CNCapsule
 
         public void ResetData()
         {
-            data?.Clear();
             GetBridge()?.NotifyDataReset();
         }
 

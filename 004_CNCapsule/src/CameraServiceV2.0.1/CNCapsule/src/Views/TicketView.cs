@@ -305,9 +305,8 @@ namespace Tizen.TV.Service.CNCapsule
             //create full view
             if (TicketViewPresenter.Instance.items.Count < 3) {
                 DisableExpand();
-            } else {
-                AddFullListDataAsync();
             }
+            AddFullListDataAsync();
         }
 
         public override void Dispose()
