@@ -58,7 +58,8 @@ namespace Tests
             string Kept(long ageMs) => JsonConvert.ToString(new JObject { ["timestamp"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - ageMs, ["countrycode"] = "US", ["vdlangcode"] = "en_US", ["cache_data"] = cached.ToString(Formatting.None) }.ToString(Formatting.None)).Trim('"');
             before = Rec4Search();
             screen = Screens(SearchAll(Settle + "dump\n", settings: Ug(new Dictionary<string, object> { ["local_storage/ug_data"] = Kept(600000) }))).Last();
-            Assert.Single(screen.Split('\n'), l => l.Contains("UGThumbView "));
+            // its image from the image cache (the first run above fetched it), not the default thumbnail with the title
+            Assert.Single(screen.Split('\n'), l => l.Contains("UGThumbView ") && l.Contains("ImageCache/"));
             Assert.Equal(before, Rec4Search());
             SearchAll(Settle, settings: Ug(new Dictionary<string, object> { ["local_storage/ug_data"] = Kept(7200000) }));
             Assert.Equal(before + 1, Rec4Search());
@@ -168,6 +169,7 @@ namespace Tests
                 + "bixby TVSearchAll.Search action=getTVStatus\nbixby TVSearchAll.Search action=getTVChannel\n"
                 + "bixby TVSearchAll.Search action=getTVInfo\nbixby TVSearchAll.Search action=GetTVInfoWithTVPlus\n"
                 + "bixby TVSearchAll.Search action=search keyword=news caller=bixby\n" + Settle + "dump\n"
+                + "bixby TVSearchAll.Search action=post_search keyword=\"something scary\" body=\"{\\\"fields\\\":[{\\\"field\\\":\\\"title\\\",\\\"keyword\\\":\\\"horror\\\"}]}\"\n" + Settle + "dump\n"
                 + "bixby tvLauncher.Open\nwait 300\nbixby tvLauncher.Close\nwait 300\n",
                 "--extra preloading=true",
                 new Dictionary<string, object> { ["system_settings/TV_INFO_COUNTRY_IP_CONTROL"] = "IP", ["db/mvpd_list/is_ipcontrol"] = "IP", ["db/mw/mso_config"] = JsonConvert.ToString(JsonConvert.SerializeObject(new { config = new { source = "1", eTvSourceType = "1", strDeviceType = "", strHeadendId = "", strLineUpID = "", strTvSource = "TV" } })).Trim('"') });
@@ -177,14 +179,16 @@ namespace Tests
             Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.searchall Operation=DeepLink RelocateBelowApp=com.quavilor.tv.searchall PayLoad=cook1", lines);
             Assert.Contains("launch 3201601007625 CallerId=com.quavilor.tv.searchall Operation=default RelocateBelowApp=com.quavilor.tv.searchall", lines);
             Assert.Contains("launch org.tizen.tv-viewer", lines);
-            Assert.Contains(lines, l => l.StartsWith("bixby-reply TVSearchAll.Search {\"gpmurl_eden\"") && l.Contains("\"is_ipcontrol\":\"IP\""));
+            Assert.Contains(lines, l => l.StartsWith("bixby-reply TVSearchAll.Search {\"gpmurl_eden\"") && l.Contains("\"is_ipcontrol\":\"IP\"")
+                && l.Contains("\"psid\":\"PSID-0001\",\"duid\":\"DUID-0001\",\"atoken\":\"atoken-0001\"") && l.Contains("\"modelid\":\"QN65Q80C\""));
             Assert.Contains(lines, l => l.StartsWith("bixby-reply TVSearchAll.Search [{\"ch_type\":\"IP\",\"ch_name\":\"KCBS\""));
             Assert.Equal(2, lines.Count(l => l.StartsWith("bixby-reply TVSearchAll.Search {\"tv_status\":{") && l.Contains("\"channel_array\":[{")));
-            string screen = Screens(output).Last();
+            string screen = Screens(output)[0];
             Assert.Contains("InputFieldWide #InputFieldW input=\"news\"", screen);
             Assert.Contains("AppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png *", screen);
             Assert.DoesNotContain("LandingPageView", screen);
-            Assert.Equal(7, lines.Count(l => l.StartsWith("bixby-reply ") && l.EndsWith("{\"result_code\":\"SUCCESS\"}")));
+            Assert.Contains("TextBox #titleText \"Late Horror Hour\"", Screens(output)[1]);
+            Assert.Equal(8, lines.Count(l => l.StartsWith("bixby-reply ") && l.EndsWith("{\"result_code\":\"SUCCESS\"}")));
         }
             [Fact]
         public void VoiceFramework_AnUtteranceBecomesTheVoiceSearch_MoreGoesFullScreen_AnOrdinalOpensThatItem()
@@ -199,6 +203,9 @@ namespace Tests
             Assert.Contains("NList #best_match size=0x39\n                AppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png *", screens[1]);
             Assert.Single(output.Split('\n'), l => l.StartsWith("launch 3201601007625 CallerId=com.quavilor.tv.searchall Operation=default"));
             Assert.True(Servers.ServerHost.Requests.Count(r => r.StartsWith("POST /searchall/service/v7/programs?") && r.Contains("&sentence=news&") && r.Contains("&method=voice&")) > before);
+            // the server filters on the keywords of the request's fields, not on the whole sentence
+            string fields = Screens(SearchAll("wait 500\nmessage voice kind=search utterance=\"find the ocean documentary\" title=ocean\n" + Settle + "dump\n", "--extra preloading=true")).Last();
+            Assert.Contains("TextBox #titleText \"Ocean Deep\"", fields);
         }
 
         [Fact]
@@ -263,7 +270,7 @@ namespace Tests
         {
             Servers.ServerHost.Start();
             string screen = Screens(SearchAll("wait 500\ntext news\n" + Settle + "key Down\nkey Return\nwait 500\nappcontrol\nwait 300\nkey XF86Back\nwait 300\nappcontrol\nwait 500\ndump\n")).Last();
-            Assert.Contains("NList #RecentSearchSelection size=0x42\n              RecentAppsThumbView size=23x23 image=http://127.0.0.1:18080/img/3201907018807.png *", screen);
+            Assert.Contains("NList #RecentSearchSelection size=0x42\n              RecentAppsThumbView size=23x23 image=data/home/owner/apps_rw/com.quavilor.tv.searchall/shared/trusted/RecentSelectionImageCache/", screen);
             Assert.Contains("KButtonBasicText #keyword_item \"news\"", screen);
         }
     }

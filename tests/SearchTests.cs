@@ -123,7 +123,7 @@ namespace Tests
             string output = SearchAll(Settle + "key Return\n" + Settle + "key XF86Back\nappcontrol\n" + Settle + "dump\n", "--extra keyword=youtube");
             Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.searchall Operation=default", output);
             string landing = Screens(output).Last();
-            Assert.Contains("RecentAppsThumbView size=23x23 image=http://127.0.0.1:18080/img/111299001912.png", landing);
+            Assert.Contains("RecentAppsThumbView size=23x23 image=data/home/owner/apps_rw/com.quavilor.tv.searchall/shared/trusted/RecentSelectionImageCache/", landing);
             Assert.Contains("KButtonBasicText #keyword_item \"youtube\"", landing);
             Assert.Contains("hint=\"Search Movies, TV Shows, YouTube, Apps and more\"", landing);
         }
@@ -159,8 +159,11 @@ namespace Tests
             Servers.ServerHost.Start();
             Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.searchall Operation=DeepLink RelocateBelowApp=com.quavilor.tv.searchall PayLoad=moon9", SearchAll(Settle + "key Return\n" + Settle, "--extra keyword=moon"));
             Assert.Contains("setting memory/tvservice/current_service 1001", SearchAll(Settle + "key Return\nwait 300\nget memory/tvservice/current_service\n", "--extra keyword=storm"));
-            string detail = Screens(SearchAll(Settle + "key Return\nwait 300\ndump\n", "--extra keyword=ocean")).Last();
-            Assert.Contains("TextLabel #ContentsBrowserDetail \"content ocean3 {\"uuid\":", detail);
+            var detail = Screens(SearchAll(Settle + "key Return\nwait 300\ndump\nkey XF86Back\nwait 300\ndump\n", "--extra keyword=ocean"));
+            Assert.Contains("TextLabel #ContentsBrowserDetail \"content ocean3 {\"uuid\":", detail[0]);
+            // Back on the detail view calls search's exit callback: the results show again
+            Assert.Contains("NList #best_match", detail[1]);
+            Assert.DoesNotContain("ContentsBrowserDetail", detail[1]);
         }
 
         [Fact]
@@ -281,6 +284,10 @@ namespace Tests
             Assert.Contains("TextBox #titleText \"Moon Voyage\"", movie);
             Assert.Contains("ImageBox #cpLogos_0 image=http://127.0.0.1:18080/img/videobox.png", movie);
             Assert.Contains("TextBox #priceText \"Free\"", movie);
+            string offers = Screens(SearchAll(Settle + "dump\n", "--extra keyword=deep")).Last();
+            Assert.Contains("ImageBox #cpLogos_1 image=http://127.0.0.1:18080/img/tunein.png", offers);
+            Assert.Contains("TextBox #moreCountText \"+1\"", offers);
+            Assert.Contains("TextBox #addtionalInfoText_1 \"TV-G\"", offers);
             string channel = Screens(SearchAll(Settle + "dump\n", "--extra keyword=evening")).Last();
             Assert.Contains("TextBox #channelNumText \"Channel 4-1\"", channel);
             Assert.Contains("ProgressBarStack value=30/60", channel);

@@ -91,6 +91,14 @@ namespace Servers
             {
                 Requests.Add(req.HttpMethod + " " + req.Url.PathAndQuery);
             }
+            if (req.Url.AbsolutePath.StartsWith("/img/"))
+            {
+                // the images that the data names are one blank placeholder
+                ctx.Response.ContentType = "image/png";
+                ctx.Response.OutputStream.Write(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "blank.png")));
+                ctx.Response.Close();
+                return;
+            }
             int status;
             JToken answer;
             try
@@ -151,7 +159,7 @@ namespace Servers
                 {
                     return (401, Error("1024103", "invalid access token"));
                 }
-                return SearchAll(segments[3], req.QueryString["sentence"] ?? "");
+                return SearchAll(segments[3], req.QueryString["sentence"] ?? "", body);
             }
             return (404, Error("ERR404", "no such path: " + path));
         }
@@ -203,15 +211,18 @@ namespace Servers
             return (404, Error("ERR404", "no such path"));
         }
 
-        /// <summary>The search back end: /searchall/service/v7/programs (the contents whose title holds the keyword),
-        /// /keywords (up to 7 titles that start with or hold it), /domains, /sentences (recorded). A channel's schedule is the hour around now.</summary>
-        private static (int, JToken) SearchAll(string api, string keyword)
+        /// <summary>The search back end: /searchall/service/v7/programs (the contents whose title holds the keyword, or one of the
+        /// keywords of a voice request's fields, search.queries[].fields[], in the POST body), /keywords (up to 7 titles that start
+        /// with or hold it), /domains, /sentences (recorded). A channel's schedule is the hour around now.</summary>
+        private static (int, JToken) SearchAll(string api, string keyword, string body)
         {
             var search = data["searchall"];
-            var found = search["tvcontent"].Where(c => Title(c).IndexOf(keyword, StringComparison.OrdinalIgnoreCase) >= 0 && keyword.Length > 0).Select(c =>
+            var fields = api == "programs" && body.Length > 0 ? JObject.Parse(body).SelectTokens("search.queries[*].fields[*].keyword").Select(k => (string)k).ToList() : new List<string>();
+            var keywords = fields.Count > 0 ? fields : new List<string> { keyword };
+            var found = search["tvcontent"].Where(c => keywords.Any(k => k.Length > 0 && Title(c).IndexOf(k, StringComparison.OrdinalIgnoreCase) >= 0)).Select(c =>
             {
                 var o = (JObject)c.DeepClone();
-                o["scores"]["match"] = string.Equals(Title(c), keyword, StringComparison.OrdinalIgnoreCase) ? "EXACT" : "PARTIAL";
+                o["scores"]["match"] = keywords.Any(k => string.Equals(Title(c), k, StringComparison.OrdinalIgnoreCase)) ? "EXACT" : "PARTIAL";
                 foreach (var schedule in o.Descendants().OfType<JObject>().Where(j => j.Parent is JProperty { Name: "schedule" } || j.Parent?.Parent is JProperty { Name: "schedules" }).ToList())
                 {
                     schedule["start_time"] = DateTime.UtcNow.AddMinutes(-30).ToString("yyyy-MM-ddTHH:mm:ssZ");

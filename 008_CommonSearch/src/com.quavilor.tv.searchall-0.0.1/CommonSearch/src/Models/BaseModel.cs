@@ -10,7 +10,7 @@ namespace Tizen.TV.Service.CommonSearch
 {
     public class BaseModel
     {
-        // Item view types of the results (CommonDefine.ItemViewType), and the kinds no model here produces
+        // Item view types of the results (CommonDefine.ItemViewType)
         public const int APPS = CommonDefine.ItemViewType.THUMB_APPS_VIEW;
         public const int Program = CommonDefine.ItemViewType.THUMB_PROGRAM_VIEW;
         public const int LIVE_TV = CommonDefine.ItemViewType.THUMB_CHANNEL_VIEW;
@@ -19,16 +19,16 @@ namespace Tizen.TV.Service.CommonSearch
         public const int YOUTUBE_LIST = CommonDefine.ItemViewType.THUMB_YOUTUBE_VIEW;
         public const int VOD = CommonDefine.ItemViewType.THUMB_UG_VIEW;
         public const int GAME = CommonDefine.ItemViewType.THUMB_GAME_VIEW;
-        public const int LOCK_VOD = 101;
-        public const int LOCK_PROGRAM = 102;
-        public const int SHOW_MODEL = 103;
-        public const int EDITORIAL_APPS = 104;
-        public const int PEOPLE_MODEL = 105;
-        public const int RECOMMENDRESULT = 106;
-        public const int PEOPLERESULT = 107;
-        public const int CHANNEL_LIST = 108;
-        public const int HYBRID_EPG = 109;
-        public const int EDITORIAL_GAME = 110;
+        public const int LOCK_VOD = CommonDefine.ItemViewType.THUMB_UG_MORE_VIEW;
+        public const int LOCK_PROGRAM = CommonDefine.ItemViewType.THUMB_PROGRAM_MORE_ICON_VIEW;
+        public const int SHOW_MODEL = CommonDefine.ItemViewType.RECENT_THUMB_PROGRAM_VIEW;
+        public const int EDITORIAL_APPS = CommonDefine.ItemViewType.RECENT_THUMB_APPS_VIEW;
+        public const int PEOPLE_MODEL = CommonDefine.ItemViewType.THUMB_ART_VIEW;
+        public const int RECOMMENDRESULT = CommonDefine.ItemViewType.THUMB_AMBIENT_VIEW;
+        public const int PEOPLERESULT = CommonDefine.ItemViewType.THUMB_USB_VIEW;
+        public const int CHANNEL_LIST = CommonDefine.ItemViewType.RECENT_THUMB_ART_VIEW;
+        public const int HYBRID_EPG = CommonDefine.ItemViewType.RECENT_THUMB_AMBIENT_VIEW;
+        public const int EDITORIAL_GAME = CommonDefine.ItemViewType.RECENT_THUMB_GAME_VIEW;
         public const int APP_UNINSTALLED = CommonDefine.AppState.UN_INSTALLED;
 
         /// <summary>What each addtext[] entry holds.</summary>
