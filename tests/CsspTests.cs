@@ -121,11 +121,12 @@ namespace Tests
         [Fact]
         public void Bnr_RestoreFillsTheZipAndChoosesTheRestoredProvider()
         {
-            string backup = "{\"zipcode\":{\"zipcode\":\"90001\",\"cityname\":\"90001\"},\"devicetype\":\"X\",\"mbrname\":\"DIRECTV\",\"lineupid\":\"L-200-1\",\"providername\":\"DIRECTV Satellite\","
+            string backup = "{\"zipcode\":{\"zipcode\":\"10001\",\"cityname\":\"10001\"},\"devicetype\":\"X\",\"mbrname\":\"DIRECTV\",\"lineupid\":\"L-200-1\",\"providername\":\"DIRECTV Satellite\","
                 + "\"source\":{\"etvsource\":9,\"etvsourcetype\":2,\"antennamode\":0,\"servicemode\":1},\"mso\":{\"id\":\"200\",\"name\":\"DIRECTV\"},\"countrycode\":\"US\"}";
             string output = Cssp($"set db/bnr/<BNR_APP_ID> {backup}\nset memory/bnr/trigger restore\n" + Settle + Show("ZipCodePage") + "dump\n" + Show("ProviderSelPage")
-                + "set memory/bnr/trigger backup\nget memory/bnr/report/<BNR_APP_ID>\n");
-            Assert.Contains("CSSPInputFieldS input=\"90001\"", Screens(output)[0]);
+                + "set memory/bnr/trigger backup\nget memory/bnr/report/<BNR_APP_ID>\n" + Show("ProviderCompletePage") + "dump\n");
+            Assert.Contains("CSSPInputFieldS input=\"10001\"", Screens(output)[0]);
+            Assert.Contains("Service Provider: DIRECTV Satellite", Screens(output)[1]);
             Assert.Contains("kpi 21_tvpnp PROVIDER EV006 {zc=Y;provider=DIRECTV Satellite;device=X;autoselected=Y}", output);
             Assert.Contains("setting memory/bnr/report/<BNR_APP_ID> success", output);
         }

@@ -807,6 +807,7 @@ namespace CSServiceProvider
                     && restoreData.strMbrName == lineupList[i].msoMbrName && restoreData.strLineUpID == lineupList[i].lineupID)
                 {
                     Log.Err($"find same provider,skip directly: {i}");
+                    selectedIdx = i;
                     SliveProvider.Instance.SetFixedMsoData(ref curSetInfo, i);
                     return true;
                 }
