@@ -1850,20 +1850,20 @@ namespace Tizen.TV.FLUX.Component
         internal override bool OnKeyInternal(Key key)
         {
             var focused = FocusManager.Instance.Current;
-            if (key.State != Key.StateType.Down || focused == null || ButtonCount == 0)
+            if (focused == null || ButtonCount == 0)
             {
                 return false;
             }
             if (focused == GetElement("Button" + (FocusedButtonIndex + 1)))
             {
-                if (key.KeyPressedName == "Up" || key.KeyPressedName == "Down")
+                if (key.State == Key.StateType.Down && (key.KeyPressedName == "Up" || key.KeyPressedName == "Down"))
                 {
                     FocusedButtonIndex += key.KeyPressedName == "Down" ? 1 : -1;
                     return true;
                 }
                 return key.KeyPressedName != "Left" && key.KeyPressedName != "Right" && base.OnKeyInternal(key);
             }
-            if (key.KeyPressedName == "Right" && GetElement("Custom") is View custom && focused.IsInside(custom))
+            if (key.State == Key.StateType.Down && key.KeyPressedName == "Right" && GetElement("Custom") is View custom && focused.IsInside(custom))
             {
                 FocusedButtonIndex = FocusedButtonIndex; // the setter focuses the button
                 return true;
