@@ -41,7 +41,7 @@ namespace Tests
             Assert.Contains("MainAppItemView #MainView.AppList1,00 \"Space Racer\"", screen);
             Assert.Contains("/apps_icon/all/111299001912/icon.png", screen);
             Assert.Contains("TextBox \"Games\"", screen);
-            Assert.Contains("MainView.GenreList4,00", screen);
+            Assert.Contains("MainGenreListItemView #MainView.GenreList4,00 size=36x15\n            Layout\n              ImageBox image=http://apps-cdn.example/store/genre/PUZZLE.svg\n              Layout\n                TextBox \"Puzzle\"", screen);
             Assert.Contains("MainDeeplinkListItemView #MainView.DeepLinkList,00 \"The Big Trip\"", screen);
         }
 
@@ -107,9 +107,11 @@ namespace Tests
         [Fact]
         public void OpenItem_AnAppNotInstalledOpensItsDetail()
         {
-            string screen = Screens(Store(Settle + "key Down\nkey Return\n" + Settle + "dump\n")).Last();
-            Assert.Contains("TextBox #AppTitle \"Space Racer\"", screen);
-            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Install\"", screen);
+            var screens = Screens(Store(Settle + "key Down\nkey Return\n" + Settle + "dump\nkey Return\n" + Settle + "key XF86Back\n" + Settle + "dump\n", settings: SignedIn));
+            Assert.Contains("TextBox #AppTitle \"Space Racer\"", screens[0]);
+            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Install\"", screens[0]);
+            // Installed there, it heads the Downloaded row.
+            Assert.Contains("MainDownloadListItemView #MainView.DownloadList,00 size=18x18 image=/opt/share/webappservice/apps_icon/all/3202104023432/icon.png", screens[1]);
         }
 
         [Fact]
@@ -292,6 +294,13 @@ namespace Tests
             var screens = Screens(Store(Settle + "key Return\nwait 50\ndump\n" + Settle + "dump\n", "--extra Sub_Menu=detail --extra widget_id=3202203026841", SignedIn));
             Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Cancel\"", screens[0]);
             Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Open\"", screens[1]);
+
+            // Cancel while it installs: it stays uninstalled.
+            var slow = SignedIn;
+            slow["db/was/install_time"] = 3000;
+            screens = Screens(Store(Settle + "key Return\nwait 50\nkey Return\nwait 300\ndump\nwait 4000\ndump\n", "--extra Sub_Menu=detail --extra widget_id=3202203026841", slow));
+            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Install\"", screens[0]);
+            Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Install\"", screens[1]);
         }
 
         [Fact]

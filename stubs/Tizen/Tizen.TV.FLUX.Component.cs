@@ -1980,7 +1980,7 @@ namespace Tizen.TV.FLUX.Component
     /// <summary>Card presets by name: a RoundedCard of a preset builds the preset's element tree.</summary>
     public static class PresetManager
     {
-        internal static readonly Dictionary<string, global::System.Type> Presets = new Dictionary<string, global::System.Type>();
+        internal static readonly Dictionary<string, global::System.Type> Presets = new Dictionary<string, global::System.Type> { ["C_HorizontalCard_01"] = typeof(HorizontalCardPreset) };
 
         public static void RegisterPreset(string name, global::System.Type preset)
         {
@@ -1996,6 +1996,18 @@ namespace Tizen.TV.FLUX.Component
         public void AddToElementTree(string id, FluxView view)
         {
             Tree.Add(new KeyValuePair<string, FluxView>(id, view));
+        }
+    }
+
+    /// <summary>The platform's common horizontal card (a program may register its own under the name): an image beside a title.</summary>
+    internal class HorizontalCardPreset : CardPresetBase
+    {
+        public HorizontalCardPreset()
+        {
+            AddToElementTree("1-2", new Layout(LayoutTypes.Horizontal));
+            AddToElementTree("1-2-1", new ImageBox());
+            AddToElementTree("1-2-2", new Layout());
+            AddToElementTree("1-2-2-1", new TextBox());
         }
     }
 
