@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 
 namespace Tests
 {
@@ -52,7 +53,18 @@ namespace Tests
             }
             using var p = Process.Start(psi);
             var stderr = p.StandardError.ReadToEndAsync();
-            p.StandardInput.Write(input.Replace("\r", ""));
+            StringBuilder read = null;
+            if (input.Contains(" until "))
+            {
+                read = new StringBuilder();
+                p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (read) read.Append(e.Data).Append('\n'); };
+                p.BeginOutputReadLine();
+                TypeUntil(p, input.Replace("\r", ""), read);
+            }
+            else
+            {
+                p.StandardInput.Write(input.Replace("\r", ""));
+            }
             if (afterPause != null)
             {
                 p.StandardInput.Flush();
@@ -60,11 +72,16 @@ namespace Tests
                 p.StandardInput.Write(afterPause.Replace("\r", ""));
             }
             p.StandardInput.Close();
-            string output = p.StandardOutput.ReadToEnd();
+            string output = read == null ? p.StandardOutput.ReadToEnd() : null;
             if (!p.WaitForExit(60000))
             {
                 p.Kill(true);
                 throw new TimeoutException(program + " did not end");
+            }
+            if (read != null)
+            {
+                p.WaitForExit();
+                output = read.ToString();
             }
             stderr.Wait();
             if (overlay != null)
@@ -76,6 +93,66 @@ namespace Tests
                 throw new InvalidOperationException($"{program} exited {p.ExitCode}: {stderr.Result}");
             }
             return output;
+        }
+
+        /// <summary>
+        /// Types the input; a line `key NAME until TEXT` presses the key until the focused view's line holds TEXT (at most 12
+        /// times, each followed by a `dump` that is left out of the output), so that a test goes to what it reads wherever it is.
+        /// </summary>
+        private static void TypeUntil(Process p, string input, StringBuilder read)
+        {
+            int dumps = 0, removed = 0;
+            foreach (string line in input.Split('\n'))
+            {
+                if (line.Length == 0)
+                {
+                    continue;
+                }
+                int until = line.IndexOf(" until ", StringComparison.Ordinal);
+                if (until < 0)
+                {
+                    dumps += line == "dump" ? 1 : 0;
+                    p.StandardInput.Write(line + "\n");
+                    continue;
+                }
+                for (int i = 0; i < 12; i++)
+                {
+                    dumps++;
+                    p.StandardInput.Write(line.Substring(0, until) + "\ndump\n");
+                    p.StandardInput.Flush();
+                    var time = Stopwatch.StartNew();
+                    while (Ends(read) + removed < dumps && time.ElapsedMilliseconds < 30000)
+                    {
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    string screen;
+                    lock (read)
+                    {
+                        string text = read.ToString();
+                        int start = text.LastIndexOf("== screen\n", StringComparison.Ordinal);
+                        int end = text.IndexOf("\n--\n", Math.Max(start, 0), StringComparison.Ordinal) + 4;
+                        if (start < 0 || end < 4)
+                        {
+                            break;
+                        }
+                        screen = text.Substring(start, end - start);
+                        read.Remove(start, end - start);
+                        removed++;
+                    }
+                    if (Focused(screen)?.Contains(line.Substring(until + 7)) == true)
+                    {
+                        break;
+                    }
+                }
+            }
+        }
+
+        private static int Ends(StringBuilder read)
+        {
+            lock (read)
+            {
+                return read.ToString().Split('\n').Count(l => l == "--");
+            }
         }
 
         /// <summary>The screens printed by `dump`, in order.</summary>

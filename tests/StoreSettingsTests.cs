@@ -45,7 +45,7 @@ namespace Tests
         public void LongPress_AddToHomeReinstallOrCancelDeleteViewDetails()
         {
             var settings = new Dictionary<string, object> { ["memory/sso/login_status"] = 1, ["db/was/install_time"] = 5000 };
-            string output = Store(Settle + "key Down\nkey Down\n" + LongPress + "dump\nkey Return\nwait 300\n"
+            string output = Store(Settle + "key Down until #MainView.DownloadList\n" + LongPress + "dump\nkey Return\nwait 300\n"
                 + LongPress + "key Down\nkey Down\nkey Return\nwait 50\n" + LongPress + "dump\nkey Return\nwait 6000\ndump\n"
                 + LongPress + "key Down\nkey Return\nwait 300\ndump\nkey Left\nkey Return\nwait 500\ndump\n"
                 + LongPress + "key Down\nkey Down\nkey Down\nkey Return\n" + Settle + "dump\n", settings: settings);
@@ -79,7 +79,7 @@ namespace Tests
         {
             var apps = JArray.Parse("[{'app_id':'3201608010191','title':'TuneIn Radio','tizen_id':'tunein.Main'},{'app_id':'111299001912','title':'VideoBox','tizen_id':'videobox.Main'}]");
             var developer = new Dictionary<string, object> { ["system_settings/DeveloperModeEnable"] = 1, ["db/was/server_type"] = "development", ["db/was/apps"] = apps };
-            string output = Store(Settle + "key Down\nkey Down\n" + LongPress + "dump\nkey Down\nkey Down\nkey Down\nkey Down\nkey Return\nwait 500\nget db/rwi/inspected_appid\n", settings: developer);
+            string output = Store(Settle + "key Down until #MainView.DownloadList\n" + LongPress + "dump\nkey Down\nkey Down\nkey Down\nkey Down\nkey Return\nwait 500\nget db/rwi/inspected_appid\n", settings: developer);
             Assert.Equal("Open With Inspector", Options(Screens(output)[0]).Last());
             Assert.Contains("setting db/rwi/inspected_appid videobox.Main", output);
             Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.store Operation=default", output);
@@ -164,7 +164,7 @@ namespace Tests
             Assert.Contains("PopupRight #DeleteAppPopupView title=\"Delete App\"", screens[1]);
             Assert.Contains("DeleteAppsItemView #DeleteAppPopupView.List,00 \"VideoBox\"", screens[1]);
 
-            string signIn = Screens(Store(Settle + "key Down\nkey Down\n" + LongPress + "key Down\nkey Down\nkey Return\nwait 300\ndump\n")).Last();
+            string signIn = Screens(Store(Settle + "key Down until #MainView.DownloadList\n" + LongPress + "key Down\nkey Down\nkey Return\nwait 300\ndump\n")).Last();
             Assert.Contains("PopupBottom #SAFMessageBox title=\"Sign In\" \"You need to sign in to your Quavilor account to use this app. Sign in now?\"", signIn);
         }
 

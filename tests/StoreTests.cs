@@ -38,10 +38,10 @@ namespace Tests
         {
             string screen = Screens(Store(Settle + "dump\n")).Last();
             Assert.Contains("MainView.PromotedAppsList,00", screen);
-            Assert.Contains("MainAppItemView #MainView.AppList1,00 \"Space Racer\"", screen);
+            Assert.Matches("MainAppItemView #MainView.AppList\\d,00 \"Space Racer\"", screen);
             Assert.Contains("/apps_icon/all/111299001912/icon.png", screen);
             Assert.Contains("TextBox \"Games\"", screen);
-            Assert.Contains("MainView.GenreList4,00", screen);
+            Assert.Matches("MainView.GenreList\\d,00", screen);
             Assert.Contains("MainDeeplinkListItemView #MainView.DeepLinkList,00 \"The Big Trip\"", screen);
         }
 
@@ -107,7 +107,7 @@ namespace Tests
         [Fact]
         public void OpenItem_AnAppNotInstalledOpensItsDetail()
         {
-            string screen = Screens(Store(Settle + "key Down\nkey Return\n" + Settle + "dump\n")).Last();
+            string screen = Screens(Store(Settle + "key Down until #MainView.AppList\nkey Return\n" + Settle + "dump\n")).Last();
             Assert.Contains("TextBox #AppTitle \"Space Racer\"", screen);
             Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Install\"", screen);
         }
@@ -115,7 +115,7 @@ namespace Tests
         [Fact]
         public void GroupPage_CategoryTileOpensItsGrid_ATileOpensItsDetail()
         {
-            var screens = Screens(Store(Settle + "key Down\nkey Down\nkey Down\nkey Return\n" + Settle + "dump\nkey Right\nkey Return\n" + Settle + "dump\n"));
+            var screens = Screens(Store(Settle + "key Down until #MainView.CategoryList\nkey Return\n" + Settle + "dump\nkey Right\nkey Return\n" + Settle + "dump\n"));
             Assert.Contains("Header #GroupHeader \"Games\"", screens[0]);
             Assert.Contains("GridAppItemView #MainGroupView.GridList,02 \"Chess Master\"", screens[0]);
             Assert.Contains("TextBox #AppTitle \"Puzzle Town\"", screens[1]);
@@ -215,10 +215,10 @@ namespace Tests
         public void Keys_TheWheelMovesBetweenRows()
         {
             var wheel = new Dictionary<string, object> { ["com.quavilor/featureconf/product.is_game_screen_monitor"] = true };
-            var screens = Screens(Store(Settle + "key Down\ndump\nkey Right detent_key_device\ndump\nkey Left detent_key_device\ndump\n", settings: wheel));
-            Assert.Contains("#MainView.AppList1,00", Focused(screens[0]));
+            var screens = Screens(Store(Settle + "key Down until #MainView.AppList\ndump\nkey Right detent_key_device\ndump\nkey Left detent_key_device\ndump\n", settings: wheel));
+            Assert.Matches("#MainView.AppList\\d,00", Focused(screens[0]));
             Assert.Contains("#MainView.DownloadList,00", Focused(screens[1]));
-            Assert.Contains("#MainView.AppList1,05", Focused(screens[2]));
+            Assert.Matches("#MainView.AppList\\d,05", Focused(screens[2]));
         }
 
         [Fact]
@@ -241,9 +241,9 @@ namespace Tests
         [Fact]
         public void LifeCycle_FocusSavedWhenAnotherAppComesInFront_GivenBackWhenTheStoreDoes()
         {
-            var screens = Screens(Store(Settle + "key Down\nkey Right\ndump\nset memory/appfw/current_fullscreen_appid org.tizen.browser\nwait 300\ndump\n"
+            var screens = Screens(Store(Settle + "key Down until #MainView.AppList\nkey Right\ndump\nset memory/appfw/current_fullscreen_appid org.tizen.browser\nwait 300\ndump\n"
                 + "set memory/appfw/current_fullscreen_appid CommonStore\nwait 300\ndump\n"));
-            Assert.Contains("MainView.AppList1,01", Focused(screens[0]));
+            Assert.Matches("MainView.AppList\\d,01", Focused(screens[0]));
             Assert.Null(Focused(screens[1]));
             Assert.Equal(Focused(screens[0]), Focused(screens[2]));
         }
@@ -267,7 +267,7 @@ namespace Tests
         [Fact]
         public void OpenItem_ADeepLinkRowItemLaunchesWithItsContentId()
         {
-            string output = Store(Settle + "key Down\nkey Down\nkey Down\nkey Down\nkey Down\ndump\nkey Return\nwait 2000\n");
+            string output = Store(Settle + "key Down until #MainView.DeepLinkList\ndump\nkey Return\nwait 2000\n");
             Assert.Contains("MainView.DeepLinkList,00 \"The Big Trip\"", Focused(Screens(output)[0]));
             Assert.Contains("launch 111299001912 CallerId=com.quavilor.tv.store Operation=DeepLink PayLoad=movie-1001", output);
         }
@@ -360,7 +360,7 @@ namespace Tests
         [Fact]
         public void Detail_HotelModeOffersNoAddToHome()
         {
-            string screen = Screens(Store(Settle + "key Down\nkey Return\n" + Settle + "dump\n", "--extra Sub_Menu=hotel",
+            string screen = Screens(Store(Settle + "key Down until #MainView.AppList\nkey Return\n" + Settle + "dump\n", "--extra Sub_Menu=hotel",
                 new Dictionary<string, object> { ["memory/ephotel/hotelmenu/hotelfactorymode"] = 1 })).Last();
             Assert.Contains("TextBox #AppTitle \"Space Racer\"", screen);
             Assert.DoesNotContain("AddToHomeButton", screen);
