@@ -71,11 +71,14 @@ namespace Tests
         [Fact]
         public void SmartHubInfo_ShowsTheDiagnostics_BackClosesThem()
         {
-            var screens = Screens(Store(Settle + "dump\nkey XF86Back\nwait 300\ndump\n", "--extra Sub_Menu=smartHubInfo"));
+            var screens = Screens(Store(Settle + "dump\nkey XF86Back\nwait 300\ndump\nkey XF86Back\n" + Settle + "dump\n", "--extra Sub_Menu=smartHubInfo"));
             Assert.Contains("PopupBottom #SmartHubInfoPopup title=\"Information\"", screens[0]);
             Assert.Contains("[1] apps_db_status : ready\n[2] category_type", screens[0]);
             Assert.Contains("[13] model_id : QN65Q80C", screens[0]);
             Assert.DoesNotContain("SmartHubInfoPopup", screens[1]);
+            // Back again, on the page under the popup, goes to the home page
+            Assert.Contains("Header #MainHeader \"Apps\"", screens[2]);
+            Assert.StartsWith("MainPromotedAppListItemView #MainView.PromotedAppsList,00", Focused(screens[2]));
         }
 
         [Fact]

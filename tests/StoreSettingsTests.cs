@@ -18,16 +18,18 @@ namespace Tests
         [Fact]
         public void Header_UpdateAllAutoUpdateMemoryCopyright_EuUserCount_BrazilLockSwitch()
         {
-            string output = Store(Settle + "dump\nkey Up\nkey Return\nwait 500\nkey Down\nkey Down\nkey Return\nget db/apps/auto_update\nkey Up\nkey Return\nwait 300\ndump\n", SettingsPage);
+            string output = Store(Settle + "dump\nkey Up\nkey Return\nwait 3000\nkey Return\nwait 300\ndump\nkey Down\nkey Down\nkey Return\nget db/apps/auto_update\nkey Up\nkey Return\nwait 300\ndump\n", SettingsPage);
             var screens = Screens(output);
+            Assert.Matches(@"speak Settings, Used [\d.]+ GB, AVAILABLE [\d.]+ GB, \d+%, ", output);
             Assert.Contains("ProgressBarStack #SettingProgressBar value=", screens[0]);
             Assert.Contains("\"Used\"", screens[0]);
             Assert.Contains("SettingList,00 size=18x18 icons=i_icon_thumbnailinfo_update image=/opt/share/webappservice/apps_icon/all/3201608010191", screens[0]);
-            Assert.DoesNotContain("i_icon_thumbnailinfo_update", screens[1]);
+            Assert.Contains("PopupToast \"This function is unavailable: your apps are up to date.\"", screens[1]);
+            Assert.DoesNotContain("i_icon_thumbnailinfo_update", screens[2]);
             Assert.Contains("setting db/apps/auto_update 1", output);
-            Assert.Contains("TextTileSingleLine #SettingView.AutoUpdate \"Auto Update : ON\"", screens[1]);
-            Assert.Contains("PopupBottom #SettingCopyRightPopupView title=\"Copyright\"", screens[1]);
-            Assert.Contains("TextArea \"Report a copyright infringement", screens[1]);
+            Assert.Contains("TextTileSingleLine #SettingView.AutoUpdate \"Auto Update : ON\"", screens[2]);
+            Assert.Contains("PopupBottom #SettingCopyRightPopupView title=\"Copyright\"", screens[2]);
+            Assert.Contains("TextArea \"Report a copyright infringement", screens[2]);
 
             var germany = new Dictionary<string, object> { ["db/comss/countrycode"] = "DE" };
             string eu = Screens(Store(Settle + "key Up\nkey Up\nkey Right\nkey Right\nkey Return\n" + Settle + "key Up\nkey Return\nwait 500\ndump\n", settings: germany)).Last();
@@ -37,6 +39,7 @@ namespace Tests
 
             var brazil = new Dictionary<string, object> { ["db/comss/countrycode"] = "BR" };
             string locked = Store(Settle + "key Up\nkey Return\nwait 300\ndump\nget db/appstore/brazil_lock_status\n", SettingsPage, brazil);
+            Assert.Contains("TextTileSingleLine #SettingView.LockSwitch \"Lock Apps Panel : ON\"", locked);
             Assert.Contains("Switch #LockSwitcher size=8x5 [on]", locked);
             Assert.Contains("setting db/appstore/brazil_lock_status 1", locked);
         }

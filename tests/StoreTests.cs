@@ -281,6 +281,7 @@ namespace Tests
             Assert.Contains("ImageTileBasic #BigThumbnailView size=19x19 image=http://apps-cdn.example/store/icon/3202203026841.png", screen);
             Assert.Contains("TextBox #RateBox \"Rated: 7+\"", screen);
             Assert.Contains("Developer: Brainy Games", screen);
+            Assert.Contains("TextBox #PrivilegeView \"Check the app permissions under More before you install this app.\"", screen);
             Assert.Contains("TextBox #VersionView \"Latest version: 1.4.2", screen);
             Assert.Contains("DetailView.ScreenList,00", screen);
             Assert.Contains("DetailView.ReleatedList,01 size=28x28 image=http://apps-cdn.example/store/icon/3202201025678.png", screen);
@@ -335,7 +336,7 @@ namespace Tests
         {
             var apps = Newtonsoft.Json.Linq.JArray.Parse("[{'app_id':'111299001912','title':'VideoBox','app_category':'VIDEO','is_removable':1,'is_need_uninstall':1}]");
             string output = Store(Settle + "key Return\nwait 1000\ndump\n", "--extra Sub_Menu=detail --extra widget_id=111299001912", new Dictionary<string, object> { ["db/was/apps"] = apps });
-            Assert.Contains("PopupBottom #SAFMessageBox title=\"Error\" \"App not support ur device\"", output);
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Error\" \"This app is not supported on your device.\"", output);
             Assert.DoesNotContain("launch 111299001912", output);
         }
 
@@ -368,7 +369,16 @@ namespace Tests
             Assert.Contains("icons=i_icon_thumbnailinfo_update,i_icon_thumbnailinfo_lock", locked[1]);
             Assert.Contains("TextTileSingleLine \"Unlock\"", locked[1]);
 
+            // Delete of a locked app: the PIN, then the Delete box
+            parental["db/was/apps"] = Newtonsoft.Json.Linq.JArray.Parse("[{'app_id':'3201608010191','title':'TuneIn Radio','is_removable':1,'is_lock':1}]");
+            string lockedDelete = Screens(Store(Settle + OpenSettings + Settle + Option(0) + "key 0\nkey 0\nkey 0\nkey 0\nwait 300\ndump\n", settings: parental)).Last();
+            Assert.Contains("title=\"Delete\" \"Do you want to delete TuneIn Radio?\"", lockedDelete);
+
             Assert.Contains("launch com.quavilor.tv.home --root=/usr/apps/com.quavilor.tv.home/ type=web_app appId=3201608010191", Store(Settle + OpenSettings + Settle + Option(1)));
+            var onHome = new Dictionary<string, object> { ["db/eden/launcher/list"] = Newtonsoft.Json.Linq.JObject.Parse("{'app_layer':{'list':[{'id':'3201608010191'}]}}") };
+            Assert.Contains("PopupBottom #SAFMessageBox title=\"Add to Home\" \"This app is already on the Home Screen.\"", Store(Settle + OpenSettings + Settle + Option(1) + "dump\n", settings: onHome));
+
+            Assert.Matches("speak TuneIn Radio Reinstall +complete\\.", Store(Settle + OpenSettings + Settle + Option(4) + "wait 1000\n", settings: SignedIn));
 
             string moved = Screens(Store(Settle + OpenSettings + Settle + Option(3) + "key Right\nkey Return\nwait 300\nkey XF86Back\n" + Settle + "dump\n")).Last();
             Assert.Contains("DownloadList,00 size=18x18 image=/opt/share/webappservice/apps_icon/all/111299001912", moved);

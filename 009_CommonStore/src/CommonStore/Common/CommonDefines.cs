@@ -632,7 +632,7 @@ namespace Tizen.TV.Service.CommonStore
         public enum MessageBoxType
         {
             AddToHomeFailed = MsgBoxType.eMsgBoxTypeFailAddToHome,
-            AlreadyExistInHome = MsgBoxType.eMsgBoxTypeAlreadyAddAppHomeScreen,
+            AlreadyExistInHome = MsgBoxType.eMsgBoxTypeFailAddToHome,
             AddToHomeFail = MsgBoxType.eMsgBoxTypeRechedMaxximumItemAllowed,
             NetworkError = MsgBoxType.eMsgBoxTypeNetworkError,
             AppNotSupport = MsgBoxType.eMsgBoxTypeAppNotSupport,

@@ -59,6 +59,7 @@ namespace Tizen.TV.Service.CommonStore
                     break;
                 case CommonDefines.PopupType.PinPopup:
                     NotifyPopupShow(type);
+                    PinPopupPluginWrapper.Instance.lastFocusWgt = lastFocus;
                     PinPopupPluginWrapper.Instance.ShowPinPopup(data);
                     break;
                 case CommonDefines.PopupType.NetworkErrorPopup:

@@ -20,12 +20,14 @@ namespace Tizen.TV.Service.CommonStore
         public override void ShowView(ViewInfo viewInfo = null)
         {
             AppsLogger.Log("[SmartHubView] ShowView");
-            PopupController.ShowPopup(CommonDefines.PopupType.SmartHubInfoPopup, null, null, null);
+            CommonFunctions.GetRootParent().KeyEvent += OnKeyPressed;
+            PopupController.ShowPopup(CommonDefines.PopupType.SmartHubInfoPopup, new FluxViewEx { FocusWidget = CommonFunctions.GetRootParent() }, null, null);
         }
 
         public override void HideView(ViewInfo viewInfo = null)
         {
             AppsLogger.Log("[SmartHubView] HideView");
+            CommonFunctions.GetRootParent().KeyEvent -= OnKeyPressed;
         }
 
         public override void DestroyView(ViewInfo viewInfo = null)
