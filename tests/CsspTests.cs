@@ -66,10 +66,11 @@ namespace Tests
         [Fact]
         public void Zip_KoreaPicksRegionThenCityFromTheLocationPopup()
         {
-            string output = Cssp(Show("ZipCodePage") + "key Return\n" + Settle + "key Right\n" + Settle + "dump\nkey Return\n" + Settle + "get db/provider_setup/entered_zipcode\n", country: "KR");
-            Assert.Contains("LocationPopupListTile \"Jongno-gu\"", Screens(output)[0]);
-            Assert.Contains("kpi 21_tvpnp INPUTZIP EV082 {fnlzip=11010;input=manual}", output);
-            Assert.Contains("setting db/provider_setup/entered_zipcode 11010", output);
+            string output = Cssp(Show("ZipCodePage") + "key Return\n" + Settle + "key Right\n" + Settle + "key Down\n" + Settle + "dump\nkey Return\n" + Settle + "get db/provider_setup/entered_zipcode\n", country: "KR");
+            Assert.Contains("LocationPopupListTile \"Jung-gu\" size=43x10 *", Screens(output)[0]);
+            Assert.Contains("speak Popup, Jung-gu", output);
+            Assert.Contains("kpi 21_tvpnp INPUTZIP EV082 {fnlzip=11020;input=manual}", output);
+            Assert.Contains("setting db/provider_setup/entered_zipcode 11020", output);
         }
 
         [Fact]

@@ -195,6 +195,8 @@ namespace Tests
             var noNetwork = new Dictionary<string, object> { ["memory/dnet/gateway"] = 0 };
             Assert.Contains("launch org.tizen.smarthub-connection-test", SearchAll("wait 500\ntext ne\nwait 300\nkey Return\nwait 300\n", settings: noNetwork));
             Assert.Empty(Screens(SearchAll("wait 500\ntext ne\nwait 300\nkey Right\nkey Return\nwait 300\ndump\n", settings: noNetwork)));
+            // Back reaches the popup's own handler too and closes it
+            Assert.DoesNotContain("NetErrorPopup", Screens(SearchAll("wait 500\ntext rally\nwait 300\nkey XF86Back\nwait 300\ndump\n", settings: noNetwork))[0]);
         }
 
         [Fact]

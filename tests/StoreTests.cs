@@ -144,6 +144,10 @@ namespace Tests
             var screens = Screens(output);
             Assert.Single(screens);
             Assert.Contains("title=\"Exit\" \"Do you want to exit Apps?\"", screens[0]);
+            // from a tile: the OK press that closes the box ends there
+            output = Store(Settle + "key Down\nkey XF86Back\nwait 300\nkey Right\nkey Return\nwait 300\ndump\nkey XF86Back\nwait 300\nkey Return\nwait 300\n");
+            Assert.DoesNotContain("SAFMessageBox", Screens(output)[0]);
+            Assert.DoesNotContain("launch 111299001912", output);
         }
 
         [Fact]
@@ -246,6 +250,11 @@ namespace Tests
             Assert.Contains("MainView.AppList1,01", Focused(screens[0]));
             Assert.Null(Focused(screens[1]));
             Assert.Equal(Focused(screens[0]), Focused(screens[2]));
+            // the row keeps the item the focus moved to (its ItemSelected), not its first item
+            screens = Screens(Store(Settle + "key Right\ndump\nset memory/appfw/current_fullscreen_appid org.tizen.browser\nwait 300\n"
+                + "set memory/appfw/current_fullscreen_appid CommonStore\nwait 300\ndump\n"));
+            Assert.Contains("MainView.PromotedAppsList,01", Focused(screens[0]));
+            Assert.Equal(Focused(screens[0]), Focused(screens[1]));
         }
 
         [Fact]
@@ -367,6 +376,8 @@ namespace Tests
             Assert.Contains("#SAFPinPopup", locked[0]);
             Assert.Contains("icons=i_icon_thumbnailinfo_update,i_icon_thumbnailinfo_lock", locked[1]);
             Assert.Contains("TextTileSingleLine \"Unlock\"", locked[1]);
+            // Cancel on the message box gives the focus back to the option
+            Assert.Contains("TextTileSingleLine \"Delete\"", Focused(Screens(Store(Settle + OpenSettings + Settle + Option(0) + "key Return\nwait 300\ndump\n"))[0]));
 
             Assert.Contains("launch com.quavilor.tv.home --root=/usr/apps/com.quavilor.tv.home/ type=web_app appId=3201608010191", Store(Settle + OpenSettings + Settle + Option(1)));
 

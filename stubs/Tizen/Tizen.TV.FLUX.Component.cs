@@ -1753,7 +1753,7 @@ namespace Tizen.TV.FLUX.Component
             {
                 disabled.Remove(index);
             }
-            Redraw();
+            GetBridge()?.NotifyDataChanged(0, index, 1);
         }
 
         /// <summary>The options as text tiles in this list.</summary>
