@@ -161,9 +161,10 @@ namespace Tests
             Assert.Contains("setting memory/tvservice/current_service 1001", SearchAll(Settle + "key Return\nwait 300\nget memory/tvservice/current_service\n", "--extra keyword=storm"));
             var detail = Screens(SearchAll(Settle + "key Return\nwait 300\ndump\nkey XF86Back\nwait 300\ndump\n", "--extra keyword=ocean"));
             Assert.Contains("TextLabel #ContentsBrowserDetail \"content ocean3 {\"uuid\":", detail[0]);
-            // Back on the detail view calls search's exit callback: the results show again
+            // Back on the detail view calls search's exit callback: the results show again, the focus on the item
             Assert.Contains("NList #best_match", detail[1]);
             Assert.DoesNotContain("ContentsBrowserDetail", detail[1]);
+            Assert.Matches("ProgramThumbView .*ocean.* \\*\n", detail[1]);
         }
 
         [Fact]

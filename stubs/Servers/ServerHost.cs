@@ -37,7 +37,7 @@ namespace Servers
                     return;
                 }
                 data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
-                // Tests run programs in parallel and wait on them; replies (some held back on purpose) need threads at once.
+                // Tests run programs in parallel and wait on them; replies need threads at once.
                 global::System.Threading.ThreadPool.SetMinThreads(64, 64);
                 foreach (var prefix in new[] { BackEnd, Mvpd, EBHelper })
                 {

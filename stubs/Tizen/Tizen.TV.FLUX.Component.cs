@@ -828,7 +828,10 @@ namespace Tizen.TV.FLUX.Component
             {
                 before = current;
             }
-            FocusManager.Instance.SetCurrentFocusView(view);
+            if (IsShown())
+            {
+                FocusManager.Instance.SetCurrentFocusView(view);
+            }
             current = (group, item);
             RaiseFocusChanged(before.group, before.item, group, item);
             return true;
@@ -2054,7 +2057,10 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>A part of the card at its place in the element tree: added to the card.</summary>
         protected void AddToElementTree(string key, View element)
         {
-            element.Name ??= key;
+            if (string.IsNullOrEmpty(element.Name))
+            {
+                element.Name = key;
+            }
             Add(element);
         }
     }
