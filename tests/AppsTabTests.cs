@@ -102,10 +102,12 @@ namespace Tests
         {
             var settings = Set(("db/comss/countrycode", "BR"), ("memory/sso/login_status", 1),
                 ("db/was/account_apps", new Newtonsoft.Json.Linq.JRaw("[{\"app_id\": \"3202203026841\", \"title\": \"Puzzle Town\"}]")));
-            var screens = Screens(Home(AppsTab + "wait 1000\ndump\nset db/appstore/brazil_lock_status 1\nkey XF86Home\ndump\nkey XF86Home\nwait 300\ndump\n", settings));
+            var screens = Screens(Home(AppsTab + "wait 1000\ndump\nkey Down\nset db/appstore/brazil_lock_status 1\nkey XF86Home\ndump\nkey XF86Home\nwait 300\ndump\nkey Down\ndump\n", settings));
             Assert.Contains("FluxView #DOWNLOADED-0-3202203026841", screens[0]);
             Assert.Equal("View #home\n  TextBox #tab \"Apps\" *", screens[1]);
             Assert.Equal(new[] { "Settings" }, RowTitles(screens[2]));
+            // shown again after a tile had the focus, Down moves from the tab title to the row
+            Assert.Matches("\n    FluxView #\\S+ \\*", screens[3]);
         }
 
         [Fact]

@@ -51,6 +51,8 @@ namespace Tests
             Assert.True(Rec4Search() > before);
             // an item with several providers opens the detail view
             Assert.Contains("TextLabel #ContentsBrowserDetail \"content m102 ", Screens(SearchAll(Settle + "key Right\nkey Return\nwait 500\ndump\n", settings: Ug())).Last());
+            // Down to the second row, Up back to the first, Up again to the entry field
+            Assert.Contains("InputFieldWide #InputFieldW hint=\" \" size=131x8 *", Screens(SearchAll(Settle + "key Down\nkey Up\nkey Up\ndump\n", settings: Ug())).Last());
 
             // the rows the device kept: within the hour they show without asking the server; older, they are asked again
             var rsp = Servers.ServerHost.Data["searchall"]["rec4search"];
