@@ -44,8 +44,9 @@ namespace Tests
             int before = Rec4Search();
             string output = SearchAll(Settle + "dump\nkey Return\nwait 500\n", settings: Ug());
             string screen = Screens(output).Last();
-            Assert.Contains("UGThumbView size=40x23 image=http://127.0.0.1:18080/img/m101.png *", screen);
-            Assert.Contains("image=http://127.0.0.1:18080/img/m103.png", screen);
+            // the server's image, or its copy once the image cache has stored it
+            Assert.Matches(@"UGThumbView size=40x23 image=(http://127\.0\.0\.1:18080/img/m101\.png|\S+ImageCache/\S+) \*", screen);
+            Assert.Matches(@"image=(http://127\.0\.0\.1:18080/img/m103\.png|\S+ImageCache/\S+)\n", screen);
             Assert.DoesNotContain("m201", screen);
             Assert.Contains("launch 3201907018807 CallerId=com.quavilor.tv.searchall Operation=DeepLink RelocateBelowApp=com.quavilor.tv.searchall PayLoad={\n  \"values\": \"m101\"\n}", output);
             Assert.True(Rec4Search() > before);
