@@ -400,10 +400,11 @@ namespace Tests
             Assert.DoesNotContain("apps_icon/all/3201608010191", screens[1]);
 
             var parental = new Dictionary<string, object> { ["db/menu/security/parental-lock"] = true };
-            var locked = Screens(Store(Settle + OpenSettings + Settle + Option(2) + "dump\nkey 0\nkey 0\nkey 0\nkey 0\nwait 300\ndump\n", settings: parental));
+            var locked = Screens(Store(Settle + OpenSettings + Settle + Option(2) + "dump\nkey 0\nkey 0\nkey 0\nkey 0\nwait 300\ndump\nkey Up\nwait 300\ndump\n", settings: parental));
             Assert.Contains("#SAFPinPopup", locked[0]);
             Assert.Contains("icons=i_icon_thumbnailinfo_update,i_icon_thumbnailinfo_lock", locked[1]);
-            Assert.Contains("TextTileSingleLine \"Unlock\"", locked[1]);
+            Assert.Equal("TextTileSingleLine \"Unlock\" *", Focused(locked[1]));
+            Assert.Equal("TextTileSingleLine \"Add to Home\" *", Focused(locked[2]));
             // Cancel on the message box gives the focus back to the option
             Assert.Contains("TextTileSingleLine \"Delete\"", Focused(Screens(Store(Settle + OpenSettings + Settle + Option(0) + "key Return\nwait 300\ndump\n"))[0]));
 
