@@ -828,7 +828,12 @@ namespace Tizen.TV.FLUX.Component
             {
                 before = current;
             }
-            if (IsShown())
+            bool hidden = false;
+            for (View v = this; v != null; v = v.Parent)
+            {
+                hidden |= !v.Visibility;
+            }
+            if (!hidden)
             {
                 FocusManager.Instance.SetCurrentFocusView(view);
             }
