@@ -128,7 +128,8 @@ namespace Tests
             Servers.ServerHost.Start();
             string output = SearchAll("wait 1000\ndump\nkey Return\nwait 300\ndump\nkey 0\nkey 0\nkey 0\nkey 0\nwait 500\n", settings: KeptGame());
             var screens = Screens(output);
-            Assert.Contains("RecentGameThumbView size=23x23 icons=r_icon_thumbnailinfo_lock image=http://127.0.0.1:18080/img/quiz1_sq.png?w=1&h=184 *", screens[0]);
+            // the server's image, or its copy once the image cache has stored it
+            Assert.Matches(@"RecentGameThumbView size=23x23 icons=r_icon_thumbnailinfo_lock image=(http://127\.0\.0\.1:18080/img/quiz1_sq\.png\?w=1&h=184|\S+ImageCache/\S+) \*", screens[0]);
             Assert.Contains("PopupBottom #GHRatingLockPinPopup title=\"PIN\" \"Enter your PIN.\"", screens[1]);
             Assert.True(output.IndexOf("launch com.quavilor.tv.gaminghub __K_SPLASH_SCREEN=LA_UI_DEFAULT DeeplinkType=detail DeeplinkId=quiz1") > output.IndexOf("Enter your PIN."));
 
