@@ -79,7 +79,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
 					{
 						this.popupCallback -= cb;
 					}
-					this.popupCallback += cb;
+					this.popupCallback = cb;
 				}
 				if (this.msgboxPlugIn != null)
 				{
