@@ -62,6 +62,11 @@ namespace Tizen.TV.Service.AppLaunchPlugin
             {
                 RenderToast(text);
             }
+            else
+            {
+                toastPopup.MessageText = text;
+                toastPopup.UpdateLayout();
+            }
             if (toastPopup != null && bgLayout != null)
             {
                 LaunchPluginCommonUtils.GetPopupParent().RaiseToTop();
