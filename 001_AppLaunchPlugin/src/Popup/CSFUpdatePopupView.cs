@@ -35,7 +35,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
             {
                 popupCallback -= cb;
             }
-            popupCallback += cb;
+            popupCallback = cb;
 
             LaunchPluginDimView.Instance.RenderDim();
             LaunchPluginCommonUtils.GetPopupParent().RaiseToTop();
@@ -315,6 +315,9 @@ namespace Tizen.TV.Service.AppLaunchPlugin
         {
             LaunchPluginLogger.Log("");
             HideView();
+            JObject result = new JObject();
+            result["result"] = (int)PopupResult.WEB_EVENT_POPUP_RESULT_CLOSED_WITHOUT_ACTION;
+            popupCallback?.Invoke(result.ToString());
             return false;
         }
     }
