@@ -257,7 +257,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
             else if (progress >= 100)
             {
                 SendResult(WAS_EVENT_INSTALL_SUCCESS, was);
-                RunChecks(Step.SSO);
+                RunChecks(step == Step.Install ? Step.Lock : Step.SSO);
             }
             else
             {
