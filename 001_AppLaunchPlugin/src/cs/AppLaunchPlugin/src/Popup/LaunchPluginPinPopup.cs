@@ -32,6 +32,11 @@ namespace Tizen.TV.Service.AppLaunchPlugin
         public LaunchPluginPinPopup()
         {
             LaunchPluginLogger.Log();
+            LoadSystemPassword();
+        }
+
+        private void LoadSystemPassword()
+        {
             string systemPassword = "0000";
             SystemSettings.GetValueString(SystemSettingsKey.SecurityLockPasswordString, out systemPassword);
 
@@ -51,6 +56,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
                 return;
             }
             appId = param["appId"].ToString();
+            LoadSystemPassword();
 
             if (popupCallback != null)
             {
@@ -431,6 +437,9 @@ namespace Tizen.TV.Service.AppLaunchPlugin
             LaunchPluginLogger.Log();
 
             HideView();
+            JObject obj = new JObject();
+            obj["result"] = 5;
+            popupCallback?.Invoke(obj.ToString());
             return false;
         }
     }
