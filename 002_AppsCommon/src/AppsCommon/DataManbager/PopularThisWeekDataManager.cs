@@ -116,7 +116,7 @@ namespace Tizen.TV.Service.AppsCommon
                                 if (category["apps"].Count == 0)
                                 {
                                     AppsCommonLogger.Debug("no apps data");
-                                    return;
+                                    continue;
                                 }
 
                                 List<TileData> dataList = new List<TileData>();
@@ -213,7 +213,7 @@ namespace Tizen.TV.Service.AppsCommon
                     ServerDataDictionary.TryGetValue(categoryItem.categoryTitle, out List<TileData> tileDataList);
                     if (tileDataList == null)
                     {
-                        break;
+                        continue;
                     }
 
                     AppsCommonLogger.Debug("appList.DataList.Count = " + tileDataList?.Count);
