@@ -99,9 +99,9 @@ namespace Tizen.TV.Service.AppsCommon
                     {
                         value = value.Substring(0, underbarIndex);
                     }
-
-                    strLang = value;
                 }
+
+                strLang = value;
             }
 
             AppsCommonLogger.Debug("strLang: " + strLang);
@@ -632,6 +632,7 @@ namespace Tizen.TV.Service.AppsCommon
             popupRootLayout.Remove(tempTextBox);
             tempTextBox.Dispose();
             popupRootLayout.Dispose();
+            popupRootLayout = null;
 
             AppsCommonLogger.Debug("textWidth :" + textWidth.ToString());
             return textWidth;
@@ -660,6 +661,7 @@ namespace Tizen.TV.Service.AppsCommon
 
             tempTextBox.Dispose();
             popupRootLayout.Dispose();
+            popupRootLayout = null;
 
             AppsCommonLogger.Debug("textHeight :" + textHeight.ToString());
             return textHeight;
