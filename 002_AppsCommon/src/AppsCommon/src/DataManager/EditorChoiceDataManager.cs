@@ -94,6 +94,8 @@ namespace Tizen.TV.Service.AppsCommon
                     if (apps[AppsCommonDefine.CONTENTS_RESPONSE_KEY_ITEMS] != null && apps[AppsCommonDefine.CONTENTS_RESPONSE_KEY_ITEMS].Count == 0)
                     {
                         AppsCommonLogger.Debug("no apps data");
+                        UpdateEditorChoiceData();
+                        EventMediator.Trigger("EVENT_PARSE_EDITORCHOICE_DATA_COMPLETE", null);
                         return;
                     }
 
@@ -216,9 +218,20 @@ namespace Tizen.TV.Service.AppsCommon
                     // TV current 20，so judge 20，can be troubled by visible property
                     if (editorChoiceValidDataList.Count < 20)
                     {
-                        AppsCommonLogger.Debug("EditorChoice app is not enough,  request more data.");
+                        if (serverEditorChoiceData.Count < 30)
+                        {
+                            AppsCommonLogger.Debug("EditorChoice last page reached.");
 
-                        RequestEditorChoiceData();
+                            UpdateEditorChoiceData();
+
+                            EventMediator.Trigger("EVENT_PARSE_EDITORCHOICE_DATA_COMPLETE", null);
+                        }
+                        else
+                        {
+                            AppsCommonLogger.Debug("EditorChoice app is not enough,  request more data.");
+
+                            RequestEditorChoiceData();
+                        }
                     }
                 }
                 catch (Exception ex)
