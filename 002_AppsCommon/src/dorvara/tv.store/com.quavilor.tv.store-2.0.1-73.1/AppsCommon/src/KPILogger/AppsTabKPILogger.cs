@@ -151,7 +151,7 @@ namespace Tizen.TV.Service.AppsCommon
             {
                 LeavePage(curPageName);
             }
-            else if (optionD != null && optionD.ContainsKey("appid") && pageKPIInfo[curPageName]["d"].ContainsKey("appid") && optionD["appid"].ToString() != pageKPIInfo[curPageName]["d"]["appid"].ToString())
+            else if (optionD != null && optionD.ContainsKey("appid") && null != pageKPIInfo[curPageName] && null != pageKPIInfo[curPageName]["d"] && pageKPIInfo[curPageName]["d"].ContainsKey("appid") && optionD["appid"].ToString() != pageKPIInfo[curPageName]["d"]["appid"].ToString())
             {
                 LeavePage(curPageName);
             }
