@@ -27,6 +27,11 @@ namespace Tizen.TV.Service.AppsTab.Widget
         {
             Debug();
             pinPassword = new int[MAX_PIN_LENGTH];
+            LoadPinPassword();
+        }
+
+        private void LoadPinPassword()
+        {
             String parentalPin = VconfWrapper.GetString("db/menu/system/change_pin");
             Debug("system pin code loaded");
             for (int i = 0; i < MAX_PIN_LENGTH; i++)
@@ -45,6 +50,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
             _param["setting_state"] = "0";
             try
             {
+                LoadPinPassword();
                 CreatePopupEx();
                 bShowing = true;
                 StartTimer(60000u);
@@ -172,7 +178,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
 
             try
             {
-                if(e.EventType == PopupBase.EventTypes.ButtonFocused)
+                if(e.EventType == PopupBase.EventTypes.ButtonClicked)
                 {
                     OnHide();
                 }
