@@ -269,6 +269,8 @@ namespace Tizen.TV.Service.AppsTab.Widget
                         {
                             button_Obj["button_title"] = "y";
                         }
+                        upparam.Add("button_clicked", button_Obj.ToString());
+                        InvokeReplyCB(upparam, false);
                         break;
                     }
                 case AppsCommonDefine.MsgBoxType.AppUpdateMsgBox:
