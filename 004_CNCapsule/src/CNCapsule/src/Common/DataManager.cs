@@ -268,7 +268,7 @@ namespace Tizen.TV.Service.CNCapsule
         private bool IsNavigationData(out CommonDefine.MessagePortEventType type)
         {
             type = CommonDefine.MessagePortEventType.Unknown;
-            if (JIflytekData.ContainsKey("domain") && JIflytekData["domain"].ToString().Contains("Navigation"))
+            if (JIflytekData != null && JIflytekData.ContainsKey("domain") && JIflytekData["domain"].ToString().Contains("Navigation"))
             {
                 if (JIflytekData.ContainsKey("Action"))
                 {
