@@ -447,7 +447,7 @@ namespace Tizen.TV.Service.CNCapsule
 		
 		public override void Dispose()
 		{
-			temperatureLineView.Dispose();
+			temperatureLineView?.Dispose();
 			base.Dispose();
 		}
 
