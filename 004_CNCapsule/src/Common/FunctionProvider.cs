@@ -48,7 +48,7 @@ namespace Tizen.TV.Service.CNCapsule
             Logger.Log("in");
             string cleanText = "";
 
-            if (descriptionText != null || descriptionText != "")
+            if (descriptionText != null && descriptionText != "")
             {
                 cleanText = Regex.Replace(descriptionText, "\n", " ");
                 cleanText = Regex.Replace(cleanText, "\t", " ");
