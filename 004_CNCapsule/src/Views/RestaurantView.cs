@@ -231,7 +231,7 @@ namespace Tizen.TV.Service.CNCapsule
             {
                 bgView.UnitSizeHeight = portraitBgHalfH;
             }
-            bgView.UnitPositionY = (0);
+            bgView.UnitPositionY = CommonDefine.UI.SCREEN_HEIGHT_UNIT - bgView.UnitSizeHeight;
             FocusManager.Instance.ClearFocus();
             responseView?.SetFocus();
             parentView.UpdateLayout();
