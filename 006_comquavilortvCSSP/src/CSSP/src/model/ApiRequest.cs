@@ -105,8 +105,9 @@ namespace CSServiceProvider
             }finally{
                 this.serverApiType = ServerApiType.InvalidType;
                 Log.Err("CallBack?.Invoke");
-                configurationApiCallBack?.Invoke();
+                ApiRequest.ServerCallBack? configCallBack = configurationApiCallBack;
                 configurationApiCallBack = null;
+                configCallBack?.Invoke();
             }
         }
 
@@ -149,8 +150,9 @@ namespace CSServiceProvider
             }finally{
                 this.serverApiType = ServerApiType.InvalidType;
                 Log.Err("CallBack?.Invoke");
-                lineUpApiCallBack?.Invoke();
+                ApiRequest.ServerCallBack? lineUpCallBack = lineUpApiCallBack;
                 lineUpApiCallBack = null;
+                lineUpCallBack?.Invoke();
             }
         }
 
