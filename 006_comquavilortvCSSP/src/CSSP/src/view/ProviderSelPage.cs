@@ -125,7 +125,7 @@ namespace CSServiceProvider
 			{
 				SettingViewInfo setting = new SettingViewInfo();
 				settingViewInfo.SetLineUpInfo(setting);
-				if (selectedIndex >= lineupList.Count - 2 && selectedIndex < lineupList.Count)
+				if (selectedIndex >= 0 && selectedIndex >= lineupList.Count - 2 && selectedIndex < lineupList.Count)
 				{
 					Log.Err("mbr_name: " + lineupList[selectedIndex].msoMbrName);
 					settingViewInfo.strMbrName = lineupList[selectedIndex].msoMbrName;
