@@ -145,7 +145,7 @@ namespace CSServiceProvider
                         continue;
                     }
 
-                    return await SendHttpRequest(method, requestMessage);
+                    return await SendHttpRequest(method, await CloneRequest(requestMessage));
                 }
                 catch (System.Exception ex)
                 {
@@ -174,6 +174,7 @@ namespace CSServiceProvider
             catch (System.Exception ex)
             {
                 Log.All(ex.ToString());
+                throw;
             }
             finally
             {
@@ -183,6 +184,24 @@ namespace CSServiceProvider
                 httpClient?.Dispose();
             }
             return null;
+        }
+
+        private static async Task<HttpRequestMessage> CloneRequest(HttpRequestMessage request)
+        {
+            var clone = new HttpRequestMessage(request.Method, request.RequestUri);
+            foreach (var h in request.Headers)
+            {
+                clone.Headers.TryAddWithoutValidation(h.Key, h.Value);
+            }
+            if (request.Content != null)
+            {
+                clone.Content = new ByteArrayContent(await request.Content.ReadAsByteArrayAsync());
+                foreach (var h in request.Content.Headers)
+                {
+                    clone.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                }
+            }
+            return clone;
         }
 
     }
