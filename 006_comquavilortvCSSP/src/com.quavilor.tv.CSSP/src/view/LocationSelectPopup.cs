@@ -185,6 +185,7 @@ namespace CSServiceProvider
             string? msg = TitleText;
             msg = TtsUtil.Instance.ConcatTtsText(msg, MessageText, ", ");
 
+
             // if city is not selected
             if (cityListSelectedIdx == -1)
             {
@@ -751,7 +752,7 @@ namespace CSServiceProvider
                     cityListSelectedIdx = e.ItemIndex;
 
                     SetCityListSelectedStatus(true);
-                    inputFieldData.cityname += " " + tmpSelCityName;
+                    inputFieldData.cityname = regionList[regionListSelectedIdx].name + " " + tmpSelCityName;
                     inputFieldData.type = InputFieldEventType.DoneEvent;
                     this.popupKeyEvent?.Invoke(this, inputFieldData);
                 }
