@@ -346,6 +346,9 @@ namespace CSServiceProvider.Filter
                 case Types.Source.Atv:
                     eSource = TvSourceType.eTvSourceAntenna;
                     break;
+                case Types.Source.Rvu:
+                    eSource = TvSourceType.eTvSourceRVU;
+                    break;
                 default:
                     break;
             }
