@@ -371,7 +371,7 @@ namespace CSServiceProvider
             ((AppControl)ReceivedEventArgs.ReceivedAppControl).ExtraData?.TryGet("Native_AppID", out CommonData.nativeAppID);
             ((AppControl)ReceivedEventArgs.ReceivedAppControl).ExtraData?.TryGet("CSharp_AppID", out CommonData.curAppID);
             ((AppControl)ReceivedEventArgs.ReceivedAppControl).ExtraData?.TryGet("Oobe_Restart_Case", out isAppLaunchedmanually);
-            CCommonUtil.isOOBERestarted = (int.Parse(isAppLaunchedmanually, CultureInfo.InvariantCulture) != 0);
+            CCommonUtil.isOOBERestarted = int.TryParse(isAppLaunchedmanually, NumberStyles.Integer, CultureInfo.InvariantCulture, out int restartCase) && (restartCase != 0);
 
             GetWizardEntryType(e);
 
