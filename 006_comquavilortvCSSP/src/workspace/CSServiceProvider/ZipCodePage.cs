@@ -296,6 +296,7 @@ namespace CSServiceProvider
                 if (!ApiRequest.Instance.CheckRegionListAvailable())
                 {
                     PopupMgr.Instance.ShowRequestFailedPopup(-1, "1015401", PageBackEventCB);
+                    return;
                 }
 
                 Log.Err($"e_status={resp?.httpResult?.httpStatus}," +
