@@ -615,6 +615,8 @@ namespace Tizen.TV.Service.CommonStore
                                     aulEventArgs.Keyword = value;
                                     break;
                                 case "PayLoad":
+                                    try
+                                    {
                                     JsonData data = JsonMapper.ToObject(value);
                                     if (data != null && data["values"] != null)
                                     {
@@ -659,6 +661,11 @@ namespace Tizen.TV.Service.CommonStore
                                             Tizen.NUI.Window.Instance.Show();
                                             Tizen.NUI.Window.Instance.Activate();
                                         }
+                                    }
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        AppsLogger.Log("PayLoad parse exception e = " + ex.Message);
                                     }
                                     break;
                                 case "Command":
