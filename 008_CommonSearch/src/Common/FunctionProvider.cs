@@ -281,6 +281,11 @@ namespace Tizen.TV.Service.CommonSearch
                         else
                         {
                             SearchLogger.Log("no Space");
+                            PlayTts(readText, isNeedQueue);
+
+                            ttsStringList.Add(readText);
+
+                            leftText = escapeText.Substring(readTextLength);
                         }
 
                         if (leftText.Length < readTextLength)
@@ -686,7 +691,7 @@ namespace Tizen.TV.Service.CommonSearch
         {
             SearchLogger.Log("start");
             string pinCode = Vconf.GetString("db/menu/system/change_pin");
-            SearchLogger.Log("system pin pinCode : " + pinCode);
+            SearchLogger.Log("system pin read");
             return pinCode;
         }
         public bool IsSupportUMD()
