@@ -97,6 +97,7 @@ namespace Tizen.TV.Service.CommonSearch
             }
 
             eventSubscriber.UnsubscribeEvent(HybridcastEvent.LiveUpdateComplete);
+            isSliveEventCallbackInited = false;
             SearchLogger.Log("----- end");
         }
 
