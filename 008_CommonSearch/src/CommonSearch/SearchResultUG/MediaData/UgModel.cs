@@ -51,7 +51,7 @@ namespace Tizen.TV.Service.CommonSearch
             }
             
             if (model["parental_rating_multi"].IsObject) {
-                originalMultiRatingJsonString = model["umd_program"]["parental_rating_multi"].ToPrettyJsonString();
+                originalMultiRatingJsonString = model["parental_rating_multi"].ToPrettyJsonString();
             }
 
             if(model["parental_rating_text"].IsString && !string.IsNullOrWhiteSpace((string)model["parental_rating_text"])) {
