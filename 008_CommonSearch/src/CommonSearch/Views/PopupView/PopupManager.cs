@@ -268,6 +268,7 @@ namespace Tizen.TV.Service.CommonSearch
                         buntleObj["popupType"] = "game_pinpopup";
                         GHPinpopupPluginWrapper.Instance.param = buntleObj;
                         GHPinpopupPluginWrapper.Instance.ShowPinPopup(buntleObj, popupBgLayout, PopupHideCallback, "");
+                        isPopupCreated = true;
                         return;
                     }
                 case "bix_debug_popup":
