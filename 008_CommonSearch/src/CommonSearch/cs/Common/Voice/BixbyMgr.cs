@@ -507,6 +507,12 @@ namespace Tizen.TV.Service.CommonSearch
                     {
                         SearchLogger.Log("i = " + i.ToString());
 
+                        if (bodyDataFields[i]["keyword"] == null)
+                        {
+                            SearchLogger.Log("no keyword in field, skip");
+                            continue;
+                        }
+
                         JsonData fields = new JsonData();
                         fields["field"] = bodyDataFields[i]["field"];
                         fields["keyword"] = Uri.UnescapeDataString(bodyDataFields[i]["keyword"].ToString());
