@@ -194,15 +194,15 @@ namespace Tizen.TV.Service.CommonSearch
                 param += "&freesiaver=";
             }
 
-            if (DateTimeOffset.Now.Offset.Hours < 0)
+            if (DateTimeOffset.Now.Offset < TimeSpan.Zero)
             {
                 SearchLogger.Log("DateTimeOffset.Now.Offset:" + DateTimeOffset.Now.Offset.ToString("hh\\0\\0"));
-                param += "&vctimezone=" + DateTimeOffset.Now.Offset.ToString("\\-hh\\0\\0");
+                param += "&vctimezone=" + DateTimeOffset.Now.Offset.ToString("\\-hhmm");
             }
             else
             {
                 SearchLogger.Log("DateTimeOffset.Now.Offset:" + DateTimeOffset.Now.Offset.ToString("\\+hh\\0\\0"));
-                param += "&vctimezone=" + DateTimeOffset.Now.Offset.ToString("\\+hh\\0\\0");
+                param += "&vctimezone=" + DateTimeOffset.Now.Offset.ToString("\\+hhmm");
             }
             SearchLogger.Log("param:" + param);
             return param;
