@@ -208,6 +208,8 @@ namespace Tizen.TV.Service.CommonSearch
                     return false;
                 }
 
+                groupTitles.Clear();
+                recommendationCollections.Clear();
                 for (int groupIndex = 0; groupIndex < groups.Count; groupIndex++)
                 {
                     SearchLogger.Log("group_title : " + (string)groups[groupIndex]["group_title"]);
