@@ -338,9 +338,6 @@ namespace Tizen.TV.Service.CommonSearch
                             }
                         }
                     }
-                    this.reqUSBIndex++;
-                    SearchLogger.E("this.reqUSBIndex = " + this.reqUSBIndex);
-
                     try
                     {
                         this.CSFDataCB?.Invoke(CSFCollection.Instance, DataUpdateType.REQUEST_DATA_REAY);
@@ -372,6 +369,8 @@ namespace Tizen.TV.Service.CommonSearch
 
                     if (nHandle == 0)
                     {
+                        this.reqUSBIndex++;
+                        SearchLogger.E("this.reqUSBIndex = " + this.reqUSBIndex);
                         if (this.reqUSBIndex < CSFStorage.Instance.USBList.Count)
                         {
                             Task.Run(() =>
@@ -388,6 +387,10 @@ namespace Tizen.TV.Service.CommonSearch
                     SearchLogger.Log("----- CSF_EVENT_TYPE_EXTRACT_COMPLETE: Scan Complete ");
                     Task.Run(() =>
                     {
+                        if (this.reqUSBIndex >= CSFStorage.Instance.USBList.Count)
+                        {
+                            return;
+                        }
                         SearchLogger.Log("----- CSF_EVENT_TYPE_EXTRACT_COMPLETE: Scan Complete and do request");
                         this.RequestData(StateMachine.EntryViewState.inputKeyword, false);
                     });
