@@ -16,7 +16,7 @@ namespace Tizen.TV.Service.CommonSearch
 
         public SafeJsonElement()
         {
-            JsonElement = default(JsonElement);
+            JsonElement = default(JsonElement?);
         }
 
         SafeJsonElement(JsonElement? json)
@@ -107,7 +107,7 @@ namespace Tizen.TV.Service.CommonSearch
         {
             get
             {
-                return ToDictionary().Keys;
+                return ToDictionary()?.Keys ?? new List<string>();
             }
         }
 
@@ -161,7 +161,7 @@ namespace Tizen.TV.Service.CommonSearch
 
         public void Add(string prop_name, object prop_value)
         {
-            IDictionary<string, object> jobj = ToDictionary();
+            IDictionary<string, object> jobj = ToDictionary() ?? new Dictionary<string, object>();
 
             if (jobj.ContainsKey(prop_name))
                 jobj[prop_name] = prop_value;
