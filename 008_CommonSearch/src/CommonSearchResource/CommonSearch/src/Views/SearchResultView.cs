@@ -212,6 +212,8 @@ namespace Tizen.TV.Service.CommonSearch
             EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_SHOW_NETWORK_ERROR_POPUP, ShowNetworkErrorPopup);
             EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_CHANGE_LANGUAGE, LanguageChangeCB);
             EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_TEXT_CHANGE, TextChangedCB);
+            EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_CLEAR_FULL_SEARCH_VIEW_ALL_DATA, ClearAllData);
+            EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_SHOW_SEARCH_VIEW_LOADING, ShowBestMatchLoading);
             EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_VOICE_NAVIGATION, VoiceNavigation);
             EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_VOICE_ORDINAL_SELECTION, VoiceOrdinalSelection);
             EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_PARTIAL_TO_FULL, ChangePartialToFull);
@@ -1242,7 +1244,10 @@ namespace Tizen.TV.Service.CommonSearch
             Tizen.NUI.Window.Instance.SetTransparency(false);
 
             ViewAnimation.Instance.PartialToFullViewAnimationEnd();
-            FocusManager.Instance.SetCurrentFocusView(results[0].GetList());
+            if (results.Count > 0)
+            {
+                FocusManager.Instance.SetCurrentFocusView(results[0].GetList());
+            }
 
             if (partialToFullTimer != null)
             {
@@ -1311,6 +1316,7 @@ namespace Tizen.TV.Service.CommonSearch
                     if (totalListCount > curListIndex + step)
                     {
                         SetFocusToNthList(curListIndex + step);
+                        FocusManager.Instance.SetCurrentFocusView(GetCurList());
                     }
                     else
                     {
@@ -1321,6 +1327,7 @@ namespace Tizen.TV.Service.CommonSearch
                     if ((curListIndex - step) >= 0)
                     {
                         SetFocusToNthList(curListIndex - step);
+                        FocusManager.Instance.SetCurrentFocusView(GetCurList());
                     }
                     else
                     {
