@@ -22,6 +22,9 @@ namespace Tizen.TV.Service.CommonSearch
 
                 ConnectionManager.ConnectionTypeChanged += OnConnectionTypeChanged;
                 isNetworkChangedCallbackRegistered = true;
+                ConnectionItem current = ConnectionManager.CurrentConnection;
+                type = current.Type;
+                state = current.State;
             }
             catch (Exception e)
             {
