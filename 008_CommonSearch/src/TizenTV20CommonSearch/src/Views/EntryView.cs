@@ -108,6 +108,8 @@ namespace Tizen.TV.Service.CommonSearch
             EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_SCREENROTATE_DOMAIN_LIST_UPDATE, UpdateDomianHintTextOnInputField);
             EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_FACTORY_SMARTHUB_RESET, ClearHistoryKeywords);
 
+            EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_SET_FOUCS_TO_ENTRY, SetFocus);
+
             EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_HIDE_IME_PANEL, HideInputPanel_EventHandler);
             EventMediator.Remove(CommonDefine.Event.COMMONSEARCH_SHOW_IME_PANEL, ShowInputPanel_EventHandler);
 
@@ -440,6 +442,10 @@ namespace Tizen.TV.Service.CommonSearch
                     SearchLogger.Log("Starting to update domain data...");
                 }).ContinueWith(t =>
                 {
+                    if (inputfield == null)
+                    {
+                        return;
+                    }
                     inputfield.HintText = hint;
                     inputfield.UpdateLayout();
                 },   UITaskSchedulerService.Instance.GetUITaskScheduler());
