@@ -53,14 +53,14 @@ namespace Tizen.TV.Service.CommonSearch
 
                     if (FunctionProvider.Instance.IsOSDReversed())
                     {
-                        black_star = " < color value = '0x6629C5FF' >\uF072</ color >";
+                        black_star = " <color value='0x6629C5FF'>\uF072</color>";
                         white_star = " <color value='0xFF29C5FF'>\uF072</color>";
                         count = 5 - count;
                     }
                     else
                     {
                         black_star = " <color value='0xFF29C5FF'>\uF072</color>";
-                        white_star = " < color value = '0x6629C5FF' >\uF072</ color >";
+                        white_star = " <color value='0x6629C5FF'>\uF072</color>";
                     }
 
                     addtext[2] = "";
