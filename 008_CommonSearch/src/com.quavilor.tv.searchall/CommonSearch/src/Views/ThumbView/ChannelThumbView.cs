@@ -31,8 +31,23 @@ namespace Tizen.TV.Service.CommonSearch
                 }
                 else
                 {
-                    DisposeProgressTimer();
+                    RemoveProgressBar();
                 }
+            }
+            else
+            {
+                RemoveProgressBar();
+            }
+        }
+
+        private void RemoveProgressBar()
+        {
+            DisposeProgressTimer();
+            if (progressBarStack != null)
+            {
+                progressBarStack.Unparent();
+                progressBarStack.Dispose();
+                progressBarStack = null;
             }
         }
 
