@@ -920,7 +920,7 @@ namespace Tizen.TV.Service.CommonSearch
             if (scrollView != null)
             {
                 FLUX.Component.Layout animatableScrollLayout = scrollView.GetElement("AnimatableScrollLayout") as FLUX.Component.Layout;
-                if (animatableScrollLayout != null && animatableScrollLayout != null)
+                if (animatableScrollLayout != null && entryView != null)
                 {
                     SearchLogger.Log("animatableScrollLayout.UnitPositionY : " + animatableScrollLayout.UnitPositionY);
                     if (e.EventType == ScrollEventArgs.ScrollEventType.RowStart && animatableScrollLayout.UnitPositionY == 0)
