@@ -91,15 +91,15 @@ namespace Tizen.TV.Service.CommonSearch
                     hintText1.Text = "\"" + hintList[0] + "\"";
                     hintTextArea.Add(hintText1);
                 }
-                SearchLogger.Log("recommendtations[1] = " + hintList[1]);
-                if (!string.IsNullOrEmpty(hintList[1]))
+                SearchLogger.Log("recommendtations[1] = " + (hintList.Count > 1 ? hintList[1] : null));
+                if (hintList.Count > 1 && !string.IsNullOrEmpty(hintList[1]))
                 {
                     hintText2.Text = "\"" + hintList[1] + "\"";
                     hintTextArea.Add(hintText2);
                     FunctionProvider.Instance.UpdateLayout(hintTextArea);
                 }
-                SearchLogger.Log("recommendtations[2] = " + hintList[2]);
-                if (!string.IsNullOrEmpty(hintList[2]))
+                SearchLogger.Log("recommendtations[2] = " + (hintList.Count > 2 ? hintList[2] : null));
+                if (hintList.Count > 2 && !string.IsNullOrEmpty(hintList[2]))
                 {
                     hintText3.Text = "\"" + hintList[2] + "\"";
                     hintTextArea.Add(hintText3);
