@@ -679,6 +679,8 @@ namespace Tizen.TV.Service.CommonStore
         {
             AppsLogger.Log("", AppsLogger.LogLevel.LOG_ERROR);
 
+            RemoveTimer();
+
             if (listHViewList != null)
             {
                 foreach (object obj in listHViewList)
