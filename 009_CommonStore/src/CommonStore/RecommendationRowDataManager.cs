@@ -200,7 +200,7 @@ namespace Tizen.TV.Service.CommonStore
                             if (category["apps"].Count == 0)
                             {
                                 AppsLogger.Log("no apps data");
-                                return;
+                                continue;
                             }
 
                             BaseCollection collection = new BaseCollection();
@@ -316,7 +316,7 @@ namespace Tizen.TV.Service.CommonStore
                         RecommendationRowServerDataDictionary.TryGetValue(categoryItem.categoryTitle, out BaseCollection serverData);
                         if (serverData == null || serverData.DataList == null)
                         {
-                            break;
+                            continue;
                         }
 
                         AppsLogger.Log("appList.DataList.Count = " + serverData?.DataList.Count);
