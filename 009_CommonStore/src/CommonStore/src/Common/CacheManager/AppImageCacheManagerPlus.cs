@@ -215,7 +215,7 @@ namespace Tizen.TV.Service.CommonStore
 							
 							foreach(KeyValuePair<string,string> kv in cacheInfo.objectDict )
 							{
-								if(kv.Value == cacheInfo.tailOfFileIndex.ToString())
+								if(LITJson.JsonMapper.ToObject(kv.Value)["fileName"]?.ToString() == cacheInfo.tailOfFileIndex.ToString())
 								{
 									AppsLogger.Log("another file with same value, need to remove, cacheInfo.currentCount = " + cacheInfo.tailOfFileIndex, AppsLogger.LogLevel.LOG_ERROR);
 									cacheInfo.objectDict.Remove(kv.Key);
@@ -268,7 +268,7 @@ namespace Tizen.TV.Service.CommonStore
 				return;
 			}
 			
-			AddImageList(imageUrlList, true);
+			AddImageList(new Dictionary<string, string>(imageUrlList), true);
 		}
 		
 		private void AddImageList(Dictionary<string, string> urlList, bool save)
@@ -299,6 +299,11 @@ namespace Tizen.TV.Service.CommonStore
 								imageBuffer = new ImageBuffer(url);
 								imageBuffer.SaveToFile(fileName);
 								AppsLogger.Log("SaveToFile end", AppsLogger.LogLevel.LOG_ERROR);
+								if(CheckFileSize(fileName))
+								{
+									continue;
+								}
+								RemoveEntryOfFileIndex(cacheInfo.tailOfFileIndex);
 								LITJson.JsonData obj = new LITJson.JsonData();
 								obj.Add("url",url);
 								obj.Add("fileName",cacheInfo.tailOfFileIndex.ToString());
@@ -343,7 +348,10 @@ namespace Tizen.TV.Service.CommonStore
 						count --;
 					}
 					
-					SaveCacheInfoDirectly();
+					lock (threadLock)
+					{
+						SaveCacheInfoDirectly();
+					}
 					AppsLogger.Log("", AppsLogger.LogLevel.LOG_ERROR);
 				}
 			);
@@ -394,6 +402,8 @@ namespace Tizen.TV.Service.CommonStore
 			}
 			
 			string cachedUrl = null;
+			lock (threadLock)
+			{
 			if (cacheInfo != null && cacheInfo.objectDict != null
 					&& cacheInfo.objectDict.ContainsKey(appId))
 			{
@@ -419,6 +429,7 @@ namespace Tizen.TV.Service.CommonStore
 				}
 			}
 			
+			}
 			AppsLogger.Log("cachedUrl = " + cachedUrl, AppsLogger.LogLevel.LOG_ERROR);
 			return cachedUrl;
 		}
@@ -467,6 +478,19 @@ namespace Tizen.TV.Service.CommonStore
 				return true;
 			}
 			return false;
+		}
+		
+		private void RemoveEntryOfFileIndex(int fileIndex)
+		{
+			foreach(KeyValuePair<string,string> kv in cacheInfo.objectDict )
+			{
+				LITJson.JsonData jsObj = LITJson.JsonMapper.ToObject(kv.Value);
+				if(jsObj != null && jsObj["fileName"] != null && jsObj["fileName"].ToString() == fileIndex.ToString())
+				{
+					cacheInfo.objectDict.Remove(kv.Key);
+					break;
+				}
+			}
 		}
 		
 		private bool CheckDirectorySize()
