@@ -292,6 +292,11 @@ namespace Tizen.TV.Service.CommonStore
             bool bAvailable = true;
 
             AppModel appModel = AppModelContainer.GetAppModel(model.Id);
+            if (appModel == null)
+            {
+                AppsLogger.Log("appModel is null! model.Id = " + model.Id);
+                return false;
+            }
             AppsLogger.Log("model.Id = " + model.Id + ", app_title = " + appModel.app_title);
 
             switch (optionIndex)
