@@ -228,8 +228,8 @@ namespace Tizen.TV.Service.CommonStore
         {
             AppsLogger.I("strSize: " + strSize);
 
-            string nMemory = Regex.Replace(strSize, "\\n\\s+/g", "");
-            string strUnit = Regex.Replace(strSize, "/[^a-zA-Z]/gi", "").ToUpperInvariant();
+            string nMemory = Regex.Replace(strSize, "[a-zA-Z\\s]+", "");
+            string strUnit = Regex.Replace(strSize, "[^a-zA-Z]", "").ToUpperInvariant();
 
             AppsLogger.I("nMemory: " + nMemory + ",strUnit:" + strUnit);
 
