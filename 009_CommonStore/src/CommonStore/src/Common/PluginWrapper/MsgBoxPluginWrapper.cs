@@ -198,7 +198,7 @@ namespace Tizen.TV.Service.CommonStore
 					HideView();
 					MsgBoxInfoProvider.MsgBoxEvent eve;
 					eve.buttonIndex = -1;
-					eve.msgBoxType = (MsgBoxType)Convert.ToInt32(popupType);
+					eve.msgBoxType = string.IsNullOrEmpty(popupType) ? msgBoxType : (MsgBoxType)Convert.ToInt32(popupType);
 					eve.param = param;
 					EventMediator.Trigger("MSG_POPUP_BUTTON_CLICKED", eve);
 					break;
@@ -207,7 +207,7 @@ namespace Tizen.TV.Service.CommonStore
 					CommonFunctions.UpdateLayout(CommonFunctions.GetPopupParent());
 					CommonFunctions.GetPopupParent().RaiseToTop();
 					msgBoxBgView.Show();
-					if (Convert.ToInt32(popupType) == Convert.ToInt32(MsgBoxType.eMsgBoxTypePressReturnButton))
+					if ((string.IsNullOrEmpty(popupType) ? Convert.ToInt32(msgBoxType) : Convert.ToInt32(popupType)) == Convert.ToInt32(MsgBoxType.eMsgBoxTypePressReturnButton))
 					{
 						if(CommonStatusFunction.IsFlipProduct())
 						{
