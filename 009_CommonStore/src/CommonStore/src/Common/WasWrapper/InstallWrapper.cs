@@ -517,6 +517,7 @@ namespace Tizen.TV.Service.CommonStore
         public static void MonitorAppInstallStatus(string appID)
         {
             AppsLogger.Log("Monitor appId = " + appID, AppsLogger.LogLevel.LOG_ERROR);
+            monitorAppList.Add(appID);
 
             WasWrapper.MonitorWebAppInstallStatus(new InstallControl(appID), RegisterWasEventNotify);           
         }
@@ -631,7 +632,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log(string.Empty, AppsLogger.LogLevel.LOG_ERROR);
             if (monitorAppList.Count > 0)
             {
-                foreach (string appId in monitorAppList)
+                foreach (string appId in monitorAppList.ToList())
                 {
                     AppsLogger.Log("app id : " + appId, AppsLogger.LogLevel.LOG_ERROR);
                     WasWrapper.UnmonitorWebAppInstallStatus(new InstallControl(appId));
