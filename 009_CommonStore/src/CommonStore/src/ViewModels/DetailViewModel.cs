@@ -115,6 +115,8 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log("", AppsLogger.LogLevel.LOG_ERROR);
             this.appId = appId;
             model = new DetailModel();
+            bDetailValid = false;
+            bIapValid = false;
             AddEventListener();
             ServerAPI.GetInstance().GetDetailData(appId);
             FetchIap(appId);
@@ -307,6 +309,13 @@ namespace Tizen.TV.Service.CommonStore
                 {
                     ListItemModel itemModel = new ListItemModel();
                     itemModel.Thumbnail = model.screenshot2;
+                    ScreenshotCollection.AddModel(itemModel);
+                }
+
+                if (model.screenshot3.Length > 0)
+                {
+                    ListItemModel itemModel = new ListItemModel();
+                    itemModel.Thumbnail = model.screenshot3;
                     ScreenshotCollection.AddModel(itemModel);
                 }
 
