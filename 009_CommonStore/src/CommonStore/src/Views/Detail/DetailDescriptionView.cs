@@ -241,6 +241,7 @@ namespace Tizen.TV.Service.CommonStore
         public void DestroyView(ViewInfo viewInfo = null)
         {
             AppsLogger.Log("[DetailDescriptionView] DestroyView", AppsLogger.LogLevel.LOG_ERROR);
+            this.RemovePriceDelayTimer();
             this.DisposeLineView();
             if(this.mainDescLayout != null)
             {
