@@ -210,6 +210,7 @@ namespace Tizen.TV.Service.CommonStore
                 optionList.KeyEvent -= OnOptionKeyEvent;
                 optionList.ListEvent -= OnOptionListEvent;
                 CommonFunctions.ComponentDispose(optionList);
+                optionList = null;
             }
 
             if (null != optionBgLayout)
@@ -220,6 +221,7 @@ namespace Tizen.TV.Service.CommonStore
             }
 
             settingList = null;
+            ItemModel = null;
         }
         public void ShowView()
         {
