@@ -203,12 +203,12 @@ public class CommonDetail : UIPlugIn
     public override void Pause(object para = null)
     {
         ViewInfo m_viewInfo = para as ViewInfo;
-        detailInstance.PauseView(m_viewInfo);
+        detailInstance?.PauseView(m_viewInfo);
     }
     public override void Resume(object para = null)
     {
         ViewInfo m_viewInfo = para as ViewInfo;
-        detailInstance.ResumeView(m_viewInfo);
+        detailInstance?.ResumeView(m_viewInfo);
     }
     void AddEventListener()
     {
