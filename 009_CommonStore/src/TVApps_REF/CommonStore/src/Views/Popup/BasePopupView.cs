@@ -142,6 +142,7 @@ namespace Tizen.TV.Service.CommonStore
                 case CommonDefines.PopupType.SettingUserCountPopup:
                 case CommonDefines.PopupType.SettingActivationPopup:
                 case CommonDefines.PopupType.SmartHubInfoPopup:
+                case CommonDefines.PopupType.DeepLink3rdPartyPopup:
                     basePopup = new PopupBottom("P_PopupBasicBottom_01");
                     break;
                 case CommonDefines.PopupType.DeletePopup:
