@@ -83,6 +83,7 @@ namespace Tizen.TV.Service.CommonStore
         public virtual void DestroyView(ViewInfo viewInfo = null)
         {
             AppsLogger.Log("", AppsLogger.LogLevel.LOG_ERROR);
+            EventMediator.Remove("EVENT_ROTATION_CHANGED", new _EventHandler(RotateChangeEvent));
             if (listHView != null)
             {
                 listHView.ItemClickEvent -= OnListItemPressed;
@@ -128,6 +129,7 @@ namespace Tizen.TV.Service.CommonStore
             listHView.AutoFocusEnabled = false;
             listHView.Focusable = false;
             AddLinearEvent();
+            EventMediator.Remove("EVENT_ROTATION_CHANGED", new _EventHandler(RotateChangeEvent));
             EventMediator.On("EVENT_ROTATION_CHANGED", new _EventHandler(RotateChangeEvent));
         }
 
