@@ -86,6 +86,7 @@ namespace Tizen.TV.Service.CommonStore
                 getUsbDeviceListTimer.Start();
             }      
                 
+            storage = StorageWrapper.GetStorages();
             if (storage != null)
             {
                 var parsedUsbJson = JsonMapper.ToObject(storage["storage_devices"].ToString());
@@ -202,7 +203,7 @@ namespace Tizen.TV.Service.CommonStore
                                 {
                                     obj["device_path"] = (data["device_path"]).ToString();
                                     long availableMemory = long.Parse(usbItem["storage_availablesize"]?.ToString(), global::System.Globalization.CultureInfo.InvariantCulture);
-                                    availableMemory = ConvertFunction.GetSize(availableMemory.ToString(),"B");
+                                    availableMemory = ConvertFunction.GetSize(availableMemory.ToString() + "KB", "B");
                                     AppsLogger.Log( "availableMemory : " + availableMemory +",needMemory :" + needMemory );
                                     if (availableMemory < needMemory)
                                     {
