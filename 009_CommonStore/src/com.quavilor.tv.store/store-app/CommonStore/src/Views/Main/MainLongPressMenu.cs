@@ -105,6 +105,7 @@ namespace Tizen.TV.Service.CommonStore
                 this.StartTimer(20000);
 
                 EventMediator.On("EVENT_DEACTIVE_HIDE_POPUP", this.OnDeactiveHide);
+                EventMediator.Remove("EVENT_ID_" + this.ItemModel.Id, this.OnInstallEvent);
                 EventMediator.On("EVENT_ID_" + this.ItemModel.Id, this.OnInstallEvent);
                 EventMediator.On("EVENT_PRESSDIM_HIDE_MENU", this.OnDeactiveHide);
                 EventMediator.On("EVENT_BETATEST_APP_TARGET_GRPUP_TYPE_CHANGED", this.OnBetaAppTargetTypeChanged);
@@ -453,7 +454,10 @@ namespace Tizen.TV.Service.CommonStore
             switch (e.ItemIndex)
             {
                 case 0: //add to home
-                    this.OnPressAddToHome(e.ItemIndex, model);
+                    if (!textItem.Disabled || !WasWrapper.IsInstallingApp(this.ItemModel.Id))
+                    {
+                        this.OnPressAddToHome(e.ItemIndex, model);
+                    }
                     break;
                 case 1: //delete
                     this.OnPressDelete(textItem);
