@@ -90,6 +90,15 @@ namespace Tizen.TV.Service.CommonStore
                     msgBoxPopup.Dispose();
                     msgBoxPopup = null;
                 }
+                if (bgView != null)
+                {
+                    if (bgView.GetParent() != null)
+                    {
+                       bgView.GetParent().Remove(bgView);
+                    }
+                    bgView.Dispose();
+                    bgView = null;
+                }
 
                 AppsLogger.Log("END", AppsLogger.LogLevel.LOG_ERROR);
             }
