@@ -254,10 +254,13 @@ namespace Tizen.TV.Service.CommonStore
 
                     bDownEventMathed = true;
                     bLongPressEvent = false;
-                    timer = new Timer(1000);
+                    if (this.timer == null)
+                    {
+                        timer = new Timer(1000);
 
-                    timer.Tick += TimerTick;
-                    timer.Start();
+                        timer.Tick += TimerTick;
+                        timer.Start();
+                    }
                 }
                 else if (e.Key.State == Key.StateType.Up)
                 {
