@@ -98,7 +98,7 @@ namespace Tizen.TV.Service.CommonStore
             userJsonInfoCB = new Tizen.TV.Service.Sso.Sso.GetUserJsonInfoCallback((userData, cbResult, responseData) =>
             {
                 AppsLogger.Log($"Get AccountData result : {cbResult},responseData : {responseData}", AppsLogger.LogLevel.LOG_ERROR);
-                userJsonInfo = (JsonData)JsonMapper.ToJson(responseData);
+                userJsonInfo = JsonMapper.ToObject(responseData);
                 userJsonInfoCB = null;
             });
 
@@ -353,8 +353,8 @@ namespace Tizen.TV.Service.CommonStore
                 if (loginInfo != null)
                 {
                     AppsLogger.Log("AccountInfo:" + (string)loginInfo["login_id"] + " " + (string)loginInfo["user_icon"], AppsLogger.LogLevel.LOG_ERROR);
-                    tmpData.Add("account", loginInfo["login_id"]);
-                    tmpData.Add("user_icon", loginInfo["user_icon"]);
+                    tmpData["account"] = loginInfo["login_id"];
+                    tmpData["user_icon"] = loginInfo["user_icon"];
                 }
             }
             UpdateAccountInfo(tmpData);
