@@ -119,6 +119,14 @@ namespace Tizen.TV.Service.NetErrorPopup
             catch (Exception e)
             {
                 PluginLogger.E("SetParams exception = " + e.Message);
+                InitParams();
+                popupType = CommonDefines.POPUP_TYPE;
+                title = PluginTextResources.TextResources.Resources.TV_SID_FRAMETV_NETWORK_ERROR;
+                message = PluginTextResources.TextResources.Resources.TV_SID_CBJAN_UNABLE_CONNECT_NW_TROUBLESHOOT_CONNECTION;
+                userParam = USER_PARAM_DEFAULT_NETWORK_ERROR;
+                buttonNum = 2;
+                buttonList.Add(PluginTextResources.TextResources.Resources.COM_TV_SID_TROUBLESHOOT);
+                buttonList.Add(PluginTextResources.TextResources.Resources.COM_SID_CANCEL);
             }
         }
 
@@ -172,6 +180,10 @@ namespace Tizen.TV.Service.NetErrorPopup
                 if (objData[strButtonText] != null)
                 {
                     buttonList.Add(objData[strButtonText].ToString());
+                }
+                else
+                {
+                    buttonList.Add(null);
                 }
             }
 
