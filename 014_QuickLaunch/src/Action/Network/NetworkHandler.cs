@@ -175,6 +175,7 @@ namespace QuickLaunch.Action.Network
                 }
                 else if (e.State == WiFiConnectionState.Failure || e.State == WiFiConnectionState.Disconnected)
                 {
+                    WiFiManager.ConnectionStateChanged -= OnWiFiConnectionStateChanged;
                     Singleton<ToastPopupController>.GetInstance().HideToast();
                     ShowNetworkErrorCommon();
                 }
