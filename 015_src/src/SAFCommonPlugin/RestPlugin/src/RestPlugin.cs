@@ -25,8 +25,6 @@ namespace Tizen.TV.Service.RestPlugin
     {
         private HttpClient httpClient = null;
         private HttpClientHandler handler = new HttpClientHandler() { AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate };
-        private HttpRequestMessage reqMsg = null;
-        private Uri uri = null;
 
         public string body = null;
         public int retryCount = 3;
@@ -191,7 +189,9 @@ namespace Tizen.TV.Service.RestPlugin
         {
 
             PluginLogger.I("type: " + type + ", url : " + url);
-            reqMsg = null;
+            HttpRequestMessage reqMsg = null;
+            Uri uri = null;
+            string originalUrl = url;
             HttpResponseMessage httpmsg = null;
             string strResult = string.Empty;
             JObject jResult = new JObject();
@@ -213,6 +213,7 @@ namespace Tizen.TV.Service.RestPlugin
                         SetSmartTVHeaders();
                     }
 
+                    url = originalUrl;
                     AddVDVendorCode(ref url);
 
 
@@ -344,7 +345,15 @@ namespace Tizen.TV.Service.RestPlugin
 
                     if (isUsingParsing)
                     {
-                        jResult.Add("data", JObject.Parse(strResult));
+                        try
+                        {
+                            jResult.Add("data", JObject.Parse(strResult));
+                        }
+                        catch (JsonException e)
+                        {
+                            PluginLogger.E("parse error : " + e.Message);
+                            jResult.Add("data", strResult);
+                        }
                     }
                     else
                     {
