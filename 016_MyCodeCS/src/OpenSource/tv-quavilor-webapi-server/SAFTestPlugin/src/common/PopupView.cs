@@ -113,6 +113,10 @@ namespace Tizen.TV.Service.SAFTest
                     buttonList.Add(jsonInfo[buttonText].ToString());
                     PluginLogger.I(" ,button" + i + "Text = " + buttonList[i]);
                 }
+                else
+                {
+                    buttonList.Add(null);
+                }
             }
         }
 
@@ -250,7 +254,7 @@ namespace Tizen.TV.Service.SAFTest
             if (popup != null)
             {
                 popup.ButtonEvent -= ButtonEventHandler;
-                bgView?.Remove(popup);
+                popupBgLayout?.Remove(popup);
                 popup.Dispose();
                 popup = null;
             }
