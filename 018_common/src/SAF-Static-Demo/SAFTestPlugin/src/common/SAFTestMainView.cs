@@ -149,7 +149,7 @@ namespace Tizen.TV.Service.SAFTest
             ImageTileBottom i = source as ImageTileBottom;
             string appID = i.Name.Split("+")[0];
             PluginLogger.I("appId  "+appID);
-            string deeplinkID = i.SubText1.Split("+")[0];
+            string deeplinkID = i.SubText1;
             bool isPayload = false;
             if(i.SubText1.StartsWith("{\"values\":")) {
                 isPayload = true;
