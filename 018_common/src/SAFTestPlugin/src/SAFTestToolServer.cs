@@ -75,6 +75,7 @@ namespace Tizen.TV.Service.SAFTest
             if(runServer && listener != null)
             {
                 listener.Close();
+                listener = null;
                 runServer = false;
             }
         }
@@ -151,7 +152,7 @@ namespace Tizen.TV.Service.SAFTest
                                 ShowMsgBox("Confirm", "Do you want to launch below App?\n\nAppID: " + appControl.ApplicationId + "\nStoreID: " + storeId + "\n" + strMsg, () => {
                                     try
                                     {
-                                        if(req.Url.AbsolutePath == "/launchAppControl")
+                                        if(req.Url.AbsolutePath == "/testAppControl")
                                         {
                                             AppControl.SendLaunchRequest(appControl);
                                         } else
