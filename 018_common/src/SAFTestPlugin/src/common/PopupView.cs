@@ -260,7 +260,7 @@ namespace Tizen.TV.Service.SAFTest
             if (popup != null)
             {
                 popup.ButtonEvent -= ButtonEventHandler;
-                bgView?.Remove(popup);
+                popupBgLayout?.Remove(popup);
                 popup.Dispose();
                 popup = null;
             }
