@@ -267,8 +267,9 @@ namespace Tizen.TV.Service.CommonStore
                     {
                         lang = lang.Substring(0, index);
                     }
-                    strLang = lang;
                 }
+
+                strLang = lang;
             }
 
             AppsLogger.Log("strLang: " + strLang, AppsLogger.LogLevel.LOG_ERROR);
