@@ -173,7 +173,7 @@ namespace Tizen.TV.Service.SAFTest
             var imagetile = source as ImageTileBottom;
             string appId = imagetile!.Name.Split("+")[0];
             PluginLogger.I("appId  " + appId);
-            string deeplinkId = imagetile.SubText1.Split("+")[0];
+            string deeplinkId = imagetile.SubText1;
             bool isUsedPayload = false;
             
            
