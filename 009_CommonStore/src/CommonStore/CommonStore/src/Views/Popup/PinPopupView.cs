@@ -23,7 +23,11 @@ namespace Tizen.TV.Service.CommonStore
         public PinPopupView()
         {
             ViewName = "PinPopupView";
+            LoadPinPassword();
+        }
 
+        private void LoadPinPassword()
+        {
             string pinPwd = VconfWrapper.GetString("db/menu/system/change_pin");
             AppsLogger.Log("system pin code loaded");
 
@@ -39,6 +43,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log("");
             PopupController.NotifyPopupShow(CommonDefines.PopupType.LockAppsPinPopup);
             this.viewInfo = viewInfo;
+            LoadPinPassword();
 
             if(viewInfo != null && viewInfo.currentViewInfo.Parameter != null && viewInfo.currentViewInfo.Parameter is BasePopupPara para && para.Param != null)
             {
