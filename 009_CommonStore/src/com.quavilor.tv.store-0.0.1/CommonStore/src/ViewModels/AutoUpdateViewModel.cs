@@ -77,7 +77,7 @@ namespace Tizen.TV.Service.CommonStore
                                 {
                                     obj["device_path"] = (data["device_path"]).ToString();
                                     long availableMemory = long.Parse(deviceItem["storage_availablesize"]?.ToString(), global::System.Globalization.CultureInfo.InvariantCulture);
-                                    availableMemory = ConvertFunction.GetSize(availableMemory.ToString(),"B");
+                                    availableMemory = ConvertFunction.GetSize(availableMemory.ToString() + "KB", "B");
                                     AppsLogger.Log( "availableMemory : " + availableMemory +",needMemory :" + needMemory );
                                     if (availableMemory < needMemory)
                                     {
