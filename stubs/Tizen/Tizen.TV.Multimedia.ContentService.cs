@@ -191,10 +191,14 @@ namespace Tizen.TV.Multimedia.ContentService
             {
                 return ErrorCode.InvalidParameter;
             }
+            // Plugging or unplugging reports each storage of `memory/usb/mount_paths` (one storage when none is named).
             Platform.Watch("memory/usb/connected", value =>
             {
-                var handle = new StorageHandle();
-                callback(userData, value == "1" || value == "true" ? StorageEvent.Add : StorageEvent.Remove, ref handle);
+                for (int i = 0; i < Math.Max(1, Usb.Paths().Count); i++)
+                {
+                    var handle = new StorageHandle { Index = i };
+                    callback(userData, value == "1" || value == "true" ? StorageEvent.Add : StorageEvent.Remove, ref handle);
+                }
             });
             return ErrorCode.None;
         }
