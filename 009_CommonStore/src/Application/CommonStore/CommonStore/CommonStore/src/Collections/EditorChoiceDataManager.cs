@@ -23,6 +23,7 @@ namespace Tizen.TV.Service.CommonStore
 
         private Tizen.NUI.Timer requestEditorChoiceDataTimer = null;
         private int editorchoicePageIndex = 0;
+        private bool bEditorChoiceLastPage = false;
         private bool bEditorChoiceDataReady = false;
 
         private EditorChoiceDataManager()
@@ -156,7 +157,7 @@ namespace Tizen.TV.Service.CommonStore
                     if (app["items"] != null && app["items"].Count == 0)
                     {
                         AppsLogger.Log("no apps data", AppsLogger.LogLevel.LOG_ERROR);
-                        return;
+                        bEditorChoiceLastPage = true;
                     }
 
                     if (app["page"] != null)
@@ -211,7 +212,7 @@ namespace Tizen.TV.Service.CommonStore
         private void SaveEditorChoiceData(object obj = null)
         {
             AppsLogger.Log("EditorChoice Available count = " + ExcludedAppManager.Instance.EditorChoiceAvailableAppCount.ToString(), AppsLogger.LogLevel.LOG_ERROR);
-            if (ExcludedAppManager.Instance.EditorChoiceAvailableAppCount < 20)
+            if (ExcludedAppManager.Instance.EditorChoiceAvailableAppCount < 20 && !bEditorChoiceLastPage)
             {
                 AppsLogger.Log("EditorChoice app is not enough,  request more data.", AppsLogger.LogLevel.LOG_ERROR);
                 RequestEditorChoiceData(500);
