@@ -86,6 +86,16 @@ namespace Tests
             Assert.Equal(new[] { 15, 150 }, Codes(results));
             Assert.Equal(1, Launches(host, "111299001912"));
             Assert.DoesNotContain("is_lock\":1", Vconf.GetString("db/was/apps"));
+
+            // A PIN changed since is the one that unlocks.
+            host.Set("system_settings/SecurityLockPasswordString", "1357");
+            results = Launch(host, locked);
+            foreach (var d in "1357")
+            {
+                host.Key(d.ToString());
+            }
+            host.Wait(100);
+            Assert.Equal(new[] { 15, 150 }, Codes(results));
         }
 
         [Fact]

@@ -268,6 +268,9 @@ namespace Tests
             string output = Home("message AppsTabMessageBoxPopupInfo type=50\nwait 300\ndump\nkey Right\nkey Return\nwait 300\n");
             Assert.Contains("\"Update\" *", Screens(output)[0]);
             Assert.Contains("reply AppsTabMessageBoxPopupInfo button_clicked=1 KeepCB=false", output);
+            // The confirm box replies the button too.
+            Assert.Contains("reply AppsTabMessageBoxPopupInfo button_clicked={\"button_title\": \"n\"} KeepCB=false", Home("message AppsTabMessageBoxPopupInfo type=51\nwait 300\nkey Return\nwait 300\n"));
+
 
             output = Home("message AppsTabMessageBoxPopupInfo type=27\nwait 300\nkey XF86Back\nwait 300\ndump\n");
             Assert.DoesNotContain("Popup", Screens(output)[0]);

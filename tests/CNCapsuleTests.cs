@@ -68,6 +68,9 @@ namespace Tests
             string output = CNCapsule(Voice("'uitype':'message','message':'Okay, turning the volume up.','vivdata':{}") + "dump\n");
             Assert.Contains("\"Okay, turning the volume up.\"", Last(output));
             Assert.Contains("command=startTTS data=Okay, turning the volume up.", output);
+            // With params but no iFlytek part, the message still shows.
+            Assert.Contains("\"Okay.\"", Last(CNCapsule(Voice("'uitype':'message','message':'Okay.','vivdata':{},'params':{}") + "dump\n")));
+
 
             string failed = Last(CNCapsule(Voice("'uitype':'textandimage','message':'ok','vivdata':{'intent':{'operation':''}},'params':{'iflytek':{'domain':'Utility_Calculator','text':'q','params':{'text':'q'},'answer':{'text':'x'}}}") + "dump\n"));
             Assert.Contains(new[] { "Sorry", "No result", "Nothing found", "I couldn't find", "still learning" }, s => failed.Contains(s));

@@ -37,6 +37,10 @@ namespace Tests
 
             string menu = Cssp("", "6");
             Assert.DoesNotContain("priority", menu);
+
+            // A launch request without Oobe_Restart_Case still starts the app.
+            string noRestartCase = Run("006_comquavilortvCSSP", "CSSP", Settle, Launch.Replace("--extra Oobe_Restart_Case=0 ", "") + "0");
+            Assert.Contains(Reply + "ZipCodePage Message_From_Csharp=Support", noRestartCase);
         }
 
         [Fact]

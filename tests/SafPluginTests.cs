@@ -136,6 +136,11 @@ namespace Tests
             host.Wait(1500);
             Assert.Empty(parent.Children);
             Assert.Equal("event_net_error_popup_hidden", (string)events.Last()["eventType"]);
+
+            // A button without its text still leaves the others shown.
+            (popup, parent, _) = NetErrorPopup();
+            popup.Show(new JObject { ["title"] = "Server down", ["buttonNum"] = 2, ["button0Text"] = "Retry" }.ToString());
+            Assert.Equal("Retry", ((PopupBottom)parent.Children.Single()).GetButtonText(0));
         }
 
         private static IUtilityPlugInBase ParentLock(PluginHost host, string country, bool parental = true, bool program = true)

@@ -180,7 +180,7 @@ namespace Tests
                 + "bixby TVSearchAll.Search action=getTVStatus\nbixby TVSearchAll.Search action=getTVChannel\n"
                 + "bixby TVSearchAll.Search action=getTVInfo\nbixby TVSearchAll.Search action=GetTVInfoWithTVPlus\n"
                 + "bixby TVSearchAll.Search action=search keyword=news caller=bixby\n" + Settle + "dump\n"
-                + "bixby TVSearchAll.Search action=post_search keyword=\"something scary\" body=\"{\\\"fields\\\":[{\\\"field\\\":\\\"title\\\",\\\"keyword\\\":\\\"horror\\\"}]}\"\n" + Settle + "dump\n"
+                + "bixby TVSearchAll.Search action=post_search keyword=\"something scary\" body=\"{\\\"fields\\\":[{\\\"field\\\":\\\"genre\\\"},{\\\"field\\\":\\\"title\\\",\\\"keyword\\\":\\\"horror\\\"}]}\"\n" + Settle + "dump\n"
                 + "bixby tvLauncher.Open\nwait 300\nbixby tvLauncher.Close\nwait 300\n",
                 "--extra preloading=true",
                 new Dictionary<string, object> { ["system_settings/TV_INFO_COUNTRY_IP_CONTROL"] = "IP", ["db/mvpd_list/is_ipcontrol"] = "IP", ["db/mw/mso_config"] = JsonConvert.ToString(JsonConvert.SerializeObject(new { config = new { source = "1", eTvSourceType = "1", strDeviceType = "", strHeadendId = "", strLineUpID = "", strTvSource = "TV" } })).Trim('"') });

@@ -92,6 +92,8 @@ namespace Tests
             string other = Store(Settle + "dump\n", "--extra PayLoad={'values':{'PreviewAppId':'3202203026841'}}");
             Assert.DoesNotContain("launch 3202203026841", other);
             Assert.Contains("TextBox #AppTitle \"Puzzle Town\"", other);
+            // A payload that is not JSON opens the Store as a plain launch.
+            Assert.Contains("MainView.PromotedAppsList,00", Screens(Store(Settle + "dump\n", "--extra PayLoad=notjson")).Last());
         }
 
         [Fact]
