@@ -11,7 +11,7 @@ using static Tests.StoreTests;
 
 namespace Tests
 {
-    /// <summary>More Store jobs (issue 9): Brazil lock, beta programme, developer mode, Smart Hub info, search.</summary>
+    /// <summary>More Store jobs: Brazil lock, beta programme, developer mode, Smart Hub info, search.</summary>
     public class StoreMoreTests
     {
         [Fact]
