@@ -102,15 +102,7 @@ namespace Tizen.TV.Service.NetErrorPopup
                 }
                 else //network error
                 {
-                    popupType = CommonDefines.POPUP_TYPE;
-                    title = PluginTextResources.TextResources.Resources.TV_SID_FRAMETV_NETWORK_ERROR;
-                    message = PluginTextResources.TextResources.Resources.TV_SID_CBJAN_UNABLE_CONNECT_NW_TROUBLESHOOT_CONNECTION;
-                    userParam = USER_PARAM_DEFAULT_NETWORK_ERROR;
-                    buttonNum = 2;
-                    defaultFocus = 0;
-
-                    buttonList.Add(PluginTextResources.TextResources.Resources.COM_TV_SID_TROUBLESHOOT);
-                    buttonList.Add(PluginTextResources.TextResources.Resources.COM_SID_CANCEL);
+                    SetNetworkErrorParams();
                 }
                 PluginLogger.I("popupType = " + popupType + " ,title = " + title + " ,message = " + message
                     + " ,userParam = " + userParam + ",buttonNum = " + buttonNum.ToString() + ",defaultFocus = " + defaultFocus.ToString()
@@ -120,14 +112,21 @@ namespace Tizen.TV.Service.NetErrorPopup
             {
                 PluginLogger.E("SetParams exception = " + e.Message);
                 InitParams();
-                popupType = CommonDefines.POPUP_TYPE;
-                title = PluginTextResources.TextResources.Resources.TV_SID_FRAMETV_NETWORK_ERROR;
-                message = PluginTextResources.TextResources.Resources.TV_SID_CBJAN_UNABLE_CONNECT_NW_TROUBLESHOOT_CONNECTION;
-                userParam = USER_PARAM_DEFAULT_NETWORK_ERROR;
-                buttonNum = 2;
-                buttonList.Add(PluginTextResources.TextResources.Resources.COM_TV_SID_TROUBLESHOOT);
-                buttonList.Add(PluginTextResources.TextResources.Resources.COM_SID_CANCEL);
+                SetNetworkErrorParams();
             }
+        }
+
+        private void SetNetworkErrorParams()
+        {
+            popupType = CommonDefines.POPUP_TYPE;
+            title = PluginTextResources.TextResources.Resources.TV_SID_FRAMETV_NETWORK_ERROR;
+            message = PluginTextResources.TextResources.Resources.TV_SID_CBJAN_UNABLE_CONNECT_NW_TROUBLESHOOT_CONNECTION;
+            userParam = USER_PARAM_DEFAULT_NETWORK_ERROR;
+            buttonNum = 2;
+            defaultFocus = 0;
+
+            buttonList.Add(PluginTextResources.TextResources.Resources.COM_TV_SID_TROUBLESHOOT);
+            buttonList.Add(PluginTextResources.TextResources.Resources.COM_SID_CANCEL);
         }
 
         private void SetParams(object mdata)

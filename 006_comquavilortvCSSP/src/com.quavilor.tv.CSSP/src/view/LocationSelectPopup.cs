@@ -185,7 +185,6 @@ namespace CSServiceProvider
             string? msg = TitleText;
             msg = TtsUtil.Instance.ConcatTtsText(msg, MessageText, ", ");
 
-
             // if city is not selected
             if (cityListSelectedIdx == -1)
             {

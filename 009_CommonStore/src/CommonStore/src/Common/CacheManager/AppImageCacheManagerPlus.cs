@@ -213,15 +213,7 @@ namespace Tizen.TV.Service.CommonStore
 								}
 							}
 							
-							foreach(KeyValuePair<string,string> kv in cacheInfo.objectDict )
-							{
-								if(LITJson.JsonMapper.ToObject(kv.Value)["fileName"]?.ToString() == cacheInfo.tailOfFileIndex.ToString())
-								{
-									AppsLogger.Log("another file with same value, need to remove, cacheInfo.currentCount = " + cacheInfo.tailOfFileIndex, AppsLogger.LogLevel.LOG_ERROR);
-									cacheInfo.objectDict.Remove(kv.Key);
-									break;
-								}
-							}
+							RemoveEntryOfFileIndex(cacheInfo.tailOfFileIndex);
 							
 							
 							if(cacheInfo.objectDict.ContainsKey(appId) == false)
@@ -487,6 +479,7 @@ namespace Tizen.TV.Service.CommonStore
 				LITJson.JsonData jsObj = LITJson.JsonMapper.ToObject(kv.Value);
 				if(jsObj != null && jsObj["fileName"] != null && jsObj["fileName"].ToString() == fileIndex.ToString())
 				{
+					AppsLogger.Log("another file with same value, need to remove, cacheInfo.currentCount = " + fileIndex, AppsLogger.LogLevel.LOG_ERROR);
 					cacheInfo.objectDict.Remove(kv.Key);
 					break;
 				}

@@ -146,10 +146,7 @@ namespace Tizen.TV.Service.CommonSearch
                     }
                     else
                     {
-                        DisposeProgressTimer();
-                        progressBarStack.Unparent();
-                        progressBarStack.Dispose();
-                        progressBarStack = null;
+                        RemoveProgressBar();
                     }
                 }
             }
