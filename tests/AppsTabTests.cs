@@ -215,10 +215,15 @@ namespace Tests
         public void LongPressMenu_DeleteALockedApp_AsksThePinFirst()
         {
             var locked = Set(("db/menu/security/parental-lock", 1), ("db/was/apps", new Newtonsoft.Json.Linq.JRaw("[{\"app_id\": \"111299001912\", \"title\": \"VideoBox\", \"is_lock\": 1}]")));
-            var screens = Screens(Home(AppsTab + ToDownloaded + "key LongReturn\nkey Down\nkey Return\nwait 300\ndump\nkey 0\nkey 0\nkey 0\nkey 0\nwait 500\ndump\nkey Left\nkey Return\nwait 1000\ndump\n", locked));
+            const string deleteWithPin = "key LongReturn\nkey Down\nkey Return\nwait 300\ndump\nkey 0\nkey 0\nkey 0\nkey 0\nwait 500\ndump\n";
+            string output = Home(AppsTab + ToDownloaded + deleteWithPin + "key Return\nwait 300\nget db/was/apps\n" + deleteWithPin + "key Left\nkey Return\nwait 1000\ndump\n", locked);
+            var screens = Screens(output);
             Assert.Contains("Pin1Line \"Enter your PIN.\" pin=---- *", screens[0]);
             Assert.Contains("title=\"Delete\" \"Do you want to delete VideoBox?\"", screens[1]);
-            Assert.DoesNotContain("DOWNLOADED-0-111299001912", screens[2]);
+            // Cancel keeps the app locked: the next delete asks the PIN again.
+            Assert.Matches("setting db/was/apps .*\"is_lock\": ?1", output);
+            Assert.Contains("Pin1Line \"Enter your PIN.\" pin=---- *", screens[2]);
+            Assert.DoesNotContain("DOWNLOADED-0-111299001912", screens[4]);
         }
 
         [Fact]

@@ -152,6 +152,11 @@ namespace Tests
             Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Open\"", screens[1]);
             Assert.Contains("\"app_id\":\"3201807016597\",\"title\":\"Kids Cartoons\",\"size\":35,\"is_need_update\":0,\"installed_path\":\"/opt/media/USBDriveA1\"", output);
 
+            // unplugging the drive while the popup shows empties its list
+            string unplugged = Screens(Store(Settle + "key Return\nwait 500\nset memory/usb/connected 0\nwait 800\ndump\n", "--extra Sub_Menu=detail --extra widget_id=3201807016597", settings)).Last();
+            Assert.Contains("TextTileSingleLine \"No storage devices found\"", unplugged);
+            Assert.DoesNotContain("USBDriveA1", unplugged);
+
             // without a USB drive the install gives the insufficient-storage box instead
             string noUsb = Store(Settle + "key Return\nwait 500\ndump\n", "--extra Sub_Menu=detail --extra widget_id=3201807016597", SignedIn);
             Assert.Contains("PopupBottom #SAFMessageBox title=\"Insufficient storage space.\"", Screens(noUsb).Last());

@@ -114,6 +114,11 @@ namespace Tests
             Assert.Contains("ButtonBasicText #DetailView.InstallButton \"Install\"", screens[0]);
             // Installed there, it heads the Downloaded row.
             Assert.Contains("MainDownloadListItemView #MainView.DownloadList,00 size=18x18 image=/opt/share/webappservice/apps_icon/all/3202104023432/icon.png", screens[1]);
+            // An app removed outside the Store after the app sync leaves the row.
+            string removed = Screens(Store(Settle + "set db/was/apps [{\"app_id\": \"3201608010191\", \"title\": \"TuneIn Radio\"}]\nset memory/was/app_uninstall 111299001912\nwait 500\ndump\n",
+                settings: new Dictionary<string, object> { ["memory/was/appsync_status"] = 4 })).Last();
+            Assert.Contains("DownloadList,00", removed);
+            Assert.DoesNotContain("apps_icon/all/111299001912", removed);
         }
 
         [Fact]

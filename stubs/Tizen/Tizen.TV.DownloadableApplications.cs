@@ -251,7 +251,7 @@ namespace Tizen.TV.DownloadableApplications
     {
         public enum SyncResult { Success = 0, Fail = 1, Stop = 2, AppManager_SYNC_RESULT_SUCCESS = Success, AppManager_SYNC_RESULT_FAIL = Fail, AppManager_SYNC_RESULT_ABORTED = Stop }
 
-        public enum AppSyncStatus { None = 0, Fetching, Syncing, Cached, Updated, Removed, Fail, Sync_Not_Started = None, Sync_InProgress = Syncing, AppManager_SYNC_FINISH = Updated, AppManager_SYNC_FAILED = Fail, Uninitialized = None, Start = Fetching, InProgress = Syncing, Initialized = Cached }
+        public enum AppSyncStatus { None = 0, Fetching, Syncing, Cached, Updated, Removed, Fail, Initialized, Sync_Not_Started = None, Sync_InProgress = Syncing, AppManager_SYNC_FINISH = Updated, AppManager_SYNC_FAILED = Fail, Uninitialized = None, Start = Fetching, InProgress = Syncing }
 
         public enum ErrorCodeEnum { WAS_SUCCESS = 0, WAS_ERROR_DISK_FULL = -1, WAS_ERROR_NOT_FOUND = -2 }
 

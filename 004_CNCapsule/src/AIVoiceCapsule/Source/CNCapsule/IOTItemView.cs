@@ -124,6 +124,7 @@ namespace Tizen.TV.Service.CNCapsule
 		protected override void Dispose(Tizen.NUI.DisposeTypes type)
 		{
 			Logger.Log("");
+			EventMediator.UnListenEvent(Events.IOT_SHOW_RESULT_INDEX, updateIndex);
 			CommonDefine.VIFState.ClearState();
 			CommonFunctions.DisposeView(textView);
 			CommonFunctions.DisposeView(indexView);

@@ -42,6 +42,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log("GetUsbStorages-storage :" + jsonObject, AppsLogger.LogLevel.LOG_ERROR);
             if(jsonObject == null)
             {
+                Parse(null);
                 return;
             }
             JsonData jsonObject2 = JsonMapper.ToObject(jsonObject["storage_devices"].ToString());
@@ -95,7 +96,12 @@ namespace Tizen.TV.Service.CommonStore
                 getUsbDeviceListTimer.Tick += GetUsbDeviceListTimerTick;
                 getUsbDeviceListTimer.Start();
             }
+        }
 
+        private bool GetUsbDeviceListTimerTick(object source, Tizen.NUI.Timer.TickEventArgs e)
+        {
+            AppsLogger.Log("GetAllUsbDeviceListTimerTick time out", AppsLogger.LogLevel.LOG_ERROR);
+            GetUsbStorages();
             DataList = CreateDataList();
             AppsLogger.Log("OnStorageEvent : " + DataList, AppsLogger.LogLevel.LOG_ERROR);
             AppsLogger.Log("DataList : " + DataList.Count, AppsLogger.LogLevel.LOG_ERROR);
@@ -107,12 +113,6 @@ namespace Tizen.TV.Service.CommonStore
             {
                 EventMediator.Trigger("EVENT_UPDATE_USB_INSTALL_POPUP_LIST", false);
             }
-        }
-
-        private bool GetUsbDeviceListTimerTick(object source, Tizen.NUI.Timer.TickEventArgs e)
-        {
-            AppsLogger.Log("GetAllUsbDeviceListTimerTick time out", AppsLogger.LogLevel.LOG_ERROR);
-            GetUsbStorages();
             return false;
         }
     }

@@ -609,11 +609,11 @@ namespace Tizen.TV.Service.CommonStore
         }
 
 
-        public void InsertData(int listHGroupIndex, object data)
+        public void InsertData(int listHGroupIndex, object data, int itemIndex = 0)
         {
             AppsLogger.Log("", AppsLogger.LogLevel.LOG_ERROR);
-            mDatas[listHGroupIndex].Insert(0, data);
-            NotifyDataInserted(listHGroupIndex, 0, 1);
+            mDatas[listHGroupIndex].Insert(itemIndex, data);
+            NotifyDataInserted(listHGroupIndex, itemIndex, 1);
 
         }
 

@@ -311,7 +311,7 @@ namespace Tizen.TV.Service.CommonStore
 
             ListHBridge _bridge = GetBridge() as ListHBridge;
             if (_bridge != null)
-                _bridge.InsertData(groupIndex, itemData);
+                _bridge.InsertData(groupIndex, itemData, itemIndex);
         }
 
         private void InnerMoveHandler(int groupIndex, int newIndex, int oldIndex, object itemData)

@@ -293,29 +293,6 @@ namespace Tizen.TV.Service.AppsTab
     private void OnUnlocked()
     {
       AppsCommonLogger.Debug("[LauncherMenuDelete]  OnUnlocked");
-
-      int to_lock = 0;
-      if (!bLocked)
-      {
-        to_lock = 1;
-      }
-
-      WasWrapper.SetAppLock(appId, to_lock);
-
-      bLocked = Convert.ToBoolean(to_lock);
-
-      JsonData is_lock_vlaue = new JsonData();
-      is_lock_vlaue.Add("appLock", bLocked);
-
-      JsonData AddToHome = new JsonData();
-
-      AddToHome["LockApp"] = new JsonData();
-      AddToHome["LockApp"].SetJsonType(JsonType.Array);
-      AddToHome["LockApp"].Add(is_lock_vlaue);
-
-      VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, AddToHome.ToString());
-
-      AppsCommonLogger.Debug("[LauncherMenuDelete]  OnUnlocked :" + bLocked.ToString());
       DisplayDeleteConfirmPopup();
     }
   }

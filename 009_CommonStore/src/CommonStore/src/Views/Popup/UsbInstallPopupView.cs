@@ -382,6 +382,7 @@ namespace Tizen.TV.Service.CommonStore
         private void OnUpdateList(object obj)
         {
             AppsLogger.Log($"obj = {(bool)obj}");
+            usbList?.Bridge?.ResetData(viewModel.DataList);
             if ((bool)obj)
             {
                 ShowNoDeviceMessage();

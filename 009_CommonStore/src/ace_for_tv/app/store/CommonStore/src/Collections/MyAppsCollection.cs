@@ -465,10 +465,10 @@ namespace Tizen.TV.Service.CommonStore
             case AppManager.AppSyncStatus.Initialized:
             case AppManager.AppSyncStatus.Start:
             case AppManager.AppSyncStatus.InProgress:
-                break;
-            default:
                 AppsLogger.Log("app sync not complete", AppsLogger.LogLevel.LOG_ERROR);
                 return;
+            default:
+                break;
             }
             UpdateCollection();
             if (StoreLocalStorage.Instance.GetItem("MyAppsData") is string)
